@@ -1,0 +1,61 @@
+using System;
+using System.Runtime.Serialization;
+
+[Serializable]
+public partial class AnchoredQuery : ISerializable
+{
+  private partial struct TypedValue
+  {
+    public TypedValue(AnchoredQuery.ValueKind type, object val)
+    {
+      this.a = type;
+      pj = val;
+    }
+  }
+
+  public partial class RatingChangeCommand : UndoableCommand
+  {
+    public RatingChangeCommand(AnchoredQuery anchoredQuery, Document2.RatingLevel oldRating, Document2.RatingLevel newRating, UndoableCommand.LogBlock logInfo)
+    : base( logInfo )
+    {
+      object [] objs={anchoredQuery};
+      ValidationException.RequireNonNull(objs);
+      this.a=anchoredQuery;
+      qd=oldRating;
+      this.b=newRating;
+    }
+
+    protected override void Validate( UndoableCommand.CommandState cmdState )
+    {
+    }
+
+    protected override void InternalExecute()
+    {
+      qc=new CompositeCommand( StringDecoder.Decode(""), this.Log() );
+      foreach( Item item in this.a.LeftItems() )
+      {
+        qc.Add( new Item.ResultUpdateCommand( item, 0, qd, this.b, qc.Log() ) );
+      }
+      foreach( Item item in this.a.ExtraItems() )
+      {
+        qc.Add( new Item.ResultUpdateCommand( item, 1, qd, this.b, qc.Log() ) );
+      }
+      qc.caa();
+    }
+
+    protected override void InternalUndo()
+    {
+      qc.b();
+    }
+
+    protected override void InternalRedo()
+    {
+      qc.c();
+    }
+
+    protected override string GetLoggingInfo()
+    {
+      return StringDecoder.Decode("") + this.a.ToString() + StringDecoder.Decode("}t");
+    }
+  }
+}

@@ -1,0 +1,69 @@
+public class CopyConverter : TextConverter
+{
+	/// <summary>
+	/// Default constructor
+	/// </summary>
+	public CopyConverter()
+	{
+	}
+
+	/// <summary>
+	/// Converts simple text files into simple text files
+	/// </summary>
+	public override string ConvertToText(string sourceLocation)
+	{
+		string returnValue;
+
+		object[] parameters = {  sourceLocation };
+		ValidationException.RequireNonNull(parameters);
+
+		returnValue = null;
+		try
+		{
+			returnValue = TextConverter.a();
+			System.IO.File.Copy(sourceLocation, returnValue, true);
+			System.IO.File.SetAttributes(returnValue, System.IO.FileAttributes.ReadOnly);
+		}
+		catch(System.Exception)
+		{
+			try
+			{
+				if(returnValue != null)
+				{
+					System.IO.File.Delete(returnValue); 
+				}
+			}
+			catch(System.Exception)
+			{
+				TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("") + returnValue + StringDecoder.Decode("t"));
+			}
+			finally
+			{
+				returnValue = AppStorage.StateMarkerPath();
+			}
+		}
+
+		return returnValue;
+	}
+
+	public override System.Collections.IList SupportedTypes
+	{
+		get
+		{
+			System.Collections.IList supportedTypes = new System.Collections.ArrayList();
+			supportedTypes.Add(StringDecoder.Decode(".?\".u*6;34"));
+			supportedTypes.Add(StringDecoder.Decode(";**639;.354u.\"."));
+			supportedTypes.Add(StringDecoder.Decode(""));
+			supportedTypes.Add(StringDecoder.Decode("t.\"."));
+			return supportedTypes;
+		}
+	}
+	
+	protected override string DefaultExtension
+	{
+		get
+		{
+			return StringDecoder.Decode("t.\".");
+		}
+	}
+}

@@ -1,0 +1,1570 @@
+public partial class DocumentService : SynchronizeInvokeBase
+{
+    private static DocumentService instance = null;
+    private static object syncRoot = new object();
+    private EventInvoker eventInvoker;
+    
+    private DocumentService()
+    {
+        this.eventInvoker = new EventInvoker();
+    }
+    
+    public static DocumentService GetInstance()
+    {
+        lock (syncRoot)
+        {
+            if ((DocumentService.instance == null))
+            {
+                DocumentService.instance = new DocumentService();
+            }
+            return DocumentService.instance;
+        }
+    }
+    
+    private bool DocumentExistsInternal(ulong uid)
+    {
+        return !(DocumentService.FindFolder(uid, false) == null);
+    }
+    
+    public bool DocumentExists(ulong uid)
+    {
+        DocumentService.HasDocumentDelegate method;
+        object[] args;
+        method = new DocumentService.HasDocumentDelegate(this.DocumentExistsInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((bool)(this.Invoke(method, args)));
+    }
+    
+    private System.Collections.IList GetDocumentsInternal(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
+    {
+        DocumentFolder folder;
+        System.Collections.IList documents;
+        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
+        folder.g(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
+        folder.f(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
+        this.eventInvoker.a(folder.UID, changeDelegate);
+        this.eventInvoker.a(folder.UID, folder.UID, changeDelegate);
+        documents = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.e())).GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            Document2 document = ((Document2)(enumerator.Current));
+            document.RemoveChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
+            document.AddChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
+            this.eventInvoker.a(document.UID, changeDelegate);
+            this.eventInvoker.a(document.UID, folder.UID, changeDelegate);
+            documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
+        }
+        return documents;
+    }
+    
+    public System.Collections.IList GetDocuments(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
+    {
+        DocumentService.SubscribeAndGetDocumentsDelegate method;
+        object[] args;
+        method = new DocumentService.SubscribeAndGetDocumentsDelegate(this.GetDocumentsInternal);
+        args = new object[2];
+        args[0] = uid;
+        args[1] = changeDelegate;
+        return ((System.Collections.IList)(this.Invoke(method, args)));
+    }
+    
+    private void SubscribeToDocumentInternal(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
+    {
+        DocumentFolder folder;
+        object[] checkArgs;
+        Document2 document;
+        checkArgs = new object[1];
+        checkArgs[0] = changeDelegate;
+        ValidationException.RequireNonNull(checkArgs);
+        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
+        this.eventInvoker.a(uid, changeDelegate);
+        if ((this.eventInvoker.a(uid) == null))
+        {
+            folder.g(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
+        }
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.e())).GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            document = ((Document2)(enumerator.Current));
+            this.eventInvoker.a(document.UID, changeDelegate);
+            if ((this.eventInvoker.a(document.UID) == null))
+            {
+                document.RemoveChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
+            }
+        }
+    }
+    
+    public void SubscribeToDocument(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
+    {
+        DocumentService.SubscribeDelegate method;
+        object[] args;
+        method = new DocumentService.SubscribeDelegate(this.SubscribeToDocumentInternal);
+        args = new object[2];
+        args[0] = uid;
+        args[1] = changeDelegate;
+        this.Invoke(method, args);
+    }
+    
+    private void RenameDocumentInternal(ushort context, ulong docRefId, string newTitle)
+    {
+        Document2 document;
+        document = this.GetDocument(docRefId);
+        CommandHistory.Instance().Record(new Document2.DocumentTitleField(document, newTitle, null), StringDecoder.Decode("Cr91AQ0="));
+    }
+    
+    public void RenameDocument(ushort context, ulong docRefId, string newTitle)
+    {
+        DocumentService.RenameDocumentDelegate method;
+        object[] args;
+        method = new DocumentService.RenameDocumentDelegate(this.RenameDocumentInternal);
+        args = new object[3];
+        args[0] = context;
+        args[1] = docRefId;
+        args[2] = newTitle;
+        this.Invoke(method, args);
+    }
+    
+    private bool CheckDocumentInternal(ulong docRefId)
+    {
+        bool result;
+        IdentifiedObject entity;
+        result = false;
+        entity = IdentifiedObject.GetByUid(docRefId);
+        if ((entity is Document2))
+        {
+            Document2 document;
+            document = ((Document2)(entity));
+            result = document.IsInCollection();
+        }
+        return result;
+    }
+    
+    public bool CheckDocument(ulong docRefId)
+    {
+        DocumentService.CheckDocumentDelegate method;
+        object[] args;
+        method = new DocumentService.CheckDocumentDelegate(this.CheckDocumentInternal);
+        args = new object[1];
+        args[0] = docRefId;
+        return ((bool)(this.Invoke(method, args)));
+    }
+    
+    public bool TryResolveLocation(string value, out string message)
+    {
+        return Document2.ValidateTitle(value, out message);
+    }
+    
+    private bool ContainsDocumentInternal(ulong docRefUid, ulong colUid)
+    {
+        Document2 document;
+        IdentifiedObject entity;
+        DocumentFolder folder;
+        document = this.GetDocument(docRefUid);
+        entity = IdentifiedObject.GetByUid(colUid);
+        if ((entity is DocumentFolder))
+        {
+        }
+        else
+        {
+            throw new ValidationException(StringDecoder.Decode("xJKSuavTdMXBj6jWFNB+RsLYBJGs4Boq8saetTEX7OM={jRE300hT5aI=}"));
+        }
+        folder = ((DocumentFolder)(entity));
+        return folder.e().Contains(document);
+    }
+    
+    public bool ContainsDocument(ulong docRefUid, ulong colUid)
+    {
+        DocumentService.ContainsDocumentDelegate method;
+        object[] args;
+        method = new DocumentService.ContainsDocumentDelegate(this.ContainsDocumentInternal);
+        args = new object[2];
+        args[0] = docRefUid;
+        args[1] = colUid;
+        return ((bool)(this.Invoke(method, args)));
+    }
+    
+    public void SetRating(ushort context, ulong docRefId, int newRating)
+    {
+        System.Collections.ArrayList docRefIds;
+        docRefIds = new System.Collections.ArrayList();
+        docRefIds.Add(docRefId);
+        this.SetRatings(context, docRefIds, newRating);
+    }
+    
+    public void SetRatings(ushort context, System.Collections.ArrayList docRefIds, int newRating)
+    {
+        DocumentService.SetRatingDelegate method;
+        object[] args;
+        method = new DocumentService.SetRatingDelegate(this.SetRatingsInternal);
+        args = new object[3];
+        args[0] = context;
+        args[1] = docRefIds;
+        args[2] = newRating;
+        this.Invoke(method, args);
+    }
+    
+    private void SetRatingsInternal(ushort context, System.Collections.ArrayList docRefIds, int newRating)
+    {
+        System.Collections.ArrayList changes;
+        object[] checkArgs;
+        System.Collections.IEnumerator enumerator;
+        Document2 document;
+        object[] documentArgs;
+        string description;
+        checkArgs = new object[1];
+        checkArgs[0] = docRefIds;
+        ValidationException.RequireNonNull(checkArgs);
+        changes = new System.Collections.ArrayList();
+        enumerator = docRefIds.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            document = IdentifiedObject.GetByUid(((ulong)(enumerator.Current))) as Document2;
+            documentArgs = new object[1];
+            documentArgs[0] = document;
+            ValidationException.RequireNonNull(documentArgs);
+            if ((com.renbeNor.aware.domainFacade.FacadeDocument.ToFacadeDocumentRating(document.Rating) != newRating))
+            {
+                changes.Add(new DocumentService.RatingCommand(((ulong)(enumerator.Current)), newRating));
+            }
+        }
+        if ((changes.Count > 0))
+        {
+            description = this.GetRatingDescription(newRating);
+            this.ExecuteCommands(context, changes, StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), description);
+        }
+    }
+    
+    public void SetIgnoreSite(ushort context, ulong docRefId, bool ignoreSite)
+    {
+        System.Collections.ArrayList docRefIds;
+        docRefIds = new System.Collections.ArrayList();
+        docRefIds.Add(docRefId);
+        this.SetIgnoreSites(context, docRefIds, ignoreSite);
+    }
+    
+    public void SetIgnoreSites(ushort context, System.Collections.ArrayList docRefIds, bool ignoreSite)
+    {
+        DocumentService.IgnoreSiteDelegate method;
+        object[] args;
+        method = new DocumentService.IgnoreSiteDelegate(this.SetIgnoreSitesInternal);
+        args = new object[3];
+        args[0] = context;
+        args[1] = docRefIds;
+        args[2] = ignoreSite;
+        this.Invoke(method, args);
+    }
+    
+    private void SetIgnoreSitesInternal(ushort context, System.Collections.ArrayList docRefIds, bool ignoreSite)
+    {
+        CompositeCommand command;
+        object[] checkArgs;
+        System.Collections.IEnumerator enumerator;
+        Document2 document;
+        DocumentFolder folder;
+        IdentifiedObject parent;
+        DocumentFolder termFolder;
+        string description;
+        checkArgs = new object[1];
+        checkArgs[0] = docRefIds;
+        ValidationException.RequireNonNull(checkArgs);
+        command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), null);
+        enumerator = docRefIds.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            document = this.GetDocument(((ulong)(enumerator.Current)));
+            folder = DocumentService.GetFolder(((FileSystemNode)(document)).ParentUID());
+            command.Add(new Document2.IgnoreSiteField(document, ignoreSite, command.Log()));
+            parent = IdentifiedObject.GetByUid(folder.ParentUID());
+            if (((parent is SearchQuery) 
+                        && (((SearchQuery)(parent)).GetResultSet().UID == folder.UID)))
+            {
+                termFolder = ((SearchQuery)(parent)).GetTermStore();
+                command.Add(new DocumentService.DocumentSignalCommand(document, new DocumentFolder.hr(termFolder, document, command.Log()), command.Log()));
+            }
+        }
+        description = null;
+        if (ignoreSite)
+        {
+            description = StringDecoder.Decode("TpHrUQrNEqkytTpWn+5sAw==");
+        }
+        else
+        {
+            description = StringDecoder.Decode("ZbZLRW+PQuk=");
+        }
+        CommandHistory.Instance().Record(command, description);
+    }
+    
+    private void RemoveDocumentsInternal(ushort context, System.Collections.ArrayList docUids, bool keepSearchResult)
+    {
+        System.Collections.ArrayList changes;
+        System.Collections.IEnumerator enumerator;
+        object[] checkArgs;
+        checkArgs = new object[1];
+        checkArgs[0] = docUids;
+        ValidationException.RequireNonNull(checkArgs);
+        changes = new System.Collections.ArrayList();
+        enumerator = docUids.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            changes.Add(new DocumentService.RemoveDocumentCommand(((ulong)(enumerator.Current)), keepSearchResult));
+        }
+        this.ExecuteCommands(context, changes, StringDecoder.Decode("tAyz2lpjxxg50xeAatPXLA=="), StringDecoder.Decode("81GX29ChfqQ="));
+    }
+    
+    public void RemoveDocuments(ushort context, System.Collections.ArrayList docUids, bool keepSearchResult)
+    {
+        DocumentService.RemoveDocumentsDelegate method;
+        object[] args;
+        method = new DocumentService.RemoveDocumentsDelegate(this.RemoveDocumentsInternal);
+        args = new object[3];
+        args[0] = context;
+        args[1] = docUids;
+        args[2] = keepSearchResult;
+        this.Invoke(method, args);
+    }
+    
+    private void ApplyChangesInternal(ushort context, System.Collections.IList changes, System.Collections.IDictionary uriFiles)
+    {
+        System.Collections.IList commands;
+        System.Collections.IEnumerator enumerator;
+        commands = new System.Collections.ArrayList(changes.Count);
+        enumerator = changes.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            commands.Add(DocumentService.DocumentChangeCommand.Create(((DocumentService.DocumentChange)(enumerator.Current)), uriFiles));
+        }
+        this.ExecuteCommands(context, commands, StringDecoder.Decode("tAyz2lpjxxg50xeAatPXLA=="), StringDecoder.Decode("81GX29ChfqQ="));
+    }
+    
+    public void ApplyChanges(ushort context, System.Collections.IList changes)
+    {
+        System.Collections.IList uris;
+        System.Collections.IDictionary uriFiles;
+        DocumentService.ApplyChangesDelegate method;
+        object[] args;
+        uris = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = changes.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            DocumentService.DocumentChange change = ((DocumentService.DocumentChange)(enumerator.Current));
+            if ((change is DocumentService.AddDocumentChange))
+            {
+                DocumentService.AddDocumentChange addChange;
+                addChange = ((DocumentService.AddDocumentChange)(change));
+                uris.Add(((DocumentService.AddDocumentChange)(addChange)).Location);
+            }
+        }
+        uriFiles = this.DownloadUris(uris);
+        method = new DocumentService.ApplyChangesDelegate(this.ApplyChangesInternal);
+        args = new object[3];
+        args[0] = context;
+        args[1] = changes;
+        args[2] = uriFiles;
+        this.Invoke(method, args);
+    }
+    
+    private void MoveDocumentsInternal(ushort context, System.Collections.ArrayList docUIDs, ulong targetNodeUID)
+    {
+        System.Collections.ArrayList changes;
+        System.Collections.IEnumerator enumerator;
+        object[] checkArgs;
+        checkArgs = new object[1];
+        checkArgs[0] = docUIDs;
+        ValidationException.RequireNonNull(checkArgs);
+        changes = new System.Collections.ArrayList();
+        enumerator = docUIDs.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            changes.Add(new DocumentService.MoveDocumentCommand(((ulong)(enumerator.Current)), targetNodeUID));
+        }
+        this.ExecuteCommands(context, changes, StringDecoder.Decode("tAyz2lpjxxg50xeAatPXLA=="), StringDecoder.Decode("81GX29ChfqQ="));
+    }
+    
+    public void MoveDocuments(ushort context, System.Collections.ArrayList docUIDs, ulong targetNodeUID)
+    {
+        DocumentService.MoveDocumentsDelegate method;
+        object[] args;
+        method = new DocumentService.MoveDocumentsDelegate(this.MoveDocumentsInternal);
+        args = new object[3];
+        args[0] = context;
+        args[1] = docUIDs;
+        args[2] = targetNodeUID;
+        this.Invoke(method, args);
+    }
+    
+    private ulong FindSearchResultsUidInternal(ulong resultsUid)
+    {
+        DocumentFolder folder;
+        SearchQuery query;
+        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultsUid)));
+        query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        return query.GetTermStore().UID;
+    }
+    
+    public ulong FindSearchResultsUid(ulong resultsUid)
+    {
+        DocumentService.GetResultsUidDelegate method;
+        object[] args;
+        method = new DocumentService.GetResultsUidDelegate(this.FindSearchResultsUidInternal);
+        args = new object[1];
+        args[0] = resultsUid;
+        return ((ulong)(this.Invoke(method, args)));
+    }
+    
+    private int CountDocumentsInternal(ulong searchUid)
+    {
+        SearchQuery query;
+        query = IdentifiedObject.GetByUid(searchUid) as SearchQuery;
+        if ((query == null))
+        {
+            throw new ValidationException(StringDecoder.Decode("aDjUfG3DC3twUCkhK5weFQ=="));
+        }
+        return query.GetResultSet().e().Count;
+    }
+    
+    public int CountDocuments(ulong searchUid)
+    {
+        DocumentService.CountDocumentsDelegate method;
+        object[] args;
+        method = new DocumentService.CountDocumentsDelegate(this.CountDocumentsInternal);
+        args = new object[1];
+        args[0] = searchUid;
+        return ((int)(this.Invoke(method, args)));
+    }
+    
+    private ulong FindDocumentUidInternal(ulong uid)
+    {
+        DocumentFolder folder;
+        folder = DocumentService.GetFolder(uid);
+        return folder.UID;
+    }
+    
+    public ulong FindDocumentUid(ulong uid)
+    {
+        DocumentService.GetDocumentUidDelegate method;
+        object[] args;
+        method = new DocumentService.GetDocumentUidDelegate(this.FindDocumentUidInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((ulong)(this.Invoke(method, args)));
+    }
+    
+    private ulong GetContainerUidInternal(ulong uid)
+    {
+        ulong containerUid;
+        IdentifiedObject entity;
+        containerUid = 0;
+        entity = IdentifiedObject.GetByUid(uid);
+        if ((entity is SearchQuery))
+        {
+            containerUid = ((SearchQuery)(entity)).GetResultSet().UID;
+        }
+        else
+        {
+            if ((entity is DocumentFolder))
+            {
+                DocumentFolder folder;
+                SearchQuery query;
+                folder = ((DocumentFolder)(entity));
+                query = IdentifiedObject.GetByUid(folder.ParentUID()) as SearchQuery;
+                if (((query != null) 
+                            && (query.GetResultSet().UID == folder.UID)))
+                {
+                    containerUid = folder.UID;
+                }
+            }
+        }
+        if ((containerUid == 0))
+        {
+            throw new ValidationException(StringDecoder.Decode("GK7iQJLUS1Xe5QMosHeglqFiJxwNXQxakvV9te5XD9xWfuXwgqGBXtij6+fxIYfF"));
+        }
+        return containerUid;
+    }
+    
+    public ulong GetContainerUid(ulong uid)
+    {
+        DocumentService.GetContainerUidDelegate method;
+        object[] args;
+        method = new DocumentService.GetContainerUidDelegate(this.GetContainerUidInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((ulong)(this.Invoke(method, args)));
+    }
+    
+    private ulong FindOwnerUidInternal(ulong uid)
+    {
+        DocumentFolder folder;
+        folder = DocumentService.GetFolder(uid);
+        return folder.ParentUID();
+    }
+    
+    public ulong FindOwnerUid(ulong uid)
+    {
+        DocumentService.GetOwnerUidDelegate method;
+        object[] args;
+        method = new DocumentService.GetOwnerUidDelegate(this.FindOwnerUidInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((ulong)(this.Invoke(method, args)));
+    }
+    
+    private System.Collections.ArrayList GetDocumentListInternal(ulong uid)
+    {
+        DocumentFolder folder;
+        System.Collections.ArrayList documents;
+        folder = DocumentService.GetFolder(uid);
+        documents = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.e())).GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            Document2 document;
+            document = ((Document2)(enumerator.Current));
+            documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
+        }
+        return documents;
+    }
+    
+    public System.Collections.ArrayList GetDocumentList(ulong uid)
+    {
+        DocumentService.GetDocumentsDelegate method;
+        object[] args;
+        method = new DocumentService.GetDocumentsDelegate(this.GetDocumentListInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((System.Collections.ArrayList)(this.Invoke(method, args)));
+    }
+    
+    private System.Collections.ArrayList FindSearchResultDocumentsInternal(ulong uid)
+    {
+        IdentifiedObject entity;
+        SearchQuery query;
+        System.Collections.ArrayList documents;
+        entity = IdentifiedObject.GetByUid(uid);
+        query = null;
+        if ((entity is SearchQuery))
+        {
+            query = ((SearchQuery)(entity));
+        }
+        else
+        {
+            if ((entity is DocumentFolder))
+            {
+                query = IdentifiedObject.GetByUid(((DocumentFolder)(entity)).ParentUID()) as SearchQuery;
+            }
+        }
+        if ((query == null))
+        {
+            throw new ValidationException(StringDecoder.Decode("AMfai2t35VlYoZH6xKW6FEUM/KKdX+3MCNJIRgN+gzY="));
+        }
+        documents = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(query.GetResultSet().e())).GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            ResourceDocument resource;
+            resource = ((ResourceDocument)(enumerator.Current));
+            documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(resource));
+        }
+        enumerator = ((System.Collections.IEnumerable)(query.GetTermStore().e())).GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            Document2 document;
+            document = ((Document2)(enumerator.Current));
+            if (document.IsSearchResult)
+            {
+                documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
+            }
+        }
+        return documents;
+    }
+    
+    public System.Collections.ArrayList FindSearchResultDocuments(ulong uid)
+    {
+        DocumentService.GetSearchResultsDelegate method;
+        object[] args;
+        method = new DocumentService.GetSearchResultsDelegate(this.FindSearchResultDocumentsInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((System.Collections.ArrayList)(this.Invoke(method, args)));
+    }
+    
+    private string GetDocumentTitleInternal(ulong uid)
+    {
+        Document2 document;
+        document = this.GetDocument(uid);
+        return document.d();
+    }
+    
+    public string GetDocumentTitle(ulong uid)
+    {
+        DocumentService.GetDocumentTitleDelegate method;
+        object[] args;
+        method = new DocumentService.GetDocumentTitleDelegate(this.GetDocumentTitleInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((string)(this.Invoke(method, args)));
+    }
+    
+    private bool IsFlaggedInternal(ulong docUid)
+    {
+        Document2 document;
+        document = this.GetDocument(docUid);
+        return document.FileExists();
+    }
+    
+    public bool IsFlagged(ulong docUid)
+    {
+        DocumentService.GetFlagDelegate method;
+        object[] args;
+        method = new DocumentService.GetFlagDelegate(this.IsFlaggedInternal);
+        args = new object[1];
+        args[0] = docUid;
+        return ((bool)(this.Invoke(method, args)));
+    }
+    
+    public bool IsVisible(ulong docUid)
+    {
+        DocumentService.GetVisibilityDelegate method;
+        object[] args;
+        method = new DocumentService.GetVisibilityDelegate(this.IsVisibleInternal);
+        args = new object[1];
+        args[0] = docUid;
+        return ((bool)(this.Invoke(method, args)));
+    }
+    
+    private bool IsVisibleInternal(ulong docUid)
+    {
+        bool result;
+        Document2 document;
+        result = true;
+        document = this.GetDocument(docUid);
+        result = document.TrySave();
+        return result;
+    }
+    
+    private System.Uri GetUriInternal(ulong uid)
+    {
+        Document2 document;
+        document = this.GetDocument(uid);
+        return document.GetFileLocation();
+    }
+    
+    public System.Uri GetUri(ulong uid)
+    {
+        DocumentService.GetUriDelegate method;
+        object[] args;
+        method = new DocumentService.GetUriDelegate(this.GetUriInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((System.Uri)(this.Invoke(method, args)));
+    }
+    
+    private com.renbeNor.aware.domainFacade.FacadeDocument GetFacadeInternal(ulong uid)
+    {
+        return new com.renbeNor.aware.domainFacade.FacadeDocument(this.GetDocument(uid));
+    }
+    
+    public com.renbeNor.aware.domainFacade.FacadeDocument GetFacade(ulong uid)
+    {
+        DocumentService.GetFacadeDocumentDelegate method;
+        object[] args;
+        method = new DocumentService.GetFacadeDocumentDelegate(this.GetFacadeInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((com.renbeNor.aware.domainFacade.FacadeDocument)(this.Invoke(method, args)));
+    }
+    
+    private string GetDocumentPathInternal(ulong uid)
+    {
+        Document2 document;
+        DocumentFolder folder;
+        DocumentItem node;
+        System.Text.StringBuilder path;
+        document = this.GetDocument(uid);
+        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
+        node = ((DocumentItem)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        path = new System.Text.StringBuilder();
+        if ((node is GlossaryFolder))
+        {
+            path.Insert(0, ((IdentifiedObject)(node)).GetLabel());
+        }
+        else
+        {
+            while (!(node is AnnotatedDocument))
+            {
+                if ((!(node is SearchResultsStore) 
+                        && !(node is SearchGroup)))
+                {
+                    path.Insert(0, (StringDecoder.Decode("3NxxZ7AKPFE=") + ((IdentifiedObject)(node)).GetLabel()));
+                }
+                node = ((DocumentItem)(IdentifiedObject.GetByUid(node.ParentUID())));
+            }
+            path.Insert(0, ((IdentifiedObject)(node)).GetLabel());
+        }
+        return path.ToString();
+    }
+    
+    public string GetDocumentPath(ulong uid)
+    {
+        DocumentService.GetPathDelegate method;
+        object[] args;
+        method = new DocumentService.GetPathDelegate(this.GetDocumentPathInternal);
+        args = new object[1];
+        args[0] = uid;
+        return ((string)(this.Invoke(method, args)));
+    }
+    
+    private static DocumentFolder GetFolder(ulong uid)
+    {
+        return DocumentService.FindFolder(uid, true);
+    }
+    
+    private static DocumentFolder FindFolder(ulong uid, bool required)
+    {
+        IdentifiedObject entity;
+        DocumentFolder folder;
+        entity = IdentifiedObject.FindByUid(uid, required);
+        folder = null;
+        if ((entity is ResourceFolder))
+        {
+            folder = ((ResourceFolder)(entity)).IsNameFixed();
+        }
+        else
+        {
+            if ((entity is SearchQuery))
+            {
+                folder = ((SearchQuery)(entity)).GetTermStore();
+            }
+            else
+            {
+                if ((entity is DocumentFolder))
+                {
+                    folder = ((DocumentFolder)(entity));
+                }
+                else
+                {
+                    if ((entity is AnnotatedDocument))
+                    {
+                        folder = ((AnnotatedDocument)(entity)).Parent().GetChildSearch().GetTermStore();
+                    }
+                    else
+                    {
+                        if ((entity is GlossaryFolder))
+                        {
+                            folder = ((GlossaryFolder)(entity)).Parent();
+                        }
+                    }
+                }
+            }
+        }
+        if ((folder == null))
+        {
+            if (required)
+            {
+                throw new ValidationException((StringDecoder.Decode("GQuvzjKwRNti5keFsRZVH3u69fuoi6l5fqayy+wtR8r8OCUnDfi2Fw==") 
+                                + (entity + StringDecoder.Decode("neU+FKSIU1M="))));
+            }
+        }
+        return folder;
+    }
+    
+    private void OnDocumentChanged(Document2 document, Document2.DocumentEventArgs e)
+    {
+        this.SignalChange(this.eventInvoker.a(document.UID), document, DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChanged);
+    }
+    
+    private void OnFolderDocumentAdded(Document2 document, DocumentFolder folder, EventInvoker.HandlerEntry entry)
+    {
+        document.AddChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
+        System.Collections.IEnumerator enumerator = entry.a().GetInvocationList().GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            System.Delegate handler;
+            handler = ((System.Delegate)(enumerator.Current));
+            this.eventInvoker.a(document.UID, folder.UID, handler);
+        }
+    }
+    
+    private void SignalChange(EventInvoker.HandlerEntry entry, Document2 document, DocumentService.DocumentChangedEventArgs.ChangeKind type)
+    {
+        object[] checkArgs;
+        checkArgs = new object[1];
+        checkArgs[0] = document;
+        ValidationException.RequireNonNull(checkArgs);
+        this.SignalChange(entry, document, ((FileSystemNode)(document)).ParentUID(), type);
+    }
+    
+    private void SignalChange(EventInvoker.HandlerEntry entry, Document2 document, ulong folderUid, DocumentService.DocumentChangedEventArgs.ChangeKind type)
+    {
+        DocumentFolder folder;
+        com.renbeNor.aware.domainFacade.FacadeDocument facade;
+        DocumentService.DocumentChangedEventArgs args;
+        if ((entry == null))
+        {
+            return;
+        }
+        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(folderUid)));
+        facade = null;
+        if ((document != null))
+        {
+            facade = new com.renbeNor.aware.domainFacade.FacadeDocument(document);
+        }
+        args = new DocumentService.DocumentChangedEventArgs(facade, type, folder.Count);
+        System.Delegate handler = entry.a();
+        object[] handlerArgs = new object[2];
+        handlerArgs[0] = entry.a();
+        handlerArgs[1] = args;
+        EventInvoker.a(((System.Delegate)(handler)), handlerArgs);
+    }
+    
+    private Document2 GetDocument(ulong uid)
+    {
+        IdentifiedObject entity;
+        entity = IdentifiedObject.GetByUid(uid);
+        if ((entity is Document2))
+        {
+        }
+        else
+        {
+            throw new ValidationException(StringDecoder.Decode("MvhQfESiWdRhDEGGK3RFQ7QhblUNXrkMSY6TJcqaccI="));
+        }
+        return ((Document2)(entity));
+    }
+    
+    private void ExecuteCommands(ushort context, System.Collections.IList changes, string commandName, string description)
+    {
+        object[] checkArgs;
+        CompositeCommand command;
+        ButtonTracker termIndexes;
+        System.Collections.Hashtable groups;
+        System.Collections.IEnumerator enumerator;
+        DocumentService.DocumentChangeCommand change;
+        CompositeCommand group;
+        TermIndex termIndex;
+        System.Collections.IDictionaryEnumerator groupEnumerator;
+        CompositeCommand groupCommand;
+        checkArgs = new object[1];
+        checkArgs[0] = changes;
+        ValidationException.RequireNonNull(checkArgs);
+        if ((changes.Count == 0))
+        {
+            throw new ValidationException(StringDecoder.Decode("Xckf0HST14YRYo+EYyyG2UHPnN1Si5xEqloZGaF2eUw="));
+        }
+        command = new CompositeCommand(commandName, null);
+        termIndexes = new ButtonTracker();
+        groups = new System.Collections.Hashtable();
+        enumerator = changes.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            change = ((DocumentService.DocumentChangeCommand)(enumerator.Current));
+            if (change.Groupable)
+            {
+                group = ((CompositeCommand)(groups[change.Uid]));
+                if ((group == null))
+                {
+                    group = new CompositeCommand(commandName, null);
+                    groups[change.Uid] = group;
+                }
+                group.Add(change.GetCommand(command.Log()));
+            }
+            else
+            {
+                command.Add(change.GetCommand(command.Log()));
+            }
+            termIndex = change.TermCollection;
+            if (((termIndex != null) 
+                        && (termIndexes.bzr(termIndex) == false)))
+            {
+                termIndexes.a(termIndex);
+            }
+        }
+        groupEnumerator = groups.GetEnumerator();
+        while (groupEnumerator.MoveNext())
+        {
+            System.Collections.DictionaryEntry entry;
+            entry = ((System.Collections.DictionaryEntry)(groupEnumerator.Current));
+            groupCommand = ((CompositeCommand)(entry.Value));
+            command.Add(new DocumentService.CollectionSignalCommand(((ulong)(entry.Key)), groupCommand, groupCommand.Log()));
+        }
+        System.Collections.IEnumerator indexEnumerator = termIndexes.a().GetEnumerator();
+        while (indexEnumerator.MoveNext())
+        {
+            TermIndex index;
+            index = ((TermIndex)(indexEnumerator.Current));
+            command.Add(new TermIndex.RebalanceTermsCommand(index, command.Log()));
+        }
+        CommandHistory.Instance().Record(command, description, context);
+    }
+    
+    private string GetRatingDescription(int rating)
+    {
+        switch (rating)
+        {
+            case 4:
+                return StringDecoder.Decode("c3Vthsm83fCwfHurssOv/A==");
+            case 1:
+                return StringDecoder.Decode("ZbZLRW+PQuk=");
+            case 2:
+                return StringDecoder.Decode("Eu2Dlkm+PYMACUhiWCsmfA==");
+            case 3:
+                return StringDecoder.Decode("Eu2Dlkm+PYMACUhiWCsmfA==");
+            default:
+                return string.Empty;
+        }
+    }
+    
+    private ulong GetResultSetUid(Document2 document)
+    {
+        DocumentFolder folder;
+        SearchQuery query;
+        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
+        query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        if ((query == null))
+        {
+            throw new ValidationException(StringDecoder.Decode("aDjUfG3DC3twUCkhK5weFaedD8oLUurgYZjeRDg4MTg={jRE300hT5aI=}"));
+        }
+        return query.GetResultSet().UID;
+    }
+    
+    private System.Collections.IDictionary DownloadUris(System.Collections.IList uris)
+    {
+        System.Collections.IDictionary files;
+        JobCoordinator coordinator;
+        System.Collections.ArrayList failed;
+        object[] checkArgs;
+        checkArgs = new object[1];
+        checkArgs[0] = uris;
+        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireElementsOfType(uris, typeof(System.Uri));
+        coordinator = new JobCoordinator();
+        files = coordinator.RunJobs(0, new JobCoordinator.JobHandler(this.DownloadJob), uris);
+        failed = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = uris.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            System.Uri uri;
+            uri = ((System.Uri)(enumerator.Current));
+            if ((files[uri] == null))
+            {
+                failed.Add(uri);
+            }
+        }
+        if ((failed.Count > 0))
+        {
+            throw new FailedUrisException(failed);
+        }
+        return files;
+    }
+    
+    private object DownloadJob(object job)
+    {
+        if ((job is System.Uri))
+        {
+            string contentType;
+            string fileName;
+            contentType = null;
+            fileName = null;
+            try
+            {
+                fileName = DownloadHelper.DownloadResource(((System.Uri)(job)), AppStorage.ConfigPath(), new FileLocation(), out contentType);
+            }
+            catch (CriticalException ex)
+            {
+                if (((ex is ValidationException) 
+                            || (ex is CategorizedException)))
+                {
+                    throw;
+                }
+            }
+            if ((fileName == null))
+            {
+                return null;
+            }
+            return new DocumentService.UploadedFile(fileName, contentType);
+        }
+        return null;
+    }
+    
+    public abstract class DocumentChange
+    {
+        private ulong uid;
+        public DocumentChange(ulong uid)
+        {
+            this.uid = uid;
+        }
+        public ulong Uid
+        {
+            get
+            {
+                return this.uid;
+            }
+        }
+    }
+    
+    public class AddDocumentChange : DocumentService.DocumentChange
+    {
+        private int rating;
+        private string source;
+        private System.Uri location;
+        public AddDocumentChange(ulong uid, System.Uri location, int rating, string source)
+                : 
+                base(uid)
+        {
+            this.location = location;
+            this.source = source;
+            this.rating = rating;
+        }
+        public System.Uri Location
+        {
+            get
+            {
+                return this.location;
+            }
+        }
+        public int Rating
+        {
+            get
+            {
+                return this.rating;
+            }
+        }
+        public string Source
+        {
+            get
+            {
+                return this.source;
+            }
+        }
+    }
+    
+    public class RemoveDocumentChange : DocumentService.DocumentChange
+    {
+        public RemoveDocumentChange(ulong uid) : 
+                base(uid)
+        {
+        }
+    }
+    
+    public class RatingChange : DocumentService.DocumentChange
+    {
+        private int rating;
+        public RatingChange(ulong uid, int rating)
+                : 
+                base(uid)
+        {
+            this.rating = rating;
+        }
+        public int Rating
+        {
+            get
+            {
+                return this.rating;
+            }
+        }
+    }
+    
+    private abstract class DocumentChangeCommand
+    {
+        protected DocumentFolder document;
+        protected IdentifiedObject entity;
+        public abstract UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo);
+        protected DocumentChangeCommand(ulong uid)
+        {
+            IdentifiedObject found;
+            found = IdentifiedObject.GetByUid(uid);
+            this.entity = found;
+            if ((found == null))
+            {
+                throw new ValidationException(StringDecoder.Decode("pq5UtGGSb7w6r5cjc3ro0UiEaIXBl7/WP+q6PLLc1GM={jRE300hT5aI=}"));
+            }
+        }
+        public static DocumentService.DocumentChangeCommand Create(DocumentService.DocumentChange change, System.Collections.IDictionary uriFiles)
+        {
+            if ((change is DocumentService.AddDocumentChange))
+            {
+                DocumentService.AddDocumentChange addChange;
+                addChange = ((DocumentService.AddDocumentChange)(change));
+                DocumentService.UploadedFile file;
+                file = ((DocumentService.UploadedFile)(uriFiles[addChange.Location]));
+                return new DocumentService.AddDocumentCommand(addChange.Uid, addChange.Location, addChange.Source, addChange.Rating, file.FileName, file.ContentType);
+            }
+            else
+            {
+                if ((change is DocumentService.RemoveDocumentChange))
+                {
+                    DocumentService.RemoveDocumentChange removeChange;
+                    removeChange = ((DocumentService.RemoveDocumentChange)(change));
+                    return new DocumentService.RemoveDocumentCommand(removeChange.Uid, false);
+                }
+                else
+                {
+                    if ((change is DocumentService.RatingChange))
+                    {
+                        DocumentService.RatingChange ratingChange;
+                        ratingChange = ((DocumentService.RatingChange)(change));
+                        return new DocumentService.RatingCommand(ratingChange.Uid, ratingChange.Rating);
+                    }
+                    else
+                    {
+                        throw new ValidationException(StringDecoder.Decode("en4Kb/0lCD5DAjvno2/DueRvN0rauAuY+M41BZijo2E={jRE300hT5aI=}"));
+                    }
+                }
+            }
+        }
+        public virtual TermIndex TermCollection
+        {
+            get
+            {
+                TermIndex result;
+                IdentifiedObject owner;
+                result = null;
+                owner = IdentifiedObject.GetByUid(this.document.ParentUID());
+                if ((owner is ITermCollectionHolder))
+                {
+                    result = ((ITermCollectionHolder)(owner)).TermCollection;
+                }
+                return result;
+            }
+        }
+        public virtual bool Groupable
+        {
+            get
+            {
+                return false;
+            }
+        }
+        public ulong Uid
+        {
+            get
+            {
+                return this.document.UID;
+            }
+        }
+    }
+    
+    private class AddDocumentCommand : DocumentService.DocumentChangeCommand
+    {
+        private Document2 newDocument;
+        public AddDocumentCommand(ulong uid, System.Uri location, string source, int rating, string filename, string contentType) : 
+                base(uid)
+        {
+            base.document = DocumentService.GetFolder(this.entity.UID);
+            this.newDocument = new Document2(this.document, location, source, com.renbeNor.aware.domainFacade.FacadeDocument.ToDomainRating(rating));
+            this.newDocument.TrySaveAs(false, filename, contentType);
+        }
+        
+        public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
+        {
+            return new DocumentFolder.hq(this.document, this.newDocument, logInfo);
+        }
+        
+        public override bool Groupable
+        {
+            get
+            {
+                return true;
+            }
+        }
+    }
+    
+    private class RemoveDocumentCommand : DocumentService.DocumentChangeCommand
+    {
+        private bool keepSearchResult;
+        public RemoveDocumentCommand(ulong uid, bool keepSearchResult) : 
+                base(uid)
+        {
+            Document2 doc;
+            doc = this.entity as Document2;
+            if (doc == null)
+            {
+                throw new ValidationException(StringDecoder.Decode("EQQYLOnUvQSBMb5UxX0llUdD8heqHqdEWNgpTQg21GI="));
+            }
+            base.document = (IdentifiedObject.GetByUid(((FileSystemNode)(doc)).ParentUID()) as DocumentFolder);
+            if ((base.document == null))
+            {
+                throw new ValidationException(StringDecoder.Decode("vG5wF3GQx/QCDASoF8/aBUdD8heqHqdEWNgpTQg21GI="));
+            }
+            this.keepSearchResult = keepSearchResult;
+        }
+        
+        public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
+        {
+            DocumentItem item;
+            Document2 doc;
+            ulong resultSetUid;
+            item = this.document;
+            doc = ((Document2)(this.entity));
+            if ((doc.IsSearchResult == false))
+            {
+                return new DocumentItem.er(item, doc, logInfo);
+            }
+            resultSetUid = DocumentService.GetInstance().GetResultSetUid(doc);
+            if ((item.UID == resultSetUid))
+            {
+                return new DocumentItem.er(item, doc, logInfo);
+            }
+            else
+            {
+                ResourceDocument resource;
+                resource = ((ResourceDocument)(doc));
+                if (this.keepSearchResult)
+                {
+                    CompositeCommand command;
+                    DocumentFolder resultFolder;
+                    command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
+                    resultFolder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultSetUid)));
+                    command.Add(new DocumentFolder.hr(resultFolder, resource, command.Log()));
+                    command.Add(new ResourceDocument.ResourceRatingCommand(resource, 1, command.Log()));
+                    command.Add(new Document2.IgnoreSiteField(resource, false, command.Log()));
+                    return new DocumentService.DocumentSignalCommand(resource, command, command.Log());
+                }
+                else
+                {
+                    return new DocumentService.SearchResultCommand(resource, logInfo);
+                }
+            }
+        }
+        
+        public override bool Groupable
+        {
+            get
+            {
+                return true;
+            }
+        }
+    }
+    
+    private partial class RatingCommand : DocumentService.DocumentChangeCommand
+    {
+        public RatingCommand(ulong uid, int rating)
+                : 
+                base(uid)
+        {
+            Document2 doc;
+            doc = this.entity as Document2;
+            if ((doc == null))
+            {
+                throw new ValidationException(StringDecoder.Decode("EQQYLOnUvQSBMb5UxX0llUdD8heqHqdEWNgpTQg21GI="));
+            }
+            base.document = (IdentifiedObject.GetByUid(((FileSystemNode)(doc)).ParentUID()) as DocumentFolder);
+            if ((base.document == null))
+            {
+                throw new ValidationException(StringDecoder.Decode("vG5wF3GQx/QCDASoF8/aBUdD8heqHqdEWNgpTQg21GI="));
+            }
+            this.domainRating = com.renbeNor.aware.domainFacade.FacadeDocument.ToDomainRating(rating);
+        }
+        
+        public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
+        {
+            Document2 doc;
+            DocumentFolder folder;
+            IdentifiedObject parent;
+            CompositeCommand command;
+            doc = ((Document2)(this.entity));
+            folder = DocumentService.GetFolder(((FileSystemNode)(doc)).ParentUID());
+            parent = IdentifiedObject.GetByUid(folder.ParentUID());
+            if ((((parent is SearchQuery) 
+                        && (((SearchQuery)(parent)).GetResultSet().UID == folder.UID)) == false))
+            {
+                return new Document2.RatingFieldEditor(doc, this.domainRating, logInfo);
+            }
+            else
+            {
+                command = new CompositeCommand(logInfo);
+                command.Add(new ResourceDocument.ResourceRatingCommand(((ResourceDocument)(doc)), this.domainRating, logInfo));
+                DocumentFolder termFolder = ((SearchQuery)(parent)).GetTermStore();
+                command.Add(new DocumentFolder.hr(termFolder, doc, logInfo));
+                return new DocumentService.DocumentSignalCommand(doc, command, command.Log());
+            }
+        }
+    }
+    
+    private class MoveDocumentCommand : DocumentService.DocumentChangeCommand
+    {
+        public MoveDocumentCommand(ulong uid, ulong targetUid) : 
+                base(uid)
+        {
+            base.document = DocumentService.GetFolder(targetUid);
+        }
+        
+        public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
+        {
+            return new DocumentFolder.ht(this.document, ((Document2)(this.entity)), logInfo);
+        }
+    }
+    
+    private class UploadedFile
+    {
+        private string fileName;
+        private string contentType;
+        public UploadedFile(string filename, string contentType)
+        {
+            this.fileName = filename;
+            this.contentType = contentType;
+        }
+        public string FileName
+        {
+            get
+            {
+                return this.fileName;
+            }
+        }
+        public string ContentType
+        {
+            get
+            {
+                return this.contentType;
+            }
+        }
+    }
+    
+    public partial class DocumentChangedEventArgs : System.EventArgs
+    {
+        private com.renbeNor.aware.domainFacade.FacadeDocument document;
+        private int count;
+        public DocumentService.DocumentChangedEventArgs.ChangeKind ChangeType
+        {
+            get
+            {
+                return this.changeType;
+            }
+        }
+        public int Count
+        {
+            get
+            {
+                return this.count;
+            }
+        }
+    }
+    
+    public abstract partial class WrappedCommand : UndoableCommand
+    {
+        private UndoableCommand wrappedCommand;
+        public WrappedCommand(UndoableCommand cmd, UndoableCommand.LogBlock logInfo) : 
+                base(logInfo)
+        {
+            object[] checkArgs;
+            checkArgs = new object[1];
+            checkArgs[0] = cmd;
+            ValidationException.RequireNonNull(checkArgs);
+            this.wrappedCommand = cmd;
+        }
+        
+        protected override void InternalExecute()
+        {
+            this.DoWrappedCommand();
+        }
+        
+        protected override void InternalUndo()
+        {
+            this.DoWrappedCommand();
+        }
+        
+        protected override void InternalRedo()
+        {
+            this.DoWrappedCommand();
+        }
+        
+        protected override string GetLoggingInfo()
+        {
+            return StringDecoder.Decode("3ZkKdd5JFNk=");
+        }
+        
+        protected override void Validate(UndoableCommand.CommandState cmdState)
+        {
+        }
+    }
+    
+    public class DocumentSignalCommand : DocumentService.WrappedCommand
+    {
+        private Document2 document;
+        public DocumentSignalCommand(Document2 docRef, UndoableCommand cmd, UndoableCommand.LogBlock logInfo) : 
+                base(cmd, logInfo)
+        {
+            object[] checkArgs;
+            checkArgs = new object[1];
+            checkArgs[0] = docRef;
+            ValidationException.RequireNonNull(checkArgs);
+            this.document = docRef;
+        }
+        
+        protected override string GetLoggingInfo()
+        {
+            return StringDecoder.Decode("RE3ILUYS8MvB1BJDCqKpn3bz/x2TU7lbSVXXbnrzraQ=");
+        }
+        
+        protected override void SignalChangeEvent(DocumentService.DocumentChangedEventArgs.ChangeKind type)
+        {
+            DocumentService service;
+            service = DocumentService.GetInstance();
+            service.SignalChange(service.eventInvoker.a(this.document.UID), this.document, type);
+        }
+        
+        protected override DocumentService.DocumentChangedEventArgs.ChangeKind BeginSignal
+        {
+            get
+            {
+                return DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChangeBegin;
+            }
+        }
+        
+        protected override DocumentService.DocumentChangedEventArgs.ChangeKind EndSignal
+        {
+            get
+            {
+                return DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChangeEnd;
+            }
+        }
+    }
+    
+    public class CollectionSignalCommand : DocumentService.WrappedCommand
+    {
+        private ulong collectionUid;
+        public CollectionSignalCommand(ulong collectionUID, UndoableCommand cmd, UndoableCommand.LogBlock logInfo) : 
+                base(cmd, logInfo)
+        {
+            this.collectionUid = collectionUID;
+        }
+        
+        protected override string GetLoggingInfo()
+        {
+            return StringDecoder.Decode("EeMxjNirCqxVl/3G0ulWFIPbDKFwUdWYK0UE0fWv8UKw3/QpE0nEHcZNvr8vBNSO");
+        }
+        
+        protected override void SignalChangeEvent(DocumentService.DocumentChangedEventArgs.ChangeKind type)
+        {
+            DocumentService service;
+            service = DocumentService.GetInstance();
+            service.SignalChange(service.eventInvoker.a(this.collectionUid), null, this.collectionUid, type);
+        }
+        
+        protected override DocumentService.DocumentChangedEventArgs.ChangeKind BeginSignal
+        {
+            get
+            {
+                return DocumentService.DocumentChangedEventArgs.ChangeKind.CollectionChangeBegin;
+            }
+        }
+        
+        protected override DocumentService.DocumentChangedEventArgs.ChangeKind EndSignal
+        {
+            get
+            {
+                return DocumentService.DocumentChangedEventArgs.ChangeKind.CollectionChangeEnd;
+            }
+        }
+    }
+    
+    public class SearchResultCommand : UndoableCommand
+    {
+        private ResourceDocument resultDocument;
+        private UndoableCommand command;
+        public SearchResultCommand(ResourceDocument resDocRef, UndoableCommand.LogBlock logInfo) : 
+                base(logInfo)
+        {
+            ulong resultSetUid;
+            CompositeCommand changes;
+            object[] checkArgs;
+            checkArgs = new object[1];
+            checkArgs[0] = resDocRef;
+            ValidationException.RequireNonNull(checkArgs);
+            if ((resDocRef.IsSearchResult == false))
+            {
+                throw new ValidationException(StringDecoder.Decode("G6olxBXvtxpBV4HDgnrnmUdD8heqHqdEWNgpTQg21GLXwKP5E3+AA2K2OTcCMnQGh/WeQNvv0X4R/gZO/1BiLw=="));
+            }
+            resultSetUid = DocumentService.GetInstance().GetResultSetUid(resDocRef);
+            if ((((FileSystemNode)(resDocRef)).ParentUID() == resultSetUid))
+            {
+                throw new ValidationException(StringDecoder.Decode("YQyGfNRzXHdwLgxh0LKJt0i5XznC8p+NgVsMyEz2oo7zpea+5TZb7ya6YddaZRtT"));
+            }
+            changes = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
+            changes.Add(new ResourceDocument.SearchResultFlagField(resDocRef, false, changes.Log()));
+            changes.Add(new ResourceDocument.SummaryField(resDocRef, changes.Log()));
+            this.resultDocument = resDocRef;
+            this.command = changes;
+        }
+        
+        protected override void InternalExecute()
+        {
+            this.command.caa();
+            this.SignalChanged();
+        }
+        
+        protected override void InternalUndo()
+        {
+            this.command.b();
+            this.SignalChanged();
+        }
+        
+        protected override void InternalRedo()
+        {
+            this.command.c();
+            this.SignalChanged();
+        }
+        
+        protected override string GetLoggingInfo()
+        {
+            return StringDecoder.Decode("2HZLrDkXZrKyOgQWycO8qf4kkvBk8xLN5UgB8B3XP1QxrYQ2X7HZlQ==");
+        }
+        
+        protected override void Validate(UndoableCommand.CommandState cmdState)
+        {
+        }
+        
+        private void SignalChanged()
+        {
+            DocumentService.GetInstance().SignalChange(DocumentService.GetInstance().eventInvoker.a(this.resultDocument.UID), this.resultDocument, DocumentService.DocumentChangedEventArgs.ChangeKind.SearchResultRemoved);
+        }
+    }
+    private delegate System.Collections.ArrayList GetDocumentsDelegate(ulong uid);
+    
+    private delegate System.Collections.ArrayList GetSearchResultsDelegate(ulong uid);
+    
+    private delegate string GetDocumentTitleDelegate(ulong uid);
+    
+    private delegate bool GetFlagDelegate(ulong docUid);
+    
+    private delegate bool GetVisibilityDelegate(ulong docUid);
+    
+    private delegate System.Uri GetUriDelegate(ulong uid);
+    
+    private delegate com.renbeNor.aware.domainFacade.FacadeDocument GetFacadeDocumentDelegate(ulong uid);
+    
+    private delegate string GetPathDelegate(ulong uid);
+    
+    public delegate void DocumentChangedDelegate(ulong uid, DocumentService.DocumentChangedEventArgs args);
+    
+    private delegate bool HasDocumentDelegate(ulong uid);
+    
+    private delegate System.Collections.IList SubscribeAndGetDocumentsDelegate(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate);
+    
+    private delegate void SubscribeDelegate(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate);
+    
+    private delegate void RenameDocumentDelegate(ushort context, ulong docRefId, string newTitle);
+    
+    private delegate bool CheckDocumentDelegate(ulong docRefId);
+    
+    private delegate bool ContainsDocumentDelegate(ulong docRefUid, ulong colUid);
+    
+    private delegate void SetRatingDelegate(ushort context, System.Collections.ArrayList docRefIds, int newRating);
+    
+    private delegate void IgnoreSiteDelegate(ushort context, System.Collections.ArrayList docRefIds, bool ignoreSite);
+    
+    private delegate void RemoveDocumentsDelegate(ushort context, System.Collections.ArrayList docUids, bool keepSearchResult);
+    
+    private delegate void ApplyChangesDelegate(ushort context, System.Collections.IList changes, System.Collections.IDictionary uriFiles);
+    
+    private delegate void MoveDocumentsDelegate(ushort context, System.Collections.ArrayList docUIDs, ulong targetNodeUID);
+    
+    private delegate ulong GetResultsUidDelegate(ulong resultsUid);
+    
+    private delegate int CountDocumentsDelegate(ulong searchUid);
+    
+    private delegate ulong GetDocumentUidDelegate(ulong uid);
+    
+    private delegate ulong GetContainerUidDelegate(ulong uid);
+    
+    private delegate ulong GetOwnerUidDelegate(ulong uid);
+}

@@ -1,0 +1,6 @@
+public class EmptyPlaceholder
+{
+	public EmptyPlaceholder()
+	{
+	}
+}

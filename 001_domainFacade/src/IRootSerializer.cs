@@ -1,0 +1,5 @@
+using System.Runtime.Remoting.Messaging;
+
+public interface IRootSerializer {
+  void SerializeRoot(IRemotingFormatter formatter, System.IO.Stream stream);
+}

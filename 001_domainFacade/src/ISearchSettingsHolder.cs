@@ -1,0 +1,4 @@
+public interface ISearchSettingsHolder
+{
+    SearchSettings SearchSettings {get; set;}
+}

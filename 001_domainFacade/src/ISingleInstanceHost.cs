@@ -1,0 +1,7 @@
+using IfSE;
+
+public interface ISingleInstanceHost
+{
+  void AlreadyRunning();
+  void RunApplication();
+}

@@ -1,0 +1,3 @@
+public interface ITermCollectionHolder {
+  TermIndex TermCollection { get; }
+}

@@ -1,0 +1,39 @@
+public class PresentationConverter : ExternalToolConverter
+{
+	/// <summary>
+	/// Default constructor
+	/// </summary>
+	public PresentationConverter()
+	{
+	}
+
+	/// <summary>
+	/// List of supported file extensions
+	/// </summary>
+	public override System.Collections.IList SupportedTypes
+	{
+		get
+		{
+			System.Collections.IList supportedTypes = new System.Collections.ArrayList();
+
+    	 	supportedTypes.Add(StringDecoder.Decode(";**639;.354u(.<"));
+			supportedTypes.Add(StringDecoder.Decode(";**639;.354u\"w(.<"));
+			supportedTypes.Add(StringDecoder.Decode(""));
+			supportedTypes.Add(StringDecoder.Decode(".?\".u(392.?\"."));
+			supportedTypes.Add(StringDecoder.Decode("t(.<"));
+
+			return supportedTypes;
+        }
+	}
+
+	/// <summary>
+	/// The default extension
+	/// </summary>
+	protected override string DefaultExtension
+	{
+		get
+		{
+			return StringDecoder.Decode("t(.<");
+		}
+	}
+}

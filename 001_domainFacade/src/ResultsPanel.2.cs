@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Forms;
+using IfSE;
+
+public partial class ResultsPanel : UserControl
+{
+    [Serializable]
+    public partial struct NodeKey
+    {
+        public NodeKey(ulong uid, BackendService.ItemNode.ItemKind type)
+        {
+            bti = uid;
+            btj = type;
+        }
+
+        public ulong NodeId() { return bti; }
+        public BackendService.ItemNode.ItemKind NodeType() { return btj; }
+    }
+}

@@ -1,0 +1,99 @@
+using System.Collections;
+using System.Drawing;
+
+/// <summary>
+/// Implements the quick search result panel. 
+/// </summary>
+public partial class SearchResultsPanel : DocumentGridPanel {
+    /*Internal state*/
+	private ulong resultsUid;
+    private System.Collections.ArrayList resultDocuments;
+    private DocumentService.DocumentChangedDelegate documentChangedHandler;
+
+    /// <summary>
+	/// Constructor.
+	/// </summary>
+	/// <param name="size">Initial panel view size</param>
+	public SearchResultsPanel(System.Drawing.Size size) : base(size) {
+		resultDocuments = new System.Collections.ArrayList();
+		documentChangedHandler = new DocumentService.DocumentChangedDelegate (a);
+	}
+
+    private bool resultsInitialized = false;
+
+	/// <summary>
+	/// Overriden
+	/// </summary>
+	protected override string GetPanelHelp() { return AppStrings.TextValueBnl; }
+
+	/// <summary>
+	/// Overriden
+	/// </summary>
+	protected override void CreateDocumentGrid() { documentGrid = new DocumentGrid2(new System.Collections.ArrayList()); }
+
+	/// <summary>
+	/// Overriden
+	/// </summary>
+	protected override ISelectedDocumentView CreateDocumentViewState(DocumentGrid grid) {
+		if(grid!=null && !(grid is DocumentGrid2)) {
+			throw new ValidationException (StringDecoder.Decode(""));
+		}
+		return new SearchResultsViewState((DocumentGrid2)grid);
+	}
+
+	/// <summary>
+	/// Reinitializes the view. Overriden.
+	/// </summary>
+	protected override void ReinitializeView(System.Collections.Hashtable viewSettings, System.Collections.IList docs) {
+		base.ReinitializeView (viewSettings, docs);
+		resultDocuments.Clear (); 
+	}
+
+
+	/// <summary>
+	/// Overriden.
+	/// </summary>
+	protected override void RemoveFacadeEventHandlers() {
+		base.RemoveFacadeEventHandlers ();
+		DocumentService.GetInstance().SubscribeToDocument(resultsUid, documentChangedHandler);
+	}
+
+    /// <summary>
+	/// Overriden
+	/// </summary>
+	protected override System.Collections.IList SyncDocumentFacadeEventHandlers() {
+		System.Collections.IList z = base.SyncDocumentFacadeEventHandlers();
+		//Remember the result folder uid
+		DocumentService service = DocumentService.GetInstance();
+		resultsUid = service.FindSearchResultsUid(GetFlags());
+		//Add own event handlers and mark result documents
+		System.Collections.IList z2 = service.GetDocuments(resultsUid, documentChangedHandler);
+		foreach(com.renbeNor.aware.domainFacade.FacadeDocument t in z2) {
+			if(t.IsSearchResult) {
+				z.Add(t);
+			}
+		}
+		return z;
+	}
+    
+    /// <summary>
+	/// Identitifes the view as a quick search result list.
+	/// </summary>
+	protected class SearchResultsViewState : GridViewState {
+        /// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="view">Parent object</param>
+		public SearchResultsViewState(DocumentGrid2 view) : base (view) {}
+
+		/// <summary>
+		/// Overriden.
+		/// </summary>
+		public override bool IsSelectedDocumentResult() {
+			if(!IsViewReady()) {
+				return false;
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,3 @@
+internal class SharedRegistry {
+  internal static System.Collections.Hashtable SharedEntries;
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections;
+
+namespace com.renbeNor.aware.collections {
+    /// <summary>
+    /// This collection stores keys in a case-insensitive manner: table
+    /// keys case not considered.
+    /// </summary>
+    [Serializable]
+    public class CaseInsensitiveHashtable : Hashtable {
+
+        #region Constructors
+
+        /// <summary>
+        /// Constructs a new case-insensitive hashtable.
+        /// </summary>
+        public CaseInsensitiveHashtable() : base(new CaseInsensitiveHashCodeProvider(), new CaseInsensitiveComparer()) {}
+
+        /// <summary>
+        /// Constructs a new case-insensitive hashtable.
+        /// </summary>
+        /// <param name="capacity"></param>
+        public CaseInsensitiveHashtable(int capacity) : base(capacity, new CaseInsensitiveHashCodeProvider(), new CaseInsensitiveComparer()) {}
+        #endregion
+    }
+}

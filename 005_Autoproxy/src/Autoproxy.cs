@@ -1,0 +1,59 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+namespace Autoproxy
+{
+    /// <summary>
+    /// Holds a WinHTTP session handle and an auto-config script address in unmanaged memory;
+    /// CloseSession releases both, so an instance is usable again only after they are set anew.
+    /// </summary>
+    public class AutoProxy
+    {
+        private unsafe ushort* _szUserAgent;
+        private unsafe ushort* _szAutoConfigUrl;
+        private unsafe void* _hHttpSession;
+
+        public void CloseSession()
+        {
+            unsafe
+            {
+                // Null checks plus resetting each field afterwards make CloseSession safe to call
+                // more than once without a double close or double free.
+                if (this._hHttpSession != null)
+                {
+                    // The session handle came from WinHTTP, so it must go back through
+                    // WinHttpCloseHandle rather than any memory free routine.
+                    Module.WinHttpCloseHandle((void*)this._hHttpSession);
+                    this._hHttpSession = null;
+                }
+                if (this._szAutoConfigUrl != null)
+                {
+                    IntPtr ptr;
+                    ptr = new IntPtr((void*)this._szAutoConfigUrl);
+                    // The script address string is freed with FreeCoTaskMem, so whatever sets this
+                    // field must allocate it from the COM task allocator.
+                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(ptr);
+                    this._szAutoConfigUrl = null;
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// Native entry points bound as unmanaged calls; PreserveSig keeps raw return codes, so callers
+    /// must check results themselves.
+    /// </summary>
+    unsafe class Module
+    {
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int CoInitialize(void* p0);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int WinHttpCloseHandle(void* p0);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* GlobalFree(void* p0);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void delete(void* p0);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern ushort* lstrcpyW(ushort* p0, ushort* p1);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* @new(uint p0);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int WinHttpGetProxyForUrl(void* p0, ushort* p1, WINHTTP_AUTOPROXY_OPTIONS* p2, WINHTTP_PROXY_INFO* p3);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int lstrlenW(ushort* p0);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void CoUninitialize();
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* WinHttpOpen(ushort* p0, uint p1, ushort* p2, ushort* p3, uint p4);
+    }
+}
