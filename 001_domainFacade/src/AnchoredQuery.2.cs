@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-[Serializable]
 public partial class AnchoredQuery : ISerializable
 {
   private partial struct TypedValue

@@ -1,6 +1,5 @@
 using System;
 
-[Serializable]
 public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSettingsHolder
 {
   public partial class DocumentCommand : UndoableCommand

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 /// A document folder with an annotation, search settings and stored search results.
 /// </summary>
 [Serializable]
-public class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSettingsHolder
+public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSettingsHolder
 {
 	private SearchGroup settingsStore;
 	private SearchResultsStore resultStore;

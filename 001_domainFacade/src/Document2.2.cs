@@ -1,9 +1,7 @@
 using System;
 using System.Security.Cryptography;
 
-using IfSE;
 
-[Serializable]
 public partial class Document2 : DocumentBase
 {
   public partial class RatingFieldEditor : IdentifiedObject.FieldEditCommand

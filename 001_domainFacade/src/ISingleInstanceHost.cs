@@ -1,4 +1,3 @@
-using IfSE;
 
 public interface ISingleInstanceHost
 {

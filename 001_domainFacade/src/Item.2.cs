@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using IfSE;
 
-[Serializable]
 public partial class Item : IComparable, ISerializable
 {
   public partial class ResultUpdateCommand : UndoableCommand

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 // !!! Warning: this class is serialized - that is, it is saved to disk,
 //     so make sure that any changes you make to it can be read from an older saved file
 [Serializable]
-public class Item : IComparable, ISerializable
+public partial class Item : IComparable, ISerializable
 {
 	private static readonly Random random = new Random();
 	private String label;

@@ -1,9 +1,7 @@
 using System;
 using System.Security.Cryptography;
 
-using IfSE;
 
-[Serializable]
 public partial class TermIndex : IdentifiedObject {
   public partial class AddTermCommand : UndoableCommand {
     public AddTermCommand(TermIndex receiver, string newTerm, WordPair.PairKind source, int lockedLevel, UndoableCommand.LogBlock logInfo)

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
-using IfSE;
 
 /// <summary>
 /// Writes trace messages to the application's log file.

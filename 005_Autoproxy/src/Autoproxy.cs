@@ -56,4 +56,27 @@ namespace Autoproxy
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void CoUninitialize();
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* WinHttpOpen(ushort* p0, uint p1, ushort* p2, ushort* p3, uint p4);
     }
+    /// <summary>
+    /// WinHTTP auto-proxy request options (winhttp.h).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public unsafe struct WINHTTP_AUTOPROXY_OPTIONS
+    {
+        public uint dwFlags;
+        public uint dwAutoDetectFlags;
+        public ushort* lpszAutoConfigUrl;
+        public void* lpvReserved;
+        public uint dwReserved;
+        public int fAutoLogonIfChallenged;
+    }
+    /// <summary>
+    /// WinHTTP proxy answer (winhttp.h).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public unsafe struct WINHTTP_PROXY_INFO
+    {
+        public uint dwAccessType;
+        public ushort* lpszProxy;
+        public ushort* lpszProxyBypass;
+    }
 }

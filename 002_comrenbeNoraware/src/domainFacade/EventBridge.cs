@@ -10,7 +10,7 @@ namespace com.renbeNor.aware.domainFacade {
     /// Defines a type used to bridge domain and presentation events and
     /// delegates.
     /// </summary>
-    class EventBridge {
+    public class EventBridge {
 
         /// <summary>
         /// Maps a domain UID to a Presentation holding the combined delegates registered for it.
