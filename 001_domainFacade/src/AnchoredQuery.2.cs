@@ -39,17 +39,17 @@ public partial class AnchoredQuery : ISerializable
       {
         qc.Add( new Item.ResultUpdateCommand( item, 1, qd, this.b, qc.Log() ) );
       }
-      qc.caa();
+      qc.Execute();
     }
 
     protected override void InternalUndo()
     {
-      qc.b();
+      qc.Undo();
     }
 
     protected override void InternalRedo()
     {
-      qc.c();
+      qc.Redo();
     }
 
     protected override string GetLoggingInfo()

@@ -11,7 +11,7 @@ public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSett
 
     protected override void InternalRedo()
     {
-      aiw.b();
+      aiw.Undo();
     }
   }
 }

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.IO;
@@ -22,7 +23,7 @@ public class ProjectCollection : DocumentItem
     {
         isNameFixed = false;
         isLocationFixed = false;
-        UpdateLocation(AppStorage.TempRoot, false);
+        UpdateLocation(AwareEnvironment.UserDir, false);
 
         AnnotatedDocument project = CreateProject();
         m_aChildren.Add(project);
@@ -125,7 +126,7 @@ public class ProjectCollection : DocumentItem
     /// <returns>A new <see cref="AnnotatedDocument"/>.</returns>
     private AnnotatedDocument CreateProject()
     {
-        return new AnnotatedDocument(UID, AppStorage.GetUniqueFilePath(GetNodeKind(), AppStorage.TempRoot, StringDecoder.Decode("\n(50?9.")));
+        return new AnnotatedDocument(UID, AwareEnvironment.GetUniqueName(GetNodeKind(), AwareEnvironment.UserDir, StringDecoder.Decode("\n(50?9.")));
     }
 
     /// <summary>
@@ -336,7 +337,7 @@ public class ProjectCollection : DocumentItem
             _receiver.RemoveProject(_project);
             try
             {
-                _moveCommand = new FileSystemNode.MoveNodeCommand(_project, AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\n(50?9."), false), Log);
+                _moveCommand = new FileSystemNode.MoveNodeCommand(_project, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\n(50?9."), false), Log());
                 _moveCommand.Execute();
             }
             catch (Exception)
@@ -356,7 +357,7 @@ public class ProjectCollection : DocumentItem
             }
             catch (Exception)
             {
-                _moveCommand = new FileSystemNode.MoveNodeCommand(_project, AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\n(50?9."), false), Log);
+                _moveCommand = new FileSystemNode.MoveNodeCommand(_project, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\n(50?9."), false), Log());
                 _moveCommand.Execute();
                 throw;
             }
@@ -528,7 +529,7 @@ public class SearchResultsStore : DocumentItem
     /// <returns>A new <see cref="ResourceFolder"/>.</returns>
     private ResourceFolder CreateResourceFolder()
     {
-        return new ResourceFolder(UID, AppStorage.GetUniqueFilePath(GetNodeKind(), ((FileSystemNode)this).FullPath, StringDecoder.Decode("\u001C56>?(")));
+        return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetNodeKind(), ((FileSystemNode)this).FullPath, StringDecoder.Decode("\u001C56>?(")));
     }
 
     /// <summary>
@@ -725,7 +726,7 @@ public class SearchResultsStore : DocumentItem
             _receiver.RemoveResourceFolder(_sender, _folder);
             try
             {
-                _moveCommand = new FileSystemNode.MoveNodeCommand(_folder, AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false), Log);
+                _moveCommand = new FileSystemNode.MoveNodeCommand(_folder, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false), Log());
                 _moveCommand.Execute();
             }
             catch (CategorizedException ex)
@@ -745,7 +746,7 @@ public class SearchResultsStore : DocumentItem
             }
             catch (Exception ex)
             {
-                _moveCommand = new FileSystemNode.MoveNodeCommand(_folder, AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false), Log);
+                _moveCommand = new FileSystemNode.MoveNodeCommand(_folder, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false), Log());
                 _moveCommand.Execute();
                 throw new CategorizedException(StringDecoder.Decode(""), ex);
             }

@@ -1,6 +1,7 @@
+using com.renbeNor.aware.collections;
 public class ConverterRegistry
 {
-	private ConverterMap converterMap;
+	private CaseInsensitiveHashtable converterMap;
 
 	private ConverterRegistry()
 	{
@@ -42,7 +43,7 @@ public class ConverterRegistry
 
 	private void RegisterConverters()
 	{
-		converterMap = new ConverterMap();
+		converterMap = new CaseInsensitiveHashtable();
 
 		System.Collections.ArrayList converters = new System.Collections.ArrayList();
 		converters.Add(new CopyConverter());

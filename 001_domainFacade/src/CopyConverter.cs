@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 public class CopyConverter : TextConverter
 {
 	/// <summary>
@@ -39,7 +40,7 @@ public class CopyConverter : TextConverter
 			}
 			finally
 			{
-				returnValue = AppStorage.StateMarkerPath();
+				returnValue = AwareEnvironment.NoExtractFile;
 			}
 		}
 

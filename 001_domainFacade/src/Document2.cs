@@ -1,3 +1,5 @@
+using AWARE;
+using com.renbeNor.aware.domain;
 using System;
 using System.IO;
 using System.Text;
@@ -219,7 +221,7 @@ public partial class Document2 : DocumentBase {
             textPath = null;
         }
         markedFlag = info.GetBoolean(StringDecoder.Decode("\u001E59/7?4.\u0008?<?(?49?\u00053=45(?\t3.?"));
-        System.Version version = AppStorage.CommandLineArgs();
+        System.Version version = AwareEnvironment.LoadedVersion;
         if ( version >= new System.Version(Resources.miaApplyStyleForText) ) {
             signature = (PhraseExtractor)info.GetValue(StringDecoder.Decode("\u001E59/7?4.\u0008?<?(?49?\u0005>59\t3="), typeof(PhraseExtractor));
         }
@@ -269,7 +271,7 @@ public partial class Document2 : DocumentBase {
     /// </summary>
     public override void OnDeserialization(Object sender) {
         base.OnDeserialization(sender);
-        System.Version version = AppStorage.CommandLineArgs();
+        System.Version version = AwareEnvironment.LoadedVersion;
         if ( version < new System.Version(Resources.miaMixupFalls) ) {
             KeyedValueStore store = KeyedValueStore.Instance();
             if ( store.Contains(this, KeyedValueStore.SeparatorToken) ) {
@@ -355,7 +357,7 @@ public partial class Document2 : DocumentBase {
             converterName = converter;
             LoadFromPath(localPath);
         } catch (Exception e) {
-            textPath = AppStorage.StateMarkerPath();
+            textPath = AwareEnvironment.NoExtractFile;
             if ( e is CategorizedException || e is ValidationException ) {
                 throw e;
             }
@@ -531,7 +533,7 @@ public partial class Document2 : DocumentBase {
             string localPath = ConvertContent(refresh);
             LoadFromPath(localPath);
         } catch (Exception e) {
-            textPath = AppStorage.StateMarkerPath();
+            textPath = AwareEnvironment.NoExtractFile;
             if ( e is CategorizedException || e is ValidationException ) {
                 throw e;
             }
@@ -645,7 +647,7 @@ public partial class Document2 : DocumentBase {
     /// <returns>The complete text</returns>
     public string GetText() {
         if ( !HasPath() && textPath == null ) {
-            return AppStorage.StateMarkerPath();
+            return AwareEnvironment.NoExtractFile;
         }
         if ( textPath == null ) {
             TextConverter converter = global::ConverterRegistry.GetInstance().GetConverter(converterName, GetExtension());

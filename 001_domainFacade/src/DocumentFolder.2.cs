@@ -76,7 +76,7 @@ public partial class DocumentFolder
             source = (DocumentFolder)IdentifiedObject.GetByUid(docRef.ParentUID);
             target = destination;
             index = -1;
-            moveCommand = new Document2.ParentUidField(document, target.UID, this.Log);
+            moveCommand = new Document2.ParentUidField(document, target.UID, this.Log());
         }
 
         protected override string GetLoggingInfo()
@@ -103,14 +103,14 @@ public partial class DocumentFolder
             target = destination;
             index = target.Documents.Count;
 
-            Document2.ParentUidField newMove = new Document2.ParentUidField(document, target.UID, this.Log);
+            Document2.ParentUidField newMove = new Document2.ParentUidField(document, target.UID, this.Log());
 
             newMove.Execute();
         }
 
         protected override void InternalUndo()
         {
-            undoCommand = new DocumentItem.InsertChildCommand(target, document, this.Log);
+            undoCommand = new DocumentItem.InsertChildCommand(target, document, this.Log());
             undoCommand.Execute();
         }
 
@@ -137,7 +137,7 @@ public partial class DocumentFolder
 
             folder = receiver;
 
-            commands = new CompositeCommand(string.Concat(StringDecoder.Decode(""), receiver.GetLabel(), StringDecoder.Decode("")), this.Log);
+            commands = new CompositeCommand(string.Concat(StringDecoder.Decode(""), receiver.GetLabel(), StringDecoder.Decode("")), this.Log());
         }
 
         protected override void InternalExecute()
@@ -147,7 +147,7 @@ public partial class DocumentFolder
                 IEnumerator ccEnum = folder.Documents.GetEnumerator();
                 while(ccEnum.MoveNext())
                 {
-                    commands.Add(new DocumentItem.InsertChildCommand(folder, (FileSystemNode)ccEnum.Current, commands.Log));
+                    commands.Add(new DocumentItem.InsertChildCommand(folder, (FileSystemNode)ccEnum.Current, commands.Log()));
                 }
                 commands.Execute();
             }

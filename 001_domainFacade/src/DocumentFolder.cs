@@ -1,3 +1,5 @@
+using com.renbeNor.aware.collections;
+using com.renbeNor.aware.domain;
 using System;
 using System.IO;
 using System.Collections;
@@ -118,11 +120,11 @@ public partial class DocumentFolder : DocumentItem
     // EFFECTS: Returns a list of the titles of all docs in this folder,
     //  defined by the docRef's filename
 
-    public FileLocation Titles
+    public CaseInsensitiveHashlist Titles
     {
         get
         {
-            FileLocation sortedTitles = new FileLocation();
+            CaseInsensitiveHashlist sortedTitles = new CaseInsensitiveHashlist();
             string fullPath;
 
             foreach(Document2 docRef in this.Documents)
@@ -245,7 +247,7 @@ public partial class DocumentFolder : DocumentItem
             {
                 folder.RemoveDocRef(document);
                 removed = true;
-                moveCommand = new FileSystemNode.MoveNodeCommand(document, AppStorage.GetOrCreateFilePath(StringDecoder.Decode(""),false), this.Log);
+                moveCommand = new FileSystemNode.MoveNodeCommand(document, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(""),false), this.Log());
                 moveCommand.Execute();
             }
             catch(Exception e)
@@ -284,7 +286,7 @@ public partial class DocumentFolder : DocumentItem
                 {
                     if(restored)
                     {
-                        moveCommand = new FileSystemNode.MoveNodeCommand(document, AppStorage.GetOrCreateFilePath(StringDecoder.Decode(""), false), this.Log);
+                        moveCommand = new FileSystemNode.MoveNodeCommand(document, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(""), false), this.Log());
                         moveCommand.Execute();
                     }
                 }

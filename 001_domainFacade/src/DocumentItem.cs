@@ -1,3 +1,5 @@
+using com.renbeNor.aware.collections;
+using com.renbeNor.aware.domain;
 using System;
 using System.IO;
 using System.Collections;
@@ -260,7 +262,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			if (SameDirectoryPath(Path.GetFullPath(fullLocation).ToLower(), fileInfo.FullName.ToLower()))
 			{
 				// sposto prima la directory in una locazione temporanea
-				string newLocation = AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*"), false);
+				string newLocation = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*"), false);
 				MoveTo2(newLocation);
 
 				modMyLocation = true;
@@ -337,9 +339,9 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	#endregion
 
 	/// <remarks/>
-	protected FileLocation GetChildNames()
+	protected CaseInsensitiveHashlist GetChildNames()
 	{
-		FileLocation names = new FileLocation();
+		CaseInsensitiveHashlist names = new CaseInsensitiveHashlist();
 		foreach (FileSystemNode child in children)
 		{
 			if (child.FullPath != null)
@@ -452,7 +454,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		try
 		{
 			// estraggo gli elementi zippati nella directory temporanea
-			fileSystemUtil.ExtractEntries(AppStorage.TempRoot, importZipFile, relativePaths, entryNames, zipEntries);
+			fileSystemUtil.ExtractEntries(AwareEnvironment.UserDir, importZipFile, relativePaths, entryNames, zipEntries);
 
 			ret = new ArrayList();
 			foreach(FileSystemNode doImported in safeCopyOfImportedRootObjectChildren)
@@ -471,7 +473,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 
 				string orgName = (string)filteredRelativePaths[doImported.DirectoryPath];
 				//prendo il path della dir temporanea da cui sono partito ed imposto questo
-				string fullPath = Path.Combine(AppStorage.TempRoot, orgName);
+				string fullPath = Path.Combine(AwareEnvironment.UserDir, orgName);
 
 				doImported.UpdateLocation(fullPath,true);
 			}
@@ -494,7 +496,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			int countOfNonDeletedFiles = 0;
 			foreach(string tempName in filteredRelativePaths.Values)
 			{
-				string tempPath = Path.Combine(AppStorage.TempRoot, tempName);
+				string tempPath = Path.Combine(AwareEnvironment.UserDir, tempName);
 
 				try
 				{
@@ -559,7 +561,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	private Hashtable MapChildrenToTempDirectories(ArrayList importedChildren)
 	{
 		string directory = FullPath;
-		FileLocation usedNames = GetChildNames();
+		CaseInsensitiveHashlist usedNames = GetChildNames();
 
 		ArrayList entries = new ArrayList();
 		entries.AddRange(Directory.GetDirectories(directory));
@@ -594,7 +596,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			{
 				if (usedNames.Contains(name))
 				{
-					string uniquePath = AppStorage.GetUniqueFilePath(usedNames, directory, name);
+					string uniquePath = AwareEnvironment.GetUniqueName(usedNames, directory, name);
 					name = Path.GetFileName(uniquePath);
 				}
 			}
@@ -704,7 +706,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 
 		protected virtual string GetDestinationPath()
 		{
-			return AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*"), false);
+			return AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*"), false);
 		}
 
 		private void AssureTree(DocumentItem item)
@@ -759,7 +761,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			this.child = child;
 			newName = name.Trim();
 			oldName = this.child.GetLabel();
-			moveCommand = new FileSystemNode.MoveNodeCommand(child, child.GetLocationWithName(newName), this.Log);
+			moveCommand = new FileSystemNode.MoveNodeCommand(child, child.GetLocationWithName(newName), this.Log());
 		}
 
 		protected override void InternalExecute()

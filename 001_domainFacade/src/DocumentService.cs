@@ -1,12 +1,15 @@
+using com.renbeNor.aware.domainFacade;
+using com.renbeNor.aware.collections;
+using com.renbeNor.aware.domain;
 public partial class DocumentService : SynchronizeInvokeBase
 {
     private static DocumentService instance = null;
     private static object syncRoot = new object();
-    private EventInvoker eventInvoker;
+    private EventBridge eventInvoker;
     
     private DocumentService()
     {
-        this.eventInvoker = new EventInvoker();
+        this.eventInvoker = new EventBridge();
     }
     
     public static DocumentService GetInstance()
@@ -43,8 +46,8 @@ public partial class DocumentService : SynchronizeInvokeBase
         folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
         folder.g(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         folder.f(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
-        this.eventInvoker.a(folder.UID, changeDelegate);
-        this.eventInvoker.a(folder.UID, folder.UID, changeDelegate);
+        this.eventInvoker.RemoveDelegate(folder.UID, changeDelegate);
+        this.eventInvoker.AddDelegate(folder.UID, folder.UID, changeDelegate);
         documents = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.e())).GetEnumerator();
         while (enumerator.MoveNext())
@@ -52,8 +55,8 @@ public partial class DocumentService : SynchronizeInvokeBase
             Document2 document = ((Document2)(enumerator.Current));
             document.RemoveChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
             document.AddChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
-            this.eventInvoker.a(document.UID, changeDelegate);
-            this.eventInvoker.a(document.UID, folder.UID, changeDelegate);
+            this.eventInvoker.RemoveDelegate(document.UID, changeDelegate);
+            this.eventInvoker.AddDelegate(document.UID, folder.UID, changeDelegate);
             documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
         }
         return documents;
@@ -79,8 +82,8 @@ public partial class DocumentService : SynchronizeInvokeBase
         checkArgs[0] = changeDelegate;
         ValidationException.RequireNonNull(checkArgs);
         folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
-        this.eventInvoker.a(uid, changeDelegate);
-        if ((this.eventInvoker.a(uid) == null))
+        this.eventInvoker.RemoveDelegate(uid, changeDelegate);
+        if ((this.eventInvoker[uid] == null))
         {
             folder.g(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         }
@@ -88,8 +91,8 @@ public partial class DocumentService : SynchronizeInvokeBase
         while (enumerator.MoveNext())
         {
             document = ((Document2)(enumerator.Current));
-            this.eventInvoker.a(document.UID, changeDelegate);
-            if ((this.eventInvoker.a(document.UID) == null))
+            this.eventInvoker.RemoveDelegate(document.UID, changeDelegate);
+            if ((this.eventInvoker[document.UID] == null))
             {
                 document.RemoveChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
             }
@@ -771,22 +774,22 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void OnDocumentChanged(Document2 document, Document2.DocumentEventArgs e)
     {
-        this.SignalChange(this.eventInvoker.a(document.UID), document, DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChanged);
+        this.SignalChange(this.eventInvoker[document.UID], document, DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChanged);
     }
     
-    private void OnFolderDocumentAdded(Document2 document, DocumentFolder folder, EventInvoker.HandlerEntry entry)
+    private void OnFolderDocumentAdded(Document2 document, DocumentFolder folder, EventBridge.Presentation entry)
     {
         document.AddChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
-        System.Collections.IEnumerator enumerator = entry.a().GetInvocationList().GetEnumerator();
+        System.Collections.IEnumerator enumerator = entry.Delegate.GetInvocationList().GetEnumerator();
         while (enumerator.MoveNext())
         {
             System.Delegate handler;
             handler = ((System.Delegate)(enumerator.Current));
-            this.eventInvoker.a(document.UID, folder.UID, handler);
+            this.eventInvoker.AddDelegate(document.UID, folder.UID, handler);
         }
     }
     
-    private void SignalChange(EventInvoker.HandlerEntry entry, Document2 document, DocumentService.DocumentChangedEventArgs.ChangeKind type)
+    private void SignalChange(EventBridge.Presentation entry, Document2 document, DocumentService.DocumentChangedEventArgs.ChangeKind type)
     {
         object[] checkArgs;
         checkArgs = new object[1];
@@ -795,7 +798,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         this.SignalChange(entry, document, ((FileSystemNode)(document)).ParentUID(), type);
     }
     
-    private void SignalChange(EventInvoker.HandlerEntry entry, Document2 document, ulong folderUid, DocumentService.DocumentChangedEventArgs.ChangeKind type)
+    private void SignalChange(EventBridge.Presentation entry, Document2 document, ulong folderUid, DocumentService.DocumentChangedEventArgs.ChangeKind type)
     {
         DocumentFolder folder;
         com.renbeNor.aware.domainFacade.FacadeDocument facade;
@@ -811,11 +814,11 @@ public partial class DocumentService : SynchronizeInvokeBase
             facade = new com.renbeNor.aware.domainFacade.FacadeDocument(document);
         }
         args = new DocumentService.DocumentChangedEventArgs(facade, type, folder.Count);
-        System.Delegate handler = entry.a();
+        System.Delegate handler = entry.Delegate;
         object[] handlerArgs = new object[2];
-        handlerArgs[0] = entry.a();
+        handlerArgs[0] = entry.SenderUID;
         handlerArgs[1] = args;
-        EventInvoker.a(((System.Delegate)(handler)), handlerArgs);
+        EventBridge.Invoke(((System.Delegate)(handler)), handlerArgs);
     }
     
     private Document2 GetDocument(ulong uid)
@@ -967,7 +970,7 @@ public partial class DocumentService : SynchronizeInvokeBase
             fileName = null;
             try
             {
-                fileName = DownloadHelper.DownloadResource(((System.Uri)(job)), AppStorage.ConfigPath(), new FileLocation(), out contentType);
+                fileName = DownloadHelper.DownloadResource(((System.Uri)(job)), AwareEnvironment.TempDir, new CaseInsensitiveHashlist(), out contentType);
             }
             catch (CriticalException ex)
             {
@@ -1399,7 +1402,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             DocumentService service;
             service = DocumentService.GetInstance();
-            service.SignalChange(service.eventInvoker.a(this.document.UID), this.document, type);
+            service.SignalChange(service.eventInvoker[this.document.UID], this.document, type);
         }
         
         protected override DocumentService.DocumentChangedEventArgs.ChangeKind BeginSignal
@@ -1437,7 +1440,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             DocumentService service;
             service = DocumentService.GetInstance();
-            service.SignalChange(service.eventInvoker.a(this.collectionUid), null, this.collectionUid, type);
+            service.SignalChange(service.eventInvoker[this.collectionUid], null, this.collectionUid, type);
         }
         
         protected override DocumentService.DocumentChangedEventArgs.ChangeKind BeginSignal
@@ -1488,19 +1491,19 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         protected override void InternalExecute()
         {
-            this.command.caa();
+            this.command.Execute();
             this.SignalChanged();
         }
         
         protected override void InternalUndo()
         {
-            this.command.b();
+            this.command.Undo();
             this.SignalChanged();
         }
         
         protected override void InternalRedo()
         {
-            this.command.c();
+            this.command.Redo();
             this.SignalChanged();
         }
         
@@ -1515,7 +1518,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         private void SignalChanged()
         {
-            DocumentService.GetInstance().SignalChange(DocumentService.GetInstance().eventInvoker.a(this.resultDocument.UID), this.resultDocument, DocumentService.DocumentChangedEventArgs.ChangeKind.SearchResultRemoved);
+            DocumentService.GetInstance().SignalChange(DocumentService.GetInstance().eventInvoker[this.resultDocument.UID], this.resultDocument, DocumentService.DocumentChangedEventArgs.ChangeKind.SearchResultRemoved);
         }
     }
     private delegate System.Collections.ArrayList GetDocumentsDelegate(ulong uid);

@@ -1,3 +1,4 @@
+using AWARE;
 using System.Collections;
 
 /// <summary>

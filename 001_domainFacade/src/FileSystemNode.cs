@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.IO;
 using System.Runtime.Remoting.Messaging;
@@ -223,7 +224,7 @@ public abstract class FileSystemNode : IdentifiedObject, IRootSerializer {
 	}
 	public string DirectoryPath() {
 		if(fileInfo != null) {
-			return AppStorage.GetRelativePath(fileInfo.FullName);
+			return AwareEnvironment.ToUserDirRelativePath(fileInfo.FullName);
 		}
 		return null;
 	}

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.IO;
@@ -18,7 +19,7 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 		isLocationFixed = false;
 
 		// Create a default library folder.
-		string defaultLocation = Path.Combine(AppStorage.TempRoot(),
+		string defaultLocation = Path.Combine(AwareEnvironment.UserDir,
 			StringDecoder.Decode("\u001C36?z\u0016;.?("));
 		
 		try
@@ -30,7 +31,7 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 					// If the incoming default library folder exists, move it so
 					// that we can create a new default folder.
 					Directory.Move(defaultLocation, 
-						AppStorage.GetUniqueFilePath(null,
+						AwareEnvironment.GetUniqueName(null,
 						Path.GetDirectoryName(defaultLocation),
 						Path.GetFileName(defaultLocation)));
 				}

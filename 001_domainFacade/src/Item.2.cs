@@ -14,19 +14,19 @@ public partial class Item : IComparable, ISerializable
     protected override void InternalExecute()
     {
       if ( null != xt )
-        xt.caa();
+        xt.Execute();
     }
 
     protected override void InternalUndo()
     {
       if ( null != xt )
-        xt.b();
+        xt.Undo();
     }
 
     protected override void InternalRedo()
     {
       if ( null != xt )
-        xt.c();
+        xt.Redo();
     }
 
     protected override string GetLoggingInfo()

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System.Text.RegularExpressions;
 
 public class MarkupConverter : TextConverter
@@ -66,7 +67,7 @@ public class MarkupConverter : TextConverter
 			}
 			finally
 			{
-				returnValue = AppStorage.StateMarkerPath();
+				returnValue = AwareEnvironment.NoExtractFile;
 			}
 		}
 		return returnValue;

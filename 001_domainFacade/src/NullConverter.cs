@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 public sealed class NullConverter : TextConverter
 {
 	private static NullConverter instance = null;
@@ -11,7 +12,7 @@ public sealed class NullConverter : TextConverter
 		object[] parameters = {  sourceLocation };
 		ValidationException.RequireNonNull(parameters);
 
-		return AppStorage.StateMarkerPath();
+		return AwareEnvironment.NoExtractFile;
 	}
 
 	/// <summary>

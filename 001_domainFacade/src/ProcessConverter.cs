@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 public abstract class ProcessConverter : TextConverter
 {
 	/// <summary>
@@ -32,7 +33,7 @@ public abstract class ProcessConverter : TextConverter
 			if(System.IO.File.Exists(sourceLocation) == false)
 			{
 				TraceLogger.GetInstance().LogMessage(StringDecoder.Decode(""));
-				return AppStorage.StateMarkerPath();
+				return AwareEnvironment.NoExtractFile;
 			}
 			mtTempDocPath = System.IO.Path.GetTempFileName();
 
@@ -41,7 +42,7 @@ public abstract class ProcessConverter : TextConverter
 			if(System.IO.File.Exists(processStartInfo.FileName) == false)
 			{
 				TraceLogger.GetInstance().LogMessage(StringDecoder.Decode(""));
-				return AppStorage.StateMarkerPath();
+				return AwareEnvironment.NoExtractFile;
 			}
 
 			processStartInfo.CreateNoWindow = true;
@@ -80,7 +81,7 @@ public abstract class ProcessConverter : TextConverter
 			{
 				TraceLogger.GetInstance().LogMessage(string.Concat(StringDecoder.Decode(""), sourceLocation, StringDecoder.Decode("`z"), process.ExitCode, 
 					StringDecoder.Decode("t")));
-				return AppStorage.StateMarkerPath();
+				return AwareEnvironment.NoExtractFile;
 			}
 
 			process = null;
@@ -125,7 +126,7 @@ public abstract class ProcessConverter : TextConverter
 
 			if(returnValue == null)
 			{
-				returnValue = AppStorage.StateMarkerPath();
+				returnValue = AwareEnvironment.NoExtractFile;
 			}
 		}
 		return returnValue;

@@ -1,3 +1,5 @@
+using com.renbeNor.aware.collections;
+using com.renbeNor.aware.domain;
 using System;
 using System.IO;
 using System.Reflection;
@@ -78,7 +80,7 @@ public partial class ProjectArchiver
     /// <summary>
     /// エクスポート対象として登録されたファイル
     /// </summary>
-    private FileLocation fileManager = null;
+    private CaseInsensitiveHashlist fileManager = null;
 
     /// <summary>
     /// ファイル圧縮解凍用クラス
@@ -132,7 +134,7 @@ public partial class ProjectArchiver
         ExportTarget arrayIndex = ExportTarget.Full;//エクスポート対象の種類
         string dirName = StringDecoder.Decode("-5(1)*;9?");//ディレクトリ名
         string outputPath = filePath;//出力ファイルのパス
-        string targetDir = AppStorage.TempRoot;//エクスポート対象のディレクトリのパス
+        string targetDir = AwareEnvironment.UserDir;//エクスポート対象のディレクトリのパス
         paramObjects = new object[2];
         paramObjects[0] = disp.GetConnectionSettings();
         paramObjects[1] = disp.GetProfile();
@@ -217,9 +219,9 @@ public partial class ProjectArchiver
     /// </summary>
     private void StaticContract()
     {
-        ProjectArchiver.PROJECT_FILE_NAME = AppStorage.GetOrCreateFilePath(StringDecoder.Decode(">;.;\u001834\u001F"), true);
-        ProjectArchiver.BUTTON_FILE_NAME = AppStorage.GetOrCreateFilePath(StringDecoder.Decode("?\".(\u001834\u001F"), true);
-        ProjectArchiver.TEMP_FILE_NAME = AppStorage.GetOrCreateFilePath(StringDecoder.Decode(".?7*\r5(1\u001F"), true);
+        ProjectArchiver.PROJECT_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(">;.;\u001834\u001F"), true);
+        ProjectArchiver.BUTTON_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("?\".(\u001834\u001F"), true);
+        ProjectArchiver.TEMP_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(".?7*\r5(1\u001F"), true);
 
         staticConstructorCalled = true;
     }
@@ -269,7 +271,7 @@ public partial class ProjectArchiver
                     exportIsCanceled = true;
                     string[] fileNames = null;
                     string[] dirNames = null;
-                    this.zipper.AddDirectory(targetDir, AppStorage.TempRoot, dOut, out fileNames, out dirNames);
+                    this.zipper.AddDirectory(targetDir, AwareEnvironment.UserDir, dOut, out fileNames, out dirNames);
                     this.zipper.SerializeToEntry(zout, StringDecoder.Decode(""), this.tempFile, formatter,
                         new object[] { fileNames, dirNames });
 
@@ -335,7 +337,7 @@ public partial class ProjectArchiver
 
         this.zipper = new ZipArchiveManager();
         this.tempFile = File.Create(ProjectArchiver.TEMP_FILE_NAME);
-        this.fileManager = new FileLocation();
+        this.fileManager = new CaseInsensitiveHashlist();
         this.exporting = true;
     }
 
@@ -374,7 +376,7 @@ public partial class ProjectArchiver
         //ファイル名配列
         string[] nameArray = new string[this.fileManager.Count];
         int nameArrayIndex = 0;
-        foreach (string path in this.fileManager.Items)
+        foreach (string path in this.fileManager.Keys)
         {
             nameArray[nameArrayIndex++] = Path.GetFileName(path);
         }
@@ -389,7 +391,7 @@ public partial class ProjectArchiver
 
                 //全てのファイルをzip形式で出力
                 nameArrayIndex = 0;
-                foreach (string path in this.fileManager.Items)
+                foreach (string path in this.fileManager.Keys)
                 {
                     this.zipper.AddFile(path, nameArray[nameArrayIndex++], zout);
                 }

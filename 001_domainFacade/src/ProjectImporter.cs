@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.IO;
@@ -371,9 +372,9 @@ public partial class ProjectImporter
     /// </summary>
     private void StaticContract()
     {
-        PROJECT_FILE_NAME = AppStorage.GetOrCreateFilePath(StringDecoder.Decode(">;.;\u001834\u0013"), true);
-        BUTTON_FILE_NAME = AppStorage.GetOrCreateFilePath(StringDecoder.Decode("?\".(\u001834\u0013"), true);
-        TEMP_FILE_NAME = AppStorage.GetOrCreateFilePath(StringDecoder.Decode(".?7*\r5(1\u0013"), true);
+        PROJECT_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(">;.;\u001834\u0013"), true);
+        BUTTON_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("?\".(\u001834\u0013"), true);
+        TEMP_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(".?7*\r5(1\u0013"), true);
 
         staticConstructorCalled = true;
     }
@@ -408,7 +409,7 @@ public partial class ProjectImporter
             this.importing = false;
             if (releaseFolders)
             {
-                AppStorage.ResetVersion((Version)null);
+                AwareEnvironment.LoadedVersion = null;
             }
             this.buttonFileNameMappings = null;
             this.zipper = null;
@@ -514,7 +515,7 @@ public partial class ProjectImporter
             //エントリストリームを解放
             entryAry.CloseEntry();
 
-            string markerPath = AppStorage.StateMarkerPath;
+            string markerPath = AwareEnvironment.NoExtractFile;
             string pushedButtonFileName = Path.GetFileName(markerPath);
 
             //全てのエントリを各データファイルへ展開する
@@ -560,7 +561,7 @@ public partial class ProjectImporter
     /// <returns>変換後のファイル名の配列</returns>
     private string[] StripTempPrefix(string[] bList)
     {
-        string s = Path.GetFileName(AppStorage.TempRoot);
+        string s = Path.GetFileName(AwareEnvironment.UserDir);
         int length = s.Length + 1;
         string[] resultNames = new string[bList.Length];
         for (int i = 0; i < bList.Length; i++)
@@ -757,7 +758,7 @@ public partial class ProjectImporter
         for (int i = children.Count - 1; i >= 0; i--)
         {
             FileSystemNode child = (FileSystemNode)children[i];
-            command.Add(new DocumentItem.RemoveChildCommand(parent, child, command.Log));
+            command.Add(new DocumentItem.RemoveChildCommand(parent, child, command.Log()));
         }
         command.Execute();
     }

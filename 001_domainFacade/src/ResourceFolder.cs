@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
@@ -118,7 +119,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 
 	private ResourceFolder CreateChildFolder()
 	{
-		return new ResourceFolder(UID, AppStorage.GetUniqueFilePath(GetFileLocation(), FullPath(),
+		return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetFileLocation(), FullPath(),
 			StringDecoder.Decode("\u001C56>?(")));
 	}
 
@@ -287,7 +288,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 			try
 			{
 				mMoveCommand = new FileSystemNode.MoveNodeCommand(mFolder,
-					AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false),
+					AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false),
 					Log());
 				mMoveCommand.Execute();
 			}
@@ -310,7 +311,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 			catch (Exception ex)
 			{
 				mMoveCommand = new FileSystemNode.MoveNodeCommand(mFolder,
-					AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false),
+					AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\u0008?)5/(9?\u001C56>?("), false),
 					Log());
 				mMoveCommand.Execute();
 				throw new CategorizedException(StringDecoder.Decode(""), ex);

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
@@ -52,7 +53,7 @@ public partial class ScoredPhrase : WordSequence
 		inferencedPhraseType = ScoreLevel.OpinionPhrase;
 		weight = 0.0;
 
-		if (AppStorage.CommandLineArgs >= new Version("1.2.2"))
+		if (AwareEnvironment.LoadedVersion >= new Version("1.2.2"))
 		{
 			positiveOpinionCandidates = (System.Collections.Hashtable)
 				info.GetValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005*5)3.3,?\u001E59)\u000E5\t95(?)"), typeof(System.Collections.Hashtable));
@@ -256,7 +257,7 @@ public partial class ScoredPhrase : WordSequence
 			positiveScore = 0.0;
 			negativeScore = 0.0;
 
-			if (AppStorage.CommandLineArgs < new Version("1.2.2"))
+			if (AwareEnvironment.LoadedVersion < new Version("1.2.2"))
 			{
 				positiveScore = info.GetDouble(StringDecoder.Decode("\u001B==(?=;.?>\t.;.3).39)\u0005*5)\t95(?"));
 				negativeScore = info.GetDouble(StringDecoder.Decode("\u001B==(?=;.?>\t.;.3).39)\u00054?=\t95(?"));

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.Runtime.Serialization;
@@ -271,7 +272,7 @@ public partial class SearchGroup : DocumentItem
 	private SearchQuery CreateChild(System.String path)
 	{
 		SearchQuery child = new SearchQuery(this.UID,
-			AppStorage.GetUniqueFilePath(caf(), ((FileSystemNode)this).FullPath(), path),
+			AwareEnvironment.GetUniqueName(caf(), ((FileSystemNode)this).FullPath(), path),
 			this.GetSearchSettings());
 
 		return child;
@@ -585,8 +586,8 @@ public partial class SearchGroup : DocumentItem
 			
 			try
 			{
-				m_previousState = new FileSystemNode.MoveNodeCommand(m_newSearch, AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\t?;(92?)"), false), Log());
-				m_previousState.caa();
+				m_previousState = new FileSystemNode.MoveNodeCommand(m_newSearch, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\t?;(92?)"), false), Log());
+				m_previousState.Execute();
 			}
 			catch (Exception ex)
 			{
@@ -604,7 +605,7 @@ public partial class SearchGroup : DocumentItem
 		/// </summary>
 		protected override void InternalRedo()
 		{
-			m_previousState.b();
+			m_previousState.Undo();
 
 			try
 			{
@@ -613,8 +614,8 @@ public partial class SearchGroup : DocumentItem
 			catch (Exception ex)
 			{
 				// Put things back the way they were
-				m_previousState = new FileSystemNode.MoveNodeCommand(m_newSearch, AppStorage.GetOrCreateFilePath(StringDecoder.Decode("\u000E?7*\t?;(92?)"), false), Log());
-				m_previousState.caa();
+				m_previousState = new FileSystemNode.MoveNodeCommand(m_newSearch, AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*\t?;(92?)"), false), Log());
+				m_previousState.Execute();
 
 				throw new CategorizedException(ex.Message);
 			}

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
@@ -86,7 +87,7 @@ public partial class SearchManager
                     SoleEngine = new SearchManager();
                     try
                     {
-                        SoleEngine.loadedConfig = new ConfigStore(AppStorage.BackupPath);
+                        SoleEngine.loadedConfig = new ConfigStore(AwareEnvironment.UpdateDir);
                     }
                     catch (Exception e)
                     {
@@ -98,7 +99,7 @@ public partial class SearchManager
                         {
                             failure = new CategorizedException(string.Concat(
                                 StringDecoder.Decode("Unable to open the configuration at "),
-                                AppStorage.BackupPath,
+                                AwareEnvironment.UpdateDir,
                                 StringDecoder.Decode(".")));
                         }
                         SoleEngine.loadedConfig = null;
@@ -435,7 +436,7 @@ public partial class SearchManager
         listOfAllStreams.Clear();
         defaultStreamName = null;
         bool retVal = true;
-        string configFilePath = AppStorage.BackupFolder;
+        string configFilePath = AwareEnvironment.SearchSourcesFile;
         try
         {
             try
@@ -458,7 +459,7 @@ public partial class SearchManager
             System.Collections.Hashtable versions = new System.Collections.Hashtable();
             versions.Add(System.IO.Path.GetFileName(configFilePath),
                 configVersion == null ? StringDecoder.Decode("0") : configVersion);
-            changeTracker = new ChangeTracker(versions, AppStorage.BackupPath);
+            changeTracker = new ChangeTracker(versions, AwareEnvironment.UpdateDir);
         }
         return retVal;
     }
@@ -709,7 +710,7 @@ public partial class SearchManager
         raiseStatus(StatusEventArgs.EngineStatus.LoadingConfiguration);
         if (loadedConfig == null)
         {
-            loadedConfig = new ConfigStore(AppStorage.BackupPath);
+            loadedConfig = new ConfigStore(AwareEnvironment.UpdateDir);
         }
         config = loadedConfig;
         config.Load();

@@ -1,3 +1,5 @@
+using com.renbeNor.aware.collections;
+using com.renbeNor.aware.domain;
 using System;
 using System.Text.RegularExpressions;
 using System.Collections;
@@ -111,7 +113,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			StringDecoder.Decode("\t?;(92\u0005*(59?))?>\u001E59)"),
 			typeof(TermIndex2));
 
-		Version libVersion = AppStorage.CommandLineArgs();
+		Version libVersion = AwareEnvironment.LoadedVersion;
 		if(libVersion >= new Version("1.1.13"))
 		{
 			resultStore = (SearchStatistics) info.GetValue(
@@ -486,8 +488,8 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 	public class SearchIndex
 	{
 		private ulong searchUid;
-		private FileLocation locations;
-		private FileLocation hosts;
+		private CaseInsensitiveHashlist locations;
+		private CaseInsensitiveHashlist hosts;
 		private QueryMatcher matcher;
 		private Hashtable termScores;
 		private int numHits;
@@ -502,8 +504,8 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			numHits = search.searchSettings.GetNumHits();
 			scoredHits = (int) (numHits * search.searchSettings.GetRatioToScore());
 			sources = ArrayList.ReadOnly(search.searchSettings.GetSources());
-			locations = new FileLocation();
-			hosts = new FileLocation();
+			locations = new CaseInsensitiveHashlist();
+			hosts = new CaseInsensitiveHashlist();
 			this.CollectLocations(search.termStore.GetDocuments());
 			flaggedTerms = new SortedList();
 			termScores = new Hashtable();
@@ -516,12 +518,12 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			return searchUid;
 		}
 
-		public FileLocation GetLocations()
+		public CaseInsensitiveHashlist GetLocations()
 		{
 			return locations;
 		}
 
-		public FileLocation GetHosts()
+		public CaseInsensitiveHashlist GetHosts()
 		{
 			return hosts;
 		}
@@ -741,7 +743,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 
 		protected SearchStatistics(SerializationInfo info, StreamingContext context)
 		{
-			AppStorage.CommandLineArgs();
+			AwareEnvironment.LoadedVersion;
 			numAnalyzed = info.GetInt32(
 				StringDecoder.Decode("\u0008?)/6.)\u001C??>8;91\u00054/7\u001B4;6# ?>"));
 			numRejected = info.GetInt32(

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
@@ -40,7 +41,7 @@ public partial class  TermIndex: IdentifiedObject {
 		:base(info, context){
 		this.terms =  (SortedList)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005)95(?)\u000E5\u000E?(7)"), typeof(SortedList));
 		this.ranking = (IndexRange)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>3).(38/.354"), typeof(IndexRange));
-		Version myver = AppStorage.DataVersion;
+		Version myver = AwareEnvironment.LoadedVersion;
 		if (myver >= new Version(StringDecoder.Decode("㛨裠희㷧매ꏪ苬챮ꯏ睏쏪鉂"))){
 			this.documents = (TermIndex2)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>59\u0019566?9.354"),typeof(TermIndex2));
 		}
@@ -68,7 +69,7 @@ public partial class  TermIndex: IdentifiedObject {
 			WordPair t = (WordPair)de.Value;
 			entriesByTerm.Add(t, new TermEntry(t, sk));
 		}
-		Version dataVersion = AppStorage.DataVersion;
+		Version dataVersion = AwareEnvironment.LoadedVersion;
 		if (dataVersion < new Version(StringDecoder.Decode("㛴裬赮䨰肪ꖲ苨씴ꎯ痭Ꙫ鉪"))){
 			this.documents = (TermIndex2)KeyedValueStore.Instance.Get(this, KeyedValueStore.SecondaryToken);
 		}
@@ -844,7 +845,7 @@ public partial class  TermIndex: IdentifiedObject {
 		}
 
 		private UndoableCommand BuildPlan(){
-			CompositeCommand plan = new CompositeCommand(StringDecoder.Decode(""), this.Log);
+			CompositeCommand plan = new CompositeCommand(StringDecoder.Decode(""), this.Log());
 			originalScores = new Hashtable();
 			IDictionary termsByText = new Hashtable();
 			foreach (DictionaryEntry de in index.terms){
@@ -873,7 +874,7 @@ public partial class  TermIndex: IdentifiedObject {
 			foreach (string phrase in selected){
 				IList existing = (IList)termsByText[phrase];
 				if (existing == null){
-					plan.Add(new AddTermCommand(index, phrase, 2, -1, plan.Log));
+					plan.Add(new AddTermCommand(index, phrase, 2, -1, plan.Log()));
 				}
 				else{
 					keptTerms.AddRange(existing);
@@ -886,7 +887,7 @@ public partial class  TermIndex: IdentifiedObject {
 						keptTerms.Add(t);
 					}
 					else{
-						plan.Add(new RemoveTermCommand(index, t.GetSecondaryText(), plan.Log));
+						plan.Add(new RemoveTermCommand(index, t.GetSecondaryText(), plan.Log()));
 					}
 				}
 			}

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
 using System.Runtime.Serialization;
@@ -21,7 +22,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 				typeof(TermIndex));
 
         //if is an old serialized file need to update the term collection
-        Version v = AppStorage.CommandLineArgs();
+        Version v = AwareEnvironment.LoadedVersion;
         if (v < (new Version(Constants.END_BATCH_FILE_VERSION)))
         {
             KeyedValueStore.Instance().Add(m_termCollection, KeyedValueStore.SecondaryToken, this);
@@ -54,7 +55,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 				new Document2.DocumentChangedHandler(this.b));
 		}
 		
-        Version v = AppStorage.CommandLineArgs();
+        Version v = AwareEnvironment.LoadedVersion;
         if (v < (new Version(Constants.PHOENIX_FILE_VERSION)))
         {
             // flag the index to be recreated and reorganized
@@ -126,7 +127,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 					new TermIndex.RebalanceTermsCommand(
 					this.TermCollection, 
 					null);
-				newEverything.caa();
+				newEverything.Execute();
 
 
 

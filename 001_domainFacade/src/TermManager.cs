@@ -1,3 +1,5 @@
+using AWARE;
+using com.renbeNor.aware.domainFacade;
 using System;
 using System.Collections;
 using System.Threading;
@@ -11,12 +13,12 @@ public partial class TermManager : SynchronizeInvokeBase
 	private static IDictionary _kindTable;
 	private static IDictionary _actionTable;
 
-	private EventInvoker _handlers;
+	private EventBridge _handlers;
 
 	protected TermManager()
 	{	if (!_initialized)
 		{	InitializeTables(); }
-		_handlers = new EventInvoker(); }
+		_handlers = new EventBridge(); }
 
 	public partial class TermItem
 	{
@@ -100,12 +102,12 @@ public partial class TermManager : SynchronizeInvokeBase
 		terms.RemoveChanging(new EventHandler(OnTermsChanging));
 		terms.RemoveRefreshed(new EventHandler(OnTermsRefreshed));
 		terms.RemoveTermChanged(new TermIndex.TermChangedHandler(OnTermChanged));
-		_handlers.Remove(terms.UID, changeDelegate);
+		_handlers.RemoveDelegate(terms.UID, changeDelegate);
 
 		terms.AddChanging(new EventHandler(OnTermsChanging));
 		terms.AddRefreshed(new EventHandler(OnTermsRefreshed));
 		terms.AddTermChanged(new TermIndex.TermChangedHandler(OnTermChanged));
-		_handlers.Add(terms.UID, uid, changeDelegate);
+		_handlers.AddDelegate(terms.UID, uid, changeDelegate);
 
 		return GetTermsHelper(uid);
 	}
@@ -119,9 +121,9 @@ public partial class TermManager : SynchronizeInvokeBase
 	{	ValidationException.RequireNonNull(changeDelegate);
 
 		TermIndex terms = TermManager.GetTermCollection(uid);
-		_handlers.Remove(terms.UID, changeDelegate);
+		_handlers.RemoveDelegate(terms.UID, changeDelegate);
 
-		if (_handlers.Find(terms.UID) == null)
+		if (_handlers[terms.UID] == null)
 		{	terms.RemoveChanging(new EventHandler(OnTermsChanging));
 			terms.RemoveRefreshed(new EventHandler(OnTermsRefreshed));
 			terms.RemoveTermChanged(new TermIndex.TermChangedHandler(OnTermChanged)); }
@@ -246,16 +248,16 @@ public partial class TermManager : SynchronizeInvokeBase
 		NotifyListeners(collection.UID,
 			new TermChangeEventArgs(ModificationType(termArgs.ChangeType()), term, old)); }
 	private void NotifyListeners(ulong uid, TermChangeEventArgs args)
-	{	EventInvoker.HandlerEntry entry = _handlers.Find(uid);
+	{	EventBridge.Presentation entry = _handlers[uid];
 		if (entry == null)
 		{	throw new ValidationException(Resources.ModuleStateBad); }
 
 		Delegate del;
-		del = entry.GetHandler();
+		del = entry.Delegate;
 		object[] inputs = new object[2];
-		inputs[0] = entry.GetSender();
+		inputs[0] = entry.SenderUID;
 		inputs[1] = args;
-		EventInvoker.Invoke(del, inputs);
+		EventBridge.Invoke(del, inputs);
 	}
 	private static TermIndex GetTermCollection(ulong uid)
 	{	TermIndex terms = null;

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domain;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -175,7 +176,7 @@ public class TraceLogger
 	private void Initialize()
 	{
 		create_obj_err=null;
-		inst_log_file=AppStorage.DataRoot() 
+		inst_log_file=AwareEnvironment.DataDir 
 			+ Path.DirectorySeparatorChar + log_file_name;
 		valid=true;
 	}
@@ -224,7 +225,7 @@ public class TraceLogger
 	{
 		TraceLevel level=DEFAULT_TRACE_LEVEL;
 
-		string level_str=AppStorage.CommandLineArgs().c();
+		string level_str=AwareEnvironment.CommandLine.LogLevel;
 		if(null != level_str)
 		{
 			if(isEqual(level_str, StringDecoder.Decode("\u001F((5(")))

@@ -90,8 +90,54 @@ abstract public partial class UndoableCommand
 		}
 	}
 
+	/// <summary>
+	/// Where a command stands: never run, executed, undone or redone.
+	/// </summary>
+	public enum CommandState
+	{
+		Normal,
+		Executed,
+		Undone,
+		Redone
+	}
+
 	private LogBlock logInfo;
 	private LogBlock parentInfo;
+	private CommandState commandState;
+
+	/// <summary>
+	/// Throws when the command cannot run from the given state.
+	/// </summary>
+	protected virtual void Validate(CommandState cmdState)
+	{
+	}
+
+	internal void ValidateState()
+	{
+		Validate(commandState);
+	}
+
+	public void Execute()
+	{
+		ValidateState();
+		InternalExecute();
+		commandState = CommandState.Executed;
+		LogWithoutPairing(GetLoggingInfo());
+	}
+
+	public void Undo()
+	{
+		ValidateState();
+		InternalUndo();
+		commandState = CommandState.Undone;
+	}
+
+	public void Redo()
+	{
+		ValidateState();
+		InternalRedo();
+		commandState = CommandState.Redone;
+	}
 
 	
 	/// <summary>

@@ -212,7 +212,7 @@ public class WordIndex
 
 	private WordIndex()
 	{
-		string noisePath = Path.Combine(AppStorage.AppBaseDirectory(), 
+		string noisePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, 
 			StringDecoder.Decode("\t.5*\u00163).t.\"."));
         load(noisePath);
 	}

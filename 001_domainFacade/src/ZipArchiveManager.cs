@@ -1,3 +1,4 @@
+using com.renbeNor.aware.collections;
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -430,7 +431,7 @@ public class ZipArchiveManager
 			names[index] = Path.GetFileName(directories[i]);
 		}
 
-		ConverterMap entryNameMap = MapEntryNames(names);
+		CaseInsensitiveHashtable entryNameMap = MapEntryNames(names);
 		ArrayList pairs = new ArrayList();
 
 		for (index = 0; index < names.Length; index++)
@@ -466,9 +467,9 @@ public class ZipArchiveManager
 		return pairs;
 	}
 
-	private ConverterMap MapEntryNames(string[] names)
+	private CaseInsensitiveHashtable MapEntryNames(string[] names)
 	{
-		ConverterMap entryNameMap = new ConverterMap(names.Length);
+		CaseInsensitiveHashtable entryNameMap = new CaseInsensitiveHashtable(names.Length);
 		SortedList pending = CollectionsUtil.CreateCaseInsensitiveSortedList();
 		string sanitized = null;
 
@@ -486,7 +487,7 @@ public class ZipArchiveManager
 
 		if (pending.Count > 0)
 		{
-			FileLocation usedNames = new FileLocation();
+			CaseInsensitiveHashlist usedNames = new CaseInsensitiveHashlist();
 
 			foreach (string used in entryNameMap.Values)
 			{
@@ -512,7 +513,7 @@ public class ZipArchiveManager
 				pending.Remove(name);
 			}
 
-			if (entryNameMap.Count != usedNames.Count() || names.Length != entryNameMap.Count + pending.Count)
+			if (entryNameMap.Count != usedNames.Count || names.Length != entryNameMap.Count + pending.Count)
 			{
 				throw new ValidationException(StringDecoder.Decode(""));
 			}
@@ -535,7 +536,7 @@ public class ZipArchiveManager
 		return entryNameMap;
 	}
 
-	private string MakeUniqueName(string name, FileLocation usedNames, ref char counter)
+	private string MakeUniqueName(string name, CaseInsensitiveHashlist usedNames, ref char counter)
 	{
 		char current = counter;
 		int index = -1;
