@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Zip.Compression;
 
@@ -231,7 +231,7 @@ public class ZipArchiveManager
 		while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
 		{
 			target.Write(buffer, 0, read);
-			crc.Update(buffer, 0, read);
+			crc.Update(new ArraySegment<byte>(buffer, 0, read));
 			copied += read;
 		}
 
