@@ -58,6 +58,11 @@ public class ConverterRegistry
 		{
 			foreach(string mimeType in converter.SupportedTypes)
 			{
+				// a blank type names no document
+				if(mimeType.Length == 0)
+				{
+					continue;
+				}
 				if(converterMap.Contains(mimeType) == true)
 				{
 					throw new ValidationException(StringDecoder.Decode("") + mimeType);

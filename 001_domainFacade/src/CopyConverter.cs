@@ -21,7 +21,7 @@ public class CopyConverter : TextConverter
 		returnValue = null;
 		try
 		{
-			returnValue = TextConverter.a();
+			returnValue = TextConverter.CreateFileName();
 			System.IO.File.Copy(sourceLocation, returnValue, true);
 			System.IO.File.SetAttributes(returnValue, System.IO.FileAttributes.ReadOnly);
 		}

@@ -15,7 +15,7 @@ public abstract class ExternalToolConverter : ProcessConverter
 	/// <returns>an instance of a ProcessStartInfo object</returns>
 	protected override System.Diagnostics.ProcessStartInfo GetProcessStartInfo(string sourceLocation, string destinationLocation)
 	{
-		string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringDecoder.Decode(";66h.\".t?\"?"));
+		string fileName = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, StringDecoder.Decode(";66h.\".t?\"?"));
 		string outputDevice = this.DefaultExtension.Substring(1);
 
 		return new System.Diagnostics.ProcessStartInfo(fileName, string.Format(StringDecoder.Decode(""), outputDevice, StringDecoder.Decode("x"), sourceLocation, destinationLocation));

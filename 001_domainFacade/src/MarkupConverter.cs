@@ -41,7 +41,7 @@ public class MarkupConverter : TextConverter
 		{
 			string outputString = this.StripMarkup(sourceLocation);
 
-			returnValue = TextConverter.a();
+			returnValue = TextConverter.CreateFileName();
 			writeFile = new System.IO.StreamWriter(returnValue);
 
 			((System.IO.TextWriter)writeFile).Write(outputString);
@@ -97,7 +97,10 @@ public class MarkupConverter : TextConverter
 		insertionText = StringDecoder.Decode("f8;)?z2(?<gx") + sourceUri.AbsoluteUri + StringDecoder.Decode("xud");
 		insertionDone = false;
 
-		readData = insertionPattern.Replace(readData, this.InsertAfterMatch);
+		if(insertionPattern.ToString().Length > 0)
+		{
+			readData = insertionPattern.Replace(readData, this.InsertAfterMatch);
+		}
 		if(!insertionDone)
 		{
 			TraceLogger.GetInstance().LogWarning(System.Convert.ToString(sourceUri.AbsoluteUri) + StringDecoder.Decode(""));
@@ -141,19 +144,31 @@ public class MarkupConverter : TextConverter
 		string returnValue = (open).ReadToEnd();
 		(open).Close();
 
-		returnValue = cleanupPattern1.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern2.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern3.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern4.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern5.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern6.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern7.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern8.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern9.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern10.Replace(returnValue, StringDecoder.Decode("z"));
-		returnValue = cleanupPattern11.Replace(returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern1, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern2, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern3, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern4, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern5, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern6, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern7, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern8, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern9, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern10, returnValue, StringDecoder.Decode("z"));
+		returnValue = Replace(cleanupPattern11, returnValue, StringDecoder.Decode("z"));
 
 		return returnValue.Trim();
+	}
+
+	/// <summary>
+	/// Replaces the matches of the pattern; a blank pattern matches nothing
+	/// </summary>
+	private static string Replace(Regex pattern, string input, string replacement)
+	{
+		if(pattern.ToString().Length == 0)
+		{
+			return input;
+		}
+		return pattern.Replace(input, replacement);
 	}
 
 	private string InsertAfterMatch(Match input)

@@ -154,7 +154,7 @@ public abstract class ProcessConverter : TextConverter
 
 		try
 		{
-			mtTempDocPath = TextConverter.a();
+			mtTempDocPath = TextConverter.CreateFileName();
 
 			readFile = System.IO.File.OpenText(source);
 			writeFile = System.IO.File.CreateText(mtTempDocPath);
