@@ -1,0 +1,115 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Xml;
+using com.renbeNor.aware.ifSearchEng;
+using Xunit;
+
+namespace aware.Tests
+{
+	public class SearchEngineTests : IDisposable
+	{
+		private string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_UPDATES", null);
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", null);
+			Directory.Delete(root, true);
+		}
+
+		private string Folder(string name)
+		{
+			return Directory.CreateDirectory(Path.Combine(root, name)).FullName;
+		}
+
+		private static void WriteConfig(string path, string version)
+		{
+			using (XmlTextWriter writer = new XmlTextWriter(path, null))
+			{
+				writer.WriteStartElement(StringDecoder.Decode("\t?;(92\t5/(9?)"));
+				writer.WriteAttributeString(StringDecoder.Decode(",?()354"), version);
+				writer.WriteEndElement();
+			}
+		}
+
+		private static ArrayList Search(ISearchEngine engine, QueryNode query)
+		{
+			ArrayList found = new ArrayList();
+			QueryState state = engine.SubmitQuery(query);
+			while (!state.Finished)
+			{
+				foreach (SearchResult result in engine.GetResults(state, out state))
+				{
+					found.Add(result.Title);
+				}
+			}
+			return found;
+		}
+
+		[Fact]
+		public void LoadedEngineFindsTheDocumentsHoldingTheWordsAsked()
+		{
+			string config = Folder("SE");
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LocalSearchEngine.dll"), Path.Combine(config, "LocalSearchEngine.dll"));
+			string documents = Folder("documents");
+			File.WriteAllText(Path.Combine(documents, "a.txt"), "The quick brown fox.");
+			File.WriteAllText(Path.Combine(documents, "b.txt"), "A quick dog.");
+			File.WriteAllText(Path.Combine(documents, "c.txt"), "Brown bears.\nA quick brown dog.");
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
+
+			Hashtable parameters;
+			SearchEngineList engines = new ConfigStore(config).LoadEngines(out parameters);
+			Assert.Equal(1, engines.EngineCount());
+			ISearchEngine engine = engines.GetEngineAt(0);
+
+			AndNode query = new AndNode();
+			query.Add(new TermNode("quick", TermNode.MustTerm));
+			query.Add(new NotNode(new TermNode("fox")));
+			OrNode or = new OrNode();
+			or.Add(new TermNode("brown dog"));
+			or.Add(new TermNode("cat"));
+			query.Add(or);
+			Assert.Equal(new object[] { "c.txt" }, Search(engine, query).ToArray());
+			Assert.Equal(new object[] { "a.txt", "b.txt", "c.txt" }, Search(engine, new TermNode("quick")).ToArray());
+			Assert.Empty(Search(engine, new TermNode("zebra")));
+		}
+
+		[Fact]
+		public void UpdatesInTheUpdateSourceAreCountedAppliedAndCommitted()
+		{
+			string config = Folder("SE");
+			string configFile = Path.Combine(config, "SearchSources.xml");
+			WriteConfig(configFile, "1");
+			string full = Folder(Path.Combine("updates", "full", "1"));
+			WriteConfig(Path.Combine(full, "SearchSources.xml"), "2");
+			WriteConfig(Path.Combine(Folder(Path.Combine("updates", "delta", "2")), "SearchSources.xml"), "3");
+
+			bool accessible;
+			ConfigStore store = new ConfigStore(config);
+			Assert.False(store.IsAvailable());
+			Assert.Equal(0, store.GetNumUpdates(out accessible));
+			Assert.False(accessible);
+
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_UPDATES", Path.Combine(root, "updates"));
+			store.Load();
+			Assert.Equal(1, store.GetNumUpdates(out accessible));
+			Assert.True(store.ApplyUpdate(0));
+			Assert.NotEqual(File.ReadAllText(Path.Combine(full, "SearchSources.xml")), File.ReadAllText(configFile));
+			Assert.True(store.Commit());
+			Assert.Equal(File.ReadAllText(Path.Combine(full, "SearchSources.xml")), File.ReadAllText(configFile));
+			ConfigStore reopened = new ConfigStore(config);
+			reopened.Load();
+			Assert.Equal(0, reopened.GetNumUpdates(out accessible));
+
+			Hashtable versions = new Hashtable();
+			versions.Add("SearchSources.xml", "1");
+			Assert.Equal(0, new ChangeTracker(versions, config).GetNumUpdates(out accessible));
+			versions["SearchSources.xml"] = "2";
+			ChangeTracker tracker = new ChangeTracker(versions, config);
+			Assert.Equal(1, tracker.GetNumUpdates(out accessible));
+			Assert.True(tracker.ApplyUpdate(0));
+			Assert.Equal(File.ReadAllText(Path.Combine(root, "updates", "delta", "2", "SearchSources.xml")), File.ReadAllText(configFile));
+		}
+	}
+}
