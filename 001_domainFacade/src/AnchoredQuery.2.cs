@@ -3,8 +3,20 @@ using System.Runtime.Serialization;
 
 public partial class AnchoredQuery : ISerializable
 {
+  /// <summary>
+  /// The kind of a typed value.
+  /// </summary>
+  public enum ValueKind
+  {
+    Text,
+    Number
+  }
+
   private partial struct TypedValue
   {
+    private AnchoredQuery.ValueKind a;
+    private object pj;
+
     public TypedValue(AnchoredQuery.ValueKind type, object val)
     {
       this.a = type;
@@ -14,6 +26,11 @@ public partial class AnchoredQuery : ISerializable
 
   public partial class RatingChangeCommand : UndoableCommand
   {
+    private AnchoredQuery a;
+    private Document2.RatingLevel qd;
+    private Document2.RatingLevel b;
+    private CompositeCommand qc;
+
     public RatingChangeCommand(AnchoredQuery anchoredQuery, Document2.RatingLevel oldRating, Document2.RatingLevel newRating, UndoableCommand.LogBlock logInfo)
     : base( logInfo )
     {

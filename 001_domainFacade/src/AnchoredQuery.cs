@@ -90,7 +90,7 @@ public partial class AnchoredQuery : ISerializable
 
 		int[] matchCounts = GetMatchCounts(index, 2);
 
-		return (matchCounts[level - index.MinLevel()] > 0);
+		return (matchCounts[level - index.MinLevel] > 0);
 	}
 
 	/// <summary>

@@ -21,12 +21,12 @@ public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSett
 	{
 		try
 		{
-			InitFolder(location);
+			CreateDirectory(location);
 		}
 		catch(CategorizedException ge)
 		{
 			// If exception occured and member was set, delete folder we were trying to create.
-			DeleteFromDisk();
+			RemoveDirectory();
 
 			throw new CategorizedException(AWARE.Resources.ResourceFolderErrorCreate + AWARE.Resources.LogRef,
 										ge);

@@ -126,7 +126,7 @@ public class ProjectCollection : DocumentItem
     /// <returns>A new <see cref="AnnotatedDocument"/>.</returns>
     private AnnotatedDocument CreateProject()
     {
-        return new AnnotatedDocument(UID, AwareEnvironment.GetUniqueName(GetNodeKind(), AwareEnvironment.UserDir, StringDecoder.Decode("\n(50?9.")));
+        return new AnnotatedDocument(UID, AwareEnvironment.GetUniqueName(GetChildNames(), AwareEnvironment.UserDir, StringDecoder.Decode("\n(50?9.")));
     }
 
     /// <summary>
@@ -400,11 +400,11 @@ public class SearchResultsStore : DocumentItem
 
         try
         {
-            SetLocation(Path.Combine(((FileSystemNode)parent).FullPath, StringDecoder.Decode("\u0008?)5/(9?)")));
+            CreateDirectory(Path.Combine(((FileSystemNode)parent).FullPath(), StringDecoder.Decode("\u0008?)5/(9?)")));
         }
         catch (CategorizedException ex)
         {
-            base.Release();
+            base.ReleaseUid();
             throw new CategorizedException(StringDecoder.Decode(""), ex);
         }
     }
@@ -459,7 +459,7 @@ public class SearchResultsStore : DocumentItem
             throw new ValidationException(StringDecoder.Decode(""));
         }
 
-        AnnotatedDocument parentDocument = ((FileSystemNode)this).Parent as AnnotatedDocument;
+        AnnotatedDocument parentDocument = ((FileSystemNode)this).Parent() as AnnotatedDocument;
         if (parentDocument == null)
         {
             throw new ValidationException(StringDecoder.Decode(""));
@@ -478,7 +478,7 @@ public class SearchResultsStore : DocumentItem
             throw new ValidationException(StringDecoder.Decode(""));
         }
 
-        AnnotatedDocument parentDocument = ((FileSystemNode)this).Parent as AnnotatedDocument;
+        AnnotatedDocument parentDocument = ((FileSystemNode)this).Parent() as AnnotatedDocument;
         if (parentDocument == null)
         {
             throw new ValidationException(StringDecoder.Decode(""));
@@ -509,7 +509,7 @@ public class SearchResultsStore : DocumentItem
                     throw new ValidationException(StringDecoder.Decode(""));
                 }
 
-                AnnotatedDocument parent = ((FileSystemNode)this).Parent as AnnotatedDocument;
+                AnnotatedDocument parent = ((FileSystemNode)this).Parent() as AnnotatedDocument;
                 if (parent == null)
                 {
                     throw new ValidationException(StringDecoder.Decode(""));
@@ -529,7 +529,7 @@ public class SearchResultsStore : DocumentItem
     /// <returns>A new <see cref="ResourceFolder"/>.</returns>
     private ResourceFolder CreateResourceFolder()
     {
-        return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetNodeKind(), ((FileSystemNode)this).FullPath, StringDecoder.Decode("\u001C56>?(")));
+        return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetChildNames(), ((FileSystemNode)this).FullPath(), StringDecoder.Decode("\u001C56>?(")));
     }
 
     /// <summary>

@@ -189,7 +189,7 @@ public partial class Document2 : DocumentBase {
     }
 
     protected Document2(DocumentFolder parent) : base(parent) {
-        parent.EnsureExists();
+        parent.Assure();
         createdTime = System.DateTime.Now;
         keyTerms = null;
         textPath = null;
@@ -216,7 +216,7 @@ public partial class Document2 : DocumentBase {
         } else {
             keyTerms = (ArrayList)keyTermList;
         }
-        textPath = ProjectImporter.GetInstance().ResolvePath(textPath);
+        textPath = ProjectImporter.Instance.ResolvePath(textPath);
         if ( !File.Exists(textPath) ) {
             textPath = null;
         }
@@ -273,7 +273,7 @@ public partial class Document2 : DocumentBase {
         base.OnDeserialization(sender);
         System.Version version = AwareEnvironment.LoadedVersion;
         if ( version < new System.Version(Resources.miaMixupFalls) ) {
-            KeyedValueStore store = KeyedValueStore.Instance();
+            KeyedValueStore store = KeyedValueStore.Instance;
             if ( store.Contains(this, KeyedValueStore.SeparatorToken) ) {
                 signature = (PhraseExtractor)store.Get(this, KeyedValueStore.SeparatorToken);
                 return;
@@ -308,8 +308,8 @@ public partial class Document2 : DocumentBase {
         info.AddValue(StringDecoder.Decode("\u001E59/7?4.\u0008?<?(?49?\u0005)5/(9?"), source);
         info.AddValue(StringDecoder.Decode("\u001E59/7?4.\u0008?<?(?49?\u0005954.?4.\u000E#*?"), converterName);
 
-        if ( ProjectArchiver.GetInstance().IsExporting() ) {
-            ProjectArchiver.GetInstance().AddFile(textPath);
+        if ( ProjectArchiver.Instance.IsExporting ) {
+            ProjectArchiver.Instance.AddFile(textPath);
         } else if ( textPath != null ) {
             ConnectionState.GetInstance().TrackFile(textPath);
         }
@@ -352,7 +352,7 @@ public partial class Document2 : DocumentBase {
             } else {
                 // Move the file into the folder of the parent.
                 DocumentFolder folder = GetParent();
-                localPath = DownloadHelper.MoveFileToDirectory(folder.FullPath(), newLocation, folder.GetNamingOptions());
+                localPath = DownloadHelper.MoveFileToDirectory(folder.FullPath(), newLocation, folder.Titles);
             }
             converterName = converter;
             LoadFromPath(localPath);
@@ -572,7 +572,7 @@ public partial class Document2 : DocumentBase {
             DownloadHelper.DownloadToFile(GetFileLocation(), localPath, out converterName);
         } else {
             DocumentFolder folder = GetParent();
-            localPath = DownloadHelper.DownloadResource(fileLocation, folder.FullPath(), folder.GetNamingOptions(), out converterName);
+            localPath = DownloadHelper.DownloadResource(fileLocation, folder.FullPath(), folder.Titles, out converterName);
         }
         return localPath;
     }
@@ -585,7 +585,7 @@ public partial class Document2 : DocumentBase {
         keyTerms = null;
 
         DocumentFolder folder = GetParent();
-        folder.EnsureExists();
+        folder.Assure();
     }
 
     /// <summary>

@@ -109,7 +109,7 @@ public abstract class DocumentBase : FileSystemNode
 				newDirectoryCheck.DirectoryName); }
 
 			if (ExistsOnDisk())
-			{ fileInfo.MoveTo(fullPath); }
+			{ ((FileInfo)fileInfo).MoveTo(fullPath); }
 			else
 			{ TraceLogger.GetInstance().LogWarning(
 				"Cannot move " + fileInfo +
@@ -174,7 +174,7 @@ public abstract class DocumentBase : FileSystemNode
 
 			if (ExistsOnDisk())
 			{
-				fileInfo.CopyTo(fullPath);
+				((FileInfo)fileInfo).CopyTo(fullPath);
 			}
 			else
 			{ TraceLogger.GetInstance().
@@ -237,7 +237,7 @@ public abstract class DocumentBase : FileSystemNode
 		{ throw new ValidationException(
 			"Trying to get location of an unset file."); }
 
-		return Path.Combine(fileInfo.Directory.FullName,
+		return Path.Combine(((FileInfo)fileInfo).Directory.FullName,
 			name);
 	}
 
@@ -287,6 +287,15 @@ public abstract class DocumentBase : FileSystemNode
 				+ "access file " + trueLocation +
 				StringDecoder.Decode("t"));
 		}
+	}
+
+	/// <summary>
+	/// Logs an operation on the file of this node: a move (0), a copy (1) or a removal (2).
+	/// </summary>
+	private void LogOperation(int operation, string verb, string destination)
+	{
+		TraceLogger.GetInstance().LogVerbose(verb + " " + FullPath()
+			+ (destination == null ? string.Empty : " " + destination), operation);
 	}
 
 	#endregion

@@ -3,6 +3,23 @@ using System.Collections;
 
 public partial class DocumentFolder
 {
+    // MODIFIES THIS
+    // EFFECTS: Adds the docRef at the end of this folder and returns it
+    private Document2 AddDoc(Document2 document)
+    {
+        InsertDocRef(document, childNodes.Count);
+        return document;
+    }
+
+    // MODIFIES THIS
+    // EFFECTS: Adds a document made from a search result and fetches its content
+    private Document2 AddDocFromTemp(ResourceDocument document)
+    {
+        AddDoc(document);
+        document.TrySave();
+        return document;
+    }
+
     public class ResultCommand : DocumentFolder.DocumentCommand
     {
         ResultGroup result;
@@ -73,16 +90,37 @@ public partial class DocumentFolder
             ValidationException.RequireNonNull(new Object[]{docRef, destination});
 
             document = docRef;
-            source = (DocumentFolder)IdentifiedObject.GetByUid(docRef.ParentUID);
+            source = (DocumentFolder)IdentifiedObject.GetByUid(docRef.ParentUID());
             target = destination;
             index = -1;
             moveCommand = new Document2.ParentUidField(document, target.UID, this.Log());
         }
 
+        protected override void InternalExecute()
+        {
+            index = source.RemoveDocRef(document);
+            moveCommand.Execute();
+            target.AddDoc(document);
+        }
+
+        protected override void InternalUndo()
+        {
+            target.RemoveDocRef(document);
+            moveCommand.Undo();
+            source.InsertDocRef(document, index);
+        }
+
+        protected override void InternalRedo()
+        {
+            index = source.RemoveDocRef(document);
+            moveCommand.Redo();
+            target.AddDoc(document);
+        }
+
         protected override string GetLoggingInfo()
         {
-            return StringDecoder.Decode("\u00175,?>z")+ document.GetType().Name + StringDecoder.Decode("z<(57z")+ source.FullPath +
-                StringDecoder.Decode("z.5z")+ target.FullPath;
+            return StringDecoder.Decode("\u00175,?>z")+ document.GetType().Name + StringDecoder.Decode("z<(57z")+ source.FullPath() +
+                StringDecoder.Decode("z.5z")+ target.FullPath();
         }
     }  // End of MoveDoc class
 
@@ -98,7 +136,7 @@ public partial class DocumentFolder
         {
             ValidationException.RequireNonNull(new Object[]{docRef,destination});
 
-            sourcePath = ((DocumentItem)IdentifiedObject.GetByUid(docRef.ParentUID)).FullPath;
+            sourcePath = ((DocumentItem)IdentifiedObject.GetByUid(docRef.ParentUID())).FullPath();
             document = Document2.Copy(docRef);
             target = destination;
             index = target.Documents.Count;
@@ -108,21 +146,26 @@ public partial class DocumentFolder
             newMove.Execute();
         }
 
-        protected override void InternalUndo()
+        protected override void InternalExecute()
         {
             undoCommand = new DocumentItem.InsertChildCommand(target, document, this.Log());
             undoCommand.Execute();
         }
 
-        protected override void InternalRedo()
+        protected override void InternalUndo()
         {
             undoCommand.Undo();
+        }
+
+        protected override void InternalRedo()
+        {
+            undoCommand.Redo();
         }
 
         protected override string GetLoggingInfo()
         {
             return StringDecoder.Decode("\u00195*3?>z")+ document.GetType().Name + StringDecoder.Decode("z<(57z")+ sourcePath +
-                StringDecoder.Decode("z.5z")+ target.FullPath;
+                StringDecoder.Decode("z.5z")+ target.FullPath();
         }
     }  // End of CopyDoc Class
 

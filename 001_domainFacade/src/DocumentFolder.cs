@@ -24,7 +24,7 @@ public partial class DocumentFolder : DocumentItem
         isNameFixed = false;
         try
         {
-            this.SetPath(Path.Combine(parent.FullPath,name));
+            this.CreateDirectory(Path.Combine(parent.FullPath(),name));
         }
         catch(CategorizedException e)
         {
@@ -129,7 +129,7 @@ public partial class DocumentFolder : DocumentItem
 
             foreach(Document2 docRef in this.Documents)
             {
-                fullPath = docRef.FullPath;
+                fullPath = docRef.FullPath();
                 if( fullPath != null && !fullPath.Equals(string.Empty))
                     sortedTitles.Add(Path.GetFileName(fullPath));
 

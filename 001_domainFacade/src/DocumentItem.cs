@@ -16,6 +16,12 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 {
 	/// <remarks/>
 	protected ArrayList children = null;
+	/// <remarks>The children, under the names the subclasses use.</remarks>
+	protected ArrayList qz { get { return children; } }
+	/// <remarks/>
+	protected ArrayList m_aChildren { get { return children; } }
+	/// <remarks/>
+	protected ArrayList childNodes { get { return children; } }
 	// --- Events ---
 	/// <remarks/>
 	public delegate void DirectoryObjectNameChangedEventHandler(DocumentItem sender, DirectoryObjectEventArgs args);
@@ -84,10 +90,10 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	{
 		try
 		{
-			if (!Directory.Exists (FullPath))
+			if (!Directory.Exists (FullPath()))
 			{
-				Directory.CreateDirectory (FullPath);
-				TraceLogger.GetInstance().LogWarning("Created new directory: " + FullPath + StringDecoder.Decode("t"));
+				Directory.CreateDirectory (FullPath());
+				TraceLogger.GetInstance().LogWarning("Created new directory: " + FullPath() + StringDecoder.Decode("t"));
 
 				// assicuro anche i figli
 				ICollection childrenCollection = GetChildren();
@@ -105,10 +111,18 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		{
 			if (exc is CriticalException) throw exc;
 
-			throw new CategorizedException("Errore durante il salvataggio dell'oggetto sulla cartella: " + FullPath);
+			throw new CategorizedException("Errore durante il salvataggio dell'oggetto sulla cartella: " + FullPath());
 		}
 	}
 
+
+	/// <summary>
+	/// Makes sure the object has its directory on disk before it is used.
+	/// </summary>
+	public void GetResultStore()
+	{
+		Assure();
+	}
 
 	/// <remarks/>
 	public IEnumerator GetEnumerator() { return children.GetEnumerator(); }
@@ -158,7 +172,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		ICollection childrenCollection = GetChildren();
 		if (childrenCollection != null)
 			foreach (FileSystemNode child in childrenCollection)
-				child.UpdateLocation(Path.Combine(FullPath, child.GetLabel()), repair);
+				child.UpdateLocation(Path.Combine(FullPath(), child.GetLabel()), repair);
 	}
 
 	///<summary>
@@ -178,9 +192,9 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			throw new CategorizedException("Attenzione: nella locazione indicata è già presente sul disco una directory" + path);
 
 		//mi assicuro che il parent esista su disco
-		if (this.ParentUID != 0)
+		if (this.ParentUID() != 0)
 		{
-			DocumentItem parent = Parent as DocumentItem;
+			DocumentItem parent = Parent() as DocumentItem;
 			
 			if(parent == null)
 				throw new ValidationException("Hierarchy error: a child could not have non-hierarchical parent");
@@ -216,7 +230,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		{
 			fileInfo.Refresh();
 
-			if (ExistsOnDisk)
+			if (ExistsOnDisk())
 				((DirectoryInfo)fileInfo).Delete(true);
 
 			fileInfo = null;
@@ -344,8 +358,8 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		CaseInsensitiveHashlist names = new CaseInsensitiveHashlist();
 		foreach (FileSystemNode child in children)
 		{
-			if (child.FullPath != null)
-				names.Add(Path.GetFileName(child.FullPath));
+			if (child.FullPath() != null)
+				names.Add(Path.GetFileName(child.FullPath()));
 		}
 		return names;
 	}
@@ -463,7 +477,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 				if (commonDocumentParent != null)
 					commonDocumentParent.RemoveChild(doImported);
 
-				if (doImported.FullPath == null)
+				if (doImported.FullPath() == null)
 				{
 					// un documento senza percorso non deve essere spostato su file system
 					if (! (doImported is DocumentBase))
@@ -471,7 +485,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 					continue;
 				}
 
-				string orgName = (string)filteredRelativePaths[doImported.DirectoryPath];
+				string orgName = (string)filteredRelativePaths[doImported.DirectoryPath()];
 				//prendo il path della dir temporanea da cui sono partito ed imposto questo
 				string fullPath = Path.Combine(AwareEnvironment.UserDir, orgName);
 
@@ -538,8 +552,8 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		foreach (FileSystemNode child in importedChildren)
 		{
 			if (index++ == 0)
-				parentUid = child.ParentUID;
-			else if (parentUid != child.ParentUID)
+				parentUid = child.ParentUID();
+			else if (parentUid != child.ParentUID())
 				throw new ValidationException("The imported objects have different parents");
 		}
 
@@ -560,7 +574,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	/// <remarks/>
 	private Hashtable MapChildrenToTempDirectories(ArrayList importedChildren)
 	{
-		string directory = FullPath;
+		string directory = FullPath();
 		CaseInsensitiveHashlist usedNames = GetChildNames();
 
 		ArrayList entries = new ArrayList();
@@ -573,14 +587,14 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 				usedNames.Add(entryName);
 		}
 
-		string relativeDirectory = DirectoryPath;
+		string relativeDirectory = DirectoryPath();
 		Hashtable map = new Hashtable();
 		foreach (FileSystemNode child in importedChildren)
 		{
-			if (child.FullPath == null)
+			if (child.FullPath() == null)
 				continue;
 
-			if (child.GetLabel() != Path.GetFileName(child.FullPath))
+			if (child.GetLabel() != Path.GetFileName(child.FullPath()))
 				throw new ValidationException("The label of an imported object does not match its path");
 
 			string name = child.GetLabel();
@@ -604,7 +618,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 				throw new ValidationException("Unexpected imported object type");
 
 			usedNames.Add(name);
-			map.Add(child.DirectoryPath, Path.Combine(relativeDirectory, name));
+			map.Add(child.DirectoryPath(), Path.Combine(relativeDirectory, name));
 		}
 		return map;
 	}
@@ -704,6 +718,27 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 				+ StringDecoder.Decode("t");
 		}
 
+		protected override void InternalExecute()
+		{
+			state = receiver.RemoveChild(child);
+			moveCommand = new FileSystemNode.MoveNodeCommand(child, GetDestinationPath(), this.Log());
+			moveCommand.Execute();
+		}
+
+		protected override void InternalUndo()
+		{
+			moveCommand.Undo();
+			AssureNode(child);
+			receiver.InsertChild(child, state);
+			child.AddToIndex();
+		}
+
+		protected override void InternalRedo()
+		{
+			state = receiver.RemoveChild(child);
+			moveCommand.Redo();
+		}
+
 		protected virtual string GetDestinationPath()
 		{
 			return AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*"), false);
@@ -735,6 +770,45 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	}
 	#endregion
 
+	#region class InsertChildCommand
+	public class InsertChildCommand : UndoableCommand
+	{
+		private DocumentItem receiver;
+		private FileSystemNode child;
+		private int index;
+
+		public InsertChildCommand(DocumentItem receiver, FileSystemNode child, UndoableCommand.LogBlock logInfo) : base(logInfo)
+		{
+			ValidationException.RequireNonNull(new object[] { receiver, child });
+
+			this.receiver = receiver;
+			this.child = child;
+			index = -1;
+		}
+
+		protected override void InternalExecute()
+		{
+			index = receiver.Count;
+			receiver.InsertChild(child, index);
+		}
+
+		protected override void InternalUndo()
+		{
+			receiver.RemoveChild(child);
+		}
+
+		protected override void InternalRedo()
+		{
+			receiver.InsertChild(child, index);
+		}
+
+		protected override string GetLoggingInfo()
+		{
+			return "Inserted " + child.GetType().Name + " " + child.GetLabel();
+		}
+	}
+	#endregion
+
 	#region class RenameChildCommand
 	public class RenameChildCommand : UndoableCommand
 	{
@@ -748,7 +822,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		{
 			ValidationException.RequireNonNull(new object[] { receiver, child, name });
 
-			if (!child.IsNameFixed)
+			if (!child.IsNameFixed())
 				throw new CategorizedException("The name of " + child.GetLabel() + " cannot be changed");
 
 			if (!IsValidName(name))

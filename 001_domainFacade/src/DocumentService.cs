@@ -44,12 +44,12 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentFolder folder;
         System.Collections.IList documents;
         folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
-        folder.g(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
-        folder.f(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
+        folder.RemoveChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
+        folder.AddChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         this.eventInvoker.RemoveDelegate(folder.UID, changeDelegate);
         this.eventInvoker.AddDelegate(folder.UID, folder.UID, changeDelegate);
         documents = new System.Collections.ArrayList();
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.e())).GetEnumerator();
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
             Document2 document = ((Document2)(enumerator.Current));
@@ -85,9 +85,9 @@ public partial class DocumentService : SynchronizeInvokeBase
         this.eventInvoker.RemoveDelegate(uid, changeDelegate);
         if ((this.eventInvoker[uid] == null))
         {
-            folder.g(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
+            folder.RemoveChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         }
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.e())).GetEnumerator();
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
             document = ((Document2)(enumerator.Current));
@@ -174,7 +174,7 @@ public partial class DocumentService : SynchronizeInvokeBase
             throw new ValidationException(StringDecoder.Decode("xJKSuavTdMXBj6jWFNB+RsLYBJGs4Boq8saetTEX7OM={jRE300hT5aI=}"));
         }
         folder = ((DocumentFolder)(entity));
-        return folder.e().Contains(document);
+        return folder.Documents.Contains(document);
     }
     
     public bool ContainsDocument(ulong docRefUid, ulong colUid)
@@ -284,7 +284,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                         && (((SearchQuery)(parent)).GetResultSet().UID == folder.UID)))
             {
                 termFolder = ((SearchQuery)(parent)).GetTermStore();
-                command.Add(new DocumentService.DocumentSignalCommand(document, new DocumentFolder.hr(termFolder, document, command.Log()), command.Log()));
+                command.Add(new DocumentService.DocumentSignalCommand(document, new DocumentFolder.DetachDocumentCommand(termFolder, document, command.Log()), command.Log()));
             }
         }
         description = null;
@@ -424,7 +424,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             throw new ValidationException(StringDecoder.Decode("aDjUfG3DC3twUCkhK5weFQ=="));
         }
-        return query.GetResultSet().e().Count;
+        return query.GetResultSet().Documents.Count;
     }
     
     public int CountDocuments(ulong searchUid)
@@ -519,7 +519,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.ArrayList documents;
         folder = DocumentService.GetFolder(uid);
         documents = new System.Collections.ArrayList();
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.e())).GetEnumerator();
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
             Document2 document;
@@ -562,14 +562,14 @@ public partial class DocumentService : SynchronizeInvokeBase
             throw new ValidationException(StringDecoder.Decode("AMfai2t35VlYoZH6xKW6FEUM/KKdX+3MCNJIRgN+gzY="));
         }
         documents = new System.Collections.ArrayList();
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(query.GetResultSet().e())).GetEnumerator();
+        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(query.GetResultSet().Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
             ResourceDocument resource;
             resource = ((ResourceDocument)(enumerator.Current));
             documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(resource));
         }
-        enumerator = ((System.Collections.IEnumerable)(query.GetTermStore().e())).GetEnumerator();
+        enumerator = ((System.Collections.IEnumerable)(query.GetTermStore().Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
             Document2 document;
@@ -877,9 +877,9 @@ public partial class DocumentService : SynchronizeInvokeBase
             }
             termIndex = change.TermCollection;
             if (((termIndex != null) 
-                        && (termIndexes.bzr(termIndex) == false)))
+                        && (termIndexes.Contains(termIndex) == false)))
             {
-                termIndexes.a(termIndex);
+                termIndexes.Add(termIndex);
             }
         }
         groupEnumerator = groups.GetEnumerator();
@@ -890,7 +890,7 @@ public partial class DocumentService : SynchronizeInvokeBase
             groupCommand = ((CompositeCommand)(entry.Value));
             command.Add(new DocumentService.CollectionSignalCommand(((ulong)(entry.Key)), groupCommand, groupCommand.Log()));
         }
-        System.Collections.IEnumerator indexEnumerator = termIndexes.a().GetEnumerator();
+        System.Collections.IEnumerator indexEnumerator = termIndexes.GetItems().GetEnumerator();
         while (indexEnumerator.MoveNext())
         {
             TermIndex index;
@@ -1159,7 +1159,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
         {
-            return new DocumentFolder.hq(this.document, this.newDocument, logInfo);
+            return new DocumentFolder.AddExistingDocumentCommand(this.document, this.newDocument, logInfo);
         }
         
         public override bool Groupable
@@ -1200,12 +1200,12 @@ public partial class DocumentService : SynchronizeInvokeBase
             doc = ((Document2)(this.entity));
             if ((doc.IsSearchResult == false))
             {
-                return new DocumentItem.er(item, doc, logInfo);
+                return new DocumentItem.RemoveChildCommand(item, doc, logInfo);
             }
             resultSetUid = DocumentService.GetInstance().GetResultSetUid(doc);
             if ((item.UID == resultSetUid))
             {
-                return new DocumentItem.er(item, doc, logInfo);
+                return new DocumentItem.RemoveChildCommand(item, doc, logInfo);
             }
             else
             {
@@ -1217,8 +1217,8 @@ public partial class DocumentService : SynchronizeInvokeBase
                     DocumentFolder resultFolder;
                     command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
                     resultFolder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultSetUid)));
-                    command.Add(new DocumentFolder.hr(resultFolder, resource, command.Log()));
-                    command.Add(new ResourceDocument.ResourceRatingCommand(resource, 1, command.Log()));
+                    command.Add(new DocumentFolder.DetachDocumentCommand(resultFolder, resource, command.Log()));
+                    command.Add(new ResourceDocument.ResourceRatingCommand(resource, Document2.RatingLevel.Unrated, command.Log()));
                     command.Add(new Document2.IgnoreSiteField(resource, false, command.Log()));
                     return new DocumentService.DocumentSignalCommand(resource, command, command.Log());
                 }
@@ -1277,7 +1277,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                 command = new CompositeCommand(logInfo);
                 command.Add(new ResourceDocument.ResourceRatingCommand(((ResourceDocument)(doc)), this.domainRating, logInfo));
                 DocumentFolder termFolder = ((SearchQuery)(parent)).GetTermStore();
-                command.Add(new DocumentFolder.hr(termFolder, doc, logInfo));
+                command.Add(new DocumentFolder.DetachDocumentCommand(termFolder, doc, logInfo));
                 return new DocumentService.DocumentSignalCommand(doc, command, command.Log());
             }
         }
@@ -1293,7 +1293,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
         {
-            return new DocumentFolder.ht(this.document, ((Document2)(this.entity)), logInfo);
+            return new DocumentFolder.MoveDocumentCommand(this.document, ((Document2)(this.entity)), logInfo);
         }
     }
     

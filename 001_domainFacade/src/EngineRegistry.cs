@@ -16,6 +16,8 @@ public class EngineRegistry : DictionaryBase {
         }
     }
 
+    public Item FindItem(String text) { throw new NotImplementedException("TODO terms"); }
+
     public bool ContainsEngine(String key)
     {
         try {

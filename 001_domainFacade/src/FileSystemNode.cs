@@ -232,7 +232,7 @@ public abstract class FileSystemNode : IdentifiedObject, IRootSerializer {
 		return isNameFixed;
 	}
 
-	public new bool GetLabel() {
+	public bool IsLocationFixed() {
 		return isLocationFixed;
 	}
 
@@ -248,7 +248,7 @@ public abstract class FileSystemNode : IdentifiedObject, IRootSerializer {
 	#region methods
 
 
-	protected IdentifiedObject Parent() {
+	public IdentifiedObject Parent() {
 		return parent;
 	}
 	

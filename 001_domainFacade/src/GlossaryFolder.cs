@@ -43,7 +43,7 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 				}
 			}
 
-			this.InitFolder(defaultLocation);
+			this.CreateDirectory(defaultLocation);
 
 			// Create the term index and pass a reference to self.
 			irc = new TermIndex2(this, 
@@ -52,7 +52,7 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 		catch(CategorizedException ge)
 		{
 			// If any exception occured, delete any location we created.
-			base.DeleteFromDisk();
+			base.RemoveDirectory();
 
 			throw new CategorizedException(
 				AWARE.Resources.LibFolderViewerLibCreateFail +

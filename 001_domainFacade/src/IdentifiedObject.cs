@@ -33,7 +33,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 		this.uid = info.GetUInt64(StringDecoder.Decode("\u001E57;34\u001580?9.\u0005/3>"));
 		this.uidString = info.GetString(StringDecoder.Decode("\u001E57;34\u001580?9.\u00054;7?"));
 
-		if (ProjectImporter.GetInstance().IsImporting())
+		if (ProjectImporter.Instance.IsImporting)
 		{
 			this.uid = currUID++;
 		}
@@ -103,6 +103,14 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 			throw new ValidationException("Two UID objects were instantiated with the same value. " + (System.Object)uid);
 		}
 		uidmap.Insert((System.Object)uid, this);
+	}
+
+	/// <summary>
+	/// Gives up the id of an object whose construction failed.
+	/// </summary>
+	protected internal void ReleaseUid()
+	{
+		uidmap.Remove(this.uid);
 	}
 
 	protected void SetLabel(String uIDString)

@@ -21,6 +21,9 @@ public class IndexRange : ISerializable
 	/// </summary>
 	/// <param name="info"></param>
 	/// <param name="context"></param>
+	public IndexRange(System.Collections.SortedList disabledTerms) { throw new NotImplementedException("TODO terms"); }
+	public int LevelOf(TermIndex.TermScore score) { throw new NotImplementedException("TODO terms"); }
+
 	protected IndexRange
 		(System.Runtime.Serialization.SerializationInfo info, StreamingContext context)
 	{

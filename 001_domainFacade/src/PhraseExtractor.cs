@@ -85,7 +85,7 @@ public class PhraseExtractor : ISerializable
 			WeightedPhrase phrase = (WeightedPhrase)candidates[k];
 			if (!leftTree.Contains(phrase)) continue;
 
-			int length = phrase.WordIds.Length;
+			int length = phrase.WordIds().Length;
 			if (length == 1)
 			{
 				if (!singleWords.Contains(phrase))

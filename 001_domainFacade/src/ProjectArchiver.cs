@@ -162,7 +162,7 @@ public partial class ProjectArchiver
         ExportTarget arrayIndex = ExportTarget.Section;//エクスポート対象の種類
         string dirName = StringDecoder.Decode(")?;(92");//ディレクトリ名
         string outputPath = filePath;//出力ファイルのパス
-        string targetDir = ((FileSystemNode)layout).FullPath;//エクスポート対象のディレクトリのパス
+        string targetDir = ((FileSystemNode)layout).FullPath();//エクスポート対象のディレクトリのパス
         paramObjects = new object[1];
         paramObjects[0] = layout;
 
@@ -189,7 +189,7 @@ public partial class ProjectArchiver
         ExportTarget arrayIndex = ExportTarget.Page;//エクスポート対象の種類
         string dirName = StringDecoder.Decode("<56>?(");//ディレクトリ名
         string outputPath = filePath;//出力ファイルのパス
-        string targetDir = ((FileSystemNode)keyboard).FullPath;//エクスポート対象のディレクトリのパス
+        string targetDir = ((FileSystemNode)keyboard).FullPath();//エクスポート対象のディレクトリのパス
         paramObjects = new object[1];
         paramObjects[0] = keyboard;
 

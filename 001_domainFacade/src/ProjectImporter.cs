@@ -134,7 +134,7 @@ public partial class ProjectImporter
         keyboardResults = null;//結果を初期化
         layoutResults = null;//結果を初期化
         GlossaryFolder layoutFolder = null;
-        ProfileFolder keyboardFolder = null;
+        ProjectCollection keyboardFolder = null;
         string targetName = StringDecoder.Decode("-5(1)*;9?");//対象名
         try
         {
@@ -143,7 +143,7 @@ public partial class ProjectImporter
 
             //インポート完了後、子ノードを追加する親ノードを取得
             layoutFolder = (GlossaryFolder)IdentifiedObject.GetByUid(disp.GetConnectionSettings().UID);
-            keyboardFolder = (ProfileFolder)IdentifiedObject.GetByUid(disp.GetProfile().UID);
+            keyboardFolder = (ProjectCollection)IdentifiedObject.GetByUid(disp.GetProfile().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -155,7 +155,7 @@ public partial class ProjectImporter
 
             //画面精度とキーボードの子ノードの情報を取得
             GlossaryFolder fullLayoutProp = (GlossaryFolder)result[0];
-            ProfileFolder keyboardProp = (ProfileFolder)result[1];
+            ProjectCollection keyboardProp = (ProjectCollection)result[1];
 
             //zipファイルを開いて、画面精度及びキーボードのインポート処理を呼び出す
             ZipFile zFile = new ZipFile(filePath);
@@ -186,7 +186,7 @@ public partial class ProjectImporter
             try
             {
                 //インポート中に作成した全てのオブジェクトを削除し、エラーを通知する
-                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.Parent }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
+                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.Parent() }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
             }
             finally
             {
@@ -227,7 +227,7 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            group = (SearchGroup)IdentifiedObject.GetByUid(disp.Parent.UID);
+            group = (SearchGroup)IdentifiedObject.GetByUid(disp.Parent().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -779,7 +779,7 @@ public partial class ProjectImporter
             {
                 try
                 {
-                    File.Delete(child.FullPath);
+                    File.Delete(child.FullPath());
                 }
                 catch (Exception)
                 {
@@ -789,7 +789,7 @@ public partial class ProjectImporter
             {
                 try
                 {
-                    Directory.Delete(child.FullPath, true);
+                    Directory.Delete(child.FullPath(), true);
                 }
                 catch (Exception)
                 {

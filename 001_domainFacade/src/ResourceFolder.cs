@@ -22,13 +22,13 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 	{
 		try
 		{
-			InitFolder(location);
+			CreateDirectory(location);
 			mIRC = new TermIndex2(this, StringDecoder.Decode("\u0019566?9.354"));
 		}
 		catch(CategorizedException ge)
 		{
 			// If exception occured and member was set, delete folder we were trying to create.
-			DeleteFromDisk();
+			RemoveDirectory();
 
 			throw new CategorizedException(AWARE.Resources.ResourceFolderErrorCreate + AWARE.Resources.LogRef,
 										ge);
@@ -119,7 +119,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 
 	private ResourceFolder CreateChildFolder()
 	{
-		return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetFileLocation(), FullPath(),
+		return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetChildNames(), FullPath(),
 			StringDecoder.Decode("\u001C56>?(")));
 	}
 

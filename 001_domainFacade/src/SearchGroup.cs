@@ -27,11 +27,11 @@ public partial class SearchGroup : DocumentItem
 		isNameFixed = false;
 		try
 		{
-			c(System.IO.Path.Combine(((FileSystemNode)parent).FullPath(), StringDecoder.Decode("\t?;(92?)")));
+			CreateDirectory(System.IO.Path.Combine(((FileSystemNode)parent).FullPath(), StringDecoder.Decode("\t?;(92?)")));
 		}
 		catch (CategorizedException ex)
 		{
-			Parent();
+			ReleaseUid();
 
 			throw new CategorizedException(ABStrings.ABEX142, ex);
 		}
@@ -93,7 +93,7 @@ public partial class SearchGroup : DocumentItem
 	/// </param>
 	public void NotifySearchChanged(AnnotatedDocument sender, SearchQuery search)
 	{
-		bool isQuickSearch = sender.Parent().i().UID == search.UID;
+		bool isQuickSearch = sender.Parent().GetChildSearch().UID == search.UID;
 
 		if (this.changedHandler != null)
 		{
@@ -272,7 +272,7 @@ public partial class SearchGroup : DocumentItem
 	private SearchQuery CreateChild(System.String path)
 	{
 		SearchQuery child = new SearchQuery(this.UID,
-			AwareEnvironment.GetUniqueName(caf(), ((FileSystemNode)this).FullPath(), path),
+			AwareEnvironment.GetUniqueName(GetChildNames(), ((FileSystemNode)this).FullPath(), path),
 			this.GetSearchSettings());
 
 		return child;
@@ -720,6 +720,31 @@ public partial class SearchGroup : DocumentItem
 		protected override void Validate(UndoableCommand.CommandState cmdState)
 		{
 			((DocumentItem) m_basicRoot.GetChildSearch()).GetResultStore();
+		}
+
+		/// <summary>
+		///		Runs the load Search.
+		/// </summary>
+		protected override void InternalExecute()
+		{
+			QueueSearchCommand();
+			m_commands.Execute();
+		}
+
+		/// <summary>
+		///		Hook to perform and work for unique commands.
+		/// </summary>
+		protected override void InternalUndo()
+		{
+			m_commands.Undo();
+		}
+
+		/// <summary>
+		///		Hook to perform and work for unique commands.
+		/// </summary>
+		protected override void InternalRedo()
+		{
+			m_commands.Redo();
 		}
 
 		/// <summary>

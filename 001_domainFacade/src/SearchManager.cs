@@ -407,7 +407,7 @@ public partial class SearchManager
         {
             while (enumerator.MoveNext())
             {
-                ISearchEngine engine = enumerator.Current;
+                ISearchEngine engine = enumerator.Current();
                 if (engineName.Equals(engine.Name))
                 {
                     return engine;

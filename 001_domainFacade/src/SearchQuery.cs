@@ -54,7 +54,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		ValidationException.RequireNonNull(new object[] { location, settings });
 		try
 		{
-			this.SetLocation(location);
+			this.CreateDirectory(location);
 			termStore = new TermIndex2(this,
 				StringDecoder.Decode("\u0019566?9.354"));
 			resultSet = new DocumentFolder(this,
@@ -68,10 +68,10 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		}
 		catch (CategorizedException e)
 		{
-			this.Parent();
+			this.ReleaseUid();
 			if(termStore != null)
 			{
-				((DocumentItem)termStore).Parent();
+				((DocumentItem)termStore).ReleaseUid();
 			}
 			throw new CategorizedException(
 				ExceptionStrings.ObjectInitFailedExceptionMsg, e);
@@ -321,9 +321,9 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 	/// </summary>
 	private void InitProxies()
 	{
-		termStore.AddResultHandler(
+		termStore.AddChangeHandler(
 			new DocumentFolder.ResultHandler(this.OnDocumentAdded));
-		foreach(Document2 document in termStore.GetDocuments())
+		foreach(Document2 document in termStore.Documents)
 		{
 			document.AddChangedHandler(
 				new Document2.DocumentChangedHandler(this.OnDocumentChanged));
@@ -506,7 +506,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			sources = ArrayList.ReadOnly(search.searchSettings.GetSources());
 			locations = new CaseInsensitiveHashlist();
 			hosts = new CaseInsensitiveHashlist();
-			this.CollectLocations(search.termStore.GetDocuments());
+			this.CollectLocations(search.termStore.Documents);
 			flaggedTerms = new SortedList();
 			termScores = new Hashtable();
 			this.BuildTermScores(search.TermCollection, termStrings);
@@ -571,7 +571,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			comparer = new CaseInsensitiveComparer();
 			foreach(Document2 document in documents)
 			{
-				uri = comparer.ToUri(document.GetFileLocation());
+				uri = document.GetFileLocation();
 				if(!locations.Contains(uri.AbsoluteUri))
 				{
 					locations.Add(uri.AbsoluteUri);
@@ -622,7 +622,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			{
 				copy = new WordPair(pair);
 				termScores.Add(copy,
-					((TermIndex.TermScore) allTerms[pair]).Score());
+					((TermIndex.TermScore) allTerms[pair]).Score);
 				if(flagged.Contains(pair.GetHashCode()))
 				{
 					flaggedTerms.Add(copy.GetHashCode(), copy);
@@ -656,7 +656,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 							found++;
 							if(!allTerms.ContainsKey(pair))
 							{
-								allTerms.Add(pair, new TermIndex.TermScore(0d));
+								allTerms.Add(pair, new TermIndex.TermScore(0d, ScoredPhrase.ScoreLevel.Neither));
 							}
 							else
 							{
@@ -743,7 +743,6 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 
 		protected SearchStatistics(SerializationInfo info, StreamingContext context)
 		{
-			AwareEnvironment.LoadedVersion;
 			numAnalyzed = info.GetInt32(
 				StringDecoder.Decode("\u0008?)/6.)\u001C??>8;91\u00054/7\u001B4;6# ?>"));
 			numRejected = info.GetInt32(
@@ -863,6 +862,23 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 				StringDecoder.Decode("t");
 		}
 
+		protected override void InternalExecute()
+		{
+			previousTime = DateTime.Now;
+			SwapTimestamp();
+			NotifyParent();
+		}
+
+		protected override void InternalUndo()
+		{
+			SwapTimestamp();
+		}
+
+		protected override void InternalRedo()
+		{
+			SwapTimestamp();
+		}
+
 		private void NotifyParent()
 		{
 			FileSystemNode parent = ((FileSystemNode)search).Parent() as FileSystemNode;
@@ -876,7 +892,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			{
 				throw new ValidationException(StringDecoder.Decode(""));
 			}
-			document.Parent().AddSearch(document, search);
+			document.Parent().NotifySearchChanged(document, search);
 		}
 
 		private void SwapTimestamp()
@@ -1155,13 +1171,13 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 				base.AppendCommand(cmds, search, termString);
 				cmds.Add(new Item.SetLevelCommand(
 					search.GetLogGroup().GetEngine(termString),
-					this.ResolveLevel(search), search.TermCollection.MaxLevel(),
+					this.ResolveLevel(search), search.TermCollection.MaxLevel,
 					cmds.Log()));
 			}
 
 			protected override int GetPreferredLevel(SearchQuery search)
 			{
-				return search.TermCollection.MaxLevel();
+				return search.TermCollection.MaxLevel;
 			}
 
 			public PrimaryTermStrategy()
@@ -1173,7 +1189,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		{
 			protected override int GetPreferredLevel(SearchQuery search)
 			{
-				return search.TermCollection.MinLevel();
+				return search.TermCollection.MinLevel;
 			}
 
 			public SecondaryTermStrategy()

@@ -128,6 +128,25 @@ public partial class SlidingSumWindow :ISerializable
 	}
 
 
+	/// <summary>
+	/// Turns the newest entry, the one just before the head, into its opposite.
+	/// </summary>
+	private void Swap()
+	{
+		int last = (this.qHead - 1 + this.qBuffer.Length) % this.qBuffer.Length;
+		this.qTotal -= 2 * this.qBuffer[last];
+		this.qBuffer[last] = -this.qBuffer[last];
+	}
+
+	/// <summary>
+	/// Reverses Swap.
+	/// </summary>
+	private void UndoSwap()
+	{
+		this.Swap();
+	}
+
+
 	[System.Runtime.CompilerServices.SpecialName]
 	public int Sum()
 	{

@@ -3,14 +3,65 @@ using System.Security.Cryptography;
 
 
 public partial class TermIndex : IdentifiedObject {
+  public partial class TermChangedEventArgs {
+    public enum TermChangeKind {
+      TERM_ADDED,
+      TERM_CHANGED,
+      TERM_DELETED
+    }
+  }
+
   public partial class AddTermCommand : UndoableCommand {
+    // Rules for adding a term that is already there, five values a rule: the flag and the kind of
+    // the existing term, the kind of the added one; then the flag and the kind the term gets.
+    // An automatic addition never takes over a term of the user.
+    private static readonly object [] abi={
+      false, WordPair.PairKind.Automatic, WordPair.PairKind.Automatic, false, WordPair.PairKind.Automatic,
+      true,  WordPair.PairKind.Automatic, WordPair.PairKind.Automatic, true,  WordPair.PairKind.Automatic,
+      false, WordPair.PairKind.Automatic, WordPair.PairKind.User,      false, WordPair.PairKind.User,
+      true,  WordPair.PairKind.Automatic, WordPair.PairKind.User,      true,  WordPair.PairKind.User,
+      false, WordPair.PairKind.User,      WordPair.PairKind.User,      false, WordPair.PairKind.User,
+      true,  WordPair.PairKind.User,      WordPair.PairKind.User,      true,  WordPair.PairKind.User
+    };
+
+    private TermIndex abj;
+    private WordPair abk;
+    // the term already in the index, its state before and after the addition
+    private WordPair c;
+    private WordPair d;
+    private WordPair b;
+
+    /// <summary>
+    /// Whether adding the term would be taken: a new term always is, an existing one when a rule allows it.
+    /// </summary>
+    public static bool CanAdd(TermIndex termCollection, string termString, WordPair.PairKind kind) {
+      WordPair existing=termCollection.FindTerm(termString);
+      return null == existing || -1 != FindRuleIndex(existing, kind);
+    }
+
+    /// <summary>
+    /// The state the existing term takes when the new one is added to it.
+    /// </summary>
+    private WordPair a(WordPair c, WordPair abk) {
+      int i=FindRuleIndex(c, abk.GetKind());
+      if(-1 == i) throw new ValidationException("TERM_NOT_VALID");
+
+      WordPair result=new WordPair(c);
+      result.SetFlagged( (bool)abi[i+3] );
+      result.j( (WordPair.PairKind)abi[i+4] );
+      if(abk.HasRank()) {
+        result.SetRank( abk.GetRank() );
+      }
+      return result;
+    }
+
     public AddTermCommand(TermIndex receiver, string newTerm, WordPair.PairKind source, int lockedLevel, UndoableCommand.LogBlock logInfo)
     : base( logInfo ) {
       object [] objs={receiver, newTerm};
       ValidationException.RequireNonNull(objs);
 
       if(-1 != lockedLevel) {
-        if(lockedLevel < receiver.MinLevel() || lockedLevel > receiver.MaxLevel() ) throw new ValidationException("IllegalLockLevel");
+        if(lockedLevel < receiver.MinLevel || lockedLevel > receiver.MaxLevel ) throw new ValidationException("IllegalLockLevel");
       }
 
       abj=receiver;
@@ -109,7 +160,7 @@ public partial class TermIndex : IdentifiedObject {
           this.c.j( term.GetKind() );
           this.c.SetRank( term.GetRank() );
 
-          abj.FireTermChangedEvent( 3, this.c, index, abj.EffectiveRating(this.c, index), oldState, index, rating );
+          abj.FireTermChangedEvent( TermChangedEventArgs.TermChangeKind.TERM_CHANGED, this.c, index, abj.EffectiveRating(this.c, index), oldState, index, rating );
         }
         catch(Exception ex) {
           this.c.SetFlagged( oldState.GetFlagged() );

@@ -751,6 +751,30 @@ public partial class  TermIndex: IdentifiedObject {
 		protected override void Validate(UndoableCommand.CommandState cmdState){
 		}
 
+		protected override void InternalExecute(){
+			RaiseChanging();
+			originalRanking = index.ranking;
+			pendingCommand = BuildPlan();
+			pendingCommand.Execute();
+			ApplyReordering(newPhrases, null);
+			newRanking = index.ranking;
+			RaiseRefreshed();
+		}
+
+		protected override void InternalUndo(){
+			RaiseChanging();
+			pendingCommand.Undo();
+			ApplyReordering(originalScores, originalRanking);
+			RaiseRefreshed();
+		}
+
+		protected override void InternalRedo(){
+			RaiseChanging();
+			pendingCommand.Redo();
+			ApplyReordering(newPhrases, newRanking);
+			RaiseRefreshed();
+		}
+
 		private void ApplyReordering(IDictionary scores, IndexRange range){
 			Hashtable oldPositions = new Hashtable();
 			this.ApplyScores(scores, oldPositions);
@@ -874,7 +898,7 @@ public partial class  TermIndex: IdentifiedObject {
 			foreach (string phrase in selected){
 				IList existing = (IList)termsByText[phrase];
 				if (existing == null){
-					plan.Add(new AddTermCommand(index, phrase, 2, -1, plan.Log()));
+					plan.Add(new AddTermCommand(index, phrase, WordPair.PairKind.Automatic, -1, plan.Log()));
 				}
 				else{
 					keptTerms.AddRange(existing);
@@ -993,6 +1017,9 @@ public partial class  TermIndex: IdentifiedObject {
 		private WordPair replacementTerm;
 		private WordPair pendingTerm;
 		private RemoveTermCommand removeCommand;
+
+		public ReplaceTermCommand(TermIndex receiver, string termString, string newTermString, UndoableCommand.LogBlock logInfo)
+			: base(logInfo){ throw new NotImplementedException("TODO terms"); }
 
 		protected override void InternalExecute(){
 			try{

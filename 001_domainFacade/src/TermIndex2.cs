@@ -9,7 +9,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
     public TermIndex2(DocumentItem parent, string name) : base(parent, name)
     {
         m_termCollection = new TermIndex(this);
-        this.f( 
+        this.AddChangeHandler(
 			new DocumentFolder.ResultHandler(this.a));
     }
 
@@ -25,7 +25,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
         Version v = AwareEnvironment.LoadedVersion;
         if (v < (new Version(Constants.END_BATCH_FILE_VERSION)))
         {
-            KeyedValueStore.Instance().Add(m_termCollection, KeyedValueStore.SecondaryToken, this);
+            KeyedValueStore.Instance.Add(m_termCollection, KeyedValueStore.SecondaryToken, this);
         }
 
 
@@ -47,9 +47,9 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 	public override void OnDeserialization(object sender)
 	{
 		base.OnDeserialization(sender);
-		this.f(
+		this.AddChangeHandler(
 			new DocumentFolder.ResultHandler(this.a));
-		foreach(Document2 rule in this.e())
+		foreach(Document2 rule in this.Documents)
 		{
 			rule.AddChangedHandler(
 				new Document2.DocumentChangedHandler(this.b));
@@ -93,7 +93,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 			// new phrase
 			p = ScoredPhrase.FromText(text, this);
 		}
-		return new TermIndex.TermScore(p.Score, p.Level());
+		return new TermIndex.TermScore(p.Score, p.Level);
 	}
 
    

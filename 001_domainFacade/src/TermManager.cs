@@ -140,7 +140,7 @@ public partial class TermManager : SynchronizeInvokeBase
 
 		int index = 0;
 		TermItem item = null;
-		while (index < terms.TermCount())
+		while (index < terms.TermCount)
 		{	WordPair term = terms.TermAt(index);
 			item = new TermItem(terms, term, terms.RankAt(index), terms.RatingAt(index));
 			results.Add(item);
@@ -175,10 +175,10 @@ public partial class TermManager : SynchronizeInvokeBase
 				PluralSuffixProvider.GetPluralSuffix(termsList.Count)),
 			null);
 		foreach (TermItem term in termsList)
-		{	co.Add(new TermIndex.AddTermCommand(terms, term.Text, 1, terms.MaxLevel(), co.Log()));
+		{	co.Add(new TermIndex.AddTermCommand(terms, term.Text, WordPair.PairKind.User, terms.MaxLevel, co.Log()));
 			if (query != null)
 			{	co.Add(new Item.SetLevelCommand(
-						query.GetLogGroup().FindItem(term.Text), terms.MaxLevel(), terms.MaxLevel(),
+						query.GetLogGroup().FindItem(term.Text), terms.MaxLevel, terms.MaxLevel,
 						co.Log())); } }
 		CommandHistory.Instance().Record(co, StringDecoder.Decode(";>>z.?(7"));
 	}
@@ -210,7 +210,7 @@ public partial class TermManager : SynchronizeInvokeBase
 	}
 	private bool HasTermsHelper(ulong uid)
 	{	TermIndex terms = TermManager.GetTermCollection(uid);
-		return terms.TermCount() > 0;
+		return terms.TermCount > 0;
 	}
 	public void ReplaceTerm(ulong uid, string oldString, string newString)
 	{	Invoke(new TermManager.ReplaceTermInvoker(Update), new object[] { uid, oldString, newString }); }
@@ -239,14 +239,14 @@ public partial class TermManager : SynchronizeInvokeBase
 	{	NotifyListeners((collection as TermIndex).UID, new TermChangeEventArgs(TermChangeEventArgs.TermChangeAction.Refreshed, null, null)); }
 	private void OnTermChanged(TermIndex collection, TermIndex.TermChangedEventArgs termArgs)
 	{	TermItem term = new TermItem(
-				collection, termArgs.Term(),
-				termArgs.SystemLevel(), termArgs.Rating());
+				collection, termArgs.Term,
+				termArgs.SystemLevel, termArgs.Rating);
 		TermItem old = null;
-		if (termArgs.OldTerm() != null)
+		if (termArgs.OldTerm != null)
 		{	old = new TermItem(
-					collection, termArgs.OldTerm(), termArgs.OldSystemLevel(), termArgs.OldRating()); }
+					collection, termArgs.OldTerm, termArgs.OldSystemLevel, termArgs.OldRating); }
 		NotifyListeners(collection.UID,
-			new TermChangeEventArgs(ModificationType(termArgs.ChangeType()), term, old)); }
+			new TermChangeEventArgs(ModificationType(termArgs.ChangeType), term, old)); }
 	private void NotifyListeners(ulong uid, TermChangeEventArgs args)
 	{	EventBridge.Presentation entry = _handlers[uid];
 		if (entry == null)
@@ -434,7 +434,7 @@ public partial class TermManager : SynchronizeInvokeBase
 				{	command.Add(new Item.SetLevelCommand(
 							aware.GetLogGroup().FindItem(termText),
 							Rating,
-							terms.MaxLevel(),
+							terms.MaxLevel,
 							loggingInfo)); } }
 			return command; }
 		protected virtual int DetermineRating()
@@ -497,7 +497,7 @@ public partial class TermManager : SynchronizeInvokeBase
 		#region Protected methods
 		protected override int DetermineRating()
 		{	return Math.Min(
-				Terms.MaxLevel(), Terms.GetLevel(_source.Text) + 1); }
+				Terms.MaxLevel, Terms.GetLevel(_source.Text) + 1); }
 		#endregion
 		#region Accesors
 		public override string Descriptor
@@ -524,7 +524,7 @@ public partial class TermManager : SynchronizeInvokeBase
 		protected override int DetermineRating()
 		{
 			return Math.Max(
-				Terms.MinLevel(), Terms.GetLevel(_source.Text) - 1);
+				Terms.MinLevel, Terms.GetLevel(_source.Text) - 1);
 		}
 		public override string Descriptor
 		{

@@ -8,6 +8,8 @@ public class WeightedPhrase : WordSequence
 	private double score;
 	private ushort frequency;
 
+	public string GetText() { throw new NotImplementedException("TODO terms"); }
+
 	public WeightedPhrase(int[] words, ushort frequency)
 		: base(words)
 	{
@@ -40,7 +42,7 @@ public class WeightedPhrase : WordSequence
 	public bool IsTextual()
 	{
 		bool textual = false;
-		string text = Text;
+		string text = Text();
 		for (int k = 0; k < text.Length; k++)
 		{
 			char letter = text[k];
@@ -51,11 +53,11 @@ public class WeightedPhrase : WordSequence
 			}
 		}
 
-		if (!textual && Text.Length == 4)
+		if (!textual && Text().Length == 4)
 		{
-			if (Text.StartsWith(StringDecoder.Decode("k")) || Text.StartsWith(StringDecoder.Decode("h")))
+			if (Text().StartsWith(StringDecoder.Decode("k")) || Text().StartsWith(StringDecoder.Decode("h")))
 			{
-				if (Text.IndexOf(StringDecoder.Decode("z")) == -1)
+				if (Text().IndexOf(StringDecoder.Decode("z")) == -1)
 				{
 					textual = true;
 				}
@@ -66,7 +68,7 @@ public class WeightedPhrase : WordSequence
 
 	private double ComputeScore()
 	{
-		double length = WordIds.Length;
+		double length = WordIds().Length;
 		double weightedFrequency = frequency;
 		if (length > 1.0)
 		{

@@ -70,7 +70,7 @@ namespace com.renbeNor.aware.domainFacade
 				matchTerms = ( datumRef.GetSummary2() == null ) ? StringDecoder.Decode("") : datumRef.GetSummary2();
 				rank = datumRef.GetRank();
 				queryString = datumRef.GetItemsText();
-				score = datumRef.ConverterRegistry();
+				score = datumRef.GetRank();
 			}
 			else
 			{

@@ -1,0 +1,90 @@
+using System;
+using com.renbeNor.aware.domainFacade;
+
+public partial class DocumentService
+{
+    public partial class DocumentChangedEventArgs
+    {
+        /// <summary>
+        /// What changed.
+        /// </summary>
+        public enum ChangeKind
+        {
+            DocumentChanged,
+            DocumentChangeBegin,
+            DocumentChangeEnd,
+            CollectionChangeBegin,
+            CollectionChangeEnd,
+            SearchResultRemoved
+        }
+
+        private DocumentService.DocumentChangedEventArgs.ChangeKind changeType;
+
+        public DocumentChangedEventArgs(com.renbeNor.aware.domainFacade.FacadeDocument document, DocumentService.DocumentChangedEventArgs.ChangeKind changeType, int count)
+        {
+            this.document = document;
+            this.changeType = changeType;
+            this.count = count;
+        }
+    }
+
+    public abstract partial class WrappedCommand
+    {
+        protected abstract void SignalChangeEvent(DocumentService.DocumentChangedEventArgs.ChangeKind type);
+
+        protected abstract DocumentService.DocumentChangedEventArgs.ChangeKind BeginSignal
+        {
+            get;
+        }
+
+        protected abstract DocumentService.DocumentChangedEventArgs.ChangeKind EndSignal
+        {
+            get;
+        }
+
+        /// <summary>
+        /// Runs the wrapped command the way this command is run (its state tells which), between
+        /// the begin and end signals.
+        /// </summary>
+        private void DoWrappedCommand()
+        {
+            this.SignalChangeEvent(this.BeginSignal);
+            try
+            {
+                switch (this.GetCommandState())
+                {
+                    case UndoableCommand.CommandState.Normal:
+                        this.wrappedCommand.Execute();
+                        break;
+                    case UndoableCommand.CommandState.Undone:
+                        this.wrappedCommand.Redo();
+                        break;
+                    default:
+                        this.wrappedCommand.Undo();
+                        break;
+                }
+            }
+            finally
+            {
+                this.SignalChangeEvent(this.EndSignal);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Subscribes the listeners of a folder to each document added to it.
+    /// </summary>
+    private void OnFolderDocumentAdded(DocumentFolder sender, DocumentFolder.FolderChangedEventArgs args)
+    {
+        EventBridge.Presentation entry = this.eventInvoker[sender.UID];
+        if (args.Kind == DocumentFolder.FolderChangedEventArgs.ChangeKind.DocAdded && entry != null)
+        {
+            this.OnFolderDocumentAdded(args.Document, sender, entry);
+        }
+    }
+
+    private partial class RatingCommand
+    {
+        private Document2.RatingLevel domainRating;
+    }
+}

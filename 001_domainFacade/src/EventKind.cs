@@ -1,0 +1,10 @@
+/// <summary>
+/// What happened to a document.
+/// </summary>
+public enum EventKind
+{
+	ContentLoaded,
+	KeyTermsChanged,
+	TitleChanged,
+	MarkedChanged
+}
