@@ -73,9 +73,9 @@ public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSett
 	public void EnsureDefaultSettings()
 	{
 		SearchSettings settings = SearchSettings;
-		if (settings.GetSources().Count == 0 && SearchManager.GetInstance().GetDefaultSource() != null)
+		if (settings.GetSources().Count == 0 && SearchManager.Instance.DefaultStreamName != null)
 		{
-			settings.SetSources(new ArrayList(new object[] { SearchManager.GetInstance().GetDefaultSource() }));
+			settings.SetSources(new ArrayList(new object[] { SearchManager.Instance.DefaultStreamName }));
 			SearchSettings = settings;
 		}
 	}

@@ -2,6 +2,9 @@ using com.renbeNor.aware.collections;
 using com.renbeNor.aware.domain;
 using System;
 using System.Collections;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 
 /// <summary>
 /// The root of the workspace: the library folder, the projects, the full-text index of their
@@ -75,6 +78,77 @@ public class ConnectionState
 		}
 	}
 
+	/// <summary>
+	/// Reads the workspace saved by Save, or starts a new one where there is none.
+	/// </summary>
+	public void Load()
+	{
+		lock (syncRoot)
+		{
+			string path = WorkspaceFile;
+			if (!File.Exists(path))
+			{
+				GetConnectionSettings();
+				GetProfile();
+				return;
+			}
+			using (FileStream stream = File.OpenRead(path))
+			{
+				BinaryFormatter formatter = new BinaryFormatter();
+				AwareEnvironment.LoadedVersion = (Version)formatter.Deserialize(stream);
+				try
+				{
+					library = (GlossaryFolder)formatter.Deserialize(stream);
+					projects = (ProjectCollection)formatter.Deserialize(stream);
+				}
+				finally
+				{
+					AwareEnvironment.LoadedVersion = null;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Writes the workspace to its file, and removes the extract files it no longer refers to.
+	/// </summary>
+	public void Save()
+	{
+		lock (syncRoot)
+		{
+			trackedFiles.Clear();
+			string path = WorkspaceFile;
+			string temp = path + ".new";
+			using (FileStream stream = File.Create(temp))
+			{
+				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Serialize(stream, Assembly.GetExecutingAssembly().GetName().Version);
+				GetConnectionSettings().SerializeRoot(formatter, stream);
+				GetProfile().SerializeRoot(formatter, stream);
+			}
+			if (File.Exists(path))
+			{
+				File.Delete(path);
+			}
+			File.Move(temp, path);
+			GetStorage().Flush();
+
+			foreach (string extract in Directory.GetFiles(AwareEnvironment.ExtractsDir))
+			{
+				if (!trackedFiles.Contains(extract) && extract != AwareEnvironment.NoExtractFile)
+				{
+					File.SetAttributes(extract, FileAttributes.Normal);
+					File.Delete(extract);
+				}
+			}
+		}
+	}
+
+	private static string WorkspaceFile
+	{
+		get { return Path.Combine(AwareEnvironment.DataDir, "Workspace.dat"); }
+	}
+
 	public NetworkState GetNetworkState()
 	{
 		return networkState;
@@ -110,6 +184,22 @@ public class ConnectionState
 				notifications.Add(text);
 				lastNotified = DateTime.Now;
 			}
+		}
+
+		public ArrayList GetNotifications()
+		{
+			lock (notifications)
+			{
+				return new ArrayList(notifications);
+			}
+		}
+
+		/// <summary>
+		/// When the last notification came, DateTime.MinValue if none did.
+		/// </summary>
+		public DateTime GetLastNotified()
+		{
+			return lastNotified;
 		}
 	}
 }

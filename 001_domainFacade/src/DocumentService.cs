@@ -360,12 +360,33 @@ public partial class DocumentService : SynchronizeInvokeBase
             }
         }
         uriFiles = this.DownloadUris(uris);
+        // the documents that could not be fetched are left out and reported once the rest are added
+        System.Collections.ArrayList failed = new System.Collections.ArrayList();
+        System.Collections.ArrayList fetched = new System.Collections.ArrayList();
+        foreach (DocumentService.DocumentChange change in changes)
+        {
+            if ((change is DocumentService.AddDocumentChange) && (uriFiles[((DocumentService.AddDocumentChange)(change)).Location] == null))
+            {
+                failed.Add(((DocumentService.AddDocumentChange)(change)).Location);
+            }
+            else
+            {
+                fetched.Add(change);
+            }
+        }
         method = new DocumentService.ApplyChangesDelegate(this.ApplyChangesInternal);
         args = new object[3];
         args[0] = context;
-        args[1] = changes;
+        args[1] = fetched;
         args[2] = uriFiles;
-        this.Invoke(method, args);
+        if ((fetched.Count > 0))
+        {
+            this.Invoke(method, args);
+        }
+        if ((failed.Count > 0))
+        {
+            throw new FailedUrisException(failed);
+        }
     }
     
     private void MoveDocumentsInternal(ushort context, System.Collections.ArrayList docUIDs, ulong targetNodeUID)
@@ -934,7 +955,6 @@ public partial class DocumentService : SynchronizeInvokeBase
     {
         System.Collections.IDictionary files;
         JobCoordinator coordinator;
-        System.Collections.ArrayList failed;
         object[] checkArgs;
         checkArgs = new object[1];
         checkArgs[0] = uris;
@@ -942,21 +962,6 @@ public partial class DocumentService : SynchronizeInvokeBase
         ValidationException.RequireElementsOfType(uris, typeof(System.Uri));
         coordinator = new JobCoordinator();
         files = coordinator.RunJobs(0, new JobCoordinator.JobHandler(this.DownloadJob), uris);
-        failed = new System.Collections.ArrayList();
-        System.Collections.IEnumerator enumerator = uris.GetEnumerator();
-        while (enumerator.MoveNext())
-        {
-            System.Uri uri;
-            uri = ((System.Uri)(enumerator.Current));
-            if ((files[uri] == null))
-            {
-                failed.Add(uri);
-            }
-        }
-        if ((failed.Count > 0))
-        {
-            throw new FailedUrisException(failed);
-        }
         return files;
     }
     

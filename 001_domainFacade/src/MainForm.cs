@@ -45,10 +45,10 @@ public partial class MainForm : Form {
     }
 
     try {
-      backend = BackendService.ccv();
+      backend = BackendService.GetInstance();
     } catch (CategorizedException ex) {
       startupException = ex;
-      backend = BackendService.ccv();
+      backend = BackendService.GetInstance();
     }
 
     if (loadSources == true) {
@@ -84,7 +84,7 @@ public partial class MainForm : Form {
 
         backend.a(!configurationFailed);
 
-        CacheService.a().Close();
+        CacheService.Instance.Close();
         CommandRegistry dialogManager = CommandRegistry.ActiveFlags();
         dialogManager.DisposeAll();
 
@@ -92,7 +92,7 @@ public partial class MainForm : Form {
           com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged -= this.proxyServerChangedHandler;
         }
 
-        CacheService.a().RemoveErrorHandler(new CacheService.ErrorHandler(this.a));
+        CacheService.Instance.RemoveErrorHandler(new CacheService.ErrorHandler(this.a));
         backend.b(new BackendService.A(this.AddNotificationPanel));
 
         this.ReplaceStateFile(ref configurationFileName);
@@ -278,7 +278,7 @@ public partial class MainForm : Form {
   }
 
   private void CheckNotificationPanel() {
-    if (backend.a().CompareTo(DateTime.MinValue) > 0) {
+    if (backend.GetNotificationDate().CompareTo(DateTime.MinValue) > 0) {
       this.AddNotificationPanel();
     }
   }
@@ -443,7 +443,7 @@ public partial class MainForm : Form {
 
     com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged += proxyServerChangedHandler;
 
-    CacheService.a().AddErrorHandler(new CacheService.ErrorHandler(this.a));
+    CacheService.Instance.AddErrorHandler(new CacheService.ErrorHandler(this.a));
     backend.a(new BackendService.A(this.AddNotificationPanel));
   }
 

@@ -502,7 +502,7 @@ public partial class ProjectImporter
         {
             ZipEntry entry = entryAry.GetNextEntry();//１つめのエントリを取得
             //１つ目のエントリは必ずファイル名一覧
-            if (entry.Name != StringDecoder.Decode("0e945c52c0551314bbe411d7ffdebd30"))
+            if (entry.Name != StringDecoder.Decode("7cf3bea036fb0327448c8c59b69135ef"))
             {
                 throw new MessageException(
                     "p[h`Ԏ̈1ڂ̃t@Cug^fVv̊gqłB");

@@ -338,14 +338,14 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		//Update the view
 		LoadSources();
 		//Install local event handlers
-		CacheService.a().AddFlushedHandler(flushedHandler);
+		CacheService.Instance.AddFlushedHandler(flushedHandler);
 	}
 
 	protected override void Dispose (bool disposing)
 	{
 		if (disposing) {
 			//Remove local event handlers
-			CacheService.a().RemoveFlushedHandler(flushedHandler);
+			CacheService.Instance.RemoveFlushedHandler(flushedHandler);
 		}
 		
 		base.Dispose(disposing);
@@ -355,7 +355,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		sourceComboBox.BeginUpdate();
 		sourceComboBox.Items.Clear();
 
-		CacheService cache = CacheService.a();
+		CacheService cache = CacheService.Instance;
 
 		System.Collections.ArrayList keys = cache.GetKeys();
 		foreach(string key in keys) {
@@ -463,11 +463,11 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     }
     
     private void AddBackendHandlers() {
-        BackendService.ccv().a(new BackendService.ChangeCallback(OnQuickSearchChanged));
+        BackendService.GetInstance().AddChangeCallback(new BackendService.ChangeCallback(OnQuickSearchChanged));
     }
     
     private void RemoveEventHandlers() {
-        BackendService.ccv().b(new BackendService.ChangeCallback(OnQuickSearchChanged));
+        BackendService.GetInstance().RemoveChangeCallback(new BackendService.ChangeCallback(OnQuickSearchChanged));
         DocumentService.GetInstance().SubscribeToDocument(documentUid, new DocumentService.DocumentChangedDelegate(a));
     }
 
@@ -495,7 +495,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             return (string)sources[0];
         }
         //Search for a source name which matches all entries
-        CacheService cache = CacheService.a();
+        CacheService cache = CacheService.Instance;
         System.Collections.ArrayList keys = cache.GetKeys();
         string s = null;
         foreach(string key in keys) {
@@ -510,7 +510,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     }
     private bool MatchesSource(System.Collections.ArrayList sl, string source) {
         ValidationException.RequireNonNull(new object[] { sl, source });
-        System.Collections.ArrayList values = CacheService.a().LookupValues(source);
+        System.Collections.ArrayList values = CacheService.Instance.LookupValues(source);
         if(values.Count==sl.Count) {
             foreach(string value in sl) {
                 if(!values.Contains(value)) {
@@ -576,7 +576,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         }
         System.Collections.ArrayList sources = new System.Collections.ArrayList();
         if(s.Equals(StringDecoder.Decode(""))) {
-            string key = CacheService.a().a();
+            string key = CacheService.Instance.a();
             if (key != null) {
                 int index = sourceComboBox.FindStringExact(key);
                 sourceComboBox.Text = (string)sourceComboBox.Items[index];
@@ -593,7 +593,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 
 	private void OnQuickSearchChanged(ulong uid, BackendService.DocumentChangedArgs args) {
         if(uid.Equals(GetFlags())) {
-			searchNameTextBox.Text = args.b();
+			searchNameTextBox.Text = args.GetNewName();
             CommandRegistry.ActiveFlags().UpdateAll();
         }
     }

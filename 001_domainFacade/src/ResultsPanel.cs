@@ -626,7 +626,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
 
         private void UpdateItemNode(ulong id, BackendService.DocumentChangedArgs args) {
             TreeNode node = FindNodeById(id);
-            owner.SetNodeText(node, args.GetText());
+            owner.SetNodeText(node, args.GetNewName());
         }
 
         private void ShowSearchResult(ulong id, DocumentService.DocumentChangedEventArgs args) {

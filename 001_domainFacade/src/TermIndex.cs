@@ -42,7 +42,7 @@ public partial class  TermIndex: IdentifiedObject {
 		this.terms =  (SortedList)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005)95(?)\u000E5\u000E?(7)"), typeof(SortedList));
 		this.ranking = (IndexRange)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>3).(38/.354"), typeof(IndexRange));
 		Version myver = AwareEnvironment.LoadedVersion;
-		if (myver >= new Version(StringDecoder.Decode("㛨裠희㷧매ꏪ苬챮ꯏ睏쏪鉂"))){
+		if (myver >= new Version(Constants.END_BATCH_FILE_VERSION)){
 			this.documents = (TermIndex2)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>59\u0019566?9.354"),typeof(TermIndex2));
 		}
 		else{
@@ -70,7 +70,7 @@ public partial class  TermIndex: IdentifiedObject {
 			entriesByTerm.Add(t, new TermEntry(t, sk));
 		}
 		Version dataVersion = AwareEnvironment.LoadedVersion;
-		if (dataVersion < new Version(StringDecoder.Decode("㛴裬赮䨰肪ꖲ苨씴ꎯ痭Ꙫ鉪"))){
+		if (dataVersion < new Version(Constants.END_BATCH_FILE_VERSION)){
 			this.documents = (TermIndex2)KeyedValueStore.Instance.Get(this, KeyedValueStore.SecondaryToken);
 		}
 	}

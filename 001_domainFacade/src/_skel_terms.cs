@@ -38,12 +38,3 @@ public partial class TermIndex2
 	private void i() { throw new NotImplementedException("TODO terms"); }
 	private void a(Document2 rule, int p1, int rindex) { throw new NotImplementedException("TODO terms"); }
 }
-public partial class SearchManager
-{
-	public static SearchManager GetInstance() { throw new NotImplementedException("TODO engines"); }
-	public object GetDefaultSource() { throw new NotImplementedException("TODO engines"); }
-}
-public partial class ProjectImporter
-{
-	private object[] ExtractArchive(string filePath, ProjectArchiver.ExportTarget target, string targetName, out string[] resultFileNames, out string[] resultButtonFileNames) { throw new NotImplementedException("TODO archives"); }
-}

@@ -29,7 +29,7 @@ public class SelectedNodeOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		BackendService.ccv().c(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
+		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
 	}
 
 	protected override string DataTypeName
@@ -57,7 +57,7 @@ public class ValidatedOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		if (!BackendService.ccv().a(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
+		if (!BackendService.GetInstance().a(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
 		{
 			throw new CategorizedException(StringDecoder.Decode(""));
 		}
@@ -272,13 +272,13 @@ public class ResetSearchCommand : UiAction
 
 	public override void Update()
 	{
-		Enabled(BackendService.ccv().cde(CommandRegistry.ActiveFlags()));
+		Enabled(BackendService.GetInstance().cde(CommandRegistry.ActiveFlags()));
 		ToolTip(BuildToolTip());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		BackendService.ccv().c(CommandRegistry.ActiveFlags());
+		BackendService.GetInstance().c(CommandRegistry.ActiveFlags());
 		CommandRegistry.a().UpdateAll();
 		return true;
 	}
@@ -286,7 +286,7 @@ public class ResetSearchCommand : UiAction
 	private string BuildToolTip()
 	{
 		string text = AppStrings2.SaveLabelText;
-		string description = BackendService.ccv().c();
+		string description = BackendService.GetInstance().c();
 		if (!string.Empty.Equals(description))
 		{
 			text = text + StringDecoder.Decode("z") + description;
@@ -443,13 +443,13 @@ public class ClearSearchHistoryCommand : UiAction
 
 	public override void Update()
 	{
-		Enabled(BackendService.ccv().cdc(CommandRegistry.ActiveFlags()));
+		Enabled(BackendService.GetInstance().cdc(CommandRegistry.ActiveFlags()));
         ToolTip(BuildToolTip());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		BackendService.ccv().a(CommandRegistry.ActiveFlags());
+		BackendService.GetInstance().a(CommandRegistry.ActiveFlags());
 		CommandRegistry.a().UpdateAll();
 		return true;
 	}
@@ -457,7 +457,7 @@ public class ClearSearchHistoryCommand : UiAction
 	private string BuildToolTip()
 	{
         string text = AppStrings2.OpenLabelText;
-		string description = BackendService.ccv().ccy();
+		string description = BackendService.GetInstance().ccy();
 		if (!string.Empty.Equals(description))
 		{
 			text = text + StringDecoder.Decode("z") + description;
@@ -476,7 +476,7 @@ public class ReloadConfigCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		CacheService.a().Flush();
+		CacheService.Instance.Flush();
 		return true;
 	}
 }
@@ -623,7 +623,7 @@ public class ShowDocumentListCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ArrayList entries = BackendService.ccv().a();
+		ArrayList entries = BackendService.GetInstance().a();
 		string text = StringDecoder.Decode("f45z7?));=?)d");
 		if (entries.Count > 0)
 		{
@@ -691,7 +691,7 @@ public class ReportRunner : ISingleInstanceHost
 		try
 		{
 			FlushCache();
-            BackendService.ccv().c(0, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
+            BackendService.GetInstance().c(0, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
 			ulong searchUid = FindNodeUid(BackendService.ItemNode.ItemKind.Search);
 			XmlSearchConfigReader reader = new XmlSearchConfigReader(this.configFile);
 			reader.LoadSearches(searchUid);
@@ -706,7 +706,7 @@ public class ReportRunner : ISingleInstanceHost
 
 	private void FlushCache()
 	{
-		CacheService cache = CacheService.a();
+		CacheService cache = CacheService.Instance;
 		try
 		{
 			cache.Flush();
@@ -720,15 +720,15 @@ public class ReportRunner : ISingleInstanceHost
 	private ulong FindNodeUid(BackendService.ItemNode.ItemKind kind)
 	{
 		Queue pending = new Queue();
-		pending.Enqueue(BackendService.ccv().ccw());
+		pending.Enqueue(BackendService.GetInstance().GetRootNode());
 		while (pending.Count > 0)
 		{
 			BackendService.ItemNode node = (BackendService.ItemNode)pending.Dequeue();
-			if (node.a().Equals(kind))
+			if (node.GetKind().Equals(kind))
 			{
-				return node.a();
+				return node.GetUid();
 			}
-			foreach (BackendService.ItemNode child in node.a())
+			foreach (BackendService.ItemNode child in node.GetChildren())
 			{
 				pending.Enqueue(child);
 			}
