@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domainFacade;
 using System;
 using System.ComponentModel;
 using System.Collections;
@@ -29,7 +30,7 @@ public class AboutForm : Form
     public AboutForm(CacheService searchSourcesFacade)
     {
         InitializeComponent();
-        versionLabel.Text = AppEnvironment.a().ToString();
+        versionLabel.Text = EnvironmentFacade.AwareVersion.ToString();
         runtimeVersionLabel.Text = StringDecoder.Decode("\u000C?()354z") + Environment.Version.ToString();
         ColumnHeader column = new ColumnHeader();
         column.Text = StringDecoder.Decode("\u001F4=34?");

@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domainFacade;
 using System;
 using System.Diagnostics;
 using System.Drawing;
@@ -38,7 +39,7 @@ public partial class MainForm : Form {
 
     if (!staticsInitialized) {
       messageDialog = new MessageDialog(StringDecoder.Decode("verdana.ttf"), StringDecoder.Decode("aware.gif"));
-      stateFilePath = AppEnvironment.i() + Path.DirectorySeparatorChar + StringDecoder.Decode("ESeller360.CFG");
+      stateFilePath = EnvironmentFacade.DataDirectory + Path.DirectorySeparatorChar + StringDecoder.Decode("ESeller360.CFG");
 
       configurationFailed = false;
       staticsInitialized = true;
@@ -62,7 +63,7 @@ public partial class MainForm : Form {
 
     this.CreateDropDownMenus();
 
-    dataFacade = DataFacade.a();
+    dataFacade = DataFacade.GetInstance();
 
     this.CreateViews();
     this.RegisterCommands();
@@ -122,10 +123,10 @@ public partial class MainForm : Form {
         applicationMutex = new Mutex(true, StringDecoder.Decode("ESeller360#application#mutex#zq102hlUc5hNRnHlEHqeH2zpiyLz1iPxOXnTmWqopoICU2wm21sA/Je1MHJWaZv3"), out createdApplicationMutex);
         ISingleInstanceHost applicationState;
 
-        if (AppEnvironment.f() == null) {
+        if (EnvironmentFacade.BatchConfigFile == null) {
           applicationState = new MainForm.StartupRunner();
         } else {
-          applicationState = new ReportRunner(AppEnvironment.f(), AppEnvironment.e());
+          applicationState = new ReportRunner(EnvironmentFacade.BatchConfigFile, EnvironmentFacade.BatchReportFile);
         }
 
         if (createdApplicationMutex) {
@@ -218,9 +219,9 @@ public partial class MainForm : Form {
 
     this.LoadState();
 
-    ServiceLocator.a().AddAfterSelectionHandler(new TreeViewEventHandler(this.OnAfterSelect));
+    ServiceLocator.GetDataContext().AddAfterSelectionHandler(new TreeViewEventHandler(this.OnAfterSelect));
 
-    this.OnAfterSelect(null, new TreeViewEventArgs(ServiceLocator.a().SelectedNode));
+    this.OnAfterSelect(null, new TreeViewEventArgs(ServiceLocator.GetDataContext().SelectedNode));
 
     if (backend == null) {
       throw new ValidationException(StringDecoder.Decode("1/0pK+E2gK65/NVrOL8zWbQ9Y1mP27t1Lh1e+gxlAn8UoblPg2KgRlKLiCmgTEwTZzkNsCplWWwCyM9nbQ5h52G2ufVPt/nEklmfAZhGIr+t5Pgq1zUfUdmxHll9HFovAbyDTWuLNr7b5+wiT7QmL+A=="));
@@ -285,7 +286,7 @@ public partial class MainForm : Form {
 
   private static void InitializeStatics() {
     messageDialog = new MessageDialog(StringDecoder.Decode("verdana.ttf"), StringDecoder.Decode("aware.gif"));
-    stateFilePath = AppEnvironment.i() + Path.DirectorySeparatorChar + StringDecoder.Decode("ESeller360.CFG");
+    stateFilePath = EnvironmentFacade.DataDirectory + Path.DirectorySeparatorChar + StringDecoder.Decode("ESeller360.CFG");
 
     configurationFailed = false;
     staticsInitialized = true;
@@ -338,7 +339,7 @@ public partial class MainForm : Form {
         serializer.Serialize(configurationFile, false);
       }
 
-      System.Collections.ArrayList displayState = ServiceLocator.a().GetDisplayState();
+      System.Collections.ArrayList displayState = ServiceLocator.GetDataContext().GetDisplayState();
       serializer.Serialize(configurationFile, displayState);
 
       ViewBase viewFrame = this.GetCurrentView();
@@ -418,7 +419,7 @@ public partial class MainForm : Form {
         TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==2") + ex3.Message);
       }
     } finally {
-      ServiceLocator.a().RestoreDisplayState(displayState);
+      ServiceLocator.GetDataContext().RestoreDisplayState(displayState);
     }
   }
 

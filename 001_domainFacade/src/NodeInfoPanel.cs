@@ -72,8 +72,8 @@ public class NodeInfoPanel : HelpAwarePanel
             }
             base.SetFlags(nodeId);
             SubscribeToChanges();
-            nodeImage = ServiceLocator.GetNavigationService().SelectedNodeImage;
-            nodeName = ServiceLocator.GetNavigationService().SelectedNodeName;
+            nodeImage = ServiceLocator.GetDataContext().SelectedNodeImage;
+            nodeName = ServiceLocator.GetDataContext().SelectedNodeName;
         }
 
         iconBox.Image = nodeImage;

@@ -407,7 +407,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 	private void  SaveKeywords() {
 		if(!HasFlags())
 			return;
-        DataFacade facade = DataFacade.a();
+        DataFacade facade = DataFacade.GetInstance();
         string storedKeywords = facade.cds(GetFlags());
 		keywordsTextBox.Text = keywordsTextBox.Text.Trim();
         if(!keywordsTextBox.Text.Equals(storedKeywords)) {
@@ -426,11 +426,11 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         bool hasStoredName = viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")) 
             && viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")) 
             && (ulong) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] == GetFlags();
-        searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.a().c(GetFlags());
+        searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.GetInstance().c(GetFlags());
         documentUid = DocumentService.GetInstance().FindDocumentUid(GetFlags());
 		searchTerms.a(GetFlags ());
         AddBackendHandlers();
-        keywordsTextBox.Text = DataFacade.a().cds(GetFlags());
+        keywordsTextBox.Text = DataFacade.GetInstance().cds(GetFlags());
 		System.Collections.IList documents = GetQuickSearchDocuments();
 		documentCountLabel.Text = documents.Count.ToString ();
 		AdjustCountLabel();
@@ -448,7 +448,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             sourceComboBox.Items.Remove(StringDecoder.Decode("wz\u001957834;.354zw"));
         } catch (System.ArgumentOutOfRangeException) {
         }
-        string sourceName = FindSourceName(DataFacade.a().cdu(GetFlags()));
+        string sourceName = FindSourceName(DataFacade.GetInstance().cdu(GetFlags()));
         if(sourceName==StringDecoder.Decode("wz\u001957834;.354zw")) {
             sourceComboBox.Items.Add(StringDecoder.Decode("wz\u001957834;.354zw"));
         }
@@ -584,7 +584,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             }
         }
         sources.Add(s);
-        DataFacade.a().a(GetFlags(),sources);
+        DataFacade.GetInstance().a(GetFlags(),sources);
         try {
             sourceComboBox.Items.Remove(StringDecoder.Decode("wz\u001957834;.354zw"));
         } catch (System.ArgumentOutOfRangeException) {

@@ -353,7 +353,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
             get {
                 bool searching = false;
                 if (owner != null) {
-                    ulong id = ServiceLocator.GetSessionManager().QuickSearchUid;
+                    ulong id = ServiceLocator.GetNavigationService().QuickSearchUid;
                     if (id == 0ul) {
                         id = SelectedNodeId;
                     }

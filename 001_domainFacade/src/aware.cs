@@ -1,3 +1,4 @@
+using com.renbeNor.aware.domainFacade;
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -23,7 +24,7 @@ public class SelectedNodeOperation : ImportCommandBase
 
 	protected override bool InternalPerform(Control sender)
 	{
-		this.selectedNodeId = ServiceLocator.a().SelectedNodeId;
+		this.selectedNodeId = ServiceLocator.GetDataContext().SelectedNodeId;
 		return base.InternalPerform(sender);
 	}
 
@@ -52,7 +53,7 @@ public class ValidatedOperation : ImportCommandBase
 
 	public override void Update()
 	{
-        Enabled(!ServiceLocator.a().IsAnySearchRunning);
+        Enabled(!ServiceLocator.GetDataContext().IsAnySearchRunning);
 	}
 
 	protected override void ProcessOperation()
@@ -97,7 +98,7 @@ public class ShowDialogCommand : UiAction
 
 	public override void Update()
 	{
-        Enabled(!ServiceLocator.a().IsAnySearchRunning);
+        Enabled(!ServiceLocator.GetDataContext().IsAnySearchRunning);
 	}
 
 	protected override bool InternalPerform(Control sender)
@@ -143,15 +144,15 @@ public class QuickSearchCommand : UiAction
 
 	public override void Update()
 	{
-		IQuickSearchSource source = ServiceLocator.a();
-		Enabled((source.Keywords.Trim().Length > 0 || source.SearchingTermsExist()) && !ServiceLocator.a().IsSearching && source.QuickSearchUid != 0uL);
+		IQuickSearchSource source = ServiceLocator.GetNavigationService();
+		Enabled((source.Keywords.Trim().Length > 0 || source.SearchingTermsExist()) && !ServiceLocator.GetDataContext().IsSearching && source.QuickSearchUid != 0uL);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
 		AsyncInvoker invoker = new AsyncInvoker(sender);
 		AsyncInvoker.AsyncAction action = new AsyncInvoker.AsyncAction(this.RunQuickSearch);
-        IQuickSearchSource source = ServiceLocator.a();
+        IQuickSearchSource source = ServiceLocator.GetNavigationService();
         invoker.InvokeAsync(action, new object[] { source.QuickSearchUid, source.QuickSearchName });
 		return true;
 	}
@@ -170,7 +171,7 @@ public class QuickSearchCommand : UiAction
 		}
 		if (searchUid != 0uL)
 		{
-            DataFacade.a().a(CommandRegistry.ActiveFlags(), searchUid, searchName);
+            DataFacade.GetInstance().a(CommandRegistry.ActiveFlags(), searchUid, searchName);
 		}
 	}
 }
@@ -188,7 +189,7 @@ public abstract class RatingCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ArrayList documentIds = ServiceLocator.a().GetSelectedDocumentIds();
+		ArrayList documentIds = ServiceLocator.GetSessionManager().GetSelectedDocumentIds();
 		if (documentIds.Count > 0)
 		{
 			MainForm mainForm = (MainForm)MainForm.GetMainForm();
@@ -304,12 +305,12 @@ public class RenameNodeCommand : UiAction
 
 	public override void Update()
 	{
-        Enabled(ServiceLocator.a().TreeViewContainsFocus && ServiceLocator.a().IsEditableNodeSelected());
+        Enabled(ServiceLocator.GetDataContext().TreeViewContainsFocus && ServiceLocator.GetDataContext().IsEditableNodeSelected());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		TreeNode node = ServiceLocator.a().SelectedNode;
+		TreeNode node = ServiceLocator.GetDataContext().SelectedNode;
 		if (!node.IsEditing)
 		{
 			node.BeginEdit();
@@ -327,7 +328,7 @@ public class RemoveSelectedTermsCommand : UiAction
 
 	public override void Update()
 	{
-		ITermView view = ServiceLocator.a();
+		ITermView view = ServiceLocator.GetThemeManager();
 		if (view.IsTermEdited)
 		{
 			Enabled(false);
@@ -347,7 +348,7 @@ public class RemoveSelectedTermsCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ITermView view = ServiceLocator.a();
+		ITermView view = ServiceLocator.GetThemeManager();
 		TermManager.GetInstance().RemoveExistingTerms(view.GetViewUID(), (IList)view.SelectedTerms);
 		return true;
 	}
@@ -381,7 +382,7 @@ public class SeedSearchCommand : SeedQueryCommand
 
 	public override void Update()
 	{
-        Enabled(IsKeywordSearchReady() && !ServiceLocator.a().IsSearching);
+        Enabled(IsKeywordSearchReady() && !ServiceLocator.GetDataContext().IsSearching);
 	}
 
 	protected override bool UseSeedQuery()
@@ -401,8 +402,8 @@ public class EnableOnSelectionCommand : UiAction
 
 	public override void Update()
 	{
-		bool documentsSelected = ServiceLocator.HasSessionManager() && ServiceLocator.a().GetSelectedDocumentIds().Count > 0;
-		bool termsSelectable = ServiceLocator.a() && ServiceLocator.a().AreAnyTermsVisible && !ServiceLocator.a().IsTermEdited && !ServiceLocator.a().IsNewTermEdited;
+		bool documentsSelected = ServiceLocator.HasSessionManager() && ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count > 0;
+		bool termsSelectable = ServiceLocator.HasThemeManager() && ServiceLocator.GetThemeManager().AreAnyTermsVisible && !ServiceLocator.GetThemeManager().IsTermEdited && !ServiceLocator.GetThemeManager().IsNewTermEdited;
 		Enabled(documentsSelected || termsSelectable);
 	}
 
@@ -421,7 +422,7 @@ public class SelectionEnabledCommand : UiAction
 
     public override void Update()
     {
-        Enabled((ServiceLocator.a().GetSelectedDocumentIds().Count > 0));
+        Enabled((ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count > 0));
     }
 
     protected override bool InternalPerform(Control sender)
@@ -483,7 +484,7 @@ public class ReloadConfigCommand : UiAction
 
 public class OpenDocumentCommand : UiAction
 {
-	private static PersistentQueue launchQueue;
+	private static com.renbeNor.aware.presentation.toolbar.SharableQueue launchQueue;
 
 	public OpenDocumentCommand()
 	{
@@ -496,12 +497,12 @@ public class OpenDocumentCommand : UiAction
 
 	public override void Update()
 	{
-        Enabled(ServiceLocator.a().GetSelectedDocumentIds().Count == 1);
+        Enabled(ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count == 1);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ISelectedDocumentView view = ServiceLocator.a();
+		ISelectedDocumentView view = ServiceLocator.GetSessionManager();
 		DocumentService documents = DocumentService.GetInstance();
 		ArrayList documentIds = view.GetSelectedDocumentIds();
 		ulong documentId = (ulong)documentIds[0];
@@ -521,7 +522,7 @@ public class OpenDocumentCommand : UiAction
 	{
 		bool launched = false;
 		com.renbeNor.aware.presentation.toolbar.ViewerLaunch launch = new com.renbeNor.aware.presentation.toolbar.ViewerLaunch(new Uri(path));
-		ArrayList documentIds = ServiceLocator.a().GetSelectedDocumentIds();
+		ArrayList documentIds = ServiceLocator.GetSessionManager().GetSelectedDocumentIds();
 		launch.UID = (ulong)documentIds[0];
 		OpenDocumentCommand.launchQueue.Enqueue(launch);
 		try
@@ -586,7 +587,7 @@ public class OpenDocumentCommand : UiAction
 		{
 			if (!launched)
 			{
-				OpenDocumentCommand.launchQueue.Dequeue(launch);
+				OpenDocumentCommand.launchQueue.Remove(launch);
 			}
 		}
 		return launched;
@@ -596,10 +597,10 @@ public class OpenDocumentCommand : UiAction
 	{
 		if (!OpenDocumentCommand.launchQueueReady)
 		{
-			OpenDocumentCommand.launchQueue = new PersistentQueue(AppEnvironment.g());
-			if (File.Exists(OpenDocumentCommand.launchQueue.QueuePath()))
+			OpenDocumentCommand.launchQueue = new com.renbeNor.aware.presentation.toolbar.SharableQueue(EnvironmentFacade.QueueFile);
+			if (File.Exists(OpenDocumentCommand.launchQueue.Path))
 			{
-				File.Delete(OpenDocumentCommand.launchQueue.QueuePath());
+				File.Delete(OpenDocumentCommand.launchQueue.Path);
 			}
 			OpenDocumentCommand.launchQueueReady = true;
 		}
@@ -650,13 +651,13 @@ public class OpenOriginalDocumentCommand : OpenDocumentCommand
 
 	public override void Update()
 	{
-		Enabled(ServiceLocator.a().GetSelectedDocumentOriginalUri() != null && ServiceLocator.a().GetSelectedDocumentIds().Count == 1);
+		Enabled(ServiceLocator.GetSessionManager().GetSelectedDocumentOriginalUri() != null && ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count == 1);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
 		bool launched = false;
-		Uri originalUri = ServiceLocator.a().GetSelectedDocumentOriginalUri();
+		Uri originalUri = ServiceLocator.GetSessionManager().GetSelectedDocumentOriginalUri();
 		if (originalUri.IsFile)
 		{
 			launched = ToolTip(originalUri.AbsolutePath.Replace(StringDecoder.Decode("\u007Fhj"), StringDecoder.Decode("z")));
@@ -813,11 +814,11 @@ public class XmlSearchConfigReader
 	{
 		public override void Begin(StringDictionary attributes, XmlSearchConfigReader config, ulong searchUid)
 		{
-			DataFacade.CacheSettings settings = new DataFacade.CacheSettings(DataFacade.a().cdw(searchUid));
+			DataFacade.CacheSettings settings = new DataFacade.CacheSettings(DataFacade.GetInstance().cdw(searchUid));
             settings.a(GetIntAttribute(attributes, StringDecoder.Decode("+/?(3?)")));
             settings.b(GetIntAttribute(attributes, StringDecoder.Decode("(?)/6.)")));
             settings.a((double)GetIntAttribute(attributes, StringDecoder.Decode(">?*.2(;.35")));
-			DataFacade.a().a(searchUid, settings);
+			DataFacade.GetInstance().a(searchUid, settings);
 		}
 
 		public override void End(XmlSearchConfigReader config, ulong searchUid)
@@ -827,7 +828,7 @@ public class XmlSearchConfigReader
 			{
 				values.Add(value.Children());
 			}
-			DataFacade.a().a(searchUid, values);
+			DataFacade.GetInstance().a(searchUid, values);
 		}
 
 		public SearchElement() : base()
@@ -1023,9 +1024,9 @@ public class XmlSearchConfigReader
 		}
 		this.path = path;
         this.parserContext = new XmlParserContext(null, null, StringDecoder.Decode(""), XmlSpace.Default);
-        this.parserContext.BaseURI = AppEnvironment.c();
-        this.parserContext.DocTypeName = Path.GetFileNameWithoutExtension(AppEnvironment.c());
-        this.parserContext.SystemId = AppEnvironment.c();
+        this.parserContext.BaseURI = EnvironmentFacade.ConfigValidationFile;
+        this.parserContext.DocTypeName = Path.GetFileNameWithoutExtension(EnvironmentFacade.ConfigValidationFile);
+        this.parserContext.SystemId = EnvironmentFacade.ConfigValidationFile;
 		this.listItems = new ArrayList();
 		this.aliases = new Hashtable(new CaseInsensitiveHashCodeProvider(), new CaseInsensitiveComparer());
 	}
@@ -1120,7 +1121,7 @@ public class XmlSearchConfigReader
 	private XmlResolver CreateDtdResolver()
 	{
 		XmlPreloadedResolver resolver = new XmlPreloadedResolver(XmlKnownDtds.None);
-		string dtdPath = AppEnvironment.c();
+		string dtdPath = EnvironmentFacade.ConfigValidationFile;
 		if (File.Exists(dtdPath))
 		{
 			resolver.Add(resolver.ResolveUri(null, dtdPath), File.ReadAllBytes(dtdPath));

@@ -1,0 +1,436 @@
+using System;
+using System.Collections;
+using com.renbeNor.aware.ifSearchEng;
+
+/// <summary>
+/// The searches as the views see them: their keywords, sources and settings, and their runs
+/// through the search engines with the progress of each.
+/// </summary>
+public class DataFacade
+{
+	public delegate void NodeChangedHandler(ulong uid);
+	public delegate void NodeRemovedHandler(ulong uid);
+
+	/// <summary>What a search is doing.</summary>
+	public enum SearchState
+	{
+		Idle,
+		Running
+	}
+
+	private static DataFacade instance = null;
+	private static object syncRoot = new object();
+
+	private Hashtable runs = new Hashtable();
+	private Hashtable changedHandlers = new Hashtable();
+	private Hashtable removedHandlers = new Hashtable();
+
+	private DataFacade()
+	{
+	}
+
+	public static DataFacade GetInstance()
+	{
+		lock (syncRoot)
+		{
+			if (instance == null)
+			{
+				instance = new DataFacade();
+			}
+			return instance;
+		}
+	}
+
+	#region Search properties
+
+	/// <summary>The name of the search.</summary>
+	public string c(ulong searchUid)
+	{
+		return Search(searchUid).GetLabel();
+	}
+
+	/// <summary>The keywords of the search.</summary>
+	public string cds(ulong searchUid)
+	{
+		return Search(searchUid).GetQueryText();
+	}
+
+	/// <summary>Sets the keywords of the search.</summary>
+	public void a(ulong searchUid, string keywords)
+	{
+		new SearchQuery.QueryFieldCommand(Search(searchUid), keywords, null).Execute();
+	}
+
+	/// <summary>The sources the search is run on.</summary>
+	public ArrayList cdu(ulong searchUid)
+	{
+		return new ArrayList(Search(searchUid).SearchSettings.GetSources());
+	}
+
+	/// <summary>Sets the sources the search is run on.</summary>
+	public void a(ulong searchUid, ArrayList sources)
+	{
+		SearchQuery search = Search(searchUid);
+		SearchSettings settings = new SearchSettings(search.SearchSettings);
+		settings.SetSources(sources);
+		search.SearchSettings = settings;
+	}
+
+	/// <summary>The settings of the search.</summary>
+	public object cdw(ulong searchUid)
+	{
+		return Search(searchUid).SearchSettings;
+	}
+
+	/// <summary>Sets the settings of the search.</summary>
+	public void a(ulong searchUid, CacheSettings settings)
+	{
+		Search(searchUid).SearchSettings = settings.Settings;
+	}
+
+	/// <summary>
+	/// The search that shows the node: a search itself, the quick search of a project, the search
+	/// owning a folder; 0 for other nodes.
+	/// </summary>
+	public ulong GetSearchUid(ulong uid)
+	{
+		IdentifiedObject node = IdentifiedObject.GetByUid(uid);
+		if (node is AnnotatedDocument)
+		{
+			return ((AnnotatedDocument)node).Parent().GetChildSearch().UID;
+		}
+		while (node != null && !(node is SearchQuery))
+		{
+			node = (node is FileSystemNode) ? ((FileSystemNode)node).Parent() : null;
+		}
+		return node == null ? 0 : node.UID;
+	}
+
+	private static SearchQuery Search(ulong searchUid)
+	{
+		SearchQuery search = IdentifiedObject.GetByUid(searchUid) as SearchQuery;
+		if (search == null)
+		{
+			throw new ValidationException("The item is not a search.");
+		}
+		return search;
+	}
+
+	#endregion
+
+	#region Runs
+
+	/// <summary>
+	/// Runs the search on its sources. The quick search of a project is run as a new search of
+	/// the project, under the given name.
+	/// </summary>
+	public void a(ushort context, ulong searchUid, string searchName)
+	{
+		SearchQuery search = Search(searchUid);
+		AnnotatedDocument project = IdentifiedObject.GetByUid(((FileSystemNode)((FileSystemNode)search).Parent()).ParentUID()) as AnnotatedDocument;
+		if (project != null && project.Parent().GetChildSearch() == search)
+		{
+			search = NewSearch(context, project, search, searchName);
+		}
+
+		SearchRun run = new SearchRun(search);
+		lock (syncRoot)
+		{
+			if (runs.ContainsKey(search.UID))
+			{
+				throw new CategorizedException("The search is running already.");
+			}
+			runs[search.UID] = run;
+		}
+		try
+		{
+			run.Start(context);
+			NodeChanged(search.UID);
+			run.Collect(this);
+			run.Finish(context);
+		}
+		finally
+		{
+			lock (syncRoot)
+			{
+				runs.Remove(search.UID);
+			}
+			NodeChanged(search.UID);
+		}
+	}
+
+	/// <summary>
+	/// Adds a search to the project with the keywords and settings of the quick search.
+	/// </summary>
+	private SearchQuery NewSearch(ushort context, AnnotatedDocument project, SearchQuery quickSearch, string name)
+	{
+		SearchGroup group = project.Parent();
+		CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(group, project, null), "new search", context);
+		SearchQuery search = group.GetChildAt(group.Count - 1);
+		if (name.Trim().Length > 0 && name.Trim() != search.GetLabel())
+		{
+			CommandHistory.Instance().Record(new DocumentItem.RenameChildCommand(group, search, name, null), "rename search", context);
+		}
+		search.SearchSettings = new SearchSettings(quickSearch.SearchSettings);
+		new SearchQuery.QueryFieldCommand(search, quickSearch.GetQueryText(), null).Execute();
+		return search;
+	}
+
+	/// <summary>The run of the search, null if it is not running.</summary>
+	public object FindRunningSearch(ulong searchUid)
+	{
+		lock (syncRoot)
+		{
+			return runs[searchUid];
+		}
+	}
+
+	public NodeInfo GetNodeInfo(ulong uid)
+	{
+		return new NodeInfo((SearchRun)FindRunningSearch(uid));
+	}
+
+	#endregion
+
+	#region Events
+
+	public void AddNodeChangedHandler(ulong uid, NodeChangedHandler handler)
+	{
+		lock (syncRoot)
+		{
+			changedHandlers[uid] = (NodeChangedHandler)changedHandlers[uid] + handler;
+		}
+	}
+
+	public void RemoveNodeChangedHandler(ulong uid, NodeChangedHandler handler)
+	{
+		lock (syncRoot)
+		{
+			changedHandlers[uid] = (NodeChangedHandler)changedHandlers[uid] - handler;
+		}
+	}
+
+	public void AddNodeRemovedHandler(ulong uid, NodeRemovedHandler handler)
+	{
+		lock (syncRoot)
+		{
+			removedHandlers[uid] = (NodeRemovedHandler)removedHandlers[uid] + handler;
+		}
+	}
+
+	public void RemoveNodeRemovedHandler(ulong uid, NodeRemovedHandler handler)
+	{
+		lock (syncRoot)
+		{
+			removedHandlers[uid] = (NodeRemovedHandler)removedHandlers[uid] - handler;
+		}
+	}
+
+	private void NodeChanged(ulong uid)
+	{
+		NodeChangedHandler handler;
+		lock (syncRoot)
+		{
+			handler = (NodeChangedHandler)changedHandlers[uid];
+		}
+		if (handler != null)
+		{
+			handler(uid);
+		}
+	}
+
+	#endregion
+
+	#region Nested types
+
+	/// <summary>
+	/// The settings of a search, as they are edited.
+	/// </summary>
+	public class CacheSettings
+	{
+		private ArrayList sources;
+		private int numHits;
+		private int numQueries;
+		private double ratioToScore;
+		private bool addQueryTermsAsUser;
+
+		public CacheSettings(object settings)
+		{
+			SearchSettings current = (SearchSettings)settings;
+			sources = current.GetSources();
+			numHits = current.GetNumHits();
+			numQueries = current.GetNumQueries();
+			ratioToScore = current.GetRatioToScore();
+			addQueryTermsAsUser = current.GetAddQueryTermsAsUser();
+		}
+
+		public SearchSettings Settings
+		{
+			get { return new SearchSettings(sources, numHits, numQueries, ratioToScore, addQueryTermsAsUser); }
+		}
+
+		/// <summary>Sets the number of queries a run sends.</summary>
+		public void a(int numQueries)
+		{
+			this.numQueries = numQueries;
+		}
+
+		/// <summary>Sets the number of results a run keeps.</summary>
+		public void b(int numHits)
+		{
+			this.numHits = numHits;
+		}
+
+		/// <summary>Sets the ratio of results that are scored.</summary>
+		public void a(double ratioToScore)
+		{
+			this.ratioToScore = ratioToScore;
+		}
+	}
+
+	/// <summary>
+	/// What is known of a node while it runs.
+	/// </summary>
+	public class NodeInfo
+	{
+		private SearchRun run;
+
+		public NodeInfo(object run)
+		{
+			this.run = (SearchRun)run;
+		}
+
+		/// <summary>How far the run is, in percent; null when the search is not running.</summary>
+		public object GetProgress()
+		{
+			return run == null ? null : (object)run.Progress;
+		}
+	}
+
+	/// <summary>
+	/// A run of a search: its queries go to the engines, the results come back, are judged
+	/// against the search and the ones kept become documents of the search.
+	/// </summary>
+	private class SearchRun
+	{
+		private SearchQuery search;
+		private ArrayList queries;
+		private SearchQuery.SearchIndex index;
+		private Hashtable found;
+		private int progress;
+
+		public SearchRun(SearchQuery search)
+		{
+			this.search = search;
+			found = new Hashtable();
+		}
+
+		public int Progress
+		{
+			get { return progress; }
+		}
+
+		/// <summary>Builds the queries of the run.</summary>
+		public void Start(ushort context)
+		{
+			CommandHistory.Instance().Record(new SearchQuery.SearchCommand(search, search.GetQueryText().Trim().Length > 0, null), "search", context);
+			queries = search.GetPendingResults();
+			index = search.GetLastIndex();
+		}
+
+		/// <summary>Sends the queries and collects what the engines answer.</summary>
+		public void Collect(DataFacade facade)
+		{
+			ArrayList engineNames = SearchManager.Instance.ResolveNames(index.GetSources());
+			ArrayList answers = SearchManager.Instance.RunQueries(queries, engineNames);
+			for (int i = 0; i < answers.Count; i++)
+			{
+				foreach (DictionaryEntry answer in (Hashtable)answers[i])
+				{
+					Collect((ISearchEngine)answer.Key, (QueryState)answer.Value, (AnchoredQuery)queries[i]);
+				}
+				progress = (i + 1) * 100 / answers.Count;
+				facade.NodeChanged(search.UID);
+			}
+		}
+
+		private void Collect(ISearchEngine engine, QueryState state, AnchoredQuery query)
+		{
+			while (state != null && !state.Finished)
+			{
+				QueryState next;
+				foreach (ISearchResult result in engine.GetResults(state, out next))
+				{
+					string key = result.Location.AbsoluteUri;
+					if (found[key] == null)
+					{
+						found[key] = new ResultGroup(result, new ArrayList());
+					}
+					IList foundBy = ((ResultGroup)found[key]).GetQueries();
+					if (!foundBy.Contains(query))
+					{
+						foundBy.Add(query);
+					}
+				}
+				state = next;
+			}
+		}
+
+		/// <summary>
+		/// Keeps the best results that are new to the search and not from an ignored site, and
+		/// adds them to the search.
+		/// </summary>
+		public void Finish(ushort context)
+		{
+			ArrayList kept = new ArrayList();
+			ArrayList scores = new ArrayList();
+			int rejected = 0;
+			foreach (ResultGroup group in found.Values)
+			{
+				Uri location = group.GetResult().Location;
+				if (index.GetLocations().Contains(location.AbsoluteUri) || index.GetHosts().Contains(location.Host))
+				{
+					rejected++;
+					continue;
+				}
+				double score = Score(group.GetResult());
+				int at = 0;
+				while (at < scores.Count && (double)scores[at] >= score)
+				{
+					at++;
+				}
+				kept.Insert(at, group);
+				scores.Insert(at, score);
+			}
+			if (kept.Count > index.GetNumHits())
+			{
+				kept.RemoveRange(index.GetNumHits(), kept.Count - index.GetNumHits());
+			}
+
+			CompositeCommand command = new CompositeCommand("search results", null);
+			command.Add(new SearchQuery.ExecuteResultsCommand(search, kept, command.Log()));
+			command.Add(new SearchQuery.FeedbackFieldCommand(search, new SearchQuery.SearchStatistics(found.Count, rejected, kept.Count), command.Log()));
+			CommandHistory.Instance().Record(command, "search results", context);
+		}
+
+		/// <summary>How well the title and the snippet of a result match the rated terms of the search.</summary>
+		private double Score(ISearchResult result)
+		{
+			double score = 0d;
+			string text = (result.Title + " " + result.Snippet).Trim();
+			if (text.Length > 0)
+			{
+				foreach (WordPair term in index.GetMatcher().Match(text))
+				{
+					if (index.GetTermScores().ContainsKey(term))
+					{
+						score += (double)index.GetTermScores()[term];
+					}
+				}
+			}
+			return score;
+		}
+	}
+
+	#endregion
+}
