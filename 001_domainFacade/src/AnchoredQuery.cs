@@ -12,6 +12,134 @@ using System.Runtime.Serialization;
 public partial class AnchoredQuery : ISerializable
 {
 
+	/// <summary>
+	/// Reads a query text: its words and its quoted phrases are the left items, those
+	/// with a leading minus the right items.
+	/// </summary>
+	public AnchoredQuery(EngineRegistry logGroup, String query)
+	{
+		object[] tempVar = new object[] { logGroup, query };
+		ValidationException.RequireNonNull(tempVar);
+
+		this.queryText = query.Trim();
+		ArrayList included = new ArrayList();
+		ArrayList excluded = new ArrayList();
+		ReadItems(logGroup, this.queryText, included, excluded);
+
+		IList mustResult;
+		AssignGroups(included, included.Count, excluded, excluded.Count, new ArrayList(), new ArrayList(), out mustResult, false);
+	}
+
+	/// <summary>
+	/// Makes a candidate query from the terms of a search: count less termsUsed of the
+	/// phrases are its left items, one of the high IF terms its right item and up to five
+	/// of the relevant terms its extra items, each picked at random by the score of its
+	/// item; no banned term is taken. The items of the query text, when there is one, come
+	/// first in their groups.
+	/// </summary>
+	public AnchoredQuery(EngineRegistry logGroup, String queryText, IList phraseStrings, int count, IList bannedTerms, int termsUsed, IList relevantTerms, IList highIfTerms)
+	{
+		object[] tempVar = new object[] { logGroup, phraseStrings, bannedTerms, relevantTerms, highIfTerms };
+		ValidationException.RequireNonNull(tempVar);
+
+		this.queryText = (queryText == null) ? "" : queryText.Trim();
+		ArrayList included = new ArrayList();
+		ArrayList excluded = new ArrayList();
+		ReadItems(logGroup, this.queryText, included, excluded);
+
+		IList banned = FindItems(logGroup, bannedTerms, new ArrayList());
+		IList mustResult;
+		AssignGroups(FindItems(logGroup, phraseStrings, banned), count - termsUsed,
+			FindItems(logGroup, highIfTerms, banned), 1,
+			FindItems(logGroup, relevantTerms, banned), new ArrayList(), out mustResult, included.Count > 0);
+		PutFirst(this.rightItems, excluded);
+		PutFirst(this.leftItems, included);
+	}
+
+	/// <summary>
+	/// The levels of the index whose terms a query draws on for the given kind of terms:
+	/// the last level for the special terms, those between the middle and the last one for
+	/// the relevant terms and the first level for the high IF terms.
+	/// </summary>
+	public static int[] GetDomainTypes(TermIndex termCollection, TermDomainType type)
+	{
+		object[] tempVar = new object[] { termCollection };
+		ValidationException.RequireNonNull(tempVar);
+
+		switch (type)
+		{
+			case TermDomainType.Special:
+				return new int[] { termCollection.MaxLevel };
+			case TermDomainType.HighIf:
+				return new int[] { termCollection.MinLevel };
+			default:
+				int[] levels = new int[termCollection.MaxLevel - termCollection.CenterLevel - 1];
+				for (int i = 0; i < levels.Length; i++)
+				{
+					levels[i] = termCollection.CenterLevel + 1 + i;
+				}
+				return levels;
+		}
+	}
+
+	/// <summary>
+	/// For each level of the index, from its first one, how many of the kinds of terms up to
+	/// the given TermDomainType draw on it.
+	/// </summary>
+	public static int[] GetMatchCounts(TermIndex index, int lastType)
+	{
+		int[] matchCounts = new int[index.LevelCount];
+		for (int type = (int)TermDomainType.Special; type <= lastType; type++)
+		{
+			foreach (int level in GetDomainTypes(index, (TermDomainType)type))
+			{
+				matchCounts[level - index.MinLevel]++;
+			}
+		}
+		return matchCounts;
+	}
+
+	/// <summary>
+	/// The query tree the search engines take: every left item must be found, one of the
+	/// extra items should be and no right item may be.
+	/// </summary>
+	public QueryNode GetQuery()
+	{
+		ArrayList nodes = new ArrayList();
+		foreach (Item item in LeftItems())
+		{
+			nodes.Add(new TermNode(item.ToString(), TermNode.MustTerm));
+		}
+		if (this.extraItems.Count == 1)
+		{
+			nodes.Add(new TermNode(this.extraItems[0].ToString()));
+		}
+		else if (this.extraItems.Count > 1)
+		{
+			OrNode anyExtra = new OrNode();
+			foreach (Item item in ExtraItems())
+			{
+				anyExtra.Add(new TermNode(item.ToString()));
+			}
+			nodes.Add(anyExtra);
+		}
+		foreach (Item item in RightItems())
+		{
+			nodes.Add(new NotNode(new TermNode(item.ToString())));
+		}
+
+		if (nodes.Count == 1)
+		{
+			return (QueryNode)nodes[0];
+		}
+		AndNode query = new AndNode();
+		foreach (QueryNode node in nodes)
+		{
+			query.Add(node);
+		}
+		return query;
+	}
+
 	/// <summary>To satisfy the ISerializable interface</summary>
 	protected AnchoredQuery(System.Runtime.Serialization.SerializationInfo info, 
 		System.Runtime.Serialization.StreamingContext context)
@@ -144,6 +272,72 @@ public partial class AnchoredQuery : ISerializable
 		mustResult = ResolveItems(shouldNotList, 5, context);
 
 		return;
+	}
+
+	/// <summary>
+	/// Adds the items of the words and quoted phrases of the text to included, or to
+	/// excluded for those with a leading minus.
+	/// </summary>
+	private static void ReadItems(EngineRegistry logGroup, String qs, IList included, IList excluded)
+	{
+		int pos = 0;
+		while (pos < qs.Length)
+		{
+			bool exclude = (qs[pos] == '-');
+			int start = exclude ? pos + 1 : pos;
+			int stop = start;
+			String token = "";
+			if (start < qs.Length && qs[start] == '"')
+			{
+				stop = qs.IndexOf('"', start + 1);
+				if (stop < 0)
+				{
+					stop = qs.Length;
+				}
+				token = qs.Substring(start + 1, stop - start - 1);
+			}
+			else if (start < qs.Length && " ,()".IndexOf(qs[start]) < 0)
+			{
+				token = ReadToken(qs, start, out stop);
+			}
+
+			if (SearchTerm.SplitAndNormalize(token, false).Length > 0)
+			{
+				(exclude ? excluded : included).Add(logGroup.FindItem(token));
+			}
+			pos = stop + 1;
+		}
+	}
+
+	/// <summary>
+	/// The items of the terms, leaving out those in except.
+	/// </summary>
+	private static IList FindItems(EngineRegistry logGroup, IList terms, IList except)
+	{
+		ArrayList items = new ArrayList();
+		foreach (String term in terms)
+		{
+			Item item = logGroup.FindItem(term);
+			if (!except.Contains(item))
+			{
+				items.Add(item);
+			}
+		}
+		return items;
+	}
+
+	/// <summary>
+	/// Puts the items first in the group and takes them out of the other groups.
+	/// </summary>
+	private void PutFirst(ArrayList group, IList items)
+	{
+		for (int i = items.Count - 1; i >= 0; i--)
+		{
+			this.leftItems.Remove(items[i]);
+			this.rightItems.Remove(items[i]);
+			this.extraItems.Remove(items[i]);
+			group.Insert(0, items[i]);
+		}
 	}
 
 	private static String NormalizeQuery(String str)
@@ -388,6 +582,7 @@ public partial class AnchoredQuery : ISerializable
 
 
 	private static readonly Random RandomSource = new Random();
+	private ResultSet resultSet;
 	private ArrayList leftItems;
 	private ArrayList rightItems;
 	private ArrayList extraItems;

@@ -16,7 +16,11 @@ public class EngineRegistry : DictionaryBase {
         }
     }
 
-    public Item FindItem(String text) { throw new NotImplementedException("TODO terms"); }
+    // EFFECTS: Returns the item of the term whose words the text holds, adding it when there is none
+    public Item FindItem(String text)
+    {
+        return GetEngine(new WordPair(text).GetPrimaryText());
+    }
 
     public bool ContainsEngine(String key)
     {

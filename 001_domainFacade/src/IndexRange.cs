@@ -16,14 +16,38 @@ public class IndexRange : ISerializable
 		{0.55, 0.35, 0.10};
 
 	/// <summary>
+	/// Spreads the levels over the scores of the terms: the terms scored below zero over the
+	/// levels from the first to the middle one, the others over those from the middle to the last.
+	/// Each half leans to the middle level when it has no terms.
+	/// </summary>
+	/// <param name="disabledTerms">the terms by their scores</param>
+	public IndexRange(System.Collections.SortedList disabledTerms)
+	{
+		ValidationException.RequireNonNull(disabledTerms);
+
+		System.Collections.SortedList negative = new System.Collections.SortedList(new TermIndex.TermScore.TermScoreComparer());
+		System.Collections.SortedList positive = new System.Collections.SortedList(new TermIndex.TermScore.TermScoreComparer());
+		foreach (System.Collections.DictionaryEntry entry in disabledTerms)
+		{
+			if (IsTop((TermIndex.TermScore) entry.Key))
+			{
+				negative.Add(entry.Key, entry.Value);
+			}
+			else
+			{
+				positive.Add(entry.Key, entry.Value);
+			}
+		}
+		topTerms = new RatingSplit(idealTopTermRatingDistribution, negative, true);
+		bottomTerms = new RatingSplit(idealBottomTermRatingDistribution, positive, false);
+	}
+
+	/// <summary>
 	/// This constructor supports the Serialization constructor
 	/// of derived classes.
 	/// </summary>
 	/// <param name="info"></param>
 	/// <param name="context"></param>
-	public IndexRange(System.Collections.SortedList disabledTerms) { throw new NotImplementedException("TODO terms"); }
-	public int LevelOf(TermIndex.TermScore score) { throw new NotImplementedException("TODO terms"); }
-
 	protected IndexRange
 		(System.Runtime.Serialization.SerializationInfo info, StreamingContext context)
 	{
@@ -37,6 +61,23 @@ public class IndexRange : ISerializable
 	{
 		info.AddValue(StringDecoder.Decode("\u001957*5)3.?\u001E3).(38/.354\u00054?=;.3,?\u001E3).(38/.354"), topTerms);
 		info.AddValue(StringDecoder.Decode("\u001957*5)3.?\u001E3).(38/.354\u000573\"?>\u001E3).(38/.354"), bottomTerms);
+	}
+
+	/// <summary>The level of a term with the given score.</summary>
+	public int LevelOf(TermIndex.TermScore score)
+	{
+		ValidationException.RequireNonNull(score);
+
+		if (IsTop(score))
+		{
+			return FirstIndex + topTerms.Classify(score);
+		}
+		return MiddleIndex + bottomTerms.Classify(score);
+	}
+
+	private static bool IsTop(TermIndex.TermScore score)
+	{
+		return score.Score < 0.0;
 	}
 
 	public int Length

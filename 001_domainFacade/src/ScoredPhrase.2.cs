@@ -13,20 +13,20 @@ public partial class ScoredPhrase
 	private ScoreLevel inferencedPhraseType;
 
 	/// <summary>Associates a document, and the weight of the phrase in it, with this phrase.
-	/// A document rated negative counts against the phrase, any other for it.</summary>
+	/// A document marked as Positive counts for the phrase, any other against it.</summary>
 	public virtual void AddPhraseScore(Document2 docRef, double score)
 	{
 		VerifyAndAddScoreToCorrectTitleRef(docRef, score);
 		RemoveScore(docRef);
-		if (docRef.Rating == Document2.RatingLevel.Negative)
-		{
-			negativeOpinionCandidates[docRef] = score;
-			negativeOpinionScore += score;
-		}
-		else
+		if (docRef.Rating == Document2.RatingLevel.Positive)
 		{
 			positiveOpinionCandidates[docRef] = score;
 			positiveOpinionScore += score;
+		}
+		else
+		{
+			negativeOpinionCandidates[docRef] = score;
+			negativeOpinionScore += score;
 		}
 		ComputeAndStoreInferencedPhraseType();
 	}

@@ -83,7 +83,7 @@ public class SearchSettings : ISerializable
 	///		Default constructor using the default source and limits.
 	/// </summary>
 	public SearchSettings() : this(new System.Collections.ArrayList((System.Collections.ICollection)
-		new object[] {SearchManager.GetInstance().GetDefaultSource()}), 10, 10, 2, true)
+		new object[] {SearchManager.Instance.DefaultStreamName}), 10, 10, 2, true)
 	{
 	}
 

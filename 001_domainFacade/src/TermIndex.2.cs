@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Security.Cryptography;
 
 
@@ -11,17 +12,34 @@ public partial class TermIndex : IdentifiedObject {
     }
   }
 
+  /// <summary>
+  /// Puts the terms rated at the level into the group, each with its score; a missing group is
+  /// made with the given capacity.
+  /// </summary>
+  public void GetTermsInGroup(int level, ref IDictionary group, int capacity) {
+    if(null == group) {
+      group=new Hashtable(capacity);
+    }
+    foreach(DictionaryEntry de in terms) {
+      WordPair t=(WordPair)de.Value;
+      if(level == EffectiveRating(t, ranking.LevelOf((TermScore)de.Key))) {
+        group[t]=de.Key;
+      }
+    }
+  }
+
   public partial class AddTermCommand : UndoableCommand {
     // Rules for adding a term that is already there, five values a rule: the flag and the kind of
     // the existing term, the kind of the added one; then the flag and the kind the term gets.
-    // An automatic addition never takes over a term of the user.
+    // An automatic addition never takes over a term of the user. A user addition fixes the rating
+    // of the term, and a term with a fixed rating is not flagged (as SetRatingCommand keeps it).
     private static readonly object [] abi={
       false, WordPair.PairKind.Automatic, WordPair.PairKind.Automatic, false, WordPair.PairKind.Automatic,
       true,  WordPair.PairKind.Automatic, WordPair.PairKind.Automatic, true,  WordPair.PairKind.Automatic,
       false, WordPair.PairKind.Automatic, WordPair.PairKind.User,      false, WordPair.PairKind.User,
-      true,  WordPair.PairKind.Automatic, WordPair.PairKind.User,      true,  WordPair.PairKind.User,
+      true,  WordPair.PairKind.Automatic, WordPair.PairKind.User,      false, WordPair.PairKind.User,
       false, WordPair.PairKind.User,      WordPair.PairKind.User,      false, WordPair.PairKind.User,
-      true,  WordPair.PairKind.User,      WordPair.PairKind.User,      true,  WordPair.PairKind.User
+      true,  WordPair.PairKind.User,      WordPair.PairKind.User,      false, WordPair.PairKind.User
     };
 
     private TermIndex abj;

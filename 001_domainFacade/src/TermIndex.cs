@@ -1018,8 +1018,28 @@ public partial class  TermIndex: IdentifiedObject {
 		private WordPair pendingTerm;
 		private RemoveTermCommand removeCommand;
 
+		/// <summary>
+		/// Gives the term a new text, keeping who made it, its flag and its rating; another term
+		/// that already has the new text is removed first.
+		/// </summary>
 		public ReplaceTermCommand(TermIndex receiver, string termString, string newTermString, UndoableCommand.LogBlock logInfo)
-			: base(logInfo){ throw new NotImplementedException("TODO terms"); }
+			: base(logInfo){
+			ValidationException.RequireNonNull(new object[]{receiver, termString, newTermString});
+
+			index = receiver;
+			originalTerm = receiver.FindTerm(termString);
+			if (originalTerm == null){
+				throw new ValidationException("The term to replace is not in the index.");
+			}
+			replacementTerm = new WordPair(newTermString);
+			replacementTerm.j(originalTerm.GetKind());
+			replacementTerm.SetFlagged(originalTerm.GetFlagged());
+			replacementTerm.SetRank(originalTerm.GetRank());
+			pendingTerm = receiver.ResolveTerm(replacementTerm);
+			if (pendingTerm != null && pendingTerm != originalTerm){
+				removeCommand = new RemoveTermCommand(receiver, newTermString, this.Log());
+			}
+		}
 
 		protected override void InternalExecute(){
 			try{

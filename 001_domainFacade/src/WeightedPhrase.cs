@@ -8,8 +8,6 @@ public class WeightedPhrase : WordSequence
 	private double score;
 	private ushort frequency;
 
-	public string GetText() { throw new NotImplementedException("TODO terms"); }
-
 	public WeightedPhrase(int[] words, ushort frequency)
 		: base(words)
 	{
@@ -91,6 +89,12 @@ public class WeightedPhrase : WordSequence
 			}
 			return score;
 		}
+	}
+
+	/// <summary>The words of the phrase.</summary>
+	public string GetText()
+	{
+		return Text();
 	}
 
 	public ushort GetFrequency()

@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+
+public partial class TermIndex2
+{
+	/// <summary>A document came into or left the collection: its phrases
+	/// are scored anew and the terms rebalanced.</summary>
+	private void a(DocumentFolder sender, DocumentFolder.FolderChangedEventArgs args)
+	{
+		this.a(args.Document, (int)args.Kind, args.Index);
+
+		UndoableCommand newEverything =
+			new TermIndex.RebalanceTermsCommand(
+			this.TermCollection,
+			null);
+		newEverything.Execute();
+	}
+
+	/// <summary>A reloaded document brings other phrases: they are scored
+	/// anew and the terms rebalanced.</summary>
+	private void b(Document2 sender, Document2.DocumentEventArgs args)
+	{
+		if(args.Kind() == EventKind.ContentLoaded)
+		{
+			m_indexUpToDate = false;
+
+			UndoableCommand newEverything =
+				new TermIndex.RebalanceTermsCommand(
+				this.TermCollection,
+				null);
+			newEverything.Execute();
+		}
+	}
+
+	/// <summary>Scores the phrases of every document of the collection:
+	/// a phrase counts for the documents marked as Positive and against
+	/// the others, with its weight in the document relative to the
+	/// document's heaviest phrase.</summary>
+	private void i()
+	{
+		m_phrases = new Hashtable();
+		m_numPos = 0;
+		m_numNeg = 0;
+		foreach(Document2 rule in this.Documents)
+		{
+			if(rule.Rating == Document2.RatingLevel.Positive)
+			{
+				m_numPos++;
+			}
+			else
+			{
+				m_numNeg++;
+			}
+
+			IList phrases = rule.DocPhrases;
+			if(phrases == null || phrases.Count == 0)
+			{
+				continue;
+			}
+			// the phrases of a document come heaviest first
+			double heaviest = ((WeightedPhrase)phrases[0]).Score;
+			foreach(WeightedPhrase phrase in phrases)
+			{
+				string text = phrase.GetText();
+				ScoredPhrase p = (ScoredPhrase)m_phrases[text];
+				if(p == null)
+				{
+					p = ScoredPhrase.FromWords(phrase.WordIds(), this);
+					m_phrases[text] = p;
+				}
+				p.AddPhraseScore(rule, phrase.Score / heaviest);
+			}
+		}
+		m_indexUpToDate = true;
+	}
+
+	/// <summary>Follows the changes of a document that was added to the
+	/// collection (kind DocAdded) or stops following one that was removed;
+	/// either way the phrase scores are due to be computed anew.</summary>
+	/// <param name="rule">the document</param>
+	/// <param name="p1">the DocumentFolder.FolderChangedEventArgs.ChangeKind</param>
+	/// <param name="rindex">where the document is, or was, in the collection</param>
+	private void a(Document2 rule, int p1, int rindex)
+	{
+		object[] objs = {rule};
+		ValidationException.RequireNonNull(objs);
+		if(p1 == (int)DocumentFolder.FolderChangedEventArgs.ChangeKind.DocAdded)
+		{
+			rule.AddChangedHandler(
+				new Document2.DocumentChangedHandler(this.b));
+		}
+		else
+		{
+			rule.RemoveChangedHandler(
+				new Document2.DocumentChangedHandler(this.b));
+		}
+		m_indexUpToDate = false;
+	}
+}

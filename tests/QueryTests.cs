@@ -1,0 +1,84 @@
+using System;
+using System.Collections;
+using System.IO;
+using Xunit;
+
+namespace aware.Tests
+{
+	public class QueryTests : IDisposable
+	{
+		private readonly string results = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+		public QueryTests()
+		{
+			Directory.CreateDirectory(results);
+			File.WriteAllText(Path.Combine(results, "a.txt"), "A quick brown fox.");
+			File.WriteAllText(Path.Combine(results, "b.txt"), "Quick green turtles.");
+			File.WriteAllText(Path.Combine(results, "c.txt"), "A lazy dog.");
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", results);
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", null);
+			Directory.Delete(results, true);
+		}
+
+		/// <summary>The names of the result documents the query finds.</summary>
+		private static ArrayList Found(AnchoredQuery query)
+		{
+			LocalSearchEngine engine = new LocalSearchEngine();
+			ArrayList found = new ArrayList();
+			com.renbeNor.aware.ifSearchEng.QueryState state = engine.SubmitQuery(query.GetQuery());
+			while (!state.Finished)
+			{
+				foreach (SearchResult result in engine.GetResults(state, out state))
+				{
+					found.Add(result.Title);
+				}
+			}
+			return found;
+		}
+
+		[Fact]
+		public void IncludedAndExcludedTermsDecideWhichResultsMatch()
+		{
+			SearchQuery search = TermTests.NewSearch();
+			TermTests.AddText(search, TermTests.LikedText, Document2.RatingLevel.Positive);
+			TermTests.AddText(search, TermTests.DislikedText, Document2.RatingLevel.Negative);
+			CommandHistory.Instance().Record(new SearchQuery.QueryFieldCommand(search, "Quick -\"green turtles\"", null), "query");
+			CommandHistory.Instance().Record(new SearchQuery.SearchCommand(search, true, null), "search");
+
+			AnchoredQuery typed = (AnchoredQuery)search.GetPendingResults()[0];
+			Assert.Equal(new object[] { "a.txt" }, Found(typed).ToArray());
+			Assert.Equal(new object[] { "a.txt", "b.txt" }, Found(new AnchoredQuery(search.GetLogGroup(), "quick")).ToArray());
+
+			TermIndex index = search.TermCollection;
+			Assert.Equal(index.MaxLevel, index.GetLevel("quick"));
+			Assert.Equal(index.MinLevel, index.GetLevel("green turtles"));
+			foreach (AnchoredQuery candidate in search.GetPendingResults())
+			{
+				Assert.Equal(typed.LeftItems()[0], candidate.LeftItems()[0]);
+				Assert.Equal(typed.RightItems()[0], candidate.RightItems()[0]);
+			}
+
+			ArrayList terms = search.GetLastIndex().GetMatcher().Match("The quick brown fox met green turtles");
+			Assert.Equal(2, terms.Count);
+			Assert.Contains(new WordPair("the quick brown fox"), terms.ToArray());
+			Assert.Contains(new WordPair("green turtles"), terms.ToArray());
+		}
+
+		[Fact]
+		public void AQueryNeedsATermToLookForAndTermsNameOneTermEach()
+		{
+			SearchQuery search = TermTests.NewSearch();
+			Assert.Throws<ValidationException>(() => new AnchoredQuery(search.GetLogGroup(), "-turtles"));
+			Assert.Throws<ValidationException>(() =>
+				CommandHistory.Instance().Record(new SearchQuery.SearchCommand(search, true, null), "search"));
+
+			TermManager.GetInstance().AddTerms(search.UID, new ArrayList(new object[] { new TermManager.TermItem("green turtles") }));
+			Assert.Equal(1, search.TermCollection.BuildTermMap(new ArrayList(new object[] { "Green  Turtles" })).Count);
+			Assert.Throws<ValidationException>(() => search.TermCollection.BuildTermMap(new ArrayList(new object[] { "blue whale" })));
+		}
+	}
+}
