@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using com.renbeNor.aware.domainFacade;
 using Xunit;
 
 namespace aware.Tests
@@ -21,8 +22,8 @@ namespace aware.Tests
 			Assert.False(texts.Contains(TermTests.Words("lazy dog")));
 
 			SearchQuery search = TermTests.NewSearch();
-			TermTests.AddText(search, TermTests.LikedText, Document2.RatingLevel.Positive);
-			TermTests.AddText(search, TermTests.DislikedText, Document2.RatingLevel.Negative);
+			TermTests.AddText(search, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			TermTests.AddText(search, TermTests.DislikedText, DocumentRatingConsts.NEGATIVE_RATING);
 			TermIndex2 store = search.GetTermStore();
 			Assert.True(store.GetScore(TermTests.Words("the quick brown fox")).Score > 0);
 			Assert.True(store.GetScore(TermTests.Words("slow green turtles")).Score < 0);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using com.renbeNor.aware.domainFacade;
 using Xunit;
 
 namespace aware.Tests
@@ -44,8 +45,8 @@ namespace aware.Tests
 		public void IncludedAndExcludedTermsDecideWhichResultsMatch()
 		{
 			SearchQuery search = TermTests.NewSearch();
-			TermTests.AddText(search, TermTests.LikedText, Document2.RatingLevel.Positive);
-			TermTests.AddText(search, TermTests.DislikedText, Document2.RatingLevel.Negative);
+			TermTests.AddText(search, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			TermTests.AddText(search, TermTests.DislikedText, DocumentRatingConsts.NEGATIVE_RATING);
 			CommandHistory.Instance().Record(new SearchQuery.QueryFieldCommand(search, "Quick -\"green turtles\"", null), "query");
 			CommandHistory.Instance().Record(new SearchQuery.SearchCommand(search, true, null), "search");
 

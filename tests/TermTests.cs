@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using com.renbeNor.aware.domainFacade;
 using Xunit;
 
 namespace aware.Tests
@@ -20,14 +21,12 @@ namespace aware.Tests
 		}
 
 		/// <summary>Adds a local text file to the documents the search learns its terms from.</summary>
-		public static Document2 AddText(SearchQuery search, string text, Document2.RatingLevel rating)
+		public static void AddText(SearchQuery search, string text, int rating)
 		{
 			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(path, text);
-			Document2 doc = new Document2(search.GetTermStore(), new Uri(path), "test", rating);
-			doc.TrySaveAs(false, path, "text/plain");
-			CommandHistory.Instance().Record(new DocumentFolder.AddExistingDocumentCommand(search.GetTermStore(), doc, null), "add document");
-			return doc;
+			DocumentService.GetInstance().ApplyChanges(0, new ArrayList(new object[] {
+				new DocumentService.AddDocumentChange(search.UID, new Uri(path), rating, "test") }));
 		}
 
 		/// <summary>The words of a text, as the terms keep them.</summary>
@@ -91,14 +90,15 @@ namespace aware.Tests
 		public void OnlyACustomTermIsRemoved()
 		{
 			SearchQuery search = NewSearch();
-			AddText(search, LikedText, Document2.RatingLevel.Positive);
+			AddText(search, LikedText, DocumentRatingConsts.POSITIVE_RATING);
 			TermManager manager = TermManager.GetInstance();
 			TermManager.TermItem fox = Term(search, "the quick brown fox");
 			Assert.Equal(TermKind.Automatic, fox.MatchType);
 			Assert.False(fox.IsCustomTerm());
 
+			string lastChange = CommandHistory.Instance().UndoDescription(0);
 			manager.RemoveExistingTerms(search.UID, List(fox));
-			Assert.Equal("add document", CommandHistory.Instance().UndoDescription(0));
+			Assert.Equal(lastChange, CommandHistory.Instance().UndoDescription(0));
 
 			manager.AddMissingTerms(search.UID, List(fox));
 			Assert.True(Term(search, "the quick brown fox").IsCustomTerm());
@@ -114,7 +114,7 @@ namespace aware.Tests
 		public void AnAutomaticTermNeverTakesOverATermOfTheUser()
 		{
 			SearchQuery search = NewSearch();
-			AddText(search, LikedText, Document2.RatingLevel.Positive);
+			AddText(search, LikedText, DocumentRatingConsts.POSITIVE_RATING);
 			TermIndex index = search.TermCollection;
 			Assert.True(TermIndex.AddTermCommand.CanAdd(index, "blue whale", WordPair.PairKind.Automatic));
 			Assert.True(TermIndex.AddTermCommand.CanAdd(index, "the quick brown fox", WordPair.PairKind.Automatic));

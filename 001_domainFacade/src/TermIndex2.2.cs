@@ -3,32 +3,20 @@ using System.Collections;
 
 public partial class TermIndex2
 {
-	/// <summary>A document came into or left the collection: its phrases
-	/// are scored anew and the terms rebalanced.</summary>
+	/// <summary>A document came into or left the collection.  The command
+	/// that moved it rebalances the terms.</summary>
 	private void a(DocumentFolder sender, DocumentFolder.FolderChangedEventArgs args)
 	{
 		this.a(args.Document, (int)args.Kind, args.Index);
-
-		UndoableCommand newEverything =
-			new TermIndex.RebalanceTermsCommand(
-			this.TermCollection,
-			null);
-		newEverything.Execute();
 	}
 
-	/// <summary>A reloaded document brings other phrases: they are scored
-	/// anew and the terms rebalanced.</summary>
+	/// <summary>A reloaded document brings other phrases: they are to be
+	/// scored anew.</summary>
 	private void b(Document2 sender, Document2.DocumentEventArgs args)
 	{
 		if(args.Kind() == EventKind.ContentLoaded)
 		{
 			m_indexUpToDate = false;
-
-			UndoableCommand newEverything =
-				new TermIndex.RebalanceTermsCommand(
-				this.TermCollection,
-				null);
-			newEverything.Execute();
 		}
 	}
 
