@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using com.renbeNor.aware.domain;
 using com.renbeNor.aware.domainFacade;
 using Xunit;
 
@@ -57,6 +59,53 @@ namespace aware.Tests
 			Assert.Equal("renamed", doc.GetTitle());
 			Assert.Equal(Document2.RatingLevel.Positive, doc.Rating);
 			Assert.True(File.Exists(doc.FullPath()));
+		}
+			[Fact]
+		public void FolderWithItsDocumentsIsStoredAndReadBackEqual()
+		{
+			AnnotatedDocument project = ConnectionState.GetInstance().GetProfile()[0];
+			ResourceFolder folder = AddFolder(project);
+			string source = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+			File.WriteAllText(source, "stored words");
+			DocumentService.GetInstance().ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(folder.UID, new Uri(source), DocumentRatingConsts.NEGATIVE_RATING, "test") });
+
+			MemoryStream stream = new MemoryStream();
+			BinaryFormatter formatter = new BinaryFormatter();
+			((IRootSerializer)folder).SerializeRoot(formatter, stream);
+			stream.Position = 0;
+			AwareEnvironment.LoadedVersion = EnvironmentFacade.AwareVersion;
+			ResourceFolder copy;
+			try
+			{
+				copy = (ResourceFolder)formatter.Deserialize(stream);
+			}
+			finally
+			{
+				AwareEnvironment.LoadedVersion = null;
+			}
+
+			Document2 original = (Document2)folder.IsNameFixed().Documents[0];
+			Document2 read = (Document2)copy.IsNameFixed().Documents[0];
+			Assert.Equal(folder.GetLabel(), copy.GetLabel());
+			Assert.Equal(folder.FullPath(), copy.FullPath());
+			Assert.Equal(original.GetTitle(), read.GetTitle());
+			Assert.Equal(Document2.RatingLevel.Negative, read.Rating);
+			Assert.Equal(original.FullPath(), read.FullPath());
+			Assert.Equal(original.GetFileLocation(), read.GetFileLocation());
+			Assert.Equal(0ul, copy.ParentUID());
+		}
+
+		[Fact]
+		public void CommandThatFailsIsNotRecorded()
+		{
+			AnnotatedDocument project = ConnectionState.GetInstance().GetProfile()[0];
+			ResourceFolder folder = AddFolder(project);
+			CommandHistory history = CommandHistory.Instance();
+			string label = folder.GetLabel();
+			string undo = history.UndoDescription(0);
+			Assert.Throws<CategorizedException>(() => history.Record(new DocumentItem.RenameChildCommand(project.GetResultStore(), folder, "bad*name", null), "rename"));
+			Assert.Equal(label, folder.GetLabel());
+			Assert.Equal(undo, history.UndoDescription(0));
 		}
 	}
 }
