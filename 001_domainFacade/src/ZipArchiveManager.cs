@@ -343,6 +343,8 @@ public class ZipArchiveManager
 		try
 		{
 			zip = new ZipOutputStream(File.Create(fileName));
+			// entry names are written as given, as file paths they need not be
+			zip.NameTransform = null;
 			zip.SetLevel(level);
 			return zip;
 		}
@@ -397,6 +399,7 @@ public class ZipArchiveManager
 		EntryNamePair pair = new EntryNamePair(null, rootName, rootEntryName, true);
 
 		ZipEntry entry = new ZipEntry(pair.GetEntryName());
+		entry.ExternalFileAttributes = (int) FileAttributes.Directory;
 		zip.PutNextEntry(entry);
 		zip.CloseEntry();
 		pairs.Add(pair);
@@ -450,6 +453,8 @@ public class ZipArchiveManager
 			if (isDirectory)
 			{
 				ZipEntry entry = new ZipEntry(pair.GetEntryName());
+				// a directory is marked by its attributes, its name need not end in a separator
+				entry.ExternalFileAttributes = (int) FileAttributes.Directory;
 				zip.PutNextEntry(entry);
 				zip.CloseEntry();
 				pairs.Add(pair);

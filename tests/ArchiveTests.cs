@@ -1,0 +1,149 @@
+using System;
+using System.Collections;
+using System.IO;
+using com.renbeNor.aware.domainFacade;
+using Xunit;
+
+namespace aware.Tests
+{
+	public class ArchiveTests
+	{
+		private static string TempFile(string extension)
+		{
+			return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+		}
+
+		private static ResourceFolder AddFolder(AnnotatedDocument project)
+		{
+			SearchResultsStore store = project.GetResultStore();
+			CommandHistory.Instance().Record(new SearchResultsStore.AddResourceFolderAction(store, project, null), "add folder");
+			return (ResourceFolder)store.GetResourceFolders()[store.GetResourceFolders().Count - 1];
+		}
+
+		private static void AddDocument(ulong folderUid, string text, int rating)
+		{
+			string path = TempFile(".txt");
+			File.WriteAllText(path, text);
+			DocumentService.GetInstance().ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(folderUid, new Uri(path), rating, "test") });
+		}
+
+		/// <summary>The tree below a node: labels, documents with their titles, ratings and file contents, and terms.</summary>
+		private static string Describe(FileSystemNode node)
+		{
+			string text = node.GetType().Name + ":" + node.GetLabel() + "(";
+			DocumentFolder documents = null;
+			if (node is AnnotatedDocument)
+			{
+				SearchGroup group = ((AnnotatedDocument)node).Parent();
+				for (int i = 0; i < group.Count; i++)
+				{
+					text += Describe(group.GetChildAt(i));
+				}
+				foreach (ResourceFolder folder in ((AnnotatedDocument)node).GetResultStore().GetResourceFolders())
+				{
+					text += Describe(folder);
+				}
+			}
+			else if (node is SearchQuery)
+			{
+				documents = ((SearchQuery)node).GetTermStore();
+				foreach (WordPair term in ((SearchQuery)node).TermCollection.Terms)
+				{
+					text += "term:" + term.GetPrimaryText() + "/" + term.GetRank() + ";";
+				}
+			}
+			else if (node is ResourceFolder)
+			{
+				documents = ((ResourceFolder)node).IsNameFixed();
+			}
+			if (documents != null)
+			{
+				foreach (Document2 document in documents.Documents)
+				{
+					text += "doc:" + document.GetTitle() + "/" + document.Rating + "/" + File.ReadAllText(document.FullPath()) + ";";
+				}
+			}
+			return text + ")";
+		}
+
+		private static AnnotatedDocument BuildProject(out SearchQuery search, out ResourceFolder folder)
+		{
+			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
+			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
+			AnnotatedDocument project = projects[projects.Count - 1];
+			SearchGroup group = project.Parent();
+			CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(group, project, null), "add search");
+			search = group.GetChildAt(group.Count - 1);
+			AddDocument(search.UID, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			TermManager.GetInstance().AddTerms(search.UID, new ArrayList { new TermManager.TermItem("archived term") });
+			folder = AddFolder(project);
+			AddDocument(folder.UID, "folder words", DocumentRatingConsts.NEGATIVE_RATING);
+			return project;
+		}
+
+		[Fact]
+		public void WorkspaceArchiveImportsTheSameTree()
+		{
+			SearchQuery search;
+			ResourceFolder folder;
+			AnnotatedDocument project = BuildProject(out search, out folder);
+			string archive = TempFile(".zip");
+			ProjectArchiver.Instance.Export(ConnectionState.GetInstance(), archive);
+
+			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
+			int count = projects.Count;
+			ArrayList libraryResults, projectResults;
+			ProjectImporter.Instance.Import(ConnectionState.GetInstance(), archive, out libraryResults, out projectResults);
+			Assert.Equal(count * 2, projects.Count);
+			int at = 0;
+			while (projects[at] != project)
+			{
+				at++;
+			}
+			AnnotatedDocument imported = projects[count + at];
+			Assert.NotEqual(project.UID, imported.UID);
+			Assert.Equal(Describe(project), Describe(imported).Replace(imported.GetLabel(), project.GetLabel()));
+		}
+			[Fact]
+		public void SearchAndFolderArchivesImportUnderAProject()
+		{
+			SearchQuery search;
+			ResourceFolder folder;
+			AnnotatedDocument project = BuildProject(out search, out folder);
+			string searchArchive = TempFile(".zip");
+			string folderArchive = TempFile(".zip");
+			ProjectArchiver.Instance.ExportSection(search, searchArchive);
+			ProjectArchiver.Instance.ExportPage(folder, folderArchive);
+
+			SearchQuery importedSearch;
+			ResourceFolder importedFolder;
+			ProjectImporter.Instance.ImportSection(project, searchArchive, out importedSearch);
+			ProjectImporter.Instance.ImportPage(project, folderArchive, out importedFolder);
+			Assert.Same(importedSearch, project.Parent().GetChildAt(project.Parent().Count - 1));
+			Assert.True(project.GetResultStore().GetResourceFolders().Contains(importedFolder));
+			Assert.Equal(Describe(search), Describe(importedSearch).Replace(importedSearch.GetLabel(), search.GetLabel()));
+			Assert.Equal(Describe(folder), Describe(importedFolder).Replace(importedFolder.GetLabel(), folder.GetLabel()));
+		}
+
+		[Fact]
+		public void DamagedOrWrongArchiveIsRefusedAndChangesNothing()
+		{
+			SearchQuery search;
+			ResourceFolder folder;
+			AnnotatedDocument project = BuildProject(out search, out folder);
+			string folderArchive = TempFile(".zip");
+			ProjectArchiver.Instance.ExportPage(folder, folderArchive);
+			string damaged = TempFile(".zip");
+			File.WriteAllText(damaged, "not an archive");
+			string before = Describe(project);
+			int searches = project.Parent().Count;
+
+			SearchQuery imported;
+			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportSection(project, folderArchive, out imported));
+			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportSection(project, damaged, out imported));
+			Assert.Equal(searches, project.Parent().Count);
+			Assert.Equal(before, Describe(project));
+			Assert.False(ProjectImporter.Instance.IsImporting);
+		}
+	}
+}
