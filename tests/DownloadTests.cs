@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using com.renbeNor.aware.collections;
+using com.renbeNor.aware.domainFacade;
 using Xunit;
 
 namespace aware.Tests
@@ -52,14 +53,14 @@ namespace aware.Tests
 			Assert.Equal(3, Directory.GetFiles(target).Length);
 		}
 
-		[Fact]
-		public void HttpPageLandsWithItsContentTypeAndA404Fails()
+		/// <summary>A web server on this machine serving /page.html and nothing else.</summary>
+		internal static HttpListener StartServer(out string prefix)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint) probe.LocalEndpoint).Port;
 			probe.Stop();
-			string prefix = "http://127.0.0.1:" + port + "/";
+			prefix = "http://127.0.0.1:" + port + "/";
 
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add(prefix);
@@ -80,6 +81,14 @@ namespace aware.Tests
 			});
 			server.IsBackground = true;
 			server.Start();
+			return listener;
+		}
+
+		[Fact]
+		public void HttpPageLandsWithItsContentTypeAndA404Fails()
+		{
+			string prefix;
+			HttpListener listener = StartServer(out prefix);
 			try
 			{
 				CaseInsensitiveHashlist names = new CaseInsensitiveHashlist();
@@ -129,6 +138,36 @@ namespace aware.Tests
 				}
 				return job;
 			}, jobs));
+		}
+			[Fact]
+		public void ApplyChangesAddsTheFetchedDocumentsAndReportsTheFailedOnes()
+		{
+			string prefix;
+			HttpListener listener = StartServer(out prefix);
+			try
+			{
+				SearchQuery search = TermTests.NewSearch();
+				string local = Path.Combine(dir, "local.txt");
+				File.WriteAllText(local, "local words");
+				Uri missing = new Uri(prefix + "gone.html");
+				FailedUrisException failure = Assert.Throws<FailedUrisException>(() => DocumentService.GetInstance().ApplyChanges(0, new ArrayList {
+					new DocumentService.AddDocumentChange(search.UID, new Uri(local), DocumentRatingConsts.POSITIVE_RATING, "test"),
+					new DocumentService.AddDocumentChange(search.UID, new Uri(prefix + "page.html"), DocumentRatingConsts.POSITIVE_RATING, "test"),
+					new DocumentService.AddDocumentChange(search.UID, missing, DocumentRatingConsts.POSITIVE_RATING, "test") }));
+				Assert.Equal(new object[] { missing }, failure.Failures.ToArray());
+
+				ArrayList contents = new ArrayList();
+				foreach (Document2 document in search.GetTermStore().Documents)
+				{
+					contents.Add(File.ReadAllText(document.FullPath()));
+				}
+				contents.Sort();
+				Assert.Equal(new object[] { "<html>page</html>", "local words" }, contents.ToArray());
+			}
+			finally
+			{
+				listener.Close();
+			}
 		}
 	}
 }

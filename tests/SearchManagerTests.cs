@@ -62,16 +62,8 @@ namespace aware.Tests
 		[Fact]
 		public void RefreshLoadsTheEngineAndReportsAChangedConfiguration()
 		{
-			SearchManager manager = SearchManager.Instance;
-			string version = PublishEngine(root, "Web");
-			manager.Refresh();
-			if (!manager.ContainsGroup("Web"))
-			{
-				// engines were loaded by an earlier refresh: the full update is offered instead
-				SearchManager.ErrorCallback apply = delegate(SearchManager.ErrorEventArgs args) { args.Callback(); };
-				manager.AddErrorHandler(apply);
-				try { manager.Refresh(); } finally { manager.RemoveErrorHandler(apply); }
-			}
+			string version;
+			SearchManager manager = LoadEngine(root, out version);
 			Assert.True(manager.ContainsGroup("Web"));
 			Assert.Equal("Local documents", manager.GetDisplayNames()["Local"]);
 			Assert.Equal("Web", CacheService.Instance.a());
@@ -89,6 +81,61 @@ namespace aware.Tests
 			Assert.True(manager.ContainsGroup("News"));
 			Assert.False(manager.ContainsGroup("Web"));
 			Assert.Equal(notes + 1, BackendService.GetInstance().a().Count);
+		}
+			/// <summary>Loads the stand-in engine into the search configuration.</summary>
+		internal static SearchManager LoadEngine(string root, out string version)
+		{
+			SearchManager manager = SearchManager.Instance;
+			version = PublishEngine(root, "Web");
+			SearchManager.ErrorCallback apply = delegate(SearchManager.ErrorEventArgs args) { args.Callback(); };
+			manager.AddErrorHandler(apply);
+			try { manager.Refresh(); } finally { manager.RemoveErrorHandler(apply); }
+			return manager;
+		}
+
+		[Fact]
+		public void QueriesReturnTheEngineResultsForTheWordsAsked()
+		{
+			string version;
+			SearchManager manager = LoadEngine(root, out version);
+			string documents = Path.Combine(root, "documents");
+			Directory.CreateDirectory(documents);
+			File.WriteAllText(Path.Combine(documents, "a.txt"), "Solar panels on a roof.");
+			File.WriteAllText(Path.Combine(documents, "b.txt"), "Wind turbines.");
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
+			try
+			{
+				AnchoredQuery solar = new AnchoredQuery(new EngineRegistry(), "solar");
+				AnchoredQuery absent = new AnchoredQuery(new EngineRegistry(), "zebra");
+				ArrayList answers = manager.RunQueries(new ArrayList { solar, absent }, new ArrayList { "Local" });
+				Assert.Equal(new object[] { "a.txt" }, Titles((Hashtable)answers[0]).ToArray());
+				Assert.Empty(Titles((Hashtable)answers[1]));
+
+				Assert.Throws<CategorizedException>(() => manager.RunQueries(new ArrayList { solar }, new ArrayList()));
+				Assert.Throws<ValidationException>(() => manager.RunQueries(new ArrayList { solar }, new ArrayList { "Nowhere" }));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", null);
+			}
+		}
+
+		private static ArrayList Titles(Hashtable answer)
+		{
+			ArrayList titles = new ArrayList();
+			foreach (DictionaryEntry entry in answer)
+			{
+				com.renbeNor.aware.ifSearchEng.ISearchEngine engine = (com.renbeNor.aware.ifSearchEng.ISearchEngine)entry.Key;
+				com.renbeNor.aware.ifSearchEng.QueryState state = (com.renbeNor.aware.ifSearchEng.QueryState)entry.Value;
+				while (!state.Finished)
+				{
+					foreach (ISearchResult result in engine.GetResults(state, out state))
+					{
+						titles.Add(result.Title);
+					}
+				}
+			}
+			return titles;
 		}
 	}
 }
