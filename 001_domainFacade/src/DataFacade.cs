@@ -133,19 +133,23 @@ public class DataFacade
 			search = NewSearch(context, project, search, searchName);
 		}
 
-		SearchRun run = new SearchRun(search);
+		// the run is known under the node asked for and under the search that runs
+		ulong[] uids = new ulong[] { searchUid, search.UID };
+		SearchRun run = new SearchRun(search, uids);
 		lock (syncRoot)
 		{
-			if (runs.ContainsKey(search.UID))
+			if (runs.ContainsKey(searchUid) || runs.ContainsKey(search.UID))
 			{
 				throw new CategorizedException("The search is running already.");
 			}
-			runs[search.UID] = run;
+			foreach (ulong uid in uids)
+			{
+				runs[uid] = run;
+			}
 		}
 		try
 		{
 			run.Start(context);
-			NodeChanged(search.UID);
 			run.Collect(this);
 			run.Finish(context);
 		}
@@ -153,9 +157,12 @@ public class DataFacade
 		{
 			lock (syncRoot)
 			{
-				runs.Remove(search.UID);
+				foreach (ulong uid in uids)
+				{
+					runs.Remove(uid);
+				}
 			}
-			NodeChanged(search.UID);
+			run.Changed(this);
 		}
 	}
 
@@ -318,11 +325,22 @@ public class DataFacade
 		private SearchQuery.SearchIndex index;
 		private Hashtable found;
 		private int progress;
+		private ulong[] uids;
 
-		public SearchRun(SearchQuery search)
+		public SearchRun(SearchQuery search, ulong[] uids)
 		{
 			this.search = search;
+			this.uids = uids;
 			found = new Hashtable();
+		}
+
+		/// <summary>Tells the listeners of the run's nodes.</summary>
+		public void Changed(DataFacade facade)
+		{
+			foreach (ulong uid in uids)
+			{
+				facade.NodeChanged(uid);
+			}
 		}
 
 		public int Progress
@@ -350,7 +368,7 @@ public class DataFacade
 					Collect((ISearchEngine)answer.Key, (QueryState)answer.Value, (AnchoredQuery)queries[i]);
 				}
 				progress = (i + 1) * 100 / answers.Count;
-				facade.NodeChanged(search.UID);
+				Changed(facade);
 			}
 		}
 

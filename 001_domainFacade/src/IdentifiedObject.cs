@@ -71,13 +71,11 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 	public virtual void OnDeserialization(Object sender) 
 	{
-		if (!uidmap.IsKey(this.uid))
+		// the object read last is the one its id stands for, also when a workspace is read again
+		uidmap.Insert((System.Object)uid, this);
+		if (uid >= currUID)
 		{
-			uidmap.Insert((System.Object)uid, this);
-			if (uid >= currUID)
-			{
-				currUID = uid + 1;
-			}
+			currUID = uid + 1;
 		}
 	}
 

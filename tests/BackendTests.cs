@@ -1,0 +1,146 @@
+using System;
+using System.Collections;
+using System.IO;
+using Xunit;
+
+namespace aware.Tests
+{
+	public class BackendTests : IDisposable
+	{
+		private string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_UPDATES", null);
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", null);
+		}
+
+		/// <summary>The tree as the views see it.</summary>
+		private static string Describe(BackendService.ItemNode node)
+		{
+			string text = node.GetKind() + ":" + node.GetLabel() + "(";
+			foreach (BackendService.ItemNode child in node.GetChildren())
+			{
+				text += Describe(child);
+			}
+			return text + ")";
+		}
+
+		private static BackendService.ItemNode Last(BackendService.ItemNode node)
+		{
+			return (BackendService.ItemNode)node.GetChildren()[node.GetChildren().Count - 1];
+		}
+
+		[Fact]
+		public void WorkspaceIsBuiltRenamedAnnotatedSavedAndLoadedEqual()
+		{
+			BackendService backend = BackendService.GetInstance();
+			backend.cdb();
+			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
+			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
+			BackendService.ItemNode project = Last(backend.GetRootNode());
+			backend.c(0, project.GetUid());
+			BackendService.ItemNode search = Last(Last(backend.GetRootNode()));
+			Assert.Equal(BackendService.ItemNode.ItemKind.Search, search.GetKind());
+
+			ArrayList renamed = new ArrayList();
+			BackendService.ChangeCallback callback = delegate(ulong id, BackendService.DocumentChangedArgs args) { renamed.Add(id + ":" + args.GetNewName()); };
+			backend.AddChangeCallback(callback);
+			try
+			{
+				backend.RenameItem(project.GetUid(), "Renamed project " + project.GetUid(), 0);
+				backend.RenameItem(search.GetUid(), "Renamed search", 0);
+			}
+			finally
+			{
+				backend.RemoveChangeCallback(callback);
+			}
+			Assert.Equal(new object[] { project.GetUid() + ":Renamed project " + project.GetUid(), search.GetUid() + ":Renamed search" }, renamed.ToArray());
+			backend.SaveAnnotation(project.GetUid(), "project note");
+			backend.SaveAnnotation(search.GetUid(), "search note");
+
+			string before = Describe(backend.GetRootNode());
+			backend.a(true);
+			backend.cdb();
+			Assert.NotSame(projects, ConnectionState.GetInstance().GetProfile());
+			Assert.Equal(before, Describe(backend.GetRootNode()));
+			AnnotatedDocument loaded = ConnectionState.GetInstance().GetProfile()[projects.Count - 1];
+			Assert.Equal("project note", loaded.Annotation);
+			Assert.Equal("search note", loaded.Parent().GetChildAt(0).Annotation);
+		}
+
+		[Fact]
+		public void UndoAndRedoFollowTheChanges()
+		{
+			BackendService backend = BackendService.GetInstance();
+			BackendService.ItemNode project = Last(backend.GetRootNode());
+			backend.c(7, project.GetUid());
+			BackendService.ItemNode search = Last(Last(backend.GetRootNode()));
+			string label = search.GetLabel();
+			backend.RenameItem(search.GetUid(), label + " renamed", 7);
+			Assert.True(backend.cdc(7));
+			Assert.False(backend.cde(7));
+			Assert.NotEqual(string.Empty, backend.ccy());
+			Assert.Equal(string.Empty, backend.c());
+
+			backend.a(7);
+			Assert.Equal(label, Last(Last(backend.GetRootNode())).GetLabel());
+			Assert.True(backend.cde(7));
+			Assert.NotEqual(string.Empty, backend.c());
+			backend.a(7);
+			Assert.False(backend.cdc(7));
+			Assert.Equal(Describe(project), Describe(Last(backend.GetRootNode())));
+
+			backend.c(7);
+			backend.c(7);
+			Assert.Equal(label + " renamed", Last(Last(backend.GetRootNode())).GetLabel());
+			Assert.False(backend.cde(7));
+		}
+
+		[Fact]
+		public void QuickSearchCreatesItsSearchAndItsResultsArriveWithProgress()
+		{
+			string version;
+			SearchManagerTests.LoadEngine(root, out version);
+			string documents = Path.Combine(root, "documents");
+			Directory.CreateDirectory(documents);
+			File.WriteAllText(Path.Combine(documents, "solar.txt"), "Solar power for homes.");
+			File.WriteAllText(Path.Combine(documents, "wind.txt"), "Wind power.");
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
+
+			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
+			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
+			AnnotatedDocument project = projects[projects.Count - 1];
+			DataFacade facade = DataFacade.GetInstance();
+			ulong quick = facade.GetSearchUid(project.UID);
+			facade.a(quick, "solar");
+			facade.a(quick, new ArrayList { "Web" });
+			int searches = project.Parent().Count;
+
+			ArrayList progress = new ArrayList();
+			DataFacade.NodeChangedHandler watch = delegate(ulong uid)
+			{
+				object now = facade.GetNodeInfo(uid).GetProgress();
+				if (now != null)
+				{
+					progress.Add(now);
+				}
+			};
+			facade.AddNodeChangedHandler(quick, watch);
+			facade.a(0, quick, "Solar search");
+			facade.RemoveNodeChangedHandler(quick, watch);
+
+			Assert.Equal(searches + 1, project.Parent().Count);
+			SearchQuery search = project.Parent().GetChildAt(searches);
+			Assert.Equal("Solar search", search.GetLabel());
+			Assert.Null(facade.FindRunningSearch(search.UID));
+			ArrayList titles = new ArrayList();
+			foreach (Document2 document in search.GetResultSet().Documents)
+			{
+				titles.Add(Path.GetFileName(document.FullPath()));
+			}
+			Assert.Equal(new object[] { "solar.txt" }, titles.ToArray());
+			Assert.Equal(100, progress[progress.Count - 1]);
+		}
+	}
+}
