@@ -104,7 +104,8 @@ namespace aware.Tests
 			Assert.NotEqual(project.UID, imported.UID);
 			Assert.Equal(Describe(project), Describe(imported).Replace(imported.GetLabel(), project.GetLabel()));
 		}
-			[Fact]
+
+		[Fact]
 		public void SearchAndFolderArchivesImportUnderAProject()
 		{
 			SearchQuery search;

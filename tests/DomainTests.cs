@@ -60,7 +60,8 @@ namespace aware.Tests
 			Assert.Equal(Document2.RatingLevel.Positive, doc.Rating);
 			Assert.True(File.Exists(doc.FullPath()));
 		}
-			[Fact]
+
+		[Fact]
 		public void FolderWithItsDocumentsIsStoredAndReadBackEqual()
 		{
 			AnnotatedDocument project = ConnectionState.GetInstance().GetProfile()[0];

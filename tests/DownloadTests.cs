@@ -139,7 +139,8 @@ namespace aware.Tests
 				return job;
 			}, jobs));
 		}
-			[Fact]
+
+		[Fact]
 		public void ApplyChangesAddsTheFetchedDocumentsAndReportsTheFailedOnes()
 		{
 			string prefix;

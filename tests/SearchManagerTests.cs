@@ -70,6 +70,9 @@ namespace aware.Tests
 			Assert.Equal(new object[] { "Local" }, CacheService.Instance.LookupValues("Web").ToArray());
 
 			int notes = BackendService.GetInstance().a().Count;
+			int told = 0;
+			BackendService.A tell = delegate() { told++; };
+			BackendService.GetInstance().a(tell);
 			string delta = Path.Combine(root, "delta", version);
 			Directory.CreateDirectory(delta);
 			WriteConfig(Path.Combine(delta, "SearchSources.xml"), Guid.NewGuid().ToString("N"), "News");
@@ -80,7 +83,9 @@ namespace aware.Tests
 			Assert.True(offered);
 			Assert.True(manager.ContainsGroup("News"));
 			Assert.False(manager.ContainsGroup("Web"));
+			BackendService.GetInstance().b(tell);
 			Assert.Equal(notes + 1, BackendService.GetInstance().a().Count);
+			Assert.Equal(1, told);
 		}
 			/// <summary>Loads the stand-in engine into the search configuration.</summary>
 		internal static SearchManager LoadEngine(string root, out string version)

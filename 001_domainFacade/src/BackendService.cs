@@ -14,11 +14,9 @@ public class BackendService
 	private static BackendService instance = null;
 	private static object syncRoot = new object();
 
-	private A notificationHandler;
 	private ChangeCallback changeCallback;
 	private ViewEventHandler viewEventHandler;
 	private ushort lastContext;
-	private int notificationCount;
 
 	private BackendService()
 	{
@@ -212,44 +210,17 @@ public class BackendService
 	/// </summary>
 	public void a(A handler)
 	{
-		lock (syncRoot)
-		{
-			if (notificationHandler == null)
-			{
-				notificationCount = a().Count;
-			}
-			notificationHandler += handler;
-		}
+		ConnectionState.GetInstance().GetNetworkState().Notified += Notified(handler);
 	}
 
 	public void b(A handler)
 	{
-		lock (syncRoot)
-		{
-			notificationHandler -= handler;
-		}
+		ConnectionState.GetInstance().GetNetworkState().Notified -= Notified(handler);
 	}
 
-	/// <summary>
-	/// Tells the notification handlers about notifications that came since they were told last.
-	/// </summary>
-	private void CheckNotifications()
+	private static ConnectionState.NetworkState.NotifiedHandler Notified(A handler)
 	{
-		A handler;
-		lock (syncRoot)
-		{
-			int count = a().Count;
-			if (count == notificationCount)
-			{
-				return;
-			}
-			notificationCount = count;
-			handler = notificationHandler;
-		}
-		if (handler != null)
-		{
-			handler();
-		}
+		return (ConnectionState.NetworkState.NotifiedHandler)Delegate.CreateDelegate(typeof(ConnectionState.NetworkState.NotifiedHandler), handler.Target, handler.Method);
 	}
 
 	#endregion
@@ -332,7 +303,6 @@ public class BackendService
 		{
 			callback(args.Child.UID, new DocumentChangedArgs(args.OldName, args.NewName));
 		}
-		CheckNotifications();
 	}
 
 	private void OnProjectChanged(ProjectCollection sender, ProjectCollection.ProjectChangedEventArgs args)
@@ -367,7 +337,6 @@ public class BackendService
 		{
 			handler(node.UID, new ViewEventInfo(new ItemNode(node), parentId, added, index));
 		}
-		CheckNotifications();
 	}
 
 	#endregion

@@ -173,8 +173,15 @@ public class ConnectionState
 	/// </summary>
 	public class NetworkState
 	{
+		public delegate void NotifiedHandler();
+
 		private ArrayList notifications = new ArrayList();
 		private DateTime lastNotified = DateTime.MinValue;
+
+		/// <summary>
+		/// Raised when a notification comes.
+		/// </summary>
+		public event NotifiedHandler Notified;
 
 		public void Notify(string text)
 		{
@@ -183,6 +190,11 @@ public class ConnectionState
 			{
 				notifications.Add(text);
 				lastNotified = DateTime.Now;
+			}
+			NotifiedHandler handler = Notified;
+			if (handler != null)
+			{
+				handler();
 			}
 		}
 
