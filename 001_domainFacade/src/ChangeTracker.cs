@@ -16,7 +16,6 @@ public class ChangeTracker
 {
     #region Fields
 
-    private const string UPDATE_SOURCE_SETTING = "AWARE_SEARCH_UPDATES";
     private const string DELTA_UPDATES_DIR = "delta";
 
     // Each entry's key is a file name, and the entry is the version of that file.
@@ -48,8 +47,7 @@ public class ChangeTracker
     /// </summary>
     public bool IsAvailable()
     {
-        string source = Environment.GetEnvironmentVariable(UPDATE_SOURCE_SETTING);
-        return source != null && Directory.Exists(source);
+        return ConfigStore.UpdateSource != null;
     }
 
     /// <summary>
@@ -63,7 +61,7 @@ public class ChangeTracker
         accessible = IsAvailable();
         if (accessible)
         {
-            string updatesDir = Path.Combine(Environment.GetEnvironmentVariable(UPDATE_SOURCE_SETTING), DELTA_UPDATES_DIR);
+            string updatesDir = Path.Combine(ConfigStore.UpdateSource, DELTA_UPDATES_DIR);
             foreach (System.Collections.DictionaryEntry entry in versions)
             {
                 string update = Path.Combine(Path.Combine(updatesDir, (string)entry.Value), (string)entry.Key);

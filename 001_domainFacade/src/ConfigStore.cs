@@ -85,8 +85,19 @@ public class ConfigStore
     /// </summary>
     public bool IsAvailable()
     {
-        string source = Environment.GetEnvironmentVariable(UPDATE_SOURCE_SETTING);
-        return source != null && Directory.Exists(source);
+        return UpdateSource != null;
+    }
+
+    /// <summary>
+    /// The folder the setting names as the update source, null when it is not set or not there.
+    /// </summary>
+    internal static string UpdateSource
+    {
+        get
+        {
+            string source = Environment.GetEnvironmentVariable(UPDATE_SOURCE_SETTING);
+            return (source != null && Directory.Exists(source)) ? source : null;
+        }
     }
 
     /// <summary>
@@ -102,7 +113,7 @@ public class ConfigStore
         {
             try
             {
-                string updatesDir = Path.Combine(Environment.GetEnvironmentVariable(UPDATE_SOURCE_SETTING), FULL_UPDATES_DIR);
+                string updatesDir = Path.Combine(UpdateSource, FULL_UPDATES_DIR);
                 if (Directory.Exists(updatesDir))
                 {
                     string[] updates = Directory.GetDirectories(updatesDir);
