@@ -13,20 +13,6 @@ namespace aware.Tests
 			return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
 		}
 
-		private static ResourceFolder AddFolder(AnnotatedDocument project)
-		{
-			SearchResultsStore store = project.GetResultStore();
-			CommandHistory.Instance().Record(new SearchResultsStore.AddResourceFolderAction(store, project, null), "add folder");
-			return (ResourceFolder)store.GetResourceFolders()[store.GetResourceFolders().Count - 1];
-		}
-
-		private static void AddDocument(ulong folderUid, string text, int rating)
-		{
-			string path = TempFile(".txt");
-			File.WriteAllText(path, text);
-			DocumentService.GetInstance().ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(folderUid, new Uri(path), rating, "test") });
-		}
-
 		/// <summary>The tree below a node: labels, documents with their titles, ratings and file contents, and terms.</summary>
 		private static string Describe(FileSystemNode node)
 		{
@@ -74,10 +60,10 @@ namespace aware.Tests
 			SearchGroup group = project.Parent();
 			CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(group, project, null), "add search");
 			search = group.GetChildAt(group.Count - 1);
-			AddDocument(search.UID, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			TermTests.AddText(search.UID, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
 			TermManager.GetInstance().AddTerms(search.UID, new ArrayList { new TermManager.TermItem("archived term") });
-			folder = AddFolder(project);
-			AddDocument(folder.UID, "folder words", DocumentRatingConsts.NEGATIVE_RATING);
+			folder = DomainTests.AddFolder(project);
+			TermTests.AddText(folder.UID, "folder words", DocumentRatingConsts.NEGATIVE_RATING);
 			return project;
 		}
 

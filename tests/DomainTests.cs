@@ -10,7 +10,7 @@ namespace aware.Tests
 {
 	public class DomainTests
 	{
-		static ResourceFolder AddFolder(AnnotatedDocument project)
+		internal static ResourceFolder AddFolder(AnnotatedDocument project)
 		{
 			SearchResultsStore store = project.GetResultStore();
 			int before = store.GetResourceFolders().Count;

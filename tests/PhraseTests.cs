@@ -22,8 +22,8 @@ namespace aware.Tests
 			Assert.False(texts.Contains(TermTests.Words("lazy dog")));
 
 			SearchQuery search = TermTests.NewSearch();
-			TermTests.AddText(search, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
-			TermTests.AddText(search, TermTests.DislikedText, DocumentRatingConsts.NEGATIVE_RATING);
+			TermTests.AddText(search.UID, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			TermTests.AddText(search.UID, TermTests.DislikedText, DocumentRatingConsts.NEGATIVE_RATING);
 			TermIndex2 store = search.GetTermStore();
 			Assert.True(store.GetScore(TermTests.Words("the quick brown fox")).Score > 0);
 			Assert.True(store.GetScore(TermTests.Words("slow green turtles")).Score < 0);

@@ -28,25 +28,15 @@ namespace aware.Tests
 		/// <summary>The names of the result documents the query finds.</summary>
 		private static ArrayList Found(AnchoredQuery query)
 		{
-			LocalSearchEngine engine = new LocalSearchEngine();
-			ArrayList found = new ArrayList();
-			com.renbeNor.aware.ifSearchEng.QueryState state = engine.SubmitQuery(query.GetQuery());
-			while (!state.Finished)
-			{
-				foreach (SearchResult result in engine.GetResults(state, out state))
-				{
-					found.Add(result.Title);
-				}
-			}
-			return found;
+			return SearchEngineTests.Search(new LocalSearchEngine(), query.GetQuery());
 		}
 
 		[Fact]
 		public void IncludedAndExcludedTermsDecideWhichResultsMatch()
 		{
 			SearchQuery search = TermTests.NewSearch();
-			TermTests.AddText(search, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
-			TermTests.AddText(search, TermTests.DislikedText, DocumentRatingConsts.NEGATIVE_RATING);
+			TermTests.AddText(search.UID, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			TermTests.AddText(search.UID, TermTests.DislikedText, DocumentRatingConsts.NEGATIVE_RATING);
 			CommandHistory.Instance().Record(new SearchQuery.QueryFieldCommand(search, "Quick -\"green turtles\"", null), "query");
 			CommandHistory.Instance().Record(new SearchQuery.SearchCommand(search, true, null), "search");
 

@@ -33,10 +33,15 @@ namespace aware.Tests
 			}
 		}
 
-		private static ArrayList Search(ISearchEngine engine, QueryNode query)
+		internal static ArrayList Search(ISearchEngine engine, QueryNode query)
+		{
+			return Titles(engine, engine.SubmitQuery(query));
+		}
+
+		/// <summary>The titles of the results the engine gives for a submitted query.</summary>
+		internal static ArrayList Titles(ISearchEngine engine, QueryState state)
 		{
 			ArrayList found = new ArrayList();
-			QueryState state = engine.SubmitQuery(query);
 			while (!state.Finished)
 			{
 				foreach (SearchResult result in engine.GetResults(state, out state))

@@ -130,15 +130,7 @@ namespace aware.Tests
 			ArrayList titles = new ArrayList();
 			foreach (DictionaryEntry entry in answer)
 			{
-				com.renbeNor.aware.ifSearchEng.ISearchEngine engine = (com.renbeNor.aware.ifSearchEng.ISearchEngine)entry.Key;
-				com.renbeNor.aware.ifSearchEng.QueryState state = (com.renbeNor.aware.ifSearchEng.QueryState)entry.Value;
-				while (!state.Finished)
-				{
-					foreach (ISearchResult result in engine.GetResults(state, out state))
-					{
-						titles.Add(result.Title);
-					}
-				}
+				titles.AddRange(SearchEngineTests.Titles((com.renbeNor.aware.ifSearchEng.ISearchEngine)entry.Key, (com.renbeNor.aware.ifSearchEng.QueryState)entry.Value));
 			}
 			return titles;
 		}

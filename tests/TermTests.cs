@@ -20,13 +20,13 @@ namespace aware.Tests
 			return group.GetChildAt(group.Count - 1);
 		}
 
-		/// <summary>Adds a local text file to the documents the search learns its terms from.</summary>
-		public static void AddText(SearchQuery search, string text, int rating)
+		/// <summary>Adds a local text file to the documents of a search (those it learns its terms from) or of a folder.</summary>
+		public static void AddText(ulong uid, string text, int rating)
 		{
 			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(path, text);
 			DocumentService.GetInstance().ApplyChanges(0, new ArrayList(new object[] {
-				new DocumentService.AddDocumentChange(search.UID, new Uri(path), rating, "test") }));
+				new DocumentService.AddDocumentChange(uid, new Uri(path), rating, "test") }));
 		}
 
 		/// <summary>The words of a text, as the terms keep them.</summary>
@@ -90,7 +90,7 @@ namespace aware.Tests
 		public void OnlyACustomTermIsRemoved()
 		{
 			SearchQuery search = NewSearch();
-			AddText(search, LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			AddText(search.UID, LikedText, DocumentRatingConsts.POSITIVE_RATING);
 			TermManager manager = TermManager.GetInstance();
 			TermManager.TermItem fox = Term(search, "the quick brown fox");
 			Assert.Equal(TermKind.Automatic, fox.MatchType);
@@ -114,7 +114,7 @@ namespace aware.Tests
 		public void AnAutomaticTermNeverTakesOverATermOfTheUser()
 		{
 			SearchQuery search = NewSearch();
-			AddText(search, LikedText, DocumentRatingConsts.POSITIVE_RATING);
+			AddText(search.UID, LikedText, DocumentRatingConsts.POSITIVE_RATING);
 			TermIndex index = search.TermCollection;
 			Assert.True(TermIndex.AddTermCommand.CanAdd(index, "blue whale", WordPair.PairKind.Automatic));
 			Assert.True(TermIndex.AddTermCommand.CanAdd(index, "the quick brown fox", WordPair.PairKind.Automatic));
