@@ -28,7 +28,7 @@ public class ButtonBinder : ControlBinder
 			button.Text = action.MenuText;
 		}
 
-		button.Enabled = action.Enabled;
+		button.Enabled = action.Enabled();
 		base.InstanceAdded(instance, action);
 	}
 

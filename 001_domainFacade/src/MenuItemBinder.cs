@@ -37,7 +37,7 @@ public class MenuItemBinder : ControlBinder
 			item.Shortcut = action.Shortcut;
 		}
 
-		item.Enabled = action.Enabled;
+		item.Enabled = action.Enabled();
 		item.Checked = action.Checked;
 		base.InstanceAdded(instance, action);
 	}

@@ -49,7 +49,7 @@ public abstract class UiAction
 	{
 		Update();
 
-		if (this.Enabled)
+		if (this.Enabled())
 		{
 			if (BeforePerform != null)
 			{
@@ -73,6 +73,34 @@ public abstract class UiAction
 	/// </summary>
 	public virtual void Update()
 	{
+	}
+
+	/// <summary>
+	/// Whether the action is enabled, as its last update left it.
+	/// </summary>
+	public virtual bool IsKeywordSearchReady()
+	{
+		return enabled;
+	}
+
+	public void AddBeforePerform(ActionHandler handler)
+	{
+		BeforePerform += handler;
+	}
+
+	public void RemoveBeforePerform(ActionHandler handler)
+	{
+		BeforePerform -= handler;
+	}
+
+	public void AddAfterPerform(ActionHandler2 handler)
+	{
+		AfterPerform += handler;
+	}
+
+	public void RemoveAfterPerform(ActionHandler2 handler)
+	{
+		AfterPerform -= handler;
 	}
 
 	public void ClearActions()
@@ -105,26 +133,24 @@ public abstract class UiAction
 		}
 	}
 
-	public bool Enabled
+	public bool Enabled()
 	{
-		get
-		{
-			return enabled;
-		}
-		set
-		{
-			enabled = value;
-			CommandRegistry registry = CommandRegistry.Instance;
-			ControlBinder binder;
+		return enabled;
+	}
 
-			foreach (object target in targets)
+	public void Enabled(bool value)
+	{
+		enabled = value;
+		CommandRegistry registry = CommandRegistry.Instance;
+		ControlBinder binder;
+
+		foreach (object target in targets)
+		{
+			binder = registry.GetPlugin(target);
+
+			if (binder != null && binder.IsBound(target))
 			{
-				binder = registry.GetPlugin(target);
-
-				if (binder != null && binder.IsBound(target))
-				{
-					binder.Enable(target, enabled);
-				}
+				binder.Enable(target, enabled);
 			}
 		}
 	}
@@ -179,26 +205,27 @@ public abstract class UiAction
 		}
 	}
 
-	public string ToolTip
+	/// <summary>
+	/// The tool tip of the action.
+	/// </summary>
+	public string b()
 	{
-		get
-		{
-			return toolTip;
-		}
-		set
-		{
-			toolTip = value;
-			CommandRegistry registry = CommandRegistry.Instance;
-			ControlBinder binder;
+		return toolTip;
+	}
 
-			foreach (object target in targets)
+	public void ToolTip(string value)
+	{
+		toolTip = value;
+		CommandRegistry registry = CommandRegistry.Instance;
+		ControlBinder binder;
+
+		foreach (object target in targets)
+		{
+			binder = registry.GetPlugin(target);
+
+			if (binder != null && binder.IsBound(target))
 			{
-				binder = registry.GetPlugin(target);
-
-				if (binder != null && binder.IsBound(target))
-				{
-					binder.SetToolTip(target, toolTip);
-				}
+				binder.SetToolTip(target, toolTip);
 			}
 		}
 	}
