@@ -2,6 +2,14 @@ using System.Windows.Forms;
 public partial class AppStrings
 {
 	private AppStrings(){}
+	/// <summary>
+	/// The default help topic; blank, like the topic ids below.
+	/// </summary>
+	public static string GetDefaultPath() { return string.Empty; }
+	/// <summary>
+	/// The help topic of the document grids; blank, like the topic ids below.
+	/// </summary>
+	public static string GetDocumentGridHelp() { return string.Empty; }
 	public static string GetBasePath() { return GetDefaultPath(); }
 	public static string GetBaseDirectory() { return GetDefaultPath();}
 	public readonly static string StartupFolderPath = Application.StartupPath + StringDecoder.Decode("\u0006\u001B-;(?\u0012?6*t927");

@@ -77,7 +77,7 @@ public class DocumentDetailsForm : System.Windows.Forms.Form
 			{
 				ShellIconLoader iconLoader = new ShellIconLoader(filePath.Substring(filePath.LastIndexOf('.')), 256);
 
-				Bitmap bitmap = iconLoader.GetIcon().ToBitmap();
+				Bitmap bitmap = iconLoader.Icon.ToBitmap();
 				bitmap.MakeTransparent();
 
 				iconPictureBox.Image = bitmap;

@@ -52,7 +52,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
             // No document selected!
             documentGrid.SaveGridSettings(viewSettings);
             RemoveFacadeEventHandlers();
-            HasFlags();
+            DetachSelection();
             ServiceLocator.SetSessionManagerInstance(CreateDocumentViewState(null));
             SetFlags(documentId);
             documentGrid.VScroll = false;
@@ -63,12 +63,12 @@ public partial class DocumentGridPanel : HelpAwarePanel
         if (base.HasFlags())
         {
             RemoveFacadeEventHandlers();
-            HasFlags();
+            DetachSelection();
         }
         SetFlags(documentId);
         IList docs = SyncDocumentFacadeEventHandlers();
         ReinitializeView(viewSettings, docs);
-        GetFlags();
+        AttachSelection();
         ServiceLocator.SetSessionManagerInstance(CreateDocumentViewState(documentGrid));
     }
 
@@ -149,12 +149,12 @@ public partial class DocumentGridPanel : HelpAwarePanel
         return service.GetDocuments(base.GetFlags(), documentChangedHandler);
     }
 
-    protected new void GetFlags()
+    protected void AttachSelection()
     {
         documentGrid.AttachSelection();
     }
 
-    protected new void HasFlags()
+    protected void DetachSelection()
     {
         documentGrid.DetachSelection();
     }

@@ -305,12 +305,12 @@ public partial class MainForm : Form {
   private static void ShowCategorizedError(IWin32Window owner, CategorizedException application) {
     TraceLogger.GetInstance().LogWarning(application.Message);
     
-    if (application.a()) {
+    if (application.IsBecauseFeatureDisabled) {
       UiAction dialog = CommandRegistry.ActiveFlags().GetPlugin(typeof(PurchaseLicenseCommand));
 
       dialog.Perform(MainForm.messageDialog);
     } else {
-      messageDialog.b(application.a());
+      messageDialog.b(application.Category);
       messageDialog.a(application.Message);
 
       messageDialog.TopMost = true;
@@ -334,7 +334,7 @@ public partial class MainForm : Form {
       BinaryFormatter serializer = new BinaryFormatter();
 
       if (optionsDialog != null) {
-        serializer.Serialize(configurationFile, optionsDialog.ShowAgain());
+        serializer.Serialize(configurationFile, optionsDialog.ShowAgain);
       } else {
         serializer.Serialize(configurationFile, false);
       }
@@ -662,6 +662,52 @@ public partial class MainForm : Form {
         }
       }
     }
+  }
+
+  /// <summary>
+  /// Shows the view of the node's kind in the right pane, for that node.
+  /// </summary>
+  private void a(TreeNode node) {
+    ViewBase view = null;
+    ulong uid = 0;
+
+    if (node != null) {
+      ResultsPanel.NodeKey key = (ResultsPanel.NodeKey) node.Tag;
+      uid = key.NodeId();
+
+      switch (key.NodeType()) {
+        case BackendService.ItemNode.ItemKind.Workspace:
+          view = this.tabbedView;
+          break;
+        case BackendService.ItemNode.ItemKind.Project:
+          view = this.tabbedView2;
+          break;
+        case BackendService.ItemNode.ItemKind.Search:
+          view = this.extendedTabbedView;
+          break;
+        default:
+          view = this.documentView;
+          break;
+      }
+    }
+
+    this.viewPanel.SuspendLayout();
+    this.viewPanel.Controls.Clear();
+
+    if (view != null) {
+      view.ReinitializeView(uid);
+      view.Dock = DockStyle.Fill;
+      this.viewPanel.Controls.Add(view);
+    }
+
+    this.viewPanel.ResumeLayout();
+  }
+
+  /// <summary>
+  /// Applies the search configuration updates that were found.
+  /// </summary>
+  private void a(SearchManager.ErrorEventArgs args) {
+    args.Callback();
   }
 
   private void OnAfterSelect(Object sender, TreeViewEventArgs args) {

@@ -6,6 +6,9 @@ public partial class ResultsPanel : UserControl
     [Serializable]
     public partial struct NodeKey
     {
+        private ulong bti;
+        private BackendService.ItemNode.ItemKind btj;
+
         public NodeKey(ulong uid, BackendService.ItemNode.ItemKind type)
         {
             bti = uid;

@@ -366,7 +366,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
         public bool IsAnySearchRunning {
             get {
                 lock (syncRoot) {
-                    return pendingSearches.ActiveCount() > 0;
+                    return pendingSearches.GetItems().Count > 0;
                 }
             }
         }
@@ -487,13 +487,13 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
 
         private ArrayList SnapshotActiveSearches() {
             lock (syncRoot) {
-                return new ArrayList(pendingSearches.ActiveIds());
+                return new ArrayList(pendingSearches.GetItems());
             }
         }
 
         private void SetNodeForId(ulong id, TreeNode node) {
             lock (syncRoot) {
-                nodeIndex.Set(id, node);
+                nodeIndex.Insert(id, node);
             }
         }
 

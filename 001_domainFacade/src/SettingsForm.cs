@@ -1,13 +1,113 @@
+using System;
+using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 
+/// <summary>
+/// The search setup at start: reads the search configuration, looks for its updates and
+/// applies them, listing each step as it goes, and closes when it is done.
+/// </summary>
 public partial class SettingsForm : Form
 {
+    public enum mr
+    {
+        Running,
+        Done,
+        Failed
+    }
+
     public partial struct StringOption
     {
+        public string a;
+        public SettingsForm.mr bvz;
+
         public StringOption(string str, SettingsForm.mr checkEnum)
         {
             this.a = str;
             bvz = checkEnum;
+        }
+
+        public override string ToString()
+        {
+            return bvz == SettingsForm.mr.Running ? a + " ..." : a + " - " + bvz;
+        }
+    }
+
+    private ListBox stepList;
+    private SearchManager.StatusCallback statusHandler;
+    private Exception failure;
+
+    public SettingsForm()
+    {
+        stepList = new ListBox();
+        stepList.Dock = DockStyle.Fill;
+        stepList.IntegralHeight = false;
+        Controls.Add(stepList);
+        ClientSize = new Size(360, 160);
+        FormBorderStyle = FormBorderStyle.FixedDialog;
+        ControlBox = false;
+        ShowInTaskbar = false;
+        StartPosition = FormStartPosition.CenterScreen;
+        Text = "Search setup";
+        statusHandler = new SearchManager.StatusCallback(this.OnStatus);
+    }
+
+    protected override void OnShown(EventArgs e)
+    {
+        base.OnShown(e);
+        SearchManager.Instance.AddStatusHandler(statusHandler);
+        new Thread(new ThreadStart(this.Setup)).Start();
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+        SearchManager.Instance.RemoveStatusHandler(statusHandler);
+        base.OnClosed(e);
+
+        if (failure != null)
+        {
+            throw failure;
+        }
+    }
+
+    private void Setup()
+    {
+        try
+        {
+            CacheService.Instance.Flush();
+        }
+        catch (Exception ex)
+        {
+            failure = ex;
+        }
+
+        BeginInvoke(new MethodInvoker(this.Close));
+    }
+
+    private void OnStatus(SearchManager.StatusEventArgs args)
+    {
+        BeginInvoke(new SearchManager.StatusCallback(this.ShowStatus), new object[] { args });
+    }
+
+    /// <summary>
+    /// Ends the step before and lists the new one.
+    /// </summary>
+    private void ShowStatus(SearchManager.StatusEventArgs args)
+    {
+        int last = stepList.Items.Count - 1;
+        SearchManager.StatusEventArgs.EngineStatus status = args.Status;
+        bool failed = status == SearchManager.StatusEventArgs.EngineStatus.Unavailable
+            || status == SearchManager.StatusEventArgs.EngineStatus.UpdateCheckFailed
+            || status == SearchManager.StatusEventArgs.EngineStatus.UpdateFailed;
+
+        if (last >= 0 && ((StringOption)stepList.Items[last]).bvz == mr.Running)
+        {
+            stepList.Items[last] = new StringOption(((StringOption)stepList.Items[last]).a, failed ? mr.Failed : mr.Done);
+        }
+
+        if (!failed && status != SearchManager.StatusEventArgs.EngineStatus.Idle)
+        {
+            stepList.Items.Add(new StringOption(status.ToString(), mr.Running));
         }
     }
 }

@@ -231,7 +231,7 @@ public class UriPlaylistView : RatingListViewBase
   {
 		rankingImages = new SortedList(new ImageCache.KeyOrderComparer());
 
-    foreach(int imageIndex in (IEnumerable)ImageCache.GetInstance().Count)
+    foreach(int imageIndex in ImageCache.GetInstance().Ids)
 		{
 			rankingImages[imageIndex] = ImageCache.GetInstance().GetImage(imageIndex);
 		}

@@ -963,9 +963,9 @@ public class XmlSearchConfigReader
 			{
 				StringBuilder message = new StringBuilder();
 				message.Append(StringDecoder.Decode(""));
-				message.Append(ex.a().Count);
+				message.Append(ex.Failures.Count);
 				message.Append(StringDecoder.Decode(""));
-				foreach (Uri uri in ex.a())
+				foreach (Uri uri in ex.Failures)
 				{
 					message.Append(uri.AbsoluteUri);
 					message.Append(StringDecoder.Decode("zz"));
@@ -997,7 +997,7 @@ public class XmlSearchConfigReader
 		{
 			foreach (XmlSearchConfigReader.DocumentElement document in this.Children())
 			{
-				config.aliases.Add(document.Children().Uid(), document.Children().Uid());
+				config.aliases.Add(document.Children().Uid, document.Children().Uid);
 			}
 		}
 

@@ -18,16 +18,16 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 		{
 			this.owner = cellModel;
 			this.DrawMode = DrawMode.OwnerDrawFixed;
-			foreach (Image img in ImageCache.GetInstance().DropDownImages())
+			foreach (Image img in ImageCache.GetInstance().Images)
 			{
 				this.Items.Add(img);
 			}
-			this.ItemHeight = ImageCache.GetInstance().MaxHeight();
+			this.ItemHeight = ImageCache.GetInstance().MaxHeight;
 		}
 		protected override void OnDrawItem(DrawItemEventArgs args)
 		{
 			SolidBrush solidBrush = new SolidBrush(args.BackColor);
-			Image image = (Image)ImageCache.GetInstance().DropDownImages()[args.Index];
+			Image image = (Image)ImageCache.GetInstance().Images[args.Index];
 			int x = args.Bounds.X + (args.Bounds.Width - image.Width) / 2;
 			int y = args.Bounds.Y;
 			args.Graphics.FillRectangle(solidBrush, args.Bounds);
@@ -62,10 +62,10 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 		DocumentGrid resultsGridView = (DocumentGrid)base.Grid;
 		GridStyleInfo gridStyleInfo = resultsGridView[base.CurrentCell.RowIndex, base.CurrentCell.ColIndex];
 		int rating = ((FacadeDocument.DocumentRatingInfo)gridStyleInfo.CellValue).Rating;
-		int num = ImageCache.GetInstance().Count().IndexOf(rating);
+		int num = ImageCache.GetInstance().Ids.IndexOf(rating);
 		if (num < 0)
 		{
-			num = ImageCache.GetInstance().Count().IndexOf(2);
+			num = ImageCache.GetInstance().Ids.IndexOf(2);
 		}
 		if (num < 0)
 		{
@@ -97,8 +97,8 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 	}
 	protected override void OnInitialize(int rowIndex, int colIndex)
 	{
-		this.maxWidth = Math.Max(base.Grid.GetColWidth(colIndex), ImageCache.GetInstance().MaxWidth());
-		this.maxHeight = ImageCache.GetInstance().TotalHeight();
+		this.maxWidth = Math.Max(base.Grid.GetColWidth(colIndex), ImageCache.GetInstance().MaxWidth);
+		this.maxHeight = ImageCache.GetInstance().TotalHeight;
 	}
 	protected override void OnDraw(Graphics g, Rectangle clientRectangle, int rowIndex, int colIndex, GridStyleInfo style)
 	{
@@ -131,11 +131,11 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 					}
 					else
 					{
-						int num = ImageCache.GetInstance().TotalWidth();
+						int num = ImageCache.GetInstance().TotalWidth;
 						int num2 = rectangle.X + (rectangle.Width - num) / 2;
-						Rectangle rectangle2 = new Rectangle(num2, rectangle.Y, num, ImageCache.GetInstance().MaxHeight());
+						Rectangle rectangle2 = new Rectangle(num2, rectangle.Y, num, ImageCache.GetInstance().MaxHeight);
 						int num3 = 0;
-						foreach (int code in ImageCache.GetInstance().Count())
+						foreach (int code in ImageCache.GetInstance().Ids)
 						{
 							Image imageByCode = ImageCache.GetInstance().GetImage(code);
 							g.DrawImage(imageByCode, new Point(rectangle2.X + num3, rectangle2.Y));
