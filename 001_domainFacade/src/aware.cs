@@ -702,6 +702,7 @@ public class ReportRunner : ISingleInstanceHost
 		catch (Exception ex)
 		{
 			Console.Error.WriteLine(ex.Message);
+			Environment.ExitCode = 1;
 		}
 	}
 

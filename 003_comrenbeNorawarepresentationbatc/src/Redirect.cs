@@ -29,7 +29,8 @@ namespace com.renbeNor.aware.presentation.batch
 		  p.StartInfo.UseShellExecute = false;
 		  p.StartInfo.RedirectStandardError = true;
           p.StartInfo.RedirectStandardOutput = true;
-          p.StartInfo.FileName = "aware.exe";
+          // aware.exe is the program beside this wrapper, whatever the current directory.
+          p.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "aware.exe");
           p.Start();
 
           Redirect errRedirect = new Redirect(p.StandardError, Console.Error);
@@ -47,6 +48,7 @@ namespace com.renbeNor.aware.presentation.batch
           // Joining after exit lets both readers drain buffered lines until end of stream.
           errorThread.Join();
           outThread.Join();
+          Environment.ExitCode = p.ExitCode;
         }
 
       /// <summary>

@@ -85,6 +85,3 @@ public class DocumentPropertiesCommand : UiAction { protected override bool Inte
 public class HelpCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
 public class ContextHelpCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
 public class DecrementRatingsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-
-// batch (issue 16)
-public class XmlReportWriter { public XmlReportWriter(StreamWriter w) {} public void GenerateReport(XmlSearchConfigReader reader, ulong searchUid) {} }
