@@ -1075,7 +1075,7 @@ public partial class MainForm : Form {
     this.statusPanel.Width = 656;
 
     this.notificationPanel.AutoSize = System.Windows.Forms.StatusBarPanelAutoSize.Contents;
-    this.notificationPanel.Icon = new System.Drawing.Icon(this.GetType().Module.Assembly.GetManifestResourceStream(StringDecoder.Decode("Ci0PkvH0T+g1xToopCZIm1c=")));
+    this.notificationPanel.Icon = SystemIcons.Information;
     this.notificationPanel.ToolTipText = AppStrings2.ImportPathText;
 
     // 

@@ -56,6 +56,7 @@ public class MessageDialog : Form
 		okButton.Dock = DockStyle.Bottom;
 
 		AcceptButton = okButton;
+		messageBox.TabStop = false;
 		CancelButton = okButton;
 		ClientSize = new Size(400, 180);
 		Controls.Add(messageBox);

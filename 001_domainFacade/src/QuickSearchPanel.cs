@@ -75,7 +75,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		////
 		System.Windows.Forms.PictureBox headerIcon = new System.Windows.Forms.PictureBox();
 		headerIcon.Image = 
-			System.Drawing.Image.FromStream(this.GetType().Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+			new System.Drawing.Bitmap(16, 16);
 
 		headerIcon.Location = new System.Drawing.Point(18, top-textOffset);
 		headerIcon.Size = new System.Drawing.Size(iconWidth,iconHeight);
@@ -105,7 +105,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 
 		System.Windows.Forms.PictureBox assignIcon = new System.Windows.Forms.PictureBox();
 		assignIcon.Image = 
-			System.Drawing.Image.FromStream(this.GetType().Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+			new System.Drawing.Bitmap(16, 16);
 		assignIcon.Location = new System.Drawing.Point(iconLeft, top);
 		assignIcon.Size = new System.Drawing.Size(iconWidth,iconHeight);
 		assignIcon.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
@@ -152,7 +152,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 
 		System.Windows.Forms.PictureBox keywordsIcon = new System.Windows.Forms.PictureBox();
 		keywordsIcon.Image = 
-			System.Drawing.Image.FromStream(this.GetType().Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+			new System.Drawing.Bitmap(16, 16);
 		keywordsIcon.Location = new System.Drawing.Point(iconLeft, top);
 		keywordsIcon.Size = new System.Drawing.Size(iconWidth,iconHeight);
 		keywordsIcon.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
@@ -218,7 +218,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		groupTop = 18;
 
 		searchNameIcon.Image = 
-			System.Drawing.Image.FromStream(this.GetType().Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+			new System.Drawing.Bitmap(16, 16);
 		searchNameIcon.Location = new System.Drawing.Point(iconLeft-18, groupTop);
 		searchNameIcon.Size = new System.Drawing.Size(iconWidth,iconHeight);
 		searchNameIcon.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
@@ -246,7 +246,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		//
 
 		sourceIcon.Image = 
-			System.Drawing.Image.FromStream(this.GetType().Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+			new System.Drawing.Bitmap(16, 16);
 		sourceIcon.Location = new System.Drawing.Point(iconLeft-18, groupTop);
 		sourceIcon.Size = new System.Drawing.Size(iconWidth,iconHeight);
 		sourceIcon.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;

@@ -52,6 +52,21 @@ public partial class SettingsForm : Form
         statusHandler = new SearchManager.StatusCallback(this.OnStatus);
     }
 
+    /// <summary>
+    /// Shows the setup until it ends; a failure of the setup is thrown to the caller.
+    /// </summary>
+    public new DialogResult ShowDialog(IWin32Window owner)
+    {
+        DialogResult result = base.ShowDialog(owner);
+
+        if (failure != null)
+        {
+            throw failure;
+        }
+
+        return result;
+    }
+
     protected override void OnShown(EventArgs e)
     {
         base.OnShown(e);
@@ -63,11 +78,6 @@ public partial class SettingsForm : Form
     {
         SearchManager.Instance.RemoveStatusHandler(statusHandler);
         base.OnClosed(e);
-
-        if (failure != null)
-        {
-            throw failure;
-        }
     }
 
     private void Setup()

@@ -267,7 +267,7 @@ public class ResetSearchCommand : UiAction
 		this.menuText = StringDecoder.Decode("|\u0008?>5");
 		this.toolTip = BuildToolTip();
 		this.shortcut = Shortcut.CtrlY;
-		this.image = Image.FromStream(base.GetType().Module.Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+		this.image = new Bitmap(16, 16);
 		Enabled(false);
 	}
 
@@ -362,7 +362,7 @@ public class ForwardCommand : UiAction
 	{
 		this.toolTip = StringDecoder.Decode("");
         menuText = StringDecoder.Decode("|\u001B-;(?z\t?;(92");
-		this.image = Image.FromStream(base.GetType().Module.Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+		this.image = new Bitmap(16, 16);
 	}
 
 	protected override bool InternalPerform(Control sender)
@@ -438,7 +438,7 @@ public class ClearSearchHistoryCommand : UiAction
         menuText = StringDecoder.Decode("|\u000F4>5");
         toolTip = BuildToolTip();
 		this.shortcut = Shortcut.CtrlZ;
-		this.image = Image.FromStream(base.GetType().Module.Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+		this.image = new Bitmap(16, 16);
 		Enabled(false);
 	}
 
