@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using com.renbeNor.aware.domainFacade;
 
 /// <summary>
 /// The workspace as the views see it: its tree of projects, searches and folders, their names and
@@ -14,8 +15,9 @@ public class BackendService
 	private static BackendService instance = null;
 	private static object syncRoot = new object();
 
-	private ChangeCallback changeCallback;
-	private ViewEventHandler viewEventHandler;
+	// the name and view handlers, all under the key 0; EventBridge hands each call to the thread of its control
+	private EventBridge changeCallbacks = new EventBridge();
+	private EventBridge viewEventHandlers = new EventBridge();
 	private ushort lastContext;
 
 	private BackendService()
@@ -231,7 +233,7 @@ public class BackendService
 	{
 		lock (syncRoot)
 		{
-			changeCallback += callback;
+			changeCallbacks.AddDelegate(0, 0, callback);
 		}
 	}
 
@@ -239,7 +241,7 @@ public class BackendService
 	{
 		lock (syncRoot)
 		{
-			changeCallback -= callback;
+			changeCallbacks.RemoveDelegate(0, callback);
 		}
 	}
 
@@ -247,7 +249,7 @@ public class BackendService
 	{
 		lock (syncRoot)
 		{
-			viewEventHandler += handler;
+			viewEventHandlers.AddDelegate(0, 0, handler);
 		}
 	}
 
@@ -255,8 +257,22 @@ public class BackendService
 	{
 		lock (syncRoot)
 		{
-			viewEventHandler -= handler;
+			viewEventHandlers.RemoveDelegate(0, handler);
 		}
+	}
+
+	private static void Notify(EventBridge handlers, object[] args)
+	{
+		Delegate handler = null;
+		lock (syncRoot)
+		{
+			EventBridge.Presentation entry = handlers[0];
+			if (entry != null)
+			{
+				handler = entry.Delegate;
+			}
+		}
+		EventBridge.Invoke(handler, args);
 	}
 
 	/// <summary>
@@ -298,11 +314,7 @@ public class BackendService
 
 	private void OnNameChanged(DocumentItem sender, DocumentItem.DirectoryObjectEventArgs args)
 	{
-		ChangeCallback callback = changeCallback;
-		if (callback != null)
-		{
-			callback(args.Child.UID, new DocumentChangedArgs(args.OldName, args.NewName));
-		}
+		Notify(changeCallbacks, new object[] { args.Child.UID, new DocumentChangedArgs(args.OldName, args.NewName) });
 	}
 
 	private void OnProjectChanged(ProjectCollection sender, ProjectCollection.ProjectChangedEventArgs args)
@@ -332,10 +344,23 @@ public class BackendService
 		{
 			Watch(node);
 		}
-		ViewEventHandler handler = viewEventHandler;
-		if (handler != null)
+		ItemNode item = new ItemNode(node);
+		Notify(viewEventHandlers, new object[] { node.UID, new ViewEventInfo(item, parentId, added, index) });
+		if (!added)
 		{
-			handler(node.UID, new ViewEventInfo(new ItemNode(node), parentId, added, index));
+			Removed(item);
+		}
+	}
+
+	/// <summary>
+	/// Tells the listeners of the removed item and of everything below it.
+	/// </summary>
+	private static void Removed(ItemNode item)
+	{
+		DataFacade.GetInstance().NodeRemoved(item.GetUid());
+		foreach (ItemNode child in item.GetChildren())
+		{
+			Removed(child);
 		}
 	}
 

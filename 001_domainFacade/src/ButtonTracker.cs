@@ -21,6 +21,11 @@ public class ButtonTracker
 		}
 	}
 
+	public void Remove(object item)
+	{
+		items.Remove(item);
+	}
+
 	public ICollection GetItems()
 	{
 		return ArrayList.ReadOnly(items);

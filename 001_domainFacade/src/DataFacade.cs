@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using com.renbeNor.aware.domainFacade;
 using com.renbeNor.aware.ifSearchEng;
 
 /// <summary>
@@ -22,8 +23,9 @@ public class DataFacade
 	private static object syncRoot = new object();
 
 	private Hashtable runs = new Hashtable();
-	private Hashtable changedHandlers = new Hashtable();
-	private Hashtable removedHandlers = new Hashtable();
+	// the handlers by node; EventBridge hands each call to the thread of its control
+	private EventBridge changedHandlers = new EventBridge();
+	private EventBridge removedHandlers = new EventBridge();
 
 	private DataFacade()
 	{
@@ -205,7 +207,7 @@ public class DataFacade
 	{
 		lock (syncRoot)
 		{
-			changedHandlers[uid] = (NodeChangedHandler)changedHandlers[uid] + handler;
+			changedHandlers.AddDelegate(uid, uid, handler);
 		}
 	}
 
@@ -213,7 +215,7 @@ public class DataFacade
 	{
 		lock (syncRoot)
 		{
-			changedHandlers[uid] = (NodeChangedHandler)changedHandlers[uid] - handler;
+			changedHandlers.RemoveDelegate(uid, handler);
 		}
 	}
 
@@ -221,7 +223,7 @@ public class DataFacade
 	{
 		lock (syncRoot)
 		{
-			removedHandlers[uid] = (NodeRemovedHandler)removedHandlers[uid] + handler;
+			removedHandlers.AddDelegate(uid, uid, handler);
 		}
 	}
 
@@ -229,21 +231,35 @@ public class DataFacade
 	{
 		lock (syncRoot)
 		{
-			removedHandlers[uid] = (NodeRemovedHandler)removedHandlers[uid] - handler;
+			removedHandlers.RemoveDelegate(uid, handler);
 		}
 	}
 
 	private void NodeChanged(ulong uid)
 	{
-		NodeChangedHandler handler;
+		Notify(changedHandlers, uid);
+	}
+
+	/// <summary>
+	/// Tells the listeners of the node that it is removed from the workspace.
+	/// </summary>
+	public void NodeRemoved(ulong uid)
+	{
+		Notify(removedHandlers, uid);
+	}
+
+	private void Notify(EventBridge handlers, ulong uid)
+	{
+		Delegate handler = null;
 		lock (syncRoot)
 		{
-			handler = (NodeChangedHandler)changedHandlers[uid];
+			EventBridge.Presentation entry = handlers[uid];
+			if (entry != null)
+			{
+				handler = entry.Delegate;
+			}
 		}
-		if (handler != null)
-		{
-			handler(uid);
-		}
+		EventBridge.Invoke(handler, new object[] { uid });
 	}
 
 	#endregion

@@ -383,6 +383,7 @@ public partial class ExtendedTabbedView : TabbedViewBase
         if (uid == this.currentUid)
         {
             this.statusPanel.ShowNodeInfo(this.currentUid);
+            this.ShowRunState();
         }
 
         return;

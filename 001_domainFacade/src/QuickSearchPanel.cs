@@ -462,6 +462,17 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         return DocumentService.GetInstance().GetDocuments(documentUid, new DocumentService.DocumentChangedDelegate(a));
     }
     
+    /// <summary>
+    /// Shows the number of documents of the quick search when they change.
+    /// </summary>
+    private void a(ulong uid, DocumentService.DocumentChangedEventArgs args) {
+        if (args.ChangeType != DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChangeBegin
+            && args.ChangeType != DocumentService.DocumentChangedEventArgs.ChangeKind.CollectionChangeBegin) {
+            documentCountLabel.Text = args.Count.ToString();
+            AdjustCountLabel();
+        }
+    }
+
     private void AddBackendHandlers() {
         BackendService.GetInstance().AddChangeCallback(new BackendService.ChangeCallback(OnQuickSearchChanged));
     }

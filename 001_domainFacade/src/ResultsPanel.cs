@@ -201,7 +201,6 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
 
     private void InitializeTree() {
         components = new Container();
-        System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(ResultsPanel));
         treeView = new TreeView();
         iconList = new ImageList(components);
         SuspendLayout();
@@ -215,7 +214,10 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
         treeView.Size = new Size(224, 344);
         treeView.TabIndex = 0;
         iconList.ImageSize = new Size(24, 24);
-        iconList.ImageStream = (ImageListStreamer)resources.GetObject(StringDecoder.Decode(""));
+        // the node images are looked up by a hidden name: blank placeholders stand in for them
+        for (int index = 0; index < NodeImageCount; index++) {
+            iconList.Images.Add(new Bitmap(24, 24));
+        }
         iconList.TransparentColor = Color.Transparent;
         Controls.Add(treeView);
         Name = StringDecoder.Decode("\u0015,?(,3?-\u000E(??");
@@ -246,6 +248,9 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
             if (owner != null) {
                 DetachHandlers();
                 UnregisterMenuItems();
+                foreach (ulong id in new ArrayList(searchFolders.Keys)) {
+                    ForgetNodeId(id);
+                }
             }
         }
 
@@ -399,12 +404,8 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
 
         private void LoadSearchStates() {
             BackendService.ItemNode root = BackendService.GetInstance().GetRootNode();
-            BackendService.ItemNode item = null;
             ArrayList nodes = new ArrayList();
-            foreach (object child in root.GetChildren()) {
-                item = (BackendService.ItemNode)child;
-                nodes.Add(CreateNode(item, null));
-            }
+            nodes.Add(CreateNode(root, null));
             owner.RebuildTree(nodes);
         }
 
@@ -637,8 +638,8 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
             UpdateSearchIcon(id);
         }
 
-        private void ShowSearchMatch(ulong id, DataFacade.SearchState state) {
-            owner.BeginInvoke(new DataFacade.NodeChangedHandler(ApplySearchMatch), new object[] { id, state });
+        private void ShowSearchMatch(ulong id) {
+            owner.BeginInvoke(new DataFacade.NodeChangedHandler(ApplySearchMatch), new object[] { id });
         }
     }
 }
