@@ -176,7 +176,8 @@ public class DataFacade
 		SearchGroup group = project.Parent();
 		CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(group, project, null), "new search", context);
 		SearchQuery search = group.GetChildAt(group.Count - 1);
-		if (name.Trim().Length > 0 && name.Trim() != search.GetLabel())
+		// the quick search's own name, which the view offers, leaves the new search its own
+		if (name.Trim().Length > 0 && name.Trim() != search.GetLabel() && name.Trim() != quickSearch.GetLabel())
 		{
 			CommandHistory.Instance().Record(new DocumentItem.RenameChildCommand(group, search, name, null), "rename search", context);
 		}

@@ -30,6 +30,20 @@ public abstract class FileSystemNode : IdentifiedObject, IRootSerializer {
 		info.AddValue(StringDecoder.Decode("\u001E3)1\u001E57;34\u001580?9.\u0005*;.2"), fileInfo);
 	}
 
+	/// <summary>
+	/// The information on the file or directory stored with the node is made anew from its path once
+	/// the node is loaded (a directory's read back from the stream does not know itself as one), so that
+	/// the node can be renamed and moved after a restart.
+	/// </summary>
+	public override void OnDeserialization(Object sender) {
+		base.OnDeserialization(sender);
+		if (fileInfo is DirectoryInfo) {
+			fileInfo = new DirectoryInfo(fileInfo.FullName);
+		} else if (fileInfo is FileInfo) {
+			fileInfo = new FileInfo(fileInfo.FullName);
+		}
+	}
+
 	#endregion
 
 	#region state
