@@ -55,6 +55,7 @@ public partial class ExtendedTabbedView : TabbedViewBase
         this.termEditor.UpdateView(0, base.currentState);
         this.documentGrid.SwitchDocument(0, base.currentState);
         this.searchResults.SwitchDocument(0, base.currentState);
+        this.detailPanel.SetFlags(0);
         return;
     }
 

@@ -148,6 +148,7 @@ public class NodeInfoPanel : HelpAwarePanel
         this.Controls.Add(this.annotationBox);
         this.Controls.Add(this.titleLabel);
         this.Controls.Add(this.iconBox);
+        this.annotationBox.Leave += new EventHandler(this.OnAnnotationLeave);
         this.Name = StringDecoder.Decode("\u001B445.;.354\n;4?6");
         this.Size = new Size(304, 136);
         this.ResumeLayout(false);
@@ -216,6 +217,14 @@ public class NodeInfoPanel : HelpAwarePanel
 
         titleLabel.Text = args.GetNewName();
         CommandRegistry.ActiveFlags().UpdateAll();
+    }
+
+    /// <summary>
+    /// Stores the annotation when the annotation box loses the focus.
+    /// </summary>
+    private void OnAnnotationLeave(object sender, EventArgs args)
+    {
+        CommitAnnotation();
     }
 
     /// <summary>

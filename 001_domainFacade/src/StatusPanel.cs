@@ -59,6 +59,7 @@ public class StatusPanel : HelpAwarePanel
         statusLabel.Font = FormStyler.RegularFont8Point25;
         statusLabel.TextAlign = ContentAlignment.MiddleLeft;
         BackColor = FormStyler.WindowColor;
+        Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         Controls.Add(statusLabel);
         Name = "StatusPanel";
         Size = new Size(300, 20);

@@ -37,6 +37,7 @@ public class TabbedView2 : TabbedViewBase
     public override void SaveViewSettings()
     {
         this.searchPanel.SwitchDocument(0, base.currentState);
+        this.detailPanel.SetFlags(0);
         return;
     }
 
