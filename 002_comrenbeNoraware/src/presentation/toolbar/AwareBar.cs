@@ -14,6 +14,7 @@ using com.renbeNor.aware.presentation.toolbar;
 using Diag = System.Diagnostics;
 using SHDocVw;
 using Microsoft.Win32;
+using WarningException = com.renbeNor.aware.exceptions.WarningException;
 
 namespace com.renbeNor.aware.presentation.toolbar
 {
@@ -107,6 +108,37 @@ namespace com.renbeNor.aware.presentation.toolbar
 			// Stays disabled until NavigateComplete sees this band's own browser, because the
 			// child controls need a valid window handle before they can be enabled.
 			Enabled = false;
+		}
+
+		/// <summary>
+		/// The viewer launch of the page shown, taken from the queue when the browser went there;
+		/// null when the program did not open that page.
+		/// </summary>
+		public ViewerLaunch MatchedLaunch
+		{
+			get
+			{
+				return _match;
+			}
+		}
+
+		/// <summary>
+		/// The band hears its browser's navigations from the moment its site is set, and no longer
+		/// once the site is taken away or replaced.
+		/// </summary>
+		public override void SetSite(object pUnkSite)
+		{
+			if (Explorer != null)
+			{
+				Explorer.BeforeNavigate2 -= new DWebBrowserEvents2_BeforeNavigate2EventHandler(BeforeNavigate);
+				Explorer.NavigateComplete2 -= new DWebBrowserEvents2_NavigateComplete2EventHandler(NavigateComplete);
+			}
+			base.SetSite(pUnkSite);
+			if (Explorer != null)
+			{
+				Explorer.BeforeNavigate2 += new DWebBrowserEvents2_BeforeNavigate2EventHandler(BeforeNavigate);
+				Explorer.NavigateComplete2 += new DWebBrowserEvents2_NavigateComplete2EventHandler(NavigateComplete);
+			}
 		}
 
 		/// <summary>
