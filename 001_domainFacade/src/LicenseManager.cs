@@ -126,19 +126,16 @@ public class LicenseManager
 	/// <summary>
 	/// The singleton instance of the LicenseManager class.
 	/// </summary>
-	public static LicenseManager Instance
+	public static LicenseManager Instance()
 	{
-		get
+		lock (padlock)
 		{
-			lock (padlock)
+			if (singleton == null)
 			{
-				if (singleton == null)
-				{
-					singleton = new LicenseManager();
-				}
-
-				return singleton;
+				singleton = new LicenseManager();
 			}
+
+			return singleton;
 		}
 	}
 	#endregion LicenseManager singleton
