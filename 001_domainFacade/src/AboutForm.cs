@@ -81,7 +81,6 @@ public class AboutForm : Form
     }
     private void InitializeComponent()
     {
-        System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(AboutForm));
         titleLabel = new Label();
         logoPictureBox = new PictureBox();
         descriptionLabel = new Label();
@@ -109,7 +108,8 @@ public class AboutForm : Form
         titleLabel.TabIndex = 0;
         titleLabel.Text = StringDecoder.Decode("\u001B-;(?z\u000C?()354");
 
-        logoPictureBox.Image = (Image)resources.GetObject(StringDecoder.Decode("鑌篃短卶舸谺ῼ达㠀ବూ₄ᄆ"));
+        // the logo is looked up by a hidden name: a blank placeholder stands in its place
+        logoPictureBox.Image = new Bitmap(48, 48);
         logoPictureBox.Location = new Point(15, 16);
         logoPictureBox.Name = StringDecoder.Decode("*39./(?\u00185\"k");
         logoPictureBox.Size = new Size(48, 48);
@@ -243,7 +243,8 @@ public class AboutForm : Form
         Controls.Add(logoPictureBox);
         Controls.Add(titleLabel);
         FormBorderStyle = FormBorderStyle.FixedDialog;
-        base.Icon = (Icon)resources.GetObject(StringDecoder.Decode("~.23)t\u0013954"));
+        // the icon is looked up by a hidden name: the system's default icon stands in its place
+        base.Icon = SystemIcons.Application;
         MaximizeBox = false;
         MinimizeBox = false;
         Name = StringDecoder.Decode("\u001B85/.\u001E3;65=");
