@@ -35,16 +35,6 @@ public class TermCellModel : GridStaticCellModel { public TermCellModel(GridMode
 public class TermSelectionCellRenderer : GridCellRendererBase { public TermSelectionCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
 public class ClipboardTextCellRenderer : GridCellRendererBase { public ClipboardTextCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
 
-// licensing (issue 12)
-public class LicenseManager {
-  public static LicenseManager Instance() { return new LicenseManager(); }
-  public string SerialNumber { get { return string.Empty; } } public string User { get { return string.Empty; } } public string Company { get { return string.Empty; } }
-  public bool IsRegistered { get { return false; } }
-  public void ValidateLicense(string s) {} public void ActivateLicense(string s) {} public void PurchaseLicense() {}
-}
-public class ShowDialogAction : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class LicenseActivateCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-
 // proxy (issue 13)
 namespace com.renbeNor.aware.connectivity {
   public class Connections { public delegate void b(); public event b ProxyServerChanged; public static Connections Instance { get { return new Connections(); } } }
