@@ -9,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 
 using com.renbeNor.aware.connectivity;
+using com.renbeNor.aware.presentation.toolbar;
 
 public partial class MainForm : Form {
   private const int DefaultTreeViewWidth = 207;
@@ -708,6 +709,75 @@ public partial class MainForm : Form {
   /// </summary>
   private void a(SearchManager.ErrorEventArgs args) {
     args.Callback();
+  }
+
+  /// <summary>
+  /// Receives the ratings that the browser's toolbar sends.
+  /// </summary>
+  protected override void WndProc(ref Message m) {
+    if (m.Msg == BrowserRating.WM_COPYDATA) {
+      BrowserRating.COPYDATASTRUCT data = (BrowserRating.COPYDATASTRUCT) m.GetLParam(typeof(BrowserRating.COPYDATASTRUCT));
+      m.Result = this.ReceiveRating(ref data);
+      return;
+    }
+
+    base.WndProc(ref m);
+  }
+
+  /// <summary>
+  /// Rates the document that the rating names, or adds the rated page to the destination chosen;
+  /// answers whether it did.
+  /// </summary>
+  internal IntPtr ReceiveRating(ref BrowserRating.COPYDATASTRUCT data) {
+    BrowserRating rating;
+
+    try {
+      rating = BrowserRating.Decode(ref data);
+    } catch (Exception ex) {
+      TraceLogger.GetInstance().LogWarning("The rating message could not be read: " + ex.Message);
+      return BrowserRating.FALSE;
+    }
+
+    if (rating == null) {
+      return BrowserRating.FALSE;
+    }
+
+    DocumentService documents = DocumentService.GetInstance();
+    bool known = false;
+
+    try {
+      known = rating.IsUIDValid && documents.CheckDocument(rating.UID);
+    } catch (ValidationException) {
+      // the document was deleted since it was opened: the page is added as a new one
+    }
+
+    if (known) {
+      documents.SetRating(CommandRegistry.ActiveFlags(), rating.UID, rating.PageRating);
+      return BrowserRating.TRUE;
+    }
+
+    ulong target;
+
+    if (rating.PageDestination == BrowserRating.Destination.CURRENT && ServiceLocator.GetDataContext().IsDocumentContainerSelected()) {
+      target = ServiceLocator.GetDataContext().SelectedNodeId;
+    } else if (rating.PageDestination == BrowserRating.Destination.FILE_LATER) {
+      target = ConnectionState.GetInstance().GetConnectionSettings().UID;
+    } else {
+      return BrowserRating.FALSE;
+    }
+
+    System.Collections.ArrayList changes = new System.Collections.ArrayList();
+    changes.Add(new DocumentService.AddDocumentChange(target, new Uri(rating.Location), rating.PageRating, StringDecoder.Decode("\u000F)?(z\u001659;6")));
+
+    try {
+      documents.ApplyChanges(CommandRegistry.ActiveFlags(), changes);
+    } catch (FailedUrisException ex) {
+      TraceLogger.GetInstance().LogWarning(ex.Message);
+      return BrowserRating.FALSE;
+    }
+
+    CommandRegistry.ActiveFlags().UpdateAll();
+    return BrowserRating.TRUE;
   }
 
   private void OnAfterSelect(Object sender, TreeViewEventArgs args) {
