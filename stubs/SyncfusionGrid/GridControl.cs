@@ -1,0 +1,118 @@
+// Stands in for the Syncfusion grid control (Syncfusion.Windows.Forms.Grid.GridControl) and its bound column
+// (GridBoundColumn): the grid with its row, column and table styles, sorting and registered cell types.
+using System;
+
+namespace Syncfusion.Windows.Forms.Grid
+{
+	public class GridControl : GridControlBase
+	{
+		private readonly GridStyleInfoCollection rowStyles;
+		private readonly GridStyleInfoCollection colStyles;
+		private readonly GridData data;
+		private readonly GridCellModelCollection cellModels;
+
+		public GridControl()
+		{
+			rowStyles = new GridStyleInfoCollection(Model, true);
+			colStyles = new GridStyleInfoCollection(Model, false);
+			data = new GridData(this);
+			cellModels = new GridCellModelCollection(Model);
+		}
+
+		public GridStyleInfoCollection RowStyles
+		{
+			get
+			{
+				return rowStyles;
+			}
+		}
+
+		public GridStyleInfoCollection ColStyles
+		{
+			get
+			{
+				return colStyles;
+			}
+		}
+
+		/// <summary>The style every cell inherits last, before the base styles and the defaults.</summary>
+		public GridStyleInfo TableStyle
+		{
+			get
+			{
+				return Model.TableStyle;
+			}
+			set
+			{
+				Model.TableStyle = value;
+			}
+		}
+
+		public GridData Data
+		{
+			get
+			{
+				return data;
+			}
+		}
+
+		public GridCellModelCollection CellModels
+		{
+			get
+			{
+				return cellModels;
+			}
+		}
+
+		public GridCellRendererCollection CellRenderers
+		{
+			get
+			{
+				return CellRendererCollection;
+			}
+		}
+
+		/// <summary>Sets into every cell of the range the values that the style sets itself.</summary>
+		public void ChangeCells(GridRangeInfo range, GridStyleInfo style)
+		{
+			BeginUpdate();
+			for (int row = Math.Max(0, range.Top); row <= Math.Min(RowCount, range.Bottom); row++)
+			{
+				for (int col = Math.Max(0, range.Left); col <= Math.Min(ColCount, range.Right); col++)
+				{
+					this[row, col].Override(style);
+				}
+			}
+			EndUpdate();
+		}
+	}
+
+	/// <summary>A column bound to a property of the records a grid shows, with the style of its cells.</summary>
+	public class GridBoundColumn
+	{
+		private readonly string mappingName;
+		private readonly GridStyleInfo styleInfo = new GridStyleInfo();
+
+		public GridBoundColumn(string mappingName)
+		{
+			this.mappingName = mappingName;
+		}
+
+		/// <summary>The name of the property the column shows.</summary>
+		public string MappingName
+		{
+			get
+			{
+				return mappingName;
+			}
+		}
+
+		public GridStyleInfo StyleInfo
+		{
+			get
+			{
+				return styleInfo;
+			}
+		}
+	}
+}
