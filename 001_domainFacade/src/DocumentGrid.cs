@@ -250,7 +250,7 @@ public partial class DocumentGrid : GridControl
 				}
 				IGridColumnFormatter formatter = CreateModel(cell.Key);
 				CellModels.Add(CellType(cell.Key), (GridCellModelBase)formatter);
-				GridBoundColumn column = new GridBoundColumn(cell.Key);
+				GridBoundColumn column = new GridBoundColumn();
 				column.StyleInfo.CellType = CellType(cell.Key);
 				formatter.Format(column);
 				formatters[cell.Key] = formatter;

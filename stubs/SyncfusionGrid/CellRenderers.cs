@@ -518,7 +518,7 @@ namespace Syncfusion.Windows.Forms.Grid
 	}
 
 	/// <summary>Draws a check box for the cell value and toggles it with a click or the space bar.</summary>
-	public class GridCheckBoxCellRenderer : GridCellRendererBase
+	internal class GridCheckBoxCellRenderer : GridCellRendererBase
 	{
 		internal const int BoxSize = 13;
 

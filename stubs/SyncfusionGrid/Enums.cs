@@ -7,7 +7,6 @@ namespace Syncfusion.Windows.Forms.Grid
 	/// <summary>How a cell border line is drawn.</summary>
 	public enum GridBorderStyle
 	{
-		None,
 		Solid,
 		DashDot
 	}

@@ -87,25 +87,10 @@ namespace Syncfusion.Windows.Forms.Grid
 		}
 	}
 
-	/// <summary>A column bound to a property of the records a grid shows, with the style of its cells.</summary>
+	/// <summary>A column bound to a property of the records a grid shows: the style of its cells.</summary>
 	public class GridBoundColumn
 	{
-		private readonly string mappingName;
 		private readonly GridStyleInfo styleInfo = new GridStyleInfo();
-
-		public GridBoundColumn(string mappingName)
-		{
-			this.mappingName = mappingName;
-		}
-
-		/// <summary>The name of the property the column shows.</summary>
-		public string MappingName
-		{
-			get
-			{
-				return mappingName;
-			}
-		}
 
 		public GridStyleInfo StyleInfo
 		{

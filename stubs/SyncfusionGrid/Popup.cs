@@ -21,7 +21,7 @@ namespace Syncfusion.Windows.Forms
 	{
 		private readonly PopupCloseType popupCloseType;
 
-		public PopupClosedEventArgs(PopupCloseType popupCloseType)
+		internal PopupClosedEventArgs(PopupCloseType popupCloseType)
 		{
 			this.popupCloseType = popupCloseType;
 		}
@@ -108,7 +108,8 @@ namespace Syncfusion.Windows.Forms
 			}
 		}
 
-		public void HidePopup(PopupCloseType closeType)
+		/// <summary>Hides the popup and tells how it was closed.</summary>
+		internal void HidePopup(PopupCloseType closeType)
 		{
 			if (!showing)
 			{

@@ -435,10 +435,6 @@ namespace Syncfusion.Windows.Forms.Grid
 
 		internal void Draw(Graphics g, int x1, int y1, int x2, int y2)
 		{
-			if (Style == GridBorderStyle.None)
-			{
-				return;
-			}
 			using (Pen pen = new Pen(Color.IsEmpty ? SystemColors.ControlDark : Color))
 			{
 				if (Style == GridBorderStyle.DashDot)
