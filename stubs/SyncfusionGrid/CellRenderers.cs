@@ -15,39 +15,25 @@ namespace Syncfusion.Windows.Forms.Grid
 	{
 		private static readonly GridCellButton[] NoButtons = new GridCellButton[0];
 
-		private readonly GridControlBase grid;
-		private readonly GridCellModelBase model;
 		private int rowIndex = -1;
 		private int colIndex = -1;
 		private string controlText = string.Empty;
 
 		public GridCellRendererBase(GridControlBase grid, GridCellModelBase cellModel)
 		{
-			this.grid = grid;
-			model = cellModel;
+			Grid = grid;
+			Model = cellModel;
 		}
 
-		public GridControlBase Grid
-		{
-			get
-			{
-				return grid;
-			}
-		}
+		public GridControlBase Grid { get; }
 
-		public GridCellModelBase Model
-		{
-			get
-			{
-				return model;
-			}
-		}
+		public GridCellModelBase Model { get; }
 
 		public GridCurrentCell CurrentCell
 		{
 			get
 			{
-				return grid.CurrentCell;
+				return Grid.CurrentCell;
 			}
 		}
 
@@ -94,15 +80,15 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>The cell became the active current cell: loads its text into ControlText.</summary>
 		protected virtual void OnInitialize(int rowIndex, int colIndex)
 		{
-			GridStyleInfo style = grid[rowIndex, colIndex];
-			controlText = model.GetFormattedText(style, style.CellValue, 0);
+			GridStyleInfo style = Grid[rowIndex, colIndex];
+			controlText = Model.GetFormattedText(style, style.CellValue, 0);
 		}
 
 		/// <summary>Draws the cell's content (its text) into the client rectangle.</summary>
 		protected virtual void OnDraw(Graphics g, Rectangle clientRectangle, int rowIndex, int colIndex, GridStyleInfo style)
 		{
 			Rectangle text = Rectangle.Inflate(clientRectangle, -GridCellModelBase.Margins.Width, -GridCellModelBase.Margins.Height);
-			CellTextPaint.Draw(g, model.GetFormattedText(style, style.CellValue, 0), style.GetFont(grid.Font), text, style);
+			CellTextPaint.Draw(g, Model.GetFormattedText(style, style.CellValue, 0), style.GetFont(Grid.Font), text, style);
 		}
 
 		/// <summary>Splits the cell into its client rectangle and, at the right, its buttons' rectangles.</summary>
@@ -113,9 +99,9 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				return client;
 			}
-			int barWidth = model.ButtonBarSize.Width > 0 ? model.ButtonBarSize.Width : buttonsBounds.Length * SystemInformation.VerticalScrollBarWidth;
+			int barWidth = Model.ButtonBarSize.Width > 0 ? Model.ButtonBarSize.Width : buttonsBounds.Length * SystemInformation.VerticalScrollBarWidth;
 			int width = barWidth / buttonsBounds.Length;
-			int height = Math.Min(client.Height, grid.Font.Height + 5);
+			int height = Math.Min(client.Height, Grid.Font.Height + 5);
 			client.Width -= barWidth;
 			for (int i = 0; i < buttonsBounds.Length; i++)
 			{
@@ -138,7 +124,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>Saves ControlText into the cell; false keeps the edit going.</summary>
 		protected virtual bool OnSaveChanges()
 		{
-			grid[rowIndex, colIndex].Text = controlText;
+			Grid[rowIndex, colIndex].Text = controlText;
 			return true;
 		}
 
@@ -157,13 +143,13 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>Editing ended (saved or dropped): the cell is redrawn with the grid's own cursor.</summary>
 		protected virtual void OnEditingComplete()
 		{
-			grid.Cursor = Cursors.Default;
-			grid.InvalidateCell(rowIndex, colIndex);
+			Grid.Cursor = Cursors.Default;
+			Grid.InvalidateCell(rowIndex, colIndex);
 		}
 
 		#endregion
 
-		#region What the grid asks of a renderer
+		#region What the Grid asks of a renderer
 
 		internal void Activate(int row, int col)
 		{
@@ -202,8 +188,8 @@ namespace Syncfusion.Windows.Forms.Grid
 		internal virtual bool MouseDown(int row, int col, MouseEventArgs e)
 		{
 			Rectangle[] buttonsBounds;
-			grid.LayoutCell(row, col, out buttonsBounds);
-			GridStyleInfo style = grid[row, col].Compose();
+			Grid.LayoutCell(row, col, out buttonsBounds);
+			GridStyleInfo style = Grid[row, col].Compose();
 			if (buttonsBounds.Length == 0 || !OnQueryShowButtons(row, col, style))
 			{
 				return false;

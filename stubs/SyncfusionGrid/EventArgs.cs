@@ -9,86 +9,34 @@ namespace Syncfusion.Windows.Forms.Grid
 	/// <summary>A click on a cell (the mouse went down and up on it).</summary>
 	public class GridCellClickEventArgs : CancelEventArgs
 	{
-		private readonly int rowIndex;
-		private readonly int colIndex;
-		private readonly MouseEventArgs mouseEventArgs;
-
 		internal GridCellClickEventArgs(int rowIndex, int colIndex, MouseEventArgs mouseEventArgs)
 		{
-			this.rowIndex = rowIndex;
-			this.colIndex = colIndex;
-			this.mouseEventArgs = mouseEventArgs;
+			RowIndex = rowIndex;
+			ColIndex = colIndex;
+			MouseEventArgs = mouseEventArgs;
 		}
 
-		public int RowIndex
-		{
-			get
-			{
-				return rowIndex;
-			}
-		}
+		public int RowIndex { get; }
 
-		public int ColIndex
-		{
-			get
-			{
-				return colIndex;
-			}
-		}
+		public int ColIndex { get; }
 
-		public MouseEventArgs MouseEventArgs
-		{
-			get
-			{
-				return mouseEventArgs;
-			}
-		}
+		public MouseEventArgs MouseEventArgs { get; }
 	}
 
 	/// <summary>Asks for the size of a row or column; a handler sets Size and Handled to give its own.</summary>
 	public class GridRowColSizeEventArgs : EventArgs
 	{
-		private readonly int index;
-		private int size;
-		private bool handled;
-
 		internal GridRowColSizeEventArgs(int index, int size)
 		{
-			this.index = index;
-			this.size = size;
+			Index = index;
+			Size = size;
 		}
 
-		public int Index
-		{
-			get
-			{
-				return index;
-			}
-		}
+		public int Index { get; }
 
-		public int Size
-		{
-			get
-			{
-				return size;
-			}
-			set
-			{
-				size = value;
-			}
-		}
+		public int Size { get; set; }
 
-		public bool Handled
-		{
-			get
-			{
-				return handled;
-			}
-			set
-			{
-				handled = value;
-			}
-		}
+		public bool Handled { get; set; }
 	}
 
 	/// <summary>The row heights or column widths were changed.</summary>
@@ -114,171 +62,77 @@ namespace Syncfusion.Windows.Forms.Grid
 	/// <summary>A cell was drawn.</summary>
 	public class GridDrawCellEventArgs : EventArgs
 	{
-		private readonly Graphics graphics;
-		private readonly Rectangle bounds;
-		private readonly int rowIndex;
-		private readonly int colIndex;
-
 		internal GridDrawCellEventArgs(Graphics graphics, Rectangle bounds, int rowIndex, int colIndex)
 		{
-			this.graphics = graphics;
-			this.bounds = bounds;
-			this.rowIndex = rowIndex;
-			this.colIndex = colIndex;
+			Graphics = graphics;
+			Bounds = bounds;
+			RowIndex = rowIndex;
+			ColIndex = colIndex;
 		}
 
-		public Graphics Graphics
-		{
-			get
-			{
-				return graphics;
-			}
-		}
+		public Graphics Graphics { get; }
 
-		public Rectangle Bounds
-		{
-			get
-			{
-				return bounds;
-			}
-		}
+		public Rectangle Bounds { get; }
 
-		public int RowIndex
-		{
-			get
-			{
-				return rowIndex;
-			}
-		}
+		public int RowIndex { get; }
 
-		public int ColIndex
-		{
-			get
-			{
-				return colIndex;
-			}
-		}
+		public int ColIndex { get; }
 	}
 
 	/// <summary>The current cell is about to move; a handler may change the options or cancel.</summary>
 	public class GridCurrentCellMovingEventArgs : CancelEventArgs
 	{
-		private GridSetCurrentCellOptions options;
-
 		internal GridCurrentCellMovingEventArgs(GridSetCurrentCellOptions options)
 		{
-			this.options = options;
+			Options = options;
 		}
 
-		public GridSetCurrentCellOptions Options
-		{
-			get
-			{
-				return options;
-			}
-			set
-			{
-				options = value;
-			}
-		}
+		public GridSetCurrentCellOptions Options { get; set; }
 	}
 
 	/// <summary>A cell is about to be drawn with the given style, which a handler may change.</summary>
 	public class GridPrepareViewStyleInfoEventArgs : EventArgs
 	{
-		private readonly int rowIndex;
-		private readonly int colIndex;
-		private readonly GridStyleInfo style;
-
 		internal GridPrepareViewStyleInfoEventArgs(int rowIndex, int colIndex, GridStyleInfo style)
 		{
-			this.rowIndex = rowIndex;
-			this.colIndex = colIndex;
-			this.style = style;
+			RowIndex = rowIndex;
+			ColIndex = colIndex;
+			Style = style;
 		}
 
-		public int RowIndex
-		{
-			get
-			{
-				return rowIndex;
-			}
-		}
+		public int RowIndex { get; }
 
-		public int ColIndex
-		{
-			get
-			{
-				return colIndex;
-			}
-		}
+		public int ColIndex { get; }
 
-		public GridStyleInfo Style
-		{
-			get
-			{
-				return style;
-			}
-		}
+		public GridStyleInfo Style { get; }
 	}
 
 	/// <summary>The current cell left the given row's cell.</summary>
 	public class GridCurrentCellDeactivatedEventArgs : EventArgs
 	{
-		private readonly int rowIndex;
-
 		internal GridCurrentCellDeactivatedEventArgs(int rowIndex)
 		{
-			this.rowIndex = rowIndex;
+			RowIndex = rowIndex;
 		}
 
-		public int RowIndex
-		{
-			get
-			{
-				return rowIndex;
-			}
-		}
+		public int RowIndex { get; }
 	}
 
-	/// <summary>Rows from..to were hidden.</summary>
+	/// <summary>Rows From..To were hidden (Success) or could not be.</summary>
 	public class GridRowColHiddenEventArgs : EventArgs
 	{
-		private readonly int from;
-		private readonly int to;
-		private readonly bool success;
-
 		internal GridRowColHiddenEventArgs(int from, int to, bool success)
 		{
-			this.from = from;
-			this.to = to;
-			this.success = success;
+			From = from;
+			To = to;
+			Success = success;
 		}
 
-		/// <summary>Whether the rows were hidden.</summary>
-		public bool Success
-		{
-			get
-			{
-				return success;
-			}
-		}
+		public bool Success { get; }
 
-		public int From
-		{
-			get
-			{
-				return from;
-			}
-		}
+		public int From { get; }
 
-		public int To
-		{
-			get
-			{
-				return to;
-			}
-		}
+		public int To { get; }
 	}
 
 	/// <summary>The selection is about to change; Cancel keeps it.</summary>

@@ -6,34 +6,18 @@ namespace Syncfusion.Windows.Forms.Grid
 {
 	public class GridControl : GridControlBase
 	{
-		private readonly GridStyleInfoCollection rowStyles;
-		private readonly GridStyleInfoCollection colStyles;
-		private readonly GridData data;
-		private readonly GridCellModelCollection cellModels;
 
 		public GridControl()
 		{
-			rowStyles = new GridStyleInfoCollection(Model, true);
-			colStyles = new GridStyleInfoCollection(Model, false);
-			data = new GridData(this);
-			cellModels = new GridCellModelCollection(Model);
+			RowStyles = new GridStyleInfoCollection(Model, true);
+			ColStyles = new GridStyleInfoCollection(Model, false);
+			Data = new GridData(this);
+			CellModels = new GridCellModelCollection(Model);
 		}
 
-		public GridStyleInfoCollection RowStyles
-		{
-			get
-			{
-				return rowStyles;
-			}
-		}
+		public GridStyleInfoCollection RowStyles { get; }
 
-		public GridStyleInfoCollection ColStyles
-		{
-			get
-			{
-				return colStyles;
-			}
-		}
+		public GridStyleInfoCollection ColStyles { get; }
 
 		/// <summary>The style every cell inherits last, before the base styles and the defaults.</summary>
 		public GridStyleInfo TableStyle
@@ -48,21 +32,9 @@ namespace Syncfusion.Windows.Forms.Grid
 			}
 		}
 
-		public GridData Data
-		{
-			get
-			{
-				return data;
-			}
-		}
+		public GridData Data { get; }
 
-		public GridCellModelCollection CellModels
-		{
-			get
-			{
-				return cellModels;
-			}
-		}
+		public GridCellModelCollection CellModels { get; }
 
 		public GridCellRendererCollection CellRenderers
 		{

@@ -18,16 +18,10 @@ namespace Syncfusion.Windows.Forms.Grid
 	{
 		private const int ResizeZone = 3;
 
-		private readonly GridModel model;
-		private readonly GridCurrentCell currentCell;
-		private readonly GridProperties properties;
-		private readonly GridRowColSizeCollection colWidths;
-		private readonly GridRowColSizeCollection rowHeights;
 		private readonly GridCellRendererCollection cellRenderers;
 		private readonly Hashtable renderersByModel = new Hashtable();
 		private readonly VScrollBar vScrollBar = new VScrollBar();
 		private readonly HScrollBar hScrollBar = new HScrollBar();
-		private readonly ToolTip cellToolTip = new ToolTip();
 
 		private int topRow = 1;
 		private int leftOffset;
@@ -64,12 +58,12 @@ namespace Syncfusion.Windows.Forms.Grid
 
 		internal GridControlBase(GridModel model)
 		{
-			this.model = model;
-			model.Control = this;
-			currentCell = new GridCurrentCell(this);
-			properties = new GridProperties(this);
-			colWidths = new GridRowColSizeCollection(this, false);
-			rowHeights = new GridRowColSizeCollection(this, true);
+			Model = model;
+			Model.Control = this;
+			CurrentCell = new GridCurrentCell(this);
+			Properties = new GridProperties(this);
+			ColWidths = new GridRowColSizeCollection(this, false);
+			RowHeights = new GridRowColSizeCollection(this, true);
 			cellRenderers = new GridCellRendererCollection(this);
 			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer
 				| ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
@@ -96,35 +90,23 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			if (disposing)
 			{
-				cellToolTip.Dispose();
+				CellToolTip.Dispose();
 			}
 			base.Dispose(disposing);
 		}
 
 		#region Properties
 
-		public GridModel Model
-		{
-			get
-			{
-				return model;
-			}
-		}
+		public GridModel Model { get; }
 
-		public GridCurrentCell CurrentCell
-		{
-			get
-			{
-				return currentCell;
-			}
-		}
+		public GridCurrentCell CurrentCell { get; }
 
 		/// <summary>The renderer of the active current cell, or null.</summary>
 		public GridCellRendererBase CurrentCellRenderer
 		{
 			get
 			{
-				return currentCell.Renderer;
+				return CurrentCell.Renderer;
 			}
 		}
 
@@ -132,11 +114,11 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			get
 			{
-				return model.RowCount;
+				return Model.RowCount;
 			}
 			set
 			{
-				model.RowCount = value;
+				Model.RowCount = value;
 			}
 		}
 
@@ -144,11 +126,11 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			get
 			{
-				return model.ColCount;
+				return Model.ColCount;
 			}
 			set
 			{
-				model.ColCount = value;
+				Model.ColCount = value;
 			}
 		}
 
@@ -170,7 +152,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			get
 			{
-				return model.Selections;
+				return Model.Selections;
 			}
 		}
 
@@ -178,39 +160,21 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			get
 			{
-				return model.Rows;
+				return Model.Rows;
 			}
 		}
 
-		public GridRowColSizeCollection ColWidths
-		{
-			get
-			{
-				return colWidths;
-			}
-		}
+		public GridRowColSizeCollection ColWidths { get; }
 
-		public GridRowColSizeCollection RowHeights
-		{
-			get
-			{
-				return rowHeights;
-			}
-		}
+		public GridRowColSizeCollection RowHeights { get; }
 
-		public GridProperties Properties
-		{
-			get
-			{
-				return properties;
-			}
-		}
+		public GridProperties Properties { get; }
 
 		public GridBaseStylesMap BaseStylesMap
 		{
 			get
 			{
-				return model.BaseStylesMap;
+				return Model.BaseStylesMap;
 			}
 		}
 
@@ -228,7 +192,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			get
 			{
-				return model.CellStyle(rowIndex, colIndex);
+				return Model.CellStyle(rowIndex, colIndex);
 			}
 		}
 
@@ -351,13 +315,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		public GridControllerOptions ControllerOptions { get; set; } = GridControllerOptions.ResizeCells;
 
 		/// <summary>The tool tip that shows the cell tip text of the cell under the mouse.</summary>
-		public ToolTip CellToolTip
-		{
-			get
-			{
-				return cellToolTip;
-			}
-		}
+		public ToolTip CellToolTip { get; } = new ToolTip();
 
 		internal GridCellRendererCollection CellRendererCollection
 		{
@@ -376,9 +334,9 @@ namespace Syncfusion.Windows.Forms.Grid
 		protected virtual void OnCellClick(GridCellClickEventArgs e)
 		{
 			if (!e.Cancel && downOnCurrentCell && e.RowIndex > 0 && e.MouseEventArgs.Button == MouseButtons.Left
-				&& model.Options.ActivateCurrentCellBehavior == GridCellActivateAction.ClickOnCell)
+				&& Model.Options.ActivateCurrentCellBehavior == GridCellActivateAction.ClickOnCell)
 			{
-				currentCell.BeginEdit();
+				CurrentCell.BeginEdit();
 			}
 		}
 
@@ -550,7 +508,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			int height = GetRowHeight(row);
 			for (int col = 0; col <= ColCount; col++)
 			{
-				GridRangeInfo covered = model.CoveredRanges.Find(row, col);
+				GridRangeInfo covered = Model.CoveredRanges.Find(row, col);
 				if (covered != null && covered.Top != covered.Bottom)
 				{
 					Rectangle bounds = RangeBounds(covered);
@@ -567,7 +525,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				return;
 			}
-			GridRangeInfo covered = model.CoveredRanges.Find(row, col);
+			GridRangeInfo covered = Model.CoveredRanges.Find(row, col);
 			InvalidateArea(covered != null ? RangeBounds(covered) : CellBounds(row, col));
 		}
 
@@ -582,7 +540,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>Rows from..to left the model.</summary>
 		internal void RowsRemoved(int from, int to)
 		{
-			currentCell.RowsRemoved(from, to);
+			CurrentCell.RowsRemoved(from, to);
 			if (anchorRow > RowCount)
 			{
 				anchorRow = -1;
@@ -596,11 +554,11 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>The height a row shows with: its own or the default one, as the row height hook has it.</summary>
 		internal int GetRowHeight(int row)
 		{
-			if (row < 0 || row > RowCount || model.IsHidden(row))
+			if (row < 0 || row > RowCount || Model.IsHidden(row))
 			{
 				return 0;
 			}
-			int raw = model.RawRowHeight(row);
+			int raw = Model.RawRowHeight(row);
 			GridRowColSizeEventArgs e = new GridRowColSizeEventArgs(row, raw < 0 ? DefaultRowHeight : raw);
 			OnQueryRowHeight(e);
 			return e.Size;
@@ -609,11 +567,11 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>The width a column shows with: its own or the default one, as the column width hook has it.</summary>
 		public int GetColWidth(int col)
 		{
-			if (col < 0 || col > ColCount || (col == 0 && !properties.RowHeaders))
+			if (col < 0 || col > ColCount || (col == 0 && !Properties.RowHeaders))
 			{
 				return 0;
 			}
-			int raw = model.RawColWidth(col);
+			int raw = Model.RawColWidth(col);
 			GridRowColSizeEventArgs e = new GridRowColSizeEventArgs(col, raw < 0 ? (col == 0 ? 35 : defaultColWidth) : raw);
 			OnQueryColWidth(e);
 			return e.Size;
@@ -661,7 +619,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				return view.Left;
 			}
-			return view.Left + GetColWidth(0) + colWidths.GetTotal(1, col - 1) - leftOffset;
+			return view.Left + GetColWidth(0) + ColWidths.GetTotal(1, col - 1) - leftOffset;
 		}
 
 		/// <summary>The top edge of a row on the screen; above the view for a row scrolled out at the top.</summary>
@@ -675,9 +633,9 @@ namespace Syncfusion.Windows.Forms.Grid
 			int top = view.Top + GetRowHeight(0);
 			if (row >= topRow)
 			{
-				return top + rowHeights.GetTotal(topRow, row - 1);
+				return top + RowHeights.GetTotal(topRow, row - 1);
 			}
-			return top - rowHeights.GetTotal(row, topRow - 1);
+			return top - RowHeights.GetTotal(row, topRow - 1);
 		}
 
 		private Rectangle CellBounds(int row, int col)
@@ -691,13 +649,13 @@ namespace Syncfusion.Windows.Forms.Grid
 			int right = Math.Min(range.Right, ColCount);
 			int bottom = Math.Min(range.Bottom, RowCount);
 			return new Rectangle(ColLeft(range.Left), RowTop(range.Top),
-				colWidths.GetTotal(range.Left, right), rowHeights.GetTotal(range.Top, bottom));
+				ColWidths.GetTotal(range.Left, right), RowHeights.GetTotal(range.Top, bottom));
 		}
 
 		/// <summary>The bounds of the cell on the screen, the whole of its spanned range for a spanned cell.</summary>
 		internal Rectangle CellRectangle(int row, int col)
 		{
-			GridRangeInfo covered = model.CoveredRanges.Find(row, col);
+			GridRangeInfo covered = Model.CoveredRanges.Find(row, col);
 			return covered != null ? RangeBounds(covered) : CellBounds(row, col);
 		}
 
@@ -740,7 +698,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			int x = view.Left + GetColWidth(0);
 			if (pt.X < x)
 			{
-				colIndex = properties.RowHeaders ? 0 : -1;
+				colIndex = Properties.RowHeaders ? 0 : -1;
 			}
 			else
 			{
@@ -760,7 +718,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>The rows a click or an arrow key selects with the given row: the rows its row header spans.</summary>
 		private GridRangeInfo RowBlock(int row)
 		{
-			GridRangeInfo header = model.CoveredRanges.Find(row, 0);
+			GridRangeInfo header = Model.CoveredRanges.Find(row, 0);
 			return header != null ? GridRangeInfo.Rows(header.Top, header.Bottom) : GridRangeInfo.Row(row);
 		}
 
@@ -777,7 +735,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				return renderer;
 			}
-			GridCellModelBase cellModel = model.GetCellModel(cellType, GridModel.IsHeader(rowIndex, colIndex));
+			GridCellModelBase cellModel = Model.GetCellModel(cellType, GridModel.IsHeader(rowIndex, colIndex));
 			renderer = (GridCellRendererBase)renderersByModel[cellModel];
 			if (renderer == null)
 			{
@@ -797,7 +755,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		private GridStyleInfo GetViewStyle(int row, int col)
 		{
 			GridStyleInfo style = this[row, col].Compose();
-			if (!GridModel.IsHeader(row, col) && model.IsSelected(row) && (allowSelection & GridSelectionFlags.AlphaBlend) == 0)
+			if (!GridModel.IsHeader(row, col) && Model.IsSelected(row) && (allowSelection & GridSelectionFlags.AlphaBlend) == 0)
 			{
 				style.BackColor = SystemColors.Highlight;
 				style.TextColor = SystemColors.HighlightText;
@@ -820,7 +778,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Graphics g = e.Graphics;
-			using (SolidBrush background = new SolidBrush(properties.BackgroundColor))
+			using (SolidBrush background = new SolidBrush(Properties.BackgroundColor))
 			{
 				g.FillRectangle(background, ClientRectangle);
 			}
@@ -838,16 +796,16 @@ namespace Syncfusion.Windows.Forms.Grid
 			PaintRow(g, e.ClipRectangle, 0, view, drawn);
 			for (int row = topRow; row <= RowCount && RowTop(row) < view.Bottom; row++)
 			{
-				if (!model.IsHidden(row))
+				if (!Model.IsHidden(row))
 				{
 					PaintRow(g, e.ClipRectangle, row, new Rectangle(view.Left, bodyTop, view.Width, view.Bottom - bodyTop), drawn);
 				}
 			}
 			g.SetClip(view);
-			if (currentCell.HasCurrentCell && model.Options.ShowCurrentCellBorderBehavior == GridShowCurrentCellBorder.AlwaysVisible
-				&& currentCell.RowIndex >= topRow)
+			if (CurrentCell.HasCurrentCell && Model.Options.ShowCurrentCellBorderBehavior == GridShowCurrentCellBorder.AlwaysVisible
+				&& CurrentCell.RowIndex >= topRow)
 			{
-				Rectangle current = CellRectangle(currentCell.RowIndex, currentCell.ColIndex);
+				Rectangle current = CellRectangle(CurrentCell.RowIndex, CurrentCell.ColIndex);
 				current.Width -= 1;
 				current.Height -= 1;
 				g.DrawRectangle(SystemPens.WindowFrame, current);
@@ -880,7 +838,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			Rectangle view = ViewArea;
 			int bodyLeft = view.Left + GetColWidth(0);
-			for (int col = properties.RowHeaders ? 0 : 1; col <= ColCount; col++)
+			for (int col = Properties.RowHeaders ? 0 : 1; col <= ColCount; col++)
 			{
 				int left = ColLeft(col);
 				if (left >= view.Right)
@@ -890,7 +848,7 @@ namespace Syncfusion.Windows.Forms.Grid
 				int cellRow = row;
 				int cellCol = col;
 				Rectangle bounds;
-				GridRangeInfo covered = model.CoveredRanges.Find(row, col);
+				GridRangeInfo covered = Model.CoveredRanges.Find(row, col);
 				if (covered != null)
 				{
 					if (drawn.Contains(covered))
@@ -926,15 +884,15 @@ namespace Syncfusion.Windows.Forms.Grid
 			bool header = GridModel.IsHeader(row, col);
 			if (!header)
 			{
-				if (properties.DisplayHorzLines)
+				if (Properties.DisplayHorzLines)
 				{
 					g.DrawLine(SystemPens.ControlLight, bounds.Left, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
 				}
-				if (properties.DisplayVertLines)
+				if (Properties.DisplayVertLines)
 				{
 					g.DrawLine(SystemPens.ControlLight, bounds.Right - 1, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
 				}
-				if (model.IsSelected(row) && (allowSelection & GridSelectionFlags.AlphaBlend) != 0)
+				if (Model.IsSelected(row) && (allowSelection & GridSelectionFlags.AlphaBlend) != 0)
 				{
 					using (SolidBrush selection = new SolidBrush(AlphaBlendSelectionColor))
 					{
@@ -955,7 +913,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			List<int> rows = new List<int>();
 			for (int row = 1; row <= RowCount; row++)
 			{
-				if (!model.IsHidden(row))
+				if (!Model.IsHidden(row))
 				{
 					rows.Add(row);
 				}
@@ -967,8 +925,8 @@ namespace Syncfusion.Windows.Forms.Grid
 		private void UpdateScrollBars()
 		{
 			List<int> rows = ShownRows();
-			int totalHeight = GetRowHeight(0) + rowHeights.GetTotal(1, RowCount);
-			int totalWidth = GetColWidth(0) + colWidths.GetTotal(1, ColCount);
+			int totalHeight = GetRowHeight(0) + RowHeights.GetTotal(1, RowCount);
+			int totalWidth = GetColWidth(0) + ColWidths.GetTotal(1, ColCount);
 			Rectangle full = Rectangle.Inflate(ClientRectangle, -BorderWidth, -BorderWidth);
 			bool needV = false;
 			bool needH = false;
@@ -1096,7 +1054,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			}
 			if (col > 0)
 			{
-				int left = view.Left + GetColWidth(0) + colWidths.GetTotal(1, col - 1);
+				int left = view.Left + GetColWidth(0) + ColWidths.GetTotal(1, col - 1);
 				int right = left + GetColWidth(col);
 				int bodyLeft = view.Left + GetColWidth(0);
 				if (left - leftOffset < bodyLeft)
@@ -1173,7 +1131,7 @@ namespace Syncfusion.Windows.Forms.Grid
 				CloseDropDown();
 				return;
 			}
-			GridRangeInfo covered = model.CoveredRanges.Find(row, col);
+			GridRangeInfo covered = Model.CoveredRanges.Find(row, col);
 			if (covered != null)
 			{
 				row = covered.Top;
@@ -1181,24 +1139,24 @@ namespace Syncfusion.Windows.Forms.Grid
 			}
 			downRow = row;
 			downCol = col;
-			downOnCurrentCell = currentCell.HasCurrentCellAt(row, col) && currentCell.Renderer != null;
+			downOnCurrentCell = CurrentCell.HasCurrentCellAt(row, col) && CurrentCell.Renderer != null;
 			if (GridModel.IsHeader(row, col))
 			{
 				CloseDropDown();
 				return;
 			}
-			GridCellRendererBase before = currentCell.Renderer;
+			GridCellRendererBase before = CurrentCell.Renderer;
 			if (before != null && before.DroppedDown && !downOnCurrentCell)
 			{
 				before.CloseDropDown();
 			}
-			currentCell.MoveTo(row, col, GridSetCurrentCellOptions.ScrollInView);
+			CurrentCell.MoveTo(row, col, GridSetCurrentCellOptions.ScrollInView);
 			if (e.Button == MouseButtons.Left || e.Button == MouseButtons.Right)
 			{
 				SelectByClick(row, e.Button);
 				dragSelecting = e.Button == MouseButtons.Left && (ModifierKeys & Keys.Control) == 0 && MultipleRows;
 			}
-			if (currentCell.HasCurrentCellAt(row, col) && currentCell.Renderer != null && currentCell.Renderer.MouseDown(row, col, e))
+			if (CurrentCell.HasCurrentCellAt(row, col) && CurrentCell.Renderer != null && CurrentCell.Renderer.MouseDown(row, col, e))
 			{
 				downOnCurrentCell = false;
 			}
@@ -1249,7 +1207,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			int col;
 			if (downRow >= 0 && PointToRowCol(e.Location, out row, out col))
 			{
-				GridRangeInfo covered = model.CoveredRanges.Find(row, col);
+				GridRangeInfo covered = Model.CoveredRanges.Find(row, col);
 				if (covered != null)
 				{
 					row = covered.Top;
@@ -1279,7 +1237,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			tipRow = row;
 			tipCol = col;
 			string tip = row >= 0 && col >= 0 ? this[row, col].CellTipText : null;
-			cellToolTip.SetToolTip(this, tip ?? string.Empty);
+			CellToolTip.SetToolTip(this, tip ?? string.Empty);
 		}
 
 		#endregion
@@ -1315,7 +1273,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			if (button == MouseButtons.Left && MultipleRows && (control && (allowSelection & GridSelectionFlags.Multiple) != 0
 				|| ListBoxSelectionMode == SelectionMode.MultiSimple))
 			{
-				if (model.IsSelected(block.Top))
+				if (Model.IsSelected(block.Top))
 				{
 					Selections.Remove(block);
 				}
@@ -1420,7 +1378,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				return true;
 			}
-			currentCell.EndEdit();
+			CurrentCell.EndEdit();
 			resizing = true;
 			resizingCols = cols;
 			resizeIndex = index;
@@ -1469,11 +1427,11 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			if (resizingCols)
 			{
-				colWidths[resizeIndex] = size;
+				ColWidths[resizeIndex] = size;
 			}
 			else
 			{
-				rowHeights[resizeIndex] = size;
+				RowHeights[resizeIndex] = size;
 			}
 		}
 
@@ -1514,9 +1472,9 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				return;
 			}
-			if (currentCell.Renderer != null)
+			if (CurrentCell.Renderer != null)
 			{
-				currentCell.Renderer.KeyDown(e);
+				CurrentCell.Renderer.KeyDown(e);
 				if (e.Handled)
 				{
 					return;
@@ -1553,10 +1511,10 @@ namespace Syncfusion.Windows.Forms.Grid
 					e.Handled = WantTabKey && MoveHorizontally(e.Shift ? -1 : 1, true);
 					break;
 				case Keys.F2:
-					e.Handled = currentCell.BeginEdit();
+					e.Handled = CurrentCell.BeginEdit();
 					break;
 				case Keys.Escape:
-					currentCell.CancelEdit();
+					CurrentCell.CancelEdit();
 					break;
 				case Keys.A:
 					if (e.Control && MultipleRows && RowCount > 0)
@@ -1579,9 +1537,9 @@ namespace Syncfusion.Windows.Forms.Grid
 		protected override void OnKeyPress(KeyPressEventArgs e)
 		{
 			base.OnKeyPress(e);
-			if (!e.Handled && !char.IsControl(e.KeyChar) && !currentCell.IsEditing && currentCell.BeginEdit())
+			if (!e.Handled && !char.IsControl(e.KeyChar) && !CurrentCell.IsEditing && CurrentCell.BeginEdit())
 			{
-				currentCell.Renderer.TypeIntoEditor(e.KeyChar);
+				CurrentCell.Renderer.TypeIntoEditor(e.KeyChar);
 				e.Handled = true;
 			}
 		}
@@ -1589,11 +1547,11 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>Moves the current cell by blocks of rows; the selection follows (Shift extends it).</summary>
 		internal bool MoveVertically(int blocks, bool extend)
 		{
-			if (!currentCell.HasCurrentCell)
+			if (!CurrentCell.HasCurrentCell)
 			{
-				return RowCount > 0 && currentCell.MoveTo(FirstShownRow(1, 1), 1, GridSetCurrentCellOptions.ScrollInView);
+				return RowCount > 0 && CurrentCell.MoveTo(FirstShownRow(1, 1), 1, GridSetCurrentCellOptions.ScrollInView);
 			}
-			int row = currentCell.RowIndex;
+			int row = CurrentCell.RowIndex;
 			int target = row;
 			for (int i = 0; i < Math.Abs(blocks); i++)
 			{
@@ -1605,7 +1563,7 @@ namespace Syncfusion.Windows.Forms.Grid
 				}
 				target = RowBlock(next).Top;
 			}
-			if (target == row || !currentCell.MoveTo(target, currentCell.ColIndex, GridSetCurrentCellOptions.ScrollInView))
+			if (target == row || !CurrentCell.MoveTo(target, CurrentCell.ColIndex, GridSetCurrentCellOptions.ScrollInView))
 			{
 				return target == row;
 			}
@@ -1629,7 +1587,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			for (; row >= 1 && row <= RowCount; row += direction)
 			{
-				if (!model.IsHidden(row))
+				if (!Model.IsHidden(row))
 				{
 					return row;
 				}
@@ -1640,13 +1598,13 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>Moves the current cell to the next cell along its row (past spanned cells).</summary>
 		private bool MoveHorizontally(int direction, bool wrap)
 		{
-			if (!currentCell.HasCurrentCell)
+			if (!CurrentCell.HasCurrentCell)
 			{
 				return false;
 			}
-			int row = currentCell.RowIndex;
-			int col = currentCell.ColIndex;
-			GridRangeInfo covered = model.CoveredRanges.Find(row, col);
+			int row = CurrentCell.RowIndex;
+			int col = CurrentCell.ColIndex;
+			GridRangeInfo covered = Model.CoveredRanges.Find(row, col);
 			int next = direction > 0 ? (covered != null ? covered.Right : col) + 1 : col - 1;
 			if (next < 1 || next > ColCount)
 			{
@@ -1662,13 +1620,13 @@ namespace Syncfusion.Windows.Forms.Grid
 				row = nextRow;
 				next = direction > 0 ? 1 : ColCount;
 			}
-			return currentCell.MoveTo(row, next, GridSetCurrentCellOptions.ScrollInView);
+			return CurrentCell.MoveTo(row, next, GridSetCurrentCellOptions.ScrollInView);
 		}
 
 		/// <summary>Puts clipboard text into the current cell, unless the paste hook cancels.</summary>
 		private void PasteIntoCurrentCell(string text)
 		{
-			GridCellRendererBase renderer = currentCell.Renderer;
+			GridCellRendererBase renderer = CurrentCell.Renderer;
 			if (renderer == null || string.IsNullOrEmpty(text) || !renderer.Edits)
 			{
 				return;
@@ -1677,27 +1635,41 @@ namespace Syncfusion.Windows.Forms.Grid
 			OnPasteCellText(e);
 			if (!e.Cancel)
 			{
-				this[currentCell.RowIndex, currentCell.ColIndex].Text = text;
-				currentCell.Refresh();
+				this[CurrentCell.RowIndex, CurrentCell.ColIndex].Text = text;
+				CurrentCell.Refresh();
 			}
 		}
 
+		/// <summary>When the focus has gone elsewhere than the current cell's editor or drop-down, the drop-down
+		/// closes and the edit is saved (looked at once the focus has settled).</summary>
 		protected override void OnLeave(EventArgs e)
 		{
 			base.OnLeave(e);
-			GridCellRendererBase renderer = currentCell.Renderer;
-			if (renderer != null && !renderer.HoldsFocus)
+			if (IsHandleCreated)
+			{
+				BeginInvoke(new MethodInvoker(FocusLeft));
+			}
+			else
+			{
+				FocusLeft();
+			}
+		}
+
+		private void FocusLeft()
+		{
+			GridCellRendererBase renderer = CurrentCell.Renderer;
+			if (!ContainsFocus && renderer != null && !renderer.HoldsFocus)
 			{
 				renderer.CloseDropDown();
-				currentCell.EndEdit();
+				CurrentCell.EndEdit();
 			}
 		}
 
 		private void CloseDropDown()
 		{
-			if (currentCell.Renderer != null)
+			if (CurrentCell.Renderer != null)
 			{
-				currentCell.Renderer.CloseDropDown();
+				CurrentCell.Renderer.CloseDropDown();
 			}
 		}
 

@@ -9,43 +9,18 @@ namespace Syncfusion.Windows.Forms.Grid
 	public class GridCurrentCell
 	{
 		private readonly GridControlBase grid;
-		private int rowIndex;
-		private int colIndex;
-		private bool hasCurrentCell;
 		private GridCellRendererBase renderer;
-		private bool isInMoveTo;
-		private int moveFromRowIndex;
-		private int moveToRowIndex;
-		private bool moveFromActiveState;
 
 		internal GridCurrentCell(GridControlBase grid)
 		{
 			this.grid = grid;
 		}
 
-		public int RowIndex
-		{
-			get
-			{
-				return rowIndex;
-			}
-		}
+		public int RowIndex { get; private set; }
 
-		public int ColIndex
-		{
-			get
-			{
-				return colIndex;
-			}
-		}
+		public int ColIndex { get; private set; }
 
-		public bool HasCurrentCell
-		{
-			get
-			{
-				return hasCurrentCell;
-			}
-		}
+		public bool HasCurrentCell { get; private set; }
 
 		/// <summary>The renderer of the current cell while it is active, else null.</summary>
 		internal GridCellRendererBase Renderer
@@ -65,47 +40,23 @@ namespace Syncfusion.Windows.Forms.Grid
 		}
 
 		/// <summary>Whether a MoveTo is under way (its hooks run).</summary>
-		public bool IsInMoveTo
-		{
-			get
-			{
-				return isInMoveTo;
-			}
-		}
+		public bool IsInMoveTo { get; private set; }
 
-		public int MoveFromRowIndex
-		{
-			get
-			{
-				return moveFromRowIndex;
-			}
-		}
+		public int MoveFromRowIndex { get; private set; }
 
-		public int MoveToRowIndex
-		{
-			get
-			{
-				return moveToRowIndex;
-			}
-		}
+		public int MoveToRowIndex { get; private set; }
 
 		/// <summary>Whether the cell that the move leaves was active.</summary>
-		public bool MoveFromActiveState
-		{
-			get
-			{
-				return moveFromActiveState;
-			}
-		}
+		public bool MoveFromActiveState { get; private set; }
 
 		public bool HasCurrentCellAt(int row)
 		{
-			return hasCurrentCell && rowIndex == row;
+			return HasCurrentCell && RowIndex == row;
 		}
 
 		public bool HasCurrentCellAt(int row, int col)
 		{
-			return hasCurrentCell && rowIndex == row && colIndex == col;
+			return HasCurrentCell && RowIndex == row && ColIndex == col;
 		}
 
 		public bool MoveTo(int row, int col)
@@ -155,25 +106,25 @@ namespace Syncfusion.Windows.Forms.Grid
 				return false;
 			}
 			options = moving.Options;
-			int oldRow = rowIndex;
-			isInMoveTo = true;
-			moveFromRowIndex = rowIndex;
-			moveToRowIndex = row;
-			moveFromActiveState = renderer != null;
+			int oldRow = RowIndex;
+			IsInMoveTo = true;
+			MoveFromRowIndex = RowIndex;
+			MoveToRowIndex = row;
+			MoveFromActiveState = renderer != null;
 			try
 			{
 				if (!Deactivate(false, grid.ForceCurrentCellMoveTo))
 				{
 					return false;
 				}
-				rowIndex = row;
-				colIndex = col;
-				hasCurrentCell = true;
+				RowIndex = row;
+				ColIndex = col;
+				HasCurrentCell = true;
 				Activate();
 			}
 			finally
 			{
-				isInMoveTo = false;
+				IsInMoveTo = false;
 			}
 			if ((options & GridSetCurrentCellOptions.Silent) == 0)
 			{
@@ -208,24 +159,24 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				return false;
 			}
-			renderer = grid.GetCellRenderer(rowIndex, colIndex);
-			renderer.Activate(rowIndex, colIndex);
+			renderer = grid.GetCellRenderer(RowIndex, ColIndex);
+			renderer.Activate(RowIndex, ColIndex);
 			grid.RaiseCurrentCellActivated();
 			return true;
 		}
 
 		public void ScrollInView()
 		{
-			if (hasCurrentCell)
+			if (HasCurrentCell)
 			{
-				grid.ScrollCellInView(rowIndex, colIndex);
+				grid.ScrollCellInView(RowIndex, ColIndex);
 			}
 		}
 
 		/// <summary>Starts editing the current cell, if its renderer edits.</summary>
 		public bool BeginEdit()
 		{
-			if (!hasCurrentCell || (renderer == null && !Activate()))
+			if (!HasCurrentCell || (renderer == null && !Activate()))
 			{
 				return false;
 			}
@@ -285,8 +236,8 @@ namespace Syncfusion.Windows.Forms.Grid
 				}
 			}
 			renderer = null;
-			grid.RaiseCurrentCellDeactivated(rowIndex);
-			grid.InvalidateRow(rowIndex);
+			grid.RaiseCurrentCellDeactivated(RowIndex);
+			grid.InvalidateRow(RowIndex);
 			return true;
 		}
 
@@ -295,24 +246,24 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			if (renderer != null && !renderer.IsEditingCell)
 			{
-				renderer.Activate(rowIndex, colIndex);
+				renderer.Activate(RowIndex, ColIndex);
 			}
-			if (hasCurrentCell)
+			if (HasCurrentCell)
 			{
-				grid.InvalidateRow(rowIndex);
+				grid.InvalidateRow(RowIndex);
 			}
 		}
 
 		/// <summary>Rows from..to were removed: follow the current cell's row, or drop it when it went.</summary>
 		internal void RowsRemoved(int from, int to)
 		{
-			if (!hasCurrentCell || rowIndex < from)
+			if (!HasCurrentCell || RowIndex < from)
 			{
 				return;
 			}
-			if (rowIndex > to)
+			if (RowIndex > to)
 			{
-				rowIndex -= to - from + 1;
+				RowIndex -= to - from + 1;
 				return;
 			}
 			if (renderer != null)
@@ -322,21 +273,21 @@ namespace Syncfusion.Windows.Forms.Grid
 					renderer.CancelEdit();
 				}
 				renderer = null;
-				grid.RaiseCurrentCellDeactivated(rowIndex);
+				grid.RaiseCurrentCellDeactivated(RowIndex);
 			}
-			rowIndex = Math.Min(from, grid.RowCount);
-			hasCurrentCell = rowIndex >= 1;
-			if (!hasCurrentCell)
+			RowIndex = Math.Min(from, grid.RowCount);
+			HasCurrentCell = RowIndex >= 1;
+			if (!HasCurrentCell)
 			{
 				return;
 			}
-			GridRangeInfo covered = grid.Model.CoveredRanges.Find(rowIndex, colIndex);
+			GridRangeInfo covered = grid.Model.CoveredRanges.Find(RowIndex, ColIndex);
 			if (covered != null)
 			{
-				rowIndex = covered.Top;
-				colIndex = covered.Left;
+				RowIndex = covered.Top;
+				ColIndex = covered.Left;
 			}
-			if (!grid.Model.IsHidden(rowIndex) && grid[rowIndex, colIndex].Enabled)
+			if (!grid.Model.IsHidden(RowIndex) && grid[RowIndex, ColIndex].Enabled)
 			{
 				Activate();
 			}

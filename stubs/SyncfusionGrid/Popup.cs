@@ -108,12 +108,16 @@ namespace Syncfusion.Windows.Forms
 			}
 		}
 
-		/// <summary>Hides the popup and tells how it was closed.</summary>
+		/// <summary>Hides the popup (the focus it held goes back to its parent) and tells how it was closed.</summary>
 		internal void HidePopup(PopupCloseType closeType)
 		{
 			if (!showing)
 			{
 				return;
+			}
+			if (ContainsFocus)
+			{
+				FocusParent();
 			}
 			showing = false;
 			Visible = false;
