@@ -31,6 +31,18 @@ public class ToolBarButtonBinder : ControlBinder
 			hookedToolBars.Add(toolBar);
 		}
 
+		if (action.Image != null)
+		{
+			if (toolBar.ImageList == null)
+			{
+				toolBar.ImageList = new ImageList();
+			}
+
+			toolBar.ImageList.Images.Add(action.Image);
+			button.ImageIndex = toolBar.ImageList.Images.Count - 1;
+		}
+
+		button.Text = action.MenuText;
 		button.ToolTipText = action.b();
 		button.Enabled = action.Enabled();
 		base.InstanceAdded(instance, action);
@@ -48,6 +60,7 @@ public class ToolBarButtonBinder : ControlBinder
 
 	public override void SetText(object instance, string text)
 	{
+		((ToolBarButton)instance).Text = text == null ? string.Empty : text;
 	}
 
 	public override void SetToolTip(object instance, string toolTipText)
