@@ -219,6 +219,15 @@ public class NodeInfoPanel : HelpAwarePanel
         CommandRegistry.ActiveFlags().UpdateAll();
     }
 
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && HasFlags())
+        {
+            UnsubscribeFromChanges();
+        }
+        base.Dispose(disposing);
+    }
+
     /// <summary>
     /// Stores the annotation when the annotation box loses the focus.
     /// </summary>

@@ -346,6 +346,9 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		if (disposing) {
 			//Remove local event handlers
 			CacheService.Instance.RemoveFlushedHandler(flushedHandler);
+			if (HasFlags()) {
+				RemoveEventHandlers();
+			}
 		}
 		
 		base.Dispose(disposing);

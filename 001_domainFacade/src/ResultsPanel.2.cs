@@ -90,6 +90,16 @@ public partial class ResultsPanel : UserControl
             return SelectedNode != null && GetSelectedNodeType() != BackendService.ItemNode.ItemKind.Workspace;
         }
 
+        /// <summary>
+        /// Whether the selection is that of a shown tree; the selection a disposed tree leaves
+        /// behind is taken over by the next tree.
+        /// </summary>
+        public static bool IsAttached(ITreeViewSelection selection)
+        {
+            TreeController controller = selection as TreeController;
+            return controller == null || controller.owner != null;
+        }
+
         private static bool IsDocumentContainer(BackendService.ItemNode.ItemKind kind)
         {
             return kind == BackendService.ItemNode.ItemKind.Search || kind == BackendService.ItemNode.ItemKind.Folder;

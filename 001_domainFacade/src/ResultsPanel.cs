@@ -48,7 +48,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
         InitializeTree();
         CreateContextMenus();
         controller = new TreeController(this);
-        if (!ServiceLocator.HasDataContext()) {
+        if (!ServiceLocator.HasDataContext() || !TreeController.IsAttached(ServiceLocator.GetDataContext())) {
             ServiceLocator.SetDataContextInstance(controller);
         }
     }
@@ -289,11 +289,10 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
             LoadSearchStates();
             TreeNode node = null;
             try {
-                if (nodePath != null) {
+                // an empty path, as a tree without its window gives, selects the first node as no path does
+                if (nodePath != null && nodePath.Count > 0) {
                     IEnumerator path = nodePath.GetEnumerator();
-                    if (!path.MoveNext()) {
-                        throw new Exception(StringDecoder.Decode(""));
-                    }
+                    path.MoveNext();
                     node = FindChildByTag(owner.treeView.Nodes, path.Current);
                     while (path.MoveNext()) {
                         if (node == null) {

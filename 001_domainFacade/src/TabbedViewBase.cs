@@ -29,6 +29,12 @@ public abstract class TabbedViewBase : ViewBase
 
 	protected override void Dispose(bool disposing)
 	{
+		if (disposing)
+		{
+			// a view disposed while shown stops following its item
+			RemoveFacadeEventHandlers();
+		}
+
 		if (disposing && components != null)
 		{
 			components.Dispose();
