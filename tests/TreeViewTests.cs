@@ -215,6 +215,30 @@ namespace aware.Tests
 		}
 
 		[Fact]
+		public void TheTermViewListsTheTermsOfItsSearchAndFollowsAnAddedTerm()
+		{
+			AnnotatedDocument project = NewProject();
+			SearchQuery search = NewSearch(project, 0);
+			TermManager.GetInstance().AddTerms(search.UID, new ArrayList { new TermManager.TermItem("solar power") });
+			// the panel as the search view's terms tab holds it, with its window but not painted
+			using (TermEditorPanel terms = new TermEditorPanel(new Size(400, 300)))
+			{
+				terms.CreateControl();
+				terms.UpdateView(search.UID, new Hashtable());
+				Assert.Same(terms, ServiceLocator.GetThemeManager());
+				Assert.Equal(search.UID, terms.GetViewUID());
+				Assert.Equal(1, terms.TermCount);
+
+				((TextBox)TreeWindow.Field(terms, "newTermTextBox")).Text = "wind farms";
+				terms.AddNewTerm();
+				TreeWindow.Pump();
+				Assert.Equal(2, terms.TermCount);
+				Assert.Equal(string.Empty, terms.GetNewTermText());
+				terms.UpdateView(0, new Hashtable());
+			}
+		}
+
+		[Fact]
 		public void RenamingANodeRenamesItsItemAndAnEmptyNameIsRefused()
 		{
 			AnnotatedDocument project = NewProject();

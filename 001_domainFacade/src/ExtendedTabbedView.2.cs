@@ -25,13 +25,15 @@ public partial class ExtendedTabbedView
     }
 
     /// <summary>
-    /// Follows the run of the shown search: its progress while it runs, the search bar when it ends.
+    /// Follows the run of the shown search: its progress while it runs, the search bar when it ends;
+    /// what can be done follows whether it runs.
     /// </summary>
     private void ShowRunState()
     {
         DataFacade.NodeInfo nodeInfo = DataFacade.GetInstance().GetNodeInfo(this.currentUid);
         this.progressPanel.SetProgress(nodeInfo == null ? null : nodeInfo.GetProgress());
         this.ShowPanel(this.progressPanel.IsRunning ? RunningPanel : SearchBar);
+        CommandRegistry.ActiveFlags().UpdateAll();
     }
 
     /// <summary>

@@ -4,8 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// The terms of a search in the term grid, which is built when terms are first shown, following the
-/// changes of the terms; a new term is typed and added above the grid. It is the term view of the commands that edit, remove and rate terms.
+/// The terms of a search in the term grid, following the changes of the terms; a new term is typed
+/// and added above the grid. It is the term view of the commands that edit, remove and rate terms.
 /// </summary>
 public class TermEditorPanel : HelpAwarePanel, ITermView
 {
@@ -27,18 +27,12 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
 
     public void BeginGridUpdate()
     {
-        if (termGrid != null)
-        {
-            termGrid.BeginUpdate();
-        }
+        termGrid.BeginUpdate();
     }
 
     public void EndGridUpdate()
     {
-        if (termGrid != null)
-        {
-            termGrid.EndUpdate();
-        }
+        termGrid.EndUpdate();
     }
 
     /// <summary>
@@ -59,17 +53,10 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
         }
         gridState = state == null ? new Hashtable() : state;
         newTermTextBox.Text = string.Empty;
-        if (uid != 0)
-        {
-            CreateGrid();
-        }
         SetFlags(uid);
         if (uid == 0)
         {
-            if (termGrid != null)
-            {
-                termGrid.LoadItems(new ArrayList(), null);
-            }
+            termGrid.LoadItems(new ArrayList(), null);
             return;
         }
         termGrid.LoadItems(TermManager.GetInstance().ListenForTerms(uid, termChangeHandler), state);
@@ -182,6 +169,7 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
         newTermLabel = new Label();
         newTermTextBox = new TextBox();
         addTermButton = new Button();
+        termGrid = new SortableGridControl();
         SuspendLayout();
         newTermLabel.Font = FormStyler.RegularFont8Point25;
         newTermLabel.Location = new Point(8, 8);
@@ -201,29 +189,17 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
         addTermButton.Text = "Add term";
         addTermButton.TabIndex = 1;
         addTermButton.Click += new EventHandler(OnAddTermClick);
+        termGrid.Location = new Point(0, 32);
+        termGrid.Size = new Size(panelSize.Width, Math.Max(0, panelSize.Height - 32));
+        termGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+        termGrid.TabIndex = 2;
         Controls.Add(newTermLabel);
         Controls.Add(newTermTextBox);
         Controls.Add(addTermButton);
+        Controls.Add(termGrid);
         Name = "TermEditorPanel";
         Size = panelSize;
         ResumeLayout(false);
-    }
-
-    /// <summary>
-    /// Builds the term grid below the new term when terms are first shown.
-    /// </summary>
-    private void CreateGrid()
-    {
-        if (termGrid != null)
-        {
-            return;
-        }
-        termGrid = new SortableGridControl();
-        termGrid.Location = new Point(0, 32);
-        termGrid.Size = new Size(Width, Math.Max(0, Height - 32));
-        termGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-        termGrid.TabIndex = 2;
-        Controls.Add(termGrid);
     }
 
     protected override void AddToolTips(ToolTip panelToolTip)
