@@ -22,10 +22,6 @@ public class CacheSettingsPanel : HelpAwarePanel
     private CheckedListBox sourcesList;
     private Button applyButton;
 
-    public CacheSettingsPanel()
-    {
-    }
-
     /// <summary>
     /// Shows the settings of the node of the id; nothing for 0 or a node without settings.
     /// </summary>

@@ -11,10 +11,6 @@ public class ProgressPanel : HelpAwarePanel
     private ProgressBar progressBar;
     private bool running;
 
-    public ProgressPanel()
-    {
-    }
-
     /// <summary>
     /// Whether the panel shows a running search.
     /// </summary>

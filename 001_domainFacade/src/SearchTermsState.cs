@@ -8,10 +8,6 @@ public class SearchTermsState
 {
     private ulong searchUid;
 
-    public SearchTermsState()
-    {
-    }
-
     /// <summary>
     /// Follows the terms of the search of the id.
     /// </summary>

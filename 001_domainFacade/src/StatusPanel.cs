@@ -10,10 +10,6 @@ public class StatusPanel : HelpAwarePanel
 {
     private Label statusLabel;
 
-    public StatusPanel()
-    {
-    }
-
     /// <summary>
     /// The text the panel shows.
     /// </summary>
