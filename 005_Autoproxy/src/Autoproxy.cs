@@ -10,9 +10,71 @@ namespace Autoproxy
     /// </summary>
     public class AutoProxy
     {
+        private const uint WINHTTP_ACCESS_TYPE_NO_PROXY = 1;
+        private const uint WINHTTP_ACCESS_TYPE_NAMED_PROXY = 3;
+        private const uint WINHTTP_AUTOPROXY_CONFIG_URL = 2;
+
         private unsafe ushort* _szUserAgent;
         private unsafe ushort* _szAutoConfigUrl;
         private unsafe void* _hHttpSession;
+
+        /// <summary>
+        /// Opens a WinHTTP session under the user agent and keeps the address of the auto-config
+        /// (PAC) script that GetProxyForUrl asks; a session open before is closed first.
+        /// </summary>
+        public void OpenSession(string userAgent, string autoConfigUrl)
+        {
+            unsafe
+            {
+                this.CloseSession();
+                fixed (char* agent = userAgent)
+                {
+                    // The session itself fetches the script directly, never through a proxy.
+                    this._hHttpSession = Module.WinHttpOpen((ushort*)agent, WINHTTP_ACCESS_TYPE_NO_PROXY, null, null, 0);
+                }
+                if (this._hHttpSession == null)
+                {
+                    throw new System.ComponentModel.Win32Exception();
+                }
+                this._szAutoConfigUrl = (ushort*)System.Runtime.InteropServices.Marshal.StringToCoTaskMemUni(autoConfigUrl).ToPointer();
+            }
+        }
+
+        /// <summary>
+        /// Asks the auto-config script which proxy serves the URL: its "host:port" list, or null for
+        /// a direct connection, also when the script can't be had or read.
+        /// </summary>
+        public string GetProxyForUrl(string url)
+        {
+            unsafe
+            {
+                WINHTTP_AUTOPROXY_OPTIONS options = new WINHTTP_AUTOPROXY_OPTIONS();
+                WINHTTP_PROXY_INFO info = new WINHTTP_PROXY_INFO();
+                int found;
+                string proxy = null;
+                options.dwFlags = WINHTTP_AUTOPROXY_CONFIG_URL;
+                options.lpszAutoConfigUrl = this._szAutoConfigUrl;
+                options.fAutoLogonIfChallenged = 1;
+                fixed (char* target = url)
+                {
+                    found = Module.WinHttpGetProxyForUrl(this._hHttpSession, (ushort*)target, &options, &info);
+                }
+                if (found != 0 && info.dwAccessType == WINHTTP_ACCESS_TYPE_NAMED_PROXY && info.lpszProxy != null)
+                {
+                    proxy = new string((char*)info.lpszProxy, 0, Module.lstrlenW(info.lpszProxy));
+                }
+                // WinHTTP hands the strings over; they go back through GlobalFree.
+                if (info.lpszProxy != null)
+                {
+                    Module.GlobalFree(info.lpszProxy);
+                }
+                if (info.lpszProxyBypass != null)
+                {
+                    Module.GlobalFree(info.lpszProxyBypass);
+                }
+                return proxy;
+            }
+        }
 
         public void CloseSession()
         {
@@ -46,15 +108,15 @@ namespace Autoproxy
     unsafe class Module
     {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int CoInitialize(void* p0);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int WinHttpCloseHandle(void* p0);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* GlobalFree(void* p0);
+        [DllImport("winhttp.dll")][SuppressUnmanagedCodeSecurity] public static extern int WinHttpCloseHandle(void* p0);
+        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern void* GlobalFree(void* p0);
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void delete(void* p0);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern ushort* lstrcpyW(ushort* p0, ushort* p1);
+        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern ushort* lstrcpyW(ushort* p0, ushort* p1);
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* @new(uint p0);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int WinHttpGetProxyForUrl(void* p0, ushort* p1, WINHTTP_AUTOPROXY_OPTIONS* p2, WINHTTP_PROXY_INFO* p3);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int lstrlenW(ushort* p0);
+        [DllImport("winhttp.dll", SetLastError = true)][SuppressUnmanagedCodeSecurity] public static extern int WinHttpGetProxyForUrl(void* p0, ushort* p1, WINHTTP_AUTOPROXY_OPTIONS* p2, WINHTTP_PROXY_INFO* p3);
+        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern int lstrlenW(ushort* p0);
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void CoUninitialize();
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* WinHttpOpen(ushort* p0, uint p1, ushort* p2, ushort* p3, uint p4);
+        [DllImport("winhttp.dll", SetLastError = true)][SuppressUnmanagedCodeSecurity] public static extern void* WinHttpOpen(ushort* p0, uint p1, ushort* p2, ushort* p3, uint p4);
     }
     /// <summary>
     /// WinHTTP auto-proxy request options (winhttp.h).

@@ -1,0 +1,20 @@
+/*
+ * Shared by the sources of libawarewin32.so, the stand-in for the Windows system libraries under Mono
+ * (one source file per Windows library; <dllmap> entries map the Windows names to this library).
+ * Windows types as the callers pass them: WCHAR strings are UTF-16, BOOL is a 32-bit int.
+ */
+#ifndef WIN32HOST_H
+#define WIN32HOST_H
+
+#include <stdint.h>
+
+typedef uint16_t WCHAR;
+typedef uint32_t DWORD;
+typedef int32_t BOOL;
+
+/* kernel32.c */
+void SetLastError(DWORD error);
+void *GlobalFree(void *memory);
+int lstrlenW(const WCHAR *text);
+
+#endif
