@@ -11,12 +11,6 @@ using Syncfusion.Windows.Forms.Grid;
 public class TermSelectionCellRenderer : GridCellRendererBase { public TermSelectionCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
 public class ClipboardTextCellRenderer : GridCellRendererBase { public ClipboardTextCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
 
-// proxy (issue 13)
-namespace com.renbeNor.aware.connectivity {
-  public class Connections { public delegate void b(); public event b ProxyServerChanged; public static Connections Instance { get { return new Connections(); } } }
-}
-public class OptionsDialog2 : Form { public void ShowDialog(Control sender) {} }
-
 // tree and views (issue 14)
 public class SearchBarPanel : UserControl { public void SetActive(bool active) {} }
 public class StatusPanel : UserControl { public void ShowNodeInfo(ulong uid) {} }

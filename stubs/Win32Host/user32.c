@@ -1,0 +1,24 @@
+/*
+ * Stands in for user32.dll (part of libawarewin32.so): the functions the project's code calls.
+ * An icon handle is a libgdiplus bitmap (see shell32.c), so DestroyIcon disposes of that bitmap.
+ * Mono draws the scroll bars of its controls itself: ShowScrollBar has no native bar to show or hide.
+ */
+#include <dlfcn.h>
+#include <stddef.h>
+#include "win32host.h"
+
+typedef int (*DisposeImage)(void *image);
+
+BOOL DestroyIcon(void *icon)
+{
+    void *library = dlopen("libgdiplus.so.0", RTLD_LAZY);
+    DisposeImage dispose = library == NULL ? NULL : (DisposeImage)dlsym(library, "GdipDisposeImage");
+    return icon != NULL && dispose != NULL && dispose(icon) == 0;
+}
+
+BOOL ShowScrollBar(void *window, int bar, BOOL show)
+{
+    (void)bar;
+    (void)show;
+    return window != NULL;
+}
