@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Runtime.InteropServices;
 using com.renbeNor.aware.domainFacade;
 using com.renbeNor.aware.presentation.toolbar;
 using SHDocVw;
@@ -47,6 +49,67 @@ namespace aware.Tests
 			{
 				Assert.Null(band.MatchedLaunch);
 				Assert.Equal(78UL, ((ViewerLaunch)new SharableQueue(EnvironmentFacade.QueueFile).Remove(queued)).UID);
+			}
+		}
+
+		private static IntPtr Receive(BrowserRating rating)
+		{
+			BrowserRating.COPYDATASTRUCT data = rating.Encode();
+			try
+			{
+				return MainForm.ReceiveRating(ref data);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(data.lpData);
+			}
+		}
+
+		[Fact]
+		public void ProgramRatesTheDocumentOfTheUidItReceives()
+		{
+			ResourceFolder folder = DomainTests.AddFolder(ConnectionState.GetInstance().GetProfile()[0]);
+			string page = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
+			File.WriteAllText(page, "<html>solar</html>");
+			DocumentService.GetInstance().ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(folder.UID, new Uri(page), DocumentRatingConsts.UNRATED_RATING, "test") });
+			Document2 document = (Document2)folder.IsNameFixed().Documents[0];
+
+			BrowserRating rating = new BrowserRating();
+			rating.Location = new Uri(page).AbsoluteUri;
+			rating.UID = document.UID;
+			rating.PageRating = DocumentRatingConsts.NEGATIVE_RATING;
+			rating.PageDestination = BrowserRating.Destination.CURRENT;
+
+			Assert.Equal(BrowserRating.TRUE, Receive(rating));
+			Assert.Equal(Document2.RatingLevel.Negative, document.Rating);
+		}
+
+		[Fact]
+		public void ProgramFilesAPageItDoesNotHoldForLaterAndRefusesWhatItCannotRead()
+		{
+			string page = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
+			File.WriteAllText(page, "<html>wind</html>");
+			BrowserRating rating = new BrowserRating();
+			rating.Location = new Uri(page).AbsoluteUri;
+			rating.PageRating = DocumentRatingConsts.POSITIVE_RATING;
+			rating.PageDestination = BrowserRating.Destination.FILE_LATER;
+			DocumentFolder later = ConnectionState.GetInstance().GetConnectionSettings().Parent();
+			int before = later.Documents.Count;
+
+			Assert.Equal(BrowserRating.TRUE, Receive(rating));
+			Assert.Equal(before + 1, later.Documents.Count);
+
+			BrowserRating.COPYDATASTRUCT data = rating.Encode();
+			Marshal.FreeHGlobal(data.lpData);
+			data.lpData = Marshal.StringToHGlobalAnsi("not a rating");
+			data.cbData = 12;
+			try
+			{
+				Assert.Equal(BrowserRating.FALSE, MainForm.ReceiveRating(ref data));
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(data.lpData);
 			}
 		}
 	}

@@ -717,7 +717,7 @@ public partial class MainForm : Form {
   protected override void WndProc(ref Message m) {
     if (m.Msg == BrowserRating.WM_COPYDATA) {
       BrowserRating.COPYDATASTRUCT data = (BrowserRating.COPYDATASTRUCT) m.GetLParam(typeof(BrowserRating.COPYDATASTRUCT));
-      m.Result = this.ReceiveRating(ref data);
+      m.Result = MainForm.ReceiveRating(ref data);
       return;
     }
 
@@ -728,7 +728,7 @@ public partial class MainForm : Form {
   /// Rates the document that the rating names, or adds the rated page to the destination chosen;
   /// answers whether it did.
   /// </summary>
-  internal IntPtr ReceiveRating(ref BrowserRating.COPYDATASTRUCT data) {
+  internal static IntPtr ReceiveRating(ref BrowserRating.COPYDATASTRUCT data) {
     BrowserRating rating;
 
     try {

@@ -1,9 +1,11 @@
 /*
  * Stands in for kernel32.dll (part of libawarewin32.so): the functions the project's code calls.
  * Memory handed out by the other stand-ins comes from malloc, so GlobalFree gives it back with free.
+ * GlobalSize answers the size of such a block, which may be larger than was asked for, as on Windows.
  * The last error lives in errno, where Mono reads it for a DllImport with SetLastError = true.
  */
 #include <errno.h>
+#include <malloc.h>
 #include <stdlib.h>
 #include "win32host.h"
 
@@ -27,4 +29,10 @@ int lstrlenW(const WCHAR *text)
     while (text[length] != 0)
         length++;
     return length;
+}
+
+/* The size of a block from Marshal.AllocHGlobal / StringToHGlobalAnsi, which Mono takes from malloc. */
+size_t GlobalSize(void *memory)
+{
+    return memory == NULL ? 0 : malloc_usable_size(memory);
 }

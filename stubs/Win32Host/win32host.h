@@ -6,6 +6,7 @@
 #ifndef WIN32HOST_H
 #define WIN32HOST_H
 
+#include <stddef.h>
 #include <stdint.h>
 
 typedef uint16_t WCHAR;
@@ -16,6 +17,7 @@ typedef int32_t BOOL;
 void SetLastError(DWORD error);
 void *GlobalFree(void *memory);
 int lstrlenW(const WCHAR *text);
+size_t GlobalSize(void *memory);
 
 /* user32.c */
 BOOL DestroyIcon(void *icon);
