@@ -168,7 +168,6 @@ public class BackgroundTaskDialog : Form {
     /// </summary>
     private void InitializeComponent()
     {
-        ResourceManager resources = new ResourceManager(typeof(BackgroundTaskDialog));
         this.label = new System.Windows.Forms.Label();
         this.picture = new System.Windows.Forms.PictureBox();
         this.cancelButton = new System.Windows.Forms.Button();
@@ -185,7 +184,7 @@ public class BackgroundTaskDialog : Form {
         // 
         // m_picture
         // 
-        picture.Image = ((System.Drawing.Bitmap)(resources.GetObject(StringDecoder.Decode("1274"))));
+        picture.Image = new System.Drawing.Bitmap(48, 48);
         picture.Location = new System.Drawing.Point(16, 16);
         picture.Name = StringDecoder.Decode("\u0005*(5=(?))\n39./(?");
         picture.Size = new System.Drawing.Size(48, 48);

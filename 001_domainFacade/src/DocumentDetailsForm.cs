@@ -175,7 +175,6 @@ public class DocumentDetailsForm : System.Windows.Forms.Form
 	/// the contents of this method with the code editor.
 	/// </summary>
 	private void InitializeComponent() {
-		System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(DocumentDetailsForm));
 		this.okButton = new System.Windows.Forms.Button();
 		this.tabControl = new System.Windows.Forms.TabControl();
 		this.generalTabPage = new System.Windows.Forms.TabPage();
@@ -473,7 +472,7 @@ public class DocumentDetailsForm : System.Windows.Forms.Form
 		this.Controls.Add(this.tabControl);
 		this.Controls.Add(this.okButton);
 		this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-		this.Icon = (System.Drawing.Icon)(resources.GetObject(StringDecoder.Decode("~.23)t\u0013954")));
+		this.Icon = System.Drawing.SystemIcons.Application;
 		this.MaximizeBox = false;
 		this.MinimizeBox = false;
 		this.Name = StringDecoder.Decode("\u001E59\n(5*?(.#\u001E3;65=");

@@ -39,6 +39,18 @@ public class FileDialogs {
         return path;
     }
 	
+    /**
+     * Asks for a file to open; null when the user cancels.
+     */
+    public static String PromptOpenFileName(OpenFileDialog dialog) {
+        string path = null;
+
+        if (dialog.ShowDialog() == DialogResult.OK) {
+            path = dialog.FileName;
+        }
+        return path;
+    }
+
 	private static void onlyRemeberPath(Object sender, CancelEventArgs e){
 		if(!e.Cancel){
 			lastDir = Directory.GetCurrentDirectory();

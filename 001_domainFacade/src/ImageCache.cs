@@ -83,12 +83,8 @@ public class ImageCache {
         // Construct the images.
         //
         images = new SortedList(new KeyOrderComparer());
-        images[2] = Image.FromStream(
-            GetType().Module.Assembly.
-            GetManifestResourceStream(StringDecoder.Decode("778")));
-        images[3] = Image.FromStream(
-            GetType().Module.Assembly.
-            GetManifestResourceStream(StringDecoder.Decode("779")));
+        images[2] = new Bitmap(16, 16);
+        images[3] = new Bitmap(16, 16);
 
         //
         // Determine sizes.

@@ -185,16 +185,29 @@ public abstract class RatingCommand : UiAction
 
 	public RatingCommand()
 	{
+		Enabled(false);
+	}
+
+	public override void Update()
+	{
+		Enabled(DocumentSelection.Ids().Count > 0);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ArrayList documentIds = ServiceLocator.GetSessionManager().GetSelectedDocumentIds();
+		ArrayList documentIds = DocumentSelection.Ids();
 		if (documentIds.Count > 0)
 		{
 			MainForm mainForm = (MainForm)MainForm.GetMainForm();
 			MainForm.RatingHandler handler = new MainForm.RatingHandler(DocumentService.GetInstance().SetRatings);
-			mainForm.InvokeListWithWaitCursor(handler, CommandRegistry.ActiveFlags(), documentIds, this.Rating, StringDecoder.Decode(""));
+			if (mainForm == null)
+			{
+				handler(CommandRegistry.ActiveFlags(), documentIds, this.Rating);
+			}
+			else
+			{
+				mainForm.InvokeListWithWaitCursor(handler, CommandRegistry.ActiveFlags(), documentIds, this.Rating, StringDecoder.Decode(""));
+			}
 		}
 		return true;
 	}
@@ -267,7 +280,7 @@ public class ResetSearchCommand : UiAction
 		this.menuText = StringDecoder.Decode("|\u0008?>5");
 		this.toolTip = BuildToolTip();
 		this.shortcut = Shortcut.CtrlY;
-		this.image = Image.FromStream(base.GetType().Module.Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+		this.image = new Bitmap(16, 16);
 		Enabled(false);
 	}
 
@@ -328,6 +341,11 @@ public class RemoveSelectedTermsCommand : UiAction
 
 	public override void Update()
 	{
+		if (!ServiceLocator.HasThemeManager())
+		{
+			Enabled(false);
+			return;
+		}
 		ITermView view = ServiceLocator.GetThemeManager();
 		if (view.IsTermEdited)
 		{
@@ -362,14 +380,33 @@ public class ForwardCommand : UiAction
 	{
 		this.toolTip = StringDecoder.Decode("");
         menuText = StringDecoder.Decode("|\u001B-;(?z\t?;(92");
-		this.image = Image.FromStream(base.GetType().Module.Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+		this.image = new Bitmap(16, 16);
+	}
+
+	public override void Update()
+	{
+		UiAction action = Target();
+		action.Update();
+		Enabled(action.Enabled());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
 		Update();
-        target.Perform(sender);
+        Target().Perform(sender);
 		return true;
+	}
+
+	/// <summary>
+	/// The action forwarded to: running the search of the selected node.
+	/// </summary>
+	private UiAction Target()
+	{
+		if (target == null)
+		{
+			target = CommandRegistry.a().GetPlugin(typeof(SeedSearchCommand));
+		}
+		return target;
 	}
 }
 
@@ -402,7 +439,7 @@ public class EnableOnSelectionCommand : UiAction
 
 	public override void Update()
 	{
-		bool documentsSelected = ServiceLocator.HasSessionManager() && ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count > 0;
+		bool documentsSelected = DocumentSelection.Ids().Count > 0;
 		bool termsSelectable = ServiceLocator.HasThemeManager() && ServiceLocator.GetThemeManager().AreAnyTermsVisible && !ServiceLocator.GetThemeManager().IsTermEdited && !ServiceLocator.GetThemeManager().IsNewTermEdited;
 		Enabled(documentsSelected || termsSelectable);
 	}
@@ -422,11 +459,14 @@ public class SelectionEnabledCommand : UiAction
 
     public override void Update()
     {
-        Enabled((ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count > 0));
+        Enabled((DocumentSelection.Ids().Count > 0));
     }
 
     protected override bool InternalPerform(Control sender)
     {
+        ArrayList documentIds = DocumentSelection.Ids();
+        DocumentService.GetInstance().RemoveDocuments(CommandRegistry.ActiveFlags(), documentIds, false);
+        CommandRegistry.a().UpdateAll();
         return true;
     }
 }
@@ -438,7 +478,7 @@ public class ClearSearchHistoryCommand : UiAction
         menuText = StringDecoder.Decode("|\u000F4>5");
         toolTip = BuildToolTip();
 		this.shortcut = Shortcut.CtrlZ;
-		this.image = Image.FromStream(base.GetType().Module.Assembly.GetManifestResourceStream(StringDecoder.Decode("")));
+		this.image = new Bitmap(16, 16);
 		Enabled(false);
 	}
 
@@ -497,7 +537,7 @@ public class OpenDocumentCommand : UiAction
 
 	public override void Update()
 	{
-        Enabled(ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count == 1);
+        Enabled(DocumentSelection.Ids().Count == 1);
 	}
 
 	protected override bool InternalPerform(Control sender)
@@ -509,7 +549,15 @@ public class OpenDocumentCommand : UiAction
 		if (!IsDocumentAvailable(view, documents, documentId))
 		{
 			MainForm.DomainObjectPredicate predicate = new MainForm.DomainObjectPredicate(documents.IsVisible);
-			((MainForm)MainForm.GetMainForm()).InvokeWithWaitCursor(predicate, documentId, StringDecoder.Decode(""));
+			MainForm mainForm = (MainForm)MainForm.GetMainForm();
+			if (mainForm == null)
+			{
+				predicate(documentId);
+			}
+			else
+			{
+				mainForm.InvokeWithWaitCursor(predicate, documentId, StringDecoder.Decode(""));
+			}
 			if (!IsDocumentAvailable(view, documents, documentId))
 			{
 				throw new CategorizedException(string.Concat(StringDecoder.Decode(""), view.GetSelectedDocumentOriginalUri(), StringDecoder.Decode("")));
@@ -651,7 +699,7 @@ public class OpenOriginalDocumentCommand : OpenDocumentCommand
 
 	public override void Update()
 	{
-		Enabled(ServiceLocator.GetSessionManager().GetSelectedDocumentOriginalUri() != null && ServiceLocator.GetSessionManager().GetSelectedDocumentIds().Count == 1);
+		Enabled(DocumentSelection.Ids().Count == 1 && ServiceLocator.GetSessionManager().GetSelectedDocumentOriginalUri() != null);
 	}
 
 	protected override bool InternalPerform(Control sender)

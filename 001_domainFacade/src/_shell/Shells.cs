@@ -59,32 +59,5 @@ public class CacheSettingsPanel : UserControl { public void SetFlags(ulong uid) 
 public class TermEditorPanel : UserControl { public TermEditorPanel(Size size) {} public void BeginGridUpdate() {} public void EndGridUpdate() {} public void UpdateView(ulong uid, Hashtable state) {} }
 public class SearchTermsState { public void cgh() {} public void a(ulong uid) {} public bool a() { return false; } }
 
-// commands (issue 15)
-public abstract class ImportCommandBase : UiAction {
-  protected abstract void ProcessOperation(); protected abstract string DataTypeName { get; }
-  public new object IsKeywordSearchReady() { return null; }
-  protected override bool InternalPerform(Control sender) { ProcessOperation(); return true; }
-}
-public abstract class SeedQueryCommand : UiAction { public new bool IsKeywordSearchReady() { return false; } protected virtual bool UseSeedQuery() { return false; } protected override bool InternalPerform(Control sender) { return true; } }
-public abstract class TermRatingCommandBase : UiAction { protected abstract void ChangeRatings(ulong uid, IList terms, TermManager.TermItem source); protected override bool InternalPerform(Control sender) { return true; } }
-public class RemoveNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class CopyNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class SelectNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class AssignDocumentsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ImportNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class VerifyExportCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ExportTermsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ExportNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class CloseFormCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DeleteNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class PlaceholderCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DocumentSelectionCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class EditTermCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class RemoveTermsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DocumentPropertiesCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class HelpCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ContextHelpCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DecrementRatingsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-
 // batch (issue 16)
 public class XmlReportWriter { public XmlReportWriter(StreamWriter w) {} public void GenerateReport(XmlSearchConfigReader reader, ulong searchUid) {} }

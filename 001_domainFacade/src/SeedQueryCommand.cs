@@ -1,0 +1,98 @@
+using System;
+using System.Windows.Forms;
+
+/// <summary>
+/// Runs the search of the selected node: a search itself, the quick search of a project, the
+/// search that owns a folder. When the subclass uses the seed query, the keywords typed in the
+/// keyword view become the search's keywords first. The run goes on away from the window.
+/// </summary>
+public abstract class SeedQueryCommand : UiAction
+{
+	public SeedQueryCommand()
+	{
+		Enabled(false);
+	}
+
+	/// <summary>
+	/// Whether the search of the selected node has keywords or rated terms to search with.
+	/// </summary>
+	public new bool IsKeywordSearchReady()
+	{
+		ulong searchUid = SearchUid();
+		if (searchUid == 0)
+		{
+			return false;
+		}
+		if (SeedKeywords().Length > 0)
+		{
+			return true;
+		}
+		return DataFacade.GetInstance().cds(searchUid).Trim().Length > 0 || TermManager.GetInstance().HasTerms(searchUid);
+	}
+
+	/// <summary>
+	/// Whether the keywords typed in the keyword view are searched for.
+	/// </summary>
+	protected virtual bool UseSeedQuery()
+	{
+		return false;
+	}
+
+	protected override bool InternalPerform(Control sender)
+	{
+		ulong searchUid = SearchUid();
+		if (searchUid == 0)
+		{
+			return false;
+		}
+		DataFacade facade = DataFacade.GetInstance();
+		string seed = SeedKeywords();
+		if (seed.Length > 0)
+		{
+			facade.a(searchUid, seed);
+		}
+		string keywords = facade.cds(searchUid).Trim();
+		string name = keywords.Length > 0 ? keywords : facade.c(searchUid);
+		Control owner = sender != null ? sender : MainForm.GetMainForm();
+		if (owner == null)
+		{
+			RunSearch(searchUid, name);
+		}
+		else
+		{
+			new AsyncInvoker(owner).InvokeAsync(new AsyncInvoker.AsyncAction(this.RunSearch), new object[] { searchUid, name });
+		}
+		return true;
+	}
+
+	private void RunSearch(params object[] args)
+	{
+		DataFacade.GetInstance().a(CommandRegistry.ActiveFlags(), (ulong)args[0], (string)args[1]);
+	}
+
+	/// <summary>
+	/// The search shown by the selected node, 0 for none.
+	/// </summary>
+	protected static ulong SearchUid()
+	{
+		if (!NodeSelection.Exists())
+		{
+			return 0;
+		}
+		return DataFacade.GetInstance().GetSearchUid(NodeSelection.Uid());
+	}
+
+	private string SeedKeywords()
+	{
+		if (!UseSeedQuery() || !ServiceLocator.HasLocalizationManager())
+		{
+			return string.Empty;
+		}
+		IKeywordSource source = ServiceLocator.GetLocalizationManager();
+		if (!source.IsViewReady() || source.Keywords == null)
+		{
+			return string.Empty;
+		}
+		return source.Keywords.Trim();
+	}
+}
