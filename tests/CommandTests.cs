@@ -407,9 +407,16 @@ namespace aware.Tests
 			string workspace = Path.Combine(root, "workspace.zip");
 			Perform(typeof(VerifyExportCommand), File(workspace));
 			Assert.True(System.IO.File.Exists(workspace));
-			int projects = ConnectionState.GetInstance().GetProfile().Count;
+			ProjectCollection workspaceProjects = ConnectionState.GetInstance().GetProfile();
+			int projects = workspaceProjects.Count;
 			Perform(typeof(ValidatedOperation), File(workspace));
-			Assert.Equal(projects * 2, ConnectionState.GetInstance().GetProfile().Count);
+			Assert.Equal(projects * 2, workspaceProjects.Count);
+			Assert.Equal(project.Parent().Count, workspaceProjects[projects * 2 - 1].Parent().Count);
+			while (workspaceProjects.Count > projects)
+			{
+				tree.Select(workspaceProjects[workspaceProjects.Count - 1], BackendService.ItemNode.ItemKind.Project);
+				Perform(typeof(DeleteNodeCommand), Click("Yes"));
+			}
 
 			string searchArchive = Path.Combine(root, "search.zip");
 			string folderArchive = Path.Combine(root, "folder.zip");
@@ -458,6 +465,20 @@ namespace aware.Tests
 			ServiceLocator.SetSessionManagerInstance(new Documents(first));
 			Assert.True(Command(typeof(DocumentPropertiesCommand)).Enabled());
 			Assert.True(Command(typeof(OpenDocumentCommand)).Enabled());
+			Assert.True(Command(typeof(OpenOriginalDocumentCommand)).Enabled());
+		}
+
+		// The properties show the file type's icon, which ShellIconLoader asks of shell32 (SHGetFileInfo), whose stand-in stubs/Win32Host does not hold yet.
+		[Fact(Skip = "needs the shell32 stand-in: ShellIconLoader calls SHGetFileInfo")]
+		public void PropertiesShowTheSelectedDocument()
+		{
+			SearchQuery search = TermTests.NewSearch();
+			TermTests.AddText(search.UID, "apple orchard", DocumentRatingConsts.POSITIVE_RATING);
+			ulong document = ((FacadeDocument)DocumentService.GetInstance().GetDocumentList(search.UID)[0]).UID;
+			ServiceLocator.SetSessionManagerInstance(new Documents(document));
+			ArrayList shown = new ArrayList();
+			Perform(typeof(DocumentPropertiesCommand), Read(typeof(DocumentDetailsForm), shown));
+			Assert.True(shown.Contains(DocumentService.GetInstance().GetDocumentTitle(document)));
 		}
 
 		[Fact]

@@ -54,7 +54,8 @@ public class AssignDocumentsCommand : UiAction
 			UriListDialog report = new UriListDialog();
 			try
 			{
-				report.Text = failed.Message;
+				report.Text = "Assign documents";
+				report.SetMessage(failed.Message);
 				report.SetUris(failed.Failures);
 				report.ShowDialog(owner);
 			}

@@ -82,17 +82,29 @@ public abstract class SeedQueryCommand : UiAction
 		return DataFacade.GetInstance().GetSearchUid(NodeSelection.Uid());
 	}
 
+	/// <summary>
+	/// The keywords typed for the search: in the keyword view, or in the quick search view when
+	/// that shows the quick search being run.
+	/// </summary>
 	private string SeedKeywords()
 	{
-		if (!UseSeedQuery() || !ServiceLocator.HasLocalizationManager())
+		string keywords = null;
+		if (!UseSeedQuery())
 		{
 			return string.Empty;
 		}
-		IKeywordSource source = ServiceLocator.GetLocalizationManager();
-		if (!source.IsViewReady() || source.Keywords == null)
+		if (ServiceLocator.HasLocalizationManager() && ServiceLocator.GetLocalizationManager().IsViewReady())
 		{
-			return string.Empty;
+			keywords = ServiceLocator.GetLocalizationManager().Keywords;
 		}
-		return source.Keywords.Trim();
+		else if (ServiceLocator.HasNavigationService())
+		{
+			IQuickSearchSource quickSearch = ServiceLocator.GetNavigationService();
+			if (quickSearch.IsViewReady() && quickSearch.QuickSearchUid != 0 && quickSearch.QuickSearchUid == SearchUid())
+			{
+				keywords = quickSearch.Keywords;
+			}
+		}
+		return keywords == null ? string.Empty : keywords.Trim();
 	}
 }

@@ -126,6 +126,16 @@ public class UriListDialog : Form
 	//--------------------------------
 
 	/// <summary>
+	/// Sets the message above the list.
+	/// </summary>
+	public void SetMessage(string text)
+	{
+		this.messageLabel.Text = text;
+	}
+
+	//--------------------------------
+
+	/// <summary>
 	/// 指定されたUri群を、ファイルの場合はローカルパス、それ以外はUri表記でリストに表示する。
 	/// </summary>
 	public void SetUris(ArrayList dir)
