@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using com.renbeNor.aware.domainFacade;
 using com.renbeNor.aware.presentation.toolbar;
@@ -94,10 +95,9 @@ namespace aware.Tests
 			rating.PageRating = DocumentRatingConsts.POSITIVE_RATING;
 			rating.PageDestination = BrowserRating.Destination.FILE_LATER;
 			DocumentFolder later = ConnectionState.GetInstance().GetConnectionSettings().Parent();
-			int before = later.Documents.Count;
 
 			Assert.Equal(BrowserRating.TRUE, Receive(rating));
-			Assert.Equal(before + 1, later.Documents.Count);
+			Assert.Contains(later.Documents.Cast<Document2>(), document => document.GetFileLocation() == new Uri(page));
 
 			BrowserRating.COPYDATASTRUCT data = rating.Encode();
 			Marshal.FreeHGlobal(data.lpData);

@@ -22,5 +22,6 @@ size_t GlobalSize(void *memory);
 /* user32.c */
 BOOL DestroyIcon(void *icon);
 BOOL ShowScrollBar(void *window, int bar, BOOL show);
+intptr_t SendMessage(void *window, uint32_t message, intptr_t wparam, intptr_t lparam);
 
 #endif

@@ -21,29 +21,3 @@ public class TermEditorPanel : UserControl, ITermView { public TermEditorPanel(S
   public ArrayList SelectedTerms { get { return new ArrayList(); } } public TermManager.TermItem FocusedTerm { get { return null; } } public int TermCount { get { return 0; } } public bool AreAnyTermsVisible { get { return false; } } public bool AreAnyNonFocusTermsSelected { get { return false; } } public bool IsNewTermEdited { get { return false; } } }
 public class SearchTermsState { public void cgh() {} public void a(ulong uid) {} public bool a() { return false; } }
 
-// commands (issue 15)
-public abstract class ImportCommandBase : UiAction {
-  protected abstract void ProcessOperation(); protected abstract string DataTypeName { get; }
-  public new object IsKeywordSearchReady() { return null; }
-  protected override bool InternalPerform(Control sender) { ProcessOperation(); return true; }
-}
-public abstract class SeedQueryCommand : UiAction { public new bool IsKeywordSearchReady() { return false; } protected virtual bool UseSeedQuery() { return false; } protected override bool InternalPerform(Control sender) { return true; } }
-public abstract class TermRatingCommandBase : UiAction { protected abstract void ChangeRatings(ulong uid, IList terms, TermManager.TermItem source); protected override bool InternalPerform(Control sender) { return true; } }
-public class RemoveNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class CopyNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class SelectNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class AssignDocumentsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ImportNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class VerifyExportCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ExportTermsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ExportNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class CloseFormCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DeleteNodeCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class PlaceholderCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DocumentSelectionCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class EditTermCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class RemoveTermsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DocumentPropertiesCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class HelpCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class ContextHelpCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
-public class DecrementRatingsCommand : UiAction { protected override bool InternalPerform(Control sender) { return true; } }
