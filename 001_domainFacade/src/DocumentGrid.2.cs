@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using com.renbeNor.aware.domainFacade;
+using Syncfusion.Windows.Forms.Grid;
 
 public partial class DocumentGrid
 {
@@ -17,7 +18,10 @@ public partial class DocumentGrid
 		}
 	}
 
-	/// <summary>F2 on a title starts renaming the document in its cell.</summary>
+	/// <summary>
+	/// F2 on a title starts renaming the document in its cell; Enter opens the selected document, unless it ends
+	/// an edit or chooses from a drop-down.
+	/// </summary>
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
 		TitleTextBoxRenderer title = CurrentCellRenderer as TitleTextBoxRenderer;
@@ -25,6 +29,31 @@ public partial class DocumentGrid
 		{
 			title.EnableTextEditing();
 		}
+		GridDropDownCellRenderer dropDown = CurrentCellRenderer as GridDropDownCellRenderer;
+		bool choosing = CurrentCell.IsEditing || (dropDown != null && dropDown.IsDroppedDown);
 		base.OnKeyDown(e);
+		if (!e.Handled && !choosing && e.KeyCode == Keys.Enter && e.Modifiers == Keys.None)
+		{
+			OpenDocument();
+			e.Handled = true;
+		}
+	}
+
+	/// <summary>A double click on a document opens it.</summary>
+	protected override void OnMouseDoubleClick(MouseEventArgs e)
+	{
+		base.OnMouseDoubleClick(e);
+		int row;
+		int col;
+		if (e.Button == MouseButtons.Left && PointToRowCol(e.Location, out row, out col) && row > 0 && !CurrentCell.IsEditing)
+		{
+			OpenDocument();
+		}
+	}
+
+	/// <summary>Opens the selected document (OpenDocumentCommand, when it is enabled).</summary>
+	private void OpenDocument()
+	{
+		CommandRegistry.ActiveFlags().GetPlugin(typeof(OpenDocumentCommand)).Perform(this);
 	}
 }

@@ -13,16 +13,15 @@ using Syncfusion.Windows.Forms.Grid;
 /// cell before it by a column); a key names the FacadeDocument property the cell shows, any other key shows as
 /// a label. RowSpacingTemplate gives the record rows' heights (0: as high as their content needs); entries past
 /// the layout's rows add spacer rows. HeaderTemplate lays out the header row the same way. CreateModel gives
-/// each key's cell model.
+/// the cell model of each key that names a property; labels are static cells.
 /// A click on a header sorts by its column; the sort and the column widths are kept in the view's settings
-/// (the Hashtable handed to Reset). A click or an arrow key selects whole documents.
+/// (the Hashtable handed to Reset), under keys of the grid's type, so that the grids of one view keep their own.
+/// A click or an arrow key selects whole documents; Enter or a double click opens the selected document.
 /// </summary>
 public partial class DocumentGrid : GridControl
 {
 	private static readonly string RowMark = StringDecoder.Decode("t");
 	private static readonly string SpanMark = StringDecoder.Decode("w");
-	private static readonly string SortColumnKey = StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001956");
-	private static readonly string SortDirectionKey = StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001E3(?9.354");
 	private const string HeaderCellType = "DocumentGrid.Header";
 	private const string SpacerCellType = "DocumentGrid.Spacer";
 
@@ -248,7 +247,7 @@ public partial class DocumentGrid : GridControl
 				{
 					continue;
 				}
-				IGridColumnFormatter formatter = CreateModel(cell.Key);
+				IGridColumnFormatter formatter = ValueType(cell.Key) == null ? new GridCellStyles.StaticCell(Model) : CreateModel(cell.Key);
 				CellModels.Add(CellType(cell.Key), (GridCellModelBase)formatter);
 				GridBoundColumn column = new GridBoundColumn();
 				column.StyleInfo.CellType = CellType(cell.Key);
@@ -589,6 +588,22 @@ public partial class DocumentGrid : GridControl
 		}
 	}
 
+	private string SortColumnKey
+	{
+		get
+		{
+			return GetType().FullName + ".SortColumn";
+		}
+	}
+
+	private string SortDirectionKey
+	{
+		get
+		{
+			return GetType().FullName + ".SortDirection";
+		}
+	}
+
 	/// <summary>Writes the sort column and direction and the column widths into the settings.</summary>
 	public virtual void SaveGridSettings(Hashtable gridSettings)
 	{
@@ -664,10 +679,15 @@ public partial class DocumentGrid : GridControl
 
 	#region Documents
 
-	/// <summary>Shows the documents of a view with the view's settings (sort, column widths).</summary>
+	/// <summary>
+	/// Shows the documents of a view with the view's settings (sort, column widths); the documents shown before
+	/// that are among them stay selected and current.
+	/// </summary>
 	public virtual void Reset(IList documents, Hashtable gridSettings)
 	{
 		EnsureLayout();
+		ArrayList selected = GetSelectedDocumentIds();
+		ulong current = CurrentDocumentId();
 		this.gridSettings = gridSettings;
 		if (gridSettings != null)
 		{
@@ -676,7 +696,7 @@ public partial class DocumentGrid : GridControl
 		}
 		this.documents = new ArrayList(documents);
 		SortDocuments();
-		Fill(new ArrayList(), 0);
+		Fill(selected, current);
 	}
 
 	/// <summary>Builds the grid and shows its documents.</summary>
@@ -791,16 +811,37 @@ public partial class DocumentGrid : GridControl
 		return ids.Count > 0;
 	}
 
-	/// <summary>From now on, selection changes update the commands.</summary>
+	/// <summary>
+	/// The grid is the document view the commands act on: from now on, selection changes update the commands,
+	/// and select all (EnableOnSelectionCommand) selects all of its documents.
+	/// </summary>
 	public void AttachSelection()
 	{
+		if (!selectionAttached)
+		{
+			CommandRegistry.ActiveFlags().GetPlugin(typeof(EnableOnSelectionCommand)).AddAfterPerform(new UiAction.ActionHandler2(SelectAll));
+		}
 		selectionAttached = true;
 	}
 
-	/// <summary>Selection changes no longer update the commands.</summary>
+	/// <summary>The grid is no longer the document view the commands act on.</summary>
 	public void DetachSelection()
 	{
+		if (selectionAttached)
+		{
+			CommandRegistry.ActiveFlags().GetPlugin(typeof(EnableOnSelectionCommand)).RemoveAfterPerform(new UiAction.ActionHandler2(SelectAll));
+		}
 		selectionAttached = false;
+	}
+
+	/// <summary>Selects all documents.</summary>
+	private void SelectAll()
+	{
+		if (documents.Count > 0 && recordRows > 0)
+		{
+			Selections.Clear();
+			Selections.Add(GridRangeInfo.Rows(1, documents.Count * recordRows));
+		}
 	}
 
 	protected override void OnSelectionChanged(GridSelectionChangedEventArgs e)

@@ -12,7 +12,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
 {
     #region Instance variables
     private DocumentService.DocumentChangedDelegate documentChangedHandler;
-    private ArrayList collectedDocuments;
+    private Hashtable viewSettings;
     protected DocumentGrid documentGrid = null;
     private bool savedVScroll = false;
     private bool savedHScroll = false;
@@ -32,7 +32,6 @@ public partial class DocumentGridPanel : HelpAwarePanel
             ServiceLocator.SetSessionManagerInstance(CreateDocumentViewState(null));
 
         documentChangedHandler = new DocumentService.DocumentChangedDelegate(OnCollectionChanged);
-        collectedDocuments = new ArrayList();
     }
     #endregion
 
@@ -66,6 +65,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
             DetachSelection();
         }
         SetFlags(documentId);
+        this.viewSettings = viewSettings;
         IList docs = SyncDocumentFacadeEventHandlers();
         ReinitializeView(viewSettings, docs);
         AttachSelection();
@@ -114,6 +114,51 @@ public partial class DocumentGridPanel : HelpAwarePanel
     protected override string GetPanelHelp()
     {
         return AppStrings.GetDocumentGridHelp();
+    }
+
+    /// <summary>
+    /// Follows the changes of the shown documents (the document service has them called on the panel's
+    /// thread): a changed document shows its new state; when a change of documents or of the collection ends,
+    /// the documents are shown anew, once for the changes that came together: added ones come in, removed or
+    /// moved ones go, the selection stays on those that remain.
+    /// </summary>
+    /// <param name="uid">The collection the change was subscribed for</param>
+    /// <param name="args">What changed</param>
+    protected void OnCollectionChanged(ulong uid, DocumentService.DocumentChangedEventArgs args)
+    {
+        if (!HasFlags())
+            return;
+
+        switch (args.ChangeType)
+        {
+            case DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChangeBegin:
+            case DocumentService.DocumentChangedEventArgs.ChangeKind.CollectionChangeBegin:
+                break;
+            case DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChanged:
+                if (!updatePending && args.Document != null)
+                    documentGrid.UpdateDocument(args.Document);
+                break;
+            default:
+                if (!updatePending)
+                {
+                    updatePending = true;
+                    if (IsHandleCreated)
+                        BeginInvoke(new MethodInvoker(RefreshDocuments));
+                    else
+                        RefreshDocuments();
+                }
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Shows the documents of the shown collection anew.
+    /// </summary>
+    private void RefreshDocuments()
+    {
+        updatePending = false;
+        if (HasFlags())
+            ReinitializeView(viewSettings, SyncDocumentFacadeEventHandlers());
     }
 
     /// <summary>

@@ -20,6 +20,17 @@ public partial class DocumentService
 
         private DocumentService.DocumentChangedEventArgs.ChangeKind changeType;
 
+        /// <summary>
+        /// The document that changed; null for a change of a collection.
+        /// </summary>
+        public com.renbeNor.aware.domainFacade.FacadeDocument Document
+        {
+            get
+            {
+                return this.document;
+            }
+        }
+
         public DocumentChangedEventArgs(com.renbeNor.aware.domainFacade.FacadeDocument document, DocumentService.DocumentChangedEventArgs.ChangeKind changeType, int count)
         {
             this.document = document;

@@ -22,6 +22,16 @@ public partial class SearchResultsPanel : DocumentGridPanel {
     private bool resultsInitialized = false;
 
 	/// <summary>
+	/// Follows the changes of the search's results as those of its documents: a result that changes shows its
+	/// new state, one that is added comes in, one that is removed or no longer a result goes.
+	/// </summary>
+	/// <param name="uid">The results' collection</param>
+	/// <param name="args">What changed</param>
+	private void a(ulong uid, DocumentService.DocumentChangedEventArgs args) {
+		OnCollectionChanged(uid, args);
+	}
+
+	/// <summary>
 	/// Overriden
 	/// </summary>
 	protected override string GetPanelHelp() { return AppStrings.TextValueBnl; }

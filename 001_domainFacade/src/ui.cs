@@ -37,6 +37,11 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 		{
 			if (args.Button == MouseButtons.Left)
 			{
+				int clicked = this.IndexFromPoint(args.Location);
+				if (clicked >= 0)
+				{
+					this.SelectedIndex = clicked;
+				}
 				RatingDropDownRenderer currentCellRenderer = (RatingDropDownRenderer)this.owner.Grid.CurrentCellRenderer;
 				if (currentCellRenderer != null)
 				{

@@ -593,12 +593,25 @@ namespace Syncfusion.Windows.Forms.Grid
 			}
 		}
 
+		/// <summary>
+		/// The area inside the border and the scroll bars, where the cells show. The real grid's border and scroll
+		/// bars are drawn outside its client area, so this is the client rectangle its users see (a column sized
+		/// to fill the grid takes this width).
+		/// </summary>
+		public new Rectangle ClientRectangle
+		{
+			get
+			{
+				return ViewArea;
+			}
+		}
+
 		/// <summary>The client area without the border and the scroll bars.</summary>
 		private Rectangle ViewArea
 		{
 			get
 			{
-				Rectangle area = Rectangle.Inflate(ClientRectangle, -BorderWidth, -BorderWidth);
+				Rectangle area = Rectangle.Inflate(base.ClientRectangle, -BorderWidth, -BorderWidth);
 				if (vScrollShown)
 				{
 					area.Width -= vScrollBar.Width;
@@ -780,15 +793,15 @@ namespace Syncfusion.Windows.Forms.Grid
 			Graphics g = e.Graphics;
 			using (SolidBrush background = new SolidBrush(Properties.BackgroundColor))
 			{
-				g.FillRectangle(background, ClientRectangle);
+				g.FillRectangle(background, base.ClientRectangle);
 			}
 			if (borderStyle == BorderStyle.Fixed3D)
 			{
-				ControlPaint.DrawBorder3D(g, ClientRectangle, Border3DStyle.Sunken);
+				ControlPaint.DrawBorder3D(g, base.ClientRectangle, Border3DStyle.Sunken);
 			}
 			else if (borderStyle == BorderStyle.FixedSingle)
 			{
-				ControlPaint.DrawBorder(g, ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
+				ControlPaint.DrawBorder(g, base.ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
 			}
 			Rectangle view = ViewArea;
 			List<GridRangeInfo> drawn = new List<GridRangeInfo>();
@@ -927,7 +940,7 @@ namespace Syncfusion.Windows.Forms.Grid
 			List<int> rows = ShownRows();
 			int totalHeight = GetRowHeight(0) + RowHeights.GetTotal(1, RowCount);
 			int totalWidth = GetColWidth(0) + ColWidths.GetTotal(1, ColCount);
-			Rectangle full = Rectangle.Inflate(ClientRectangle, -BorderWidth, -BorderWidth);
+			Rectangle full = Rectangle.Inflate(base.ClientRectangle, -BorderWidth, -BorderWidth);
 			bool needV = false;
 			bool needH = false;
 			for (int pass = 0; pass < 2; pass++)
@@ -985,7 +998,7 @@ namespace Syncfusion.Windows.Forms.Grid
 
 		private void PlaceScrollBars()
 		{
-			Rectangle full = Rectangle.Inflate(ClientRectangle, -BorderWidth, -BorderWidth);
+			Rectangle full = Rectangle.Inflate(base.ClientRectangle, -BorderWidth, -BorderWidth);
 			int scrollWidth = SystemInformation.VerticalScrollBarWidth;
 			int scrollHeight = SystemInformation.HorizontalScrollBarHeight;
 			vScrollBar.Bounds = new Rectangle(full.Right - scrollWidth, full.Top, scrollWidth, full.Height - (hScrollShown ? scrollHeight : 0));

@@ -25,31 +25,8 @@ public partial class ExtendedTabbedView
     private void OnNodeRemoved(ulong uid) {}
 }
 
-public partial class DocumentGridPanel
-{
-    protected void OnCollectionChanged(ulong uid, DocumentService.DocumentChangedEventArgs args) {}
-}
-
-public partial class SearchResultsPanel
-{
-    private void a(ulong uid, DocumentService.DocumentChangedEventArgs args) {}
-}
-
 public partial class QuickSearchPanel
 {
     private void a(ulong uid, DocumentService.DocumentChangedEventArgs args) {}
 }
 
-public partial class SortableGridControl
-{
-    private void SetRowItem(int row, TermManager.TermItem item) {}
-}
-
-public partial class TermManager
-{
-    public partial class TermItem
-    {
-        public string a() { return Text; }
-        public int b() { return Rating; }
-    }
-}

@@ -7,10 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
 
-// grid (issue 11)
-public class TermSelectionCellRenderer : GridCellRendererBase { public TermSelectionCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
-public class ClipboardTextCellRenderer : GridCellRendererBase { public ClipboardTextCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
-
 // proxy (issue 13)
 namespace com.renbeNor.aware.connectivity {
   public class Connections { public delegate void b(); public event b ProxyServerChanged; public static Connections Instance { get { return new Connections(); } } }
