@@ -261,7 +261,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
         }
 
         /// <summary>
-        /// Exposes the document path of the currently selected document.
+        /// Exposes the document path of the currently selected document: the file of its local copy.
         /// </summary>
         /// <returns>The document path of the current document</returns>
         public string GetSelectedDocumentPath()
@@ -269,7 +269,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
             if (IsViewReady() && grid.GetSelectedDocumentIds().Count == 1)
             {
                 ulong documentId = (ulong)grid.GetSelectedDocumentIds()[0];
-                return DocumentService.GetInstance().GetDocumentTitle(documentId);
+                return DocumentService.GetInstance().GetFacade(documentId).FilePath;
             }
             return null;
         }

@@ -83,15 +83,21 @@ public partial class DocumentService
     }
 
     /// <summary>
-    /// Subscribes the listeners of a folder to each document added to it.
+    /// Subscribes the listeners of a folder to each document added to it, and tells them that the folder's
+    /// documents changed (also when one is taken out, as a search's results are).
     /// </summary>
     private void OnFolderDocumentAdded(DocumentFolder sender, DocumentFolder.FolderChangedEventArgs args)
     {
         EventBridge.Presentation entry = this.eventInvoker[sender.UID];
-        if (args.Kind == DocumentFolder.FolderChangedEventArgs.ChangeKind.DocAdded && entry != null)
+        if (entry == null)
+        {
+            return;
+        }
+        if (args.Kind == DocumentFolder.FolderChangedEventArgs.ChangeKind.DocAdded)
         {
             this.OnFolderDocumentAdded(args.Document, sender, entry);
         }
+        this.SignalChange(entry, null, sender.UID, DocumentService.DocumentChangedEventArgs.ChangeKind.CollectionChangeEnd);
     }
 
     private partial class RatingCommand

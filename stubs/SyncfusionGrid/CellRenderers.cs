@@ -187,22 +187,33 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>The mouse went down in the current cell: a click on a shown button presses it (true).</summary>
 		internal virtual bool MouseDown(int row, int col, MouseEventArgs e)
 		{
+			int button = ButtonAt(row, col, e.Location);
+			if (button < 0)
+			{
+				return false;
+			}
+			Buttons[button].Click();
+			return true;
+		}
+
+		/// <summary>The index of the shown button of the cell under the point; -1 when there is none.</summary>
+		internal int ButtonAt(int row, int col, Point point)
+		{
 			Rectangle[] buttonsBounds;
 			Grid.LayoutCell(row, col, out buttonsBounds);
 			GridStyleInfo style = Grid[row, col].Compose();
 			if (buttonsBounds.Length == 0 || !OnQueryShowButtons(row, col, style))
 			{
-				return false;
+				return -1;
 			}
 			for (int i = 0; i < buttonsBounds.Length; i++)
 			{
-				if (buttonsBounds[i].Contains(e.Location))
+				if (buttonsBounds[i].Contains(point))
 				{
-					Buttons[i].Click();
-					return true;
+					return i;
 				}
 			}
-			return false;
+			return -1;
 		}
 
 		internal void KeyDown(KeyEventArgs e)
@@ -306,6 +317,7 @@ namespace Syncfusion.Windows.Forms.Grid
 	{
 		private readonly CellTextBox textBox = new CellTextBox();
 		private bool editing;
+		private bool saving;
 
 		public GridTextBoxCellRenderer(GridControlBase grid, GridCellModelBase cellModel)
 			: base(grid, cellModel)
@@ -399,10 +411,23 @@ namespace Syncfusion.Windows.Forms.Grid
 
 		internal override bool EndEdit()
 		{
-			ControlText = textBox.Text;
-			if (!SaveChanges())
+			if (saving)
 			{
+				// the save under way (which may ask the user) ends the edit itself
 				return false;
+			}
+			ControlText = textBox.Text;
+			saving = true;
+			try
+			{
+				if (!SaveChanges())
+				{
+					return false;
+				}
+			}
+			finally
+			{
+				saving = false;
 			}
 			FinishEdit(true);
 			return true;

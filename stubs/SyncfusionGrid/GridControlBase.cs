@@ -1164,7 +1164,9 @@ namespace Syncfusion.Windows.Forms.Grid
 				before.CloseDropDown();
 			}
 			CurrentCell.MoveTo(row, col, GridSetCurrentCellOptions.ScrollInView);
-			if (e.Button == MouseButtons.Left || e.Button == MouseButtons.Right)
+			// a press on a button of the current cell presses it and leaves the selection as it is
+			bool onButton = downOnCurrentCell && CurrentCell.Renderer.ButtonAt(row, col, e.Location) >= 0;
+			if ((e.Button == MouseButtons.Left || e.Button == MouseButtons.Right) && !onButton)
 			{
 				SelectByClick(row, e.Button);
 				dragSelecting = e.Button == MouseButtons.Left && (ModifierKeys & Keys.Control) == 0 && MultipleRows;

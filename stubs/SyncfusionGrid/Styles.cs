@@ -98,6 +98,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		private readonly GridModel model;
 		private readonly int row;
 		private readonly int col;
+		private bool detached;
 
 		public GridStyleInfo()
 			: this(new GridStyleInfoStore(), null, -1, -1)
@@ -129,7 +130,7 @@ namespace Syncfusion.Windows.Forms.Grid
 		internal void Set(StyleInfoProperty property, object value)
 		{
 			Store.SetValue(property, value);
-			if (model != null)
+			if (model != null && !detached)
 			{
 				model.StyleChanged(row, col);
 			}
@@ -139,13 +140,16 @@ namespace Syncfusion.Windows.Forms.Grid
 		internal void Override(GridStyleInfo style)
 		{
 			style.Store.CopyTo(Store);
-			if (model != null)
+			if (model != null && !detached)
 			{
 				model.StyleChanged(row, col);
 			}
 		}
 
-		/// <summary>A detached copy holding every value this style shows, its own and inherited ones.</summary>
+		/// <summary>
+		/// A detached copy holding every value this style shows, its own and inherited ones; changing it (as the
+		/// drawing of a cell does) changes neither the cell nor its look on the screen.
+		/// </summary>
 		internal GridStyleInfo Compose()
 		{
 			GridStyleInfoStore copy = new GridStyleInfoStore();
@@ -153,7 +157,9 @@ namespace Syncfusion.Windows.Forms.Grid
 			{
 				copy.SetValue(property, Get(property));
 			}
-			return new GridStyleInfo(copy, model, row, col);
+			GridStyleInfo composed = new GridStyleInfo(copy, model, row, col);
+			composed.detached = true;
+			return composed;
 		}
 
 		public object Tag
