@@ -141,18 +141,31 @@ namespace aware.Tests
 			}
 		}
 
-		/// <summary>Records the type of each command of the given types performed, and stops it.</summary>
-		private static ArrayList Watch(params Type[] commands)
+		/// <summary>Runs a test that records the type of each of the commands performed, and stops it.</summary>
+		private static ArrayList Watching(Type[] commands, Action test)
 		{
 			ArrayList performed = new ArrayList();
-			foreach (Type type in commands)
+			UiAction.ActionHandler[] handlers = new UiAction.ActionHandler[commands.Length];
+			for (int i = 0; i < commands.Length; i++)
 			{
-				Type command = type;
-				CommandRegistry.ActiveFlags().GetPlugin(command).AddBeforePerform(delegate
+				Type command = commands[i];
+				handlers[i] = delegate
 				{
 					performed.Add(command);
 					throw new Performed();
-				});
+				};
+				CommandRegistry.ActiveFlags().GetPlugin(command).AddBeforePerform(handlers[i]);
+			}
+			try
+			{
+				test();
+			}
+			finally
+			{
+				for (int i = 0; i < commands.Length; i++)
+				{
+					CommandRegistry.ActiveFlags().GetPlugin(commands[i]).RemoveBeforePerform(handlers[i]);
+				}
 			}
 			return performed;
 		}
@@ -251,20 +264,25 @@ namespace aware.Tests
 			RatingDropDownRenderer rating = (RatingDropDownRenderer)grid.CurrentCellRenderer;
 			ListBox list = (ListBox)rating.DropDownContainer.Controls[0];
 			list.SelectedIndex = 0;
-			ArrayList performed = Watch(typeof(TwoStarRatingCommand), typeof(ThreeStarRatingCommand));
-
 			Rectangle item = list.GetItemRectangle(1);
 			MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, item.Left + item.Width / 2, item.Top + item.Height / 2, 0);
-			Assert.Throws<Performed>(delegate
+			ArrayList performed = null;
+			WithSelectionOf(grid, delegate
 			{
-				try
+				performed = Watching(new Type[] { typeof(TwoStarRatingCommand), typeof(ThreeStarRatingCommand) }, delegate
 				{
-					typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { click });
-				}
-				catch (System.Reflection.TargetInvocationException e)
-				{
-					throw e.InnerException;
-				}
+					Assert.Throws<Performed>(delegate
+					{
+						try
+						{
+							typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { click });
+						}
+						catch (System.Reflection.TargetInvocationException e)
+						{
+							throw e.InnerException;
+						}
+					});
+				});
 			});
 			Assert.Equal(new ArrayList { typeof(ThreeStarRatingCommand) }, performed);
 		}
@@ -365,10 +383,12 @@ namespace aware.Tests
 			grid.Titles(rows);
 			WithSelectionOf(grid, delegate
 			{
-				ArrayList performed = Watch(typeof(OpenDocumentCommand));
 				grid.ClickCell((int)rows[2], 3);
-				Assert.Throws<Performed>(() => grid.Press(Keys.Enter));
-				Assert.Throws<Performed>(() => grid.DoubleClickCell((int)rows[2], 1));
+				ArrayList performed = Watching(new Type[] { typeof(OpenDocumentCommand) }, delegate
+				{
+					Assert.Throws<Performed>(() => grid.Press(Keys.Enter));
+					Assert.Throws<Performed>(() => grid.DoubleClickCell((int)rows[2], 1));
+				});
 				Assert.Equal(2, performed.Count);
 				Assert.Equal(Ids(documents, 2), grid.GetSelectedDocumentIds());
 			});
