@@ -7,9 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using Syncfusion.Windows.Forms.Grid;
 
-// grid (issue 11)
-public class TermSelectionCellRenderer : GridCellRendererBase { public TermSelectionCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
-public class ClipboardTextCellRenderer : GridCellRendererBase { public ClipboardTextCellRenderer(SortableGridControl g, GridCellModelBase m) : base(g, m) {} }
 
 // tree and views (issue 14)
 public class SearchBarPanel : UserControl { public void SetActive(bool active) {} }
