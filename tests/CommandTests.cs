@@ -28,6 +28,7 @@ namespace aware.Tests
 
 		public void Dispose()
 		{
+			CommandRegistry.GetInstance().DisposeAll();
 			foreach (string field in new string[] { "mAWAREApplicationHelper", "mActionHelper", "mObjectDeterminationHelper" })
 			{
 				typeof(ServiceLocator).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
