@@ -134,6 +134,8 @@ public partial class ExtendedTabbedView : TabbedViewBase
             this.termEditor.UpdateView(0, base.currentState);
             this.documentGrid.SwitchDocument(0, base.currentState);
             this.searchResults.SwitchDocument(0, base.currentState);
+            this.progressPanel.SetProgress(null);
+            this.ShowPanel(SearchBar);
         }
 
         return;
