@@ -797,6 +797,23 @@ public partial class DocumentGrid : GridControl
 		return ids;
 	}
 
+	/// <summary>
+	/// Dragging the selected documents out of the grid hands their ids to the place they are
+	/// dropped on, such as a search or folder of the tree, to move them there.
+	/// </summary>
+	protected override void OnMouseMove(MouseEventArgs e)
+	{
+		base.OnMouseMove(e);
+		if (e.Button == MouseButtons.Left && !new Rectangle(Point.Empty, Size).Contains(e.Location))
+		{
+			ArrayList ids = GetSelectedDocumentIds();
+			if (ids.Count > 0)
+			{
+				DoDragDrop(ids, DragDropEffects.Move);
+			}
+		}
+	}
+
 	/// <summary>Whether documents are selected and all of them are marked to be ignored.</summary>
 	public bool IsSelectionIgnored()
 	{

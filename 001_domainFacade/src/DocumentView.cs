@@ -10,9 +10,11 @@ public class DocumentView : ViewBase
 	private Label titleLabel;
 	private DocumentGridPanel documentGrid;
 	private ulong currentUid;
+	private BackendService.ChangeCallback nameChangedHandler;
 
 	public DocumentView()
 	{
+		nameChangedHandler = new BackendService.ChangeCallback(this.OnNameChanged);
 		SuspendLayout();
 		Size = new Size(454, 420);
 		titleLabel = new Label();
@@ -26,6 +28,17 @@ public class DocumentView : ViewBase
 		Controls.Add(titleLabel);
 		Controls.Add(documentGrid);
 		ResumeLayout(false);
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing)
+		{
+			// a view disposed while shown stops following its folder
+			BackendService.GetInstance().RemoveChangeCallback(nameChangedHandler);
+		}
+
+		base.Dispose(disposing);
 	}
 
 	public override void ReinitializeView(ulong uid)
@@ -49,12 +62,25 @@ public class DocumentView : ViewBase
 		if (Parent != null)
 		{
 			documentGrid.SwitchDocument(DocumentService.GetInstance().FindDocumentUid(currentUid), GetViewState());
+			BackendService.GetInstance().AddChangeCallback(nameChangedHandler);
 		}
 		else
 		{
 			documentGrid.SwitchDocument(0, GetViewState());
+			BackendService.GetInstance().RemoveChangeCallback(nameChangedHandler);
 		}
 
 		CommandRegistry.ActiveFlags().UpdateAll();
+	}
+
+	/// <summary>
+	/// Retitles the view when its folder is renamed.
+	/// </summary>
+	private void OnNameChanged(ulong sender, BackendService.DocumentChangedArgs args)
+	{
+		if (sender == currentUid)
+		{
+			titleLabel.Text = args.GetNewName();
+		}
 	}
 }

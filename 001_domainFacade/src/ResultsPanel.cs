@@ -551,6 +551,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
                 if (e.Label.Length > 0) {
                     if (!e.Label.Equals(e.Node.Text)) {
                         BackendService.GetInstance().RenameItem(((NodeKey)e.Node.Tag).NodeId(), e.Label, CommandRegistry.ActiveFlags());
+                        CommandRegistry.GetInstance().UpdateAll();
                         e.CancelEdit = true;
                         return;
                     }
