@@ -12,20 +12,23 @@ using SHDocVw;
 public static class Program
 {
 	/// <summary>
-	/// BandHost [page [uid]]: the page (default: a new page in the temp folder) is queued with
-	/// the UID (default 1) as the program queues a document it opens in the browser.
+	/// BandHost page: goes to a page that the program queued when it opened the document in the browser.
+	/// BandHost [page uid]: queues the page (default: a new page in the temp folder) with the UID (default
+	/// 1) itself first, as the program does.
 	/// </summary>
 	[STAThread]
 	public static int Main(string[] args)
 	{
 		string page = args.Length > 0 ? Path.GetFullPath(args[0]) : WritePage();
-		ulong uid = args.Length > 1 ? ulong.Parse(args[1]) : 1;
 
-		// The program's part (OpenDocumentCommand): the launch goes into the shared queue.
-		ViewerLaunch launch = new ViewerLaunch(new Uri(page));
-		launch.UID = uid;
-		new SharableQueue(EnvironmentFacade.QueueFile).Enqueue(launch);
-		Console.WriteLine("queued: {0} as UID {1} in {2}", launch.StartLocation, uid, EnvironmentFacade.QueueFile);
+		if (args.Length != 1)
+		{
+			// The program's part (OpenDocumentCommand): the launch goes into the shared queue.
+			ViewerLaunch launch = new ViewerLaunch(new Uri(page));
+			launch.UID = args.Length > 1 ? ulong.Parse(args[1]) : 1;
+			new SharableQueue(EnvironmentFacade.QueueFile).Enqueue(launch);
+			Console.WriteLine("queued: {0} as UID {1} in {2}", launch.StartLocation, launch.UID, EnvironmentFacade.QueueFile);
+		}
 
 		// Internet Explorer loads the band, sizes it from its band info and gives it its site.
 		WebBrowserClass browser = new WebBrowserClass();
