@@ -12,19 +12,31 @@ public class TextPromptDialog : Form
 	private Button okButton;
 	private Button cancelButton;
 
-	public TextPromptDialog(string prompt, string caption)
+	public TextPromptDialog(string prompt, string caption) : this(prompt, caption, "OK")
+	{
+	}
+
+	protected TextPromptDialog(string prompt, string caption, string acceptText)
 	{
 		InitializeComponent();
 		FormStyler.ApplyFlatStyle(this);
 		promptLabel.Text = prompt;
+		okButton.Text = acceptText;
 		Text = caption;
 	}
 
+	/// <summary>
+	/// The text typed, without the blanks around it.
+	/// </summary>
 	public string Answer
 	{
 		get
 		{
 			return answerTextBox.Text.Trim();
+		}
+		set
+		{
+			answerTextBox.Text = value;
 		}
 	}
 
@@ -47,7 +59,6 @@ public class TextPromptDialog : Form
 		okButton.Location = new Point(152, 68);
 		okButton.Size = new Size(75, 24);
 		okButton.TabIndex = 1;
-		okButton.Text = "OK";
 
 		cancelButton.DialogResult = DialogResult.Cancel;
 		cancelButton.Location = new Point(233, 68);
