@@ -16,35 +16,6 @@ namespace aware.Tests
 			Environment.SetEnvironmentVariable("AWARE_SEARCH_UPDATES", null);
 		}
 
-		// A configuration with one stand-in engine and one stream holding it.
-		internal static void WriteConfig(string path, string version, string stream)
-		{
-			using (XmlTextWriter writer = new XmlTextWriter(path, null))
-			{
-				writer.WriteStartElement(StringDecoder.Decode("\t?;(92\t5/(9?)"));
-				writer.WriteAttributeString(StringDecoder.Decode(",?()354"), version);
-				writer.WriteStartElement(StringDecoder.Decode("\t?;(92\u001F4=34?)"));
-				WriteEngine(writer);
-				writer.WriteEndElement();
-				writer.WriteStartElement(StringDecoder.Decode("\t?;(92\u001D(5/*34=)"));
-				writer.WriteStartElement(StringDecoder.Decode("=(5/*34="));
-				writer.WriteAttributeString(StringDecoder.Decode("4;7?"), stream);
-				writer.WriteAttributeString(StringDecoder.Decode(">?<;/6."), StringDecoder.Decode("#?)"));
-				WriteEngine(writer);
-				writer.WriteEndElement();
-				writer.WriteEndElement();
-				writer.WriteEndElement();
-			}
-		}
-
-		private static void WriteEngine(XmlTextWriter writer)
-		{
-			writer.WriteStartElement(StringDecoder.Decode("?4=34?"));
-			writer.WriteAttributeString(StringDecoder.Decode("4;7?"), "Local");
-			writer.WriteAttributeString(StringDecoder.Decode(">3)*6;#\u0014;7?"), "Local documents");
-			writer.WriteEndElement();
-		}
-
 		/// <summary>
 		/// Makes the stand-in engine and a configuration the next full update of the program.
 		/// </summary>
@@ -54,7 +25,7 @@ namespace aware.Tests
 			Directory.CreateDirectory(full);
 			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LocalSearchEngine.dll"), Path.Combine(full, "LocalSearchEngine.dll"));
 			string version = Guid.NewGuid().ToString("N");
-			WriteConfig(Path.Combine(full, "SearchSources.xml"), version, stream);
+			UpdateServer.WriteConfiguration(Path.Combine(full, "SearchSources.xml"), version, stream);
 			Environment.SetEnvironmentVariable("AWARE_SEARCH_UPDATES", root);
 			return version;
 		}
@@ -75,7 +46,7 @@ namespace aware.Tests
 			BackendService.GetInstance().a(tell);
 			string delta = Path.Combine(root, "delta", version);
 			Directory.CreateDirectory(delta);
-			WriteConfig(Path.Combine(delta, "SearchSources.xml"), Guid.NewGuid().ToString("N"), "News");
+			UpdateServer.WriteConfiguration(Path.Combine(delta, "SearchSources.xml"), Guid.NewGuid().ToString("N"), "News");
 			bool offered = false;
 			SearchManager.ErrorCallback handler = delegate(SearchManager.ErrorEventArgs args) { offered = true; args.Callback(); };
 			manager.AddErrorHandler(handler);

@@ -38,11 +38,14 @@ public static class UpdateServer
 		string update = Path.Combine(Path.Combine(source, "full"), name);
 		Directory.CreateDirectory(update);
 		File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, EngineFile), Path.Combine(update, EngineFile), true);
-		WriteConfiguration(Path.Combine(update, "SearchSources.xml"), name);
+		WriteConfiguration(Path.Combine(update, "SearchSources.xml"), name, StreamName);
 		return update;
 	}
 
-	private static void WriteConfiguration(string path, string version)
+	/// <summary>
+	/// Writes a configuration file of the given version with the engine Local, in the stream named.
+	/// </summary>
+	public static void WriteConfiguration(string path, string version, string stream)
 	{
 		using (XmlTextWriter writer = new XmlTextWriter(path, null))
 		{
@@ -54,7 +57,7 @@ public static class UpdateServer
 			writer.WriteEndElement();
 			writer.WriteStartElement(StringDecoder.Decode("\t?;(92\u001D(5/*34=)"));
 			writer.WriteStartElement(StringDecoder.Decode("=(5/*34="));
-			writer.WriteAttributeString(StringDecoder.Decode("4;7?"), StreamName);
+			writer.WriteAttributeString(StringDecoder.Decode("4;7?"), stream);
 			writer.WriteAttributeString(StringDecoder.Decode(">?<;/6."), StringDecoder.Decode("#?)"));
 			WriteEngine(writer);
 			writer.WriteEndElement();
