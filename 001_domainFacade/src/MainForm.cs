@@ -696,9 +696,19 @@ public partial class MainForm : Form {
     this.viewPanel.Controls.Clear();
 
     if (view != null) {
+      TabbedViewBase tabbed = view as TabbedViewBase;
+
+      if (tabbed != null) {
+        tabbed.SuspendDrawing();
+      }
+
       view.ReinitializeView(uid);
       view.Dock = DockStyle.Fill;
       this.viewPanel.Controls.Add(view);
+
+      if (tabbed != null) {
+        tabbed.ResumeDrawing();
+      }
     }
 
     this.viewPanel.ResumeLayout();
