@@ -26,6 +26,18 @@ namespace aware.Tests
 			return text + ")";
 		}
 
+		/// <summary>Loads the stand-in engine, which searches the documents solar.txt and wind.txt.</summary>
+		internal static void LoadEngineOverDocuments(string root)
+		{
+			string version;
+			SearchManagerTests.LoadEngine(root, out version);
+			string documents = Path.Combine(root, "documents");
+			Directory.CreateDirectory(documents);
+			File.WriteAllText(Path.Combine(documents, "solar.txt"), "Solar panels for homes.");
+			File.WriteAllText(Path.Combine(documents, "wind.txt"), "Wind power.");
+			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
+		}
+
 		private static BackendService.ItemNode Last(BackendService.ItemNode node)
 		{
 			return (BackendService.ItemNode)node.GetChildren()[node.GetChildren().Count - 1];
@@ -100,14 +112,7 @@ namespace aware.Tests
 		[Fact]
 		public void QuickSearchCreatesItsSearchAndItsResultsArriveWithProgress()
 		{
-			string version;
-			SearchManagerTests.LoadEngine(root, out version);
-			string documents = Path.Combine(root, "documents");
-			Directory.CreateDirectory(documents);
-			File.WriteAllText(Path.Combine(documents, "solar.txt"), "Solar power for homes.");
-			File.WriteAllText(Path.Combine(documents, "wind.txt"), "Wind power.");
-			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
-
+			LoadEngineOverDocuments(root);
 			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
 			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
 			AnnotatedDocument project = projects[projects.Count - 1];
@@ -134,13 +139,38 @@ namespace aware.Tests
 			SearchQuery search = project.Parent().GetChildAt(searches);
 			Assert.Equal("Solar search", search.GetLabel());
 			Assert.Null(facade.FindRunningSearch(search.UID));
+			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
+			Assert.Equal(100, progress[progress.Count - 1]);
+
+			// run again, the search finds what its results already list
+			facade.a(0, search.UID, search.GetLabel());
+			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
+		}
+
+		[Fact]
+		public void ARunFromTermsAloneFindsTheDocumentsHoldingItsTopRatedTerm()
+		{
+			LoadEngineOverDocuments(root);
+			SearchQuery search = TermTests.NewSearch();
+			DataFacade facade = DataFacade.GetInstance();
+			facade.a(search.UID, new ArrayList { "Web" });
+			TermManager terms = TermManager.GetInstance();
+			terms.AddTerms(search.UID, new ArrayList { new TermManager.TermItem("solar panels"), new TermManager.TermItem("ocean waves") });
+			TermManager.TermItem ocean = TermTests.Term(search, "ocean waves");
+			terms.DecrementAndMatchRatings(search.UID, new ArrayList { ocean }, ocean);
+
+			facade.a(0, search.UID, search.GetLabel());
+			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
+		}
+
+		private static object[] Titles(SearchQuery search)
+		{
 			ArrayList titles = new ArrayList();
 			foreach (Document2 document in search.GetResultSet().Documents)
 			{
 				titles.Add(Path.GetFileName(document.FullPath()));
 			}
-			Assert.Equal(new object[] { "solar.txt" }, titles.ToArray());
-			Assert.Equal(100, progress[progress.Count - 1]);
+			return titles.ToArray();
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using com.renbeNor.aware.collections;
 using com.renbeNor.aware.domainFacade;
 using com.renbeNor.aware.ifSearchEng;
 
@@ -412,18 +413,26 @@ public class DataFacade
 		}
 
 		/// <summary>
-		/// Keeps the best results that are new to the search and not from an ignored site, and
-		/// adds them to the search.
+		/// Keeps the best results that are new to the search (in its results and its collection)
+		/// and not from an ignored site, and adds them to the search.
 		/// </summary>
 		public void Finish(ushort context)
 		{
 			ArrayList kept = new ArrayList();
 			ArrayList scores = new ArrayList();
 			int rejected = 0;
+			CaseInsensitiveHashlist listed = new CaseInsensitiveHashlist();
+			foreach (Document2 document in search.GetResultSet().Documents)
+			{
+				if (!listed.Contains(document.GetFileLocation().AbsoluteUri))
+				{
+					listed.Add(document.GetFileLocation().AbsoluteUri);
+				}
+			}
 			foreach (ResultGroup group in found.Values)
 			{
 				Uri location = group.GetResult().Location;
-				if (index.GetLocations().Contains(location.AbsoluteUri) || index.GetHosts().Contains(location.Host))
+				if (index.GetLocations().Contains(location.AbsoluteUri) || listed.Contains(location.AbsoluteUri) || index.GetHosts().Contains(location.Host))
 				{
 					rejected++;
 					continue;

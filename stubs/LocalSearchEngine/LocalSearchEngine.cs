@@ -9,7 +9,9 @@ using com.renbeNor.aware.ifSearchEng;
 /// <summary>
 /// Search engine over the documents of a local folder, named by the environment variable
 /// AWARE_SEARCH_DOCUMENTS.  A document is a hit when its words meet the query's AND, OR and
-/// NOT and hold every 'must' term; a literal of several words must appear as a phrase.
+/// NOT and hold every 'must' term; a literal of several words must appear as a phrase.  A
+/// 'good' operand of an AND (a term without 'must', or a group of such terms) is only
+/// preferred beside a 'must' or NOT operand: there the document need not hold it.
 /// </summary>
 public class LocalSearchEngine : ISearchEngine
 {
@@ -58,7 +60,8 @@ public class LocalSearchEngine : ISearchEngine
 			string text = File.ReadAllText(file);
 			int index = 0;
 			bool mustHeld = true;
-			if(Expression(query.Query, ref index, Words(text), ref mustHeld) && mustHeld)
+			bool good;
+			if(Expression(query.Query, ref index, Words(text), ref mustHeld, out good) && mustHeld)
 			{
 				results.Add(new SearchResult(new Uri(file), Path.GetFileName(file), Snippet(query.Query, text), Name));
 			}
@@ -68,37 +71,57 @@ public class LocalSearchEngine : ISearchEngine
 	}
 
 	/// <summary>
-	/// Evaluates the query items from index up to the end of their group.
+	/// Evaluates the query items from index up to the end of their group; good tells whether
+	/// they are all 'good' terms.
 	/// </summary>
-	private static bool Expression(IList query, ref int index, string words, ref bool mustHeld)
+	private static bool Expression(IList query, ref int index, string words, ref bool mustHeld, out bool good)
 	{
-		bool held = Operand(query, ref index, words, ref mustHeld);
+		bool held = Operand(query, ref index, words, ref mustHeld, out good);
 		while((index < query.Count) && !Notation.GroupEnd.Equals(query[index]))
 		{
 			Notation operation = (Notation) query[index++];
-			bool next = Operand(query, ref index, words, ref mustHeld);
-			held = (operation == Notation.And) ? (held & next) : (held | next);
+			bool nextGood;
+			bool next = Operand(query, ref index, words, ref mustHeld, out nextGood);
+			if(operation == Notation.Or)
+			{
+				held = held | next;
+				good = good && nextGood;
+			}
+			else if(good == nextGood)
+			{
+				held = held & next;
+			}
+			else if(good)
+			{
+				held = next;
+				good = false;
+			}
 		}
 		return held;
 	}
 
-	private static bool Operand(IList query, ref int index, string words, ref bool mustHeld)
+	private static bool Operand(IList query, ref int index, string words, ref bool mustHeld, out bool good)
 	{
 		object item = query[index++];
-		if(item is string)
+		good = (item is string);
+		if(good)
 		{
 			return Holds(words, (string) item);
 		}
+		bool held;
 		switch((Notation) item)
 		{
 			case Notation.Not:
-				return !Operand(query, ref index, words, ref mustHeld);
+				held = !Operand(query, ref index, words, ref mustHeld, out good);
+				good = false;
+				return held;
 			case Notation.Must:
-				bool held = Operand(query, ref index, words, ref mustHeld);
+				held = Operand(query, ref index, words, ref mustHeld, out good);
+				good = false;
 				mustHeld = mustHeld && held;
 				return held;
 			default:	//Notation.GroupStart
-				bool group = Expression(query, ref index, words, ref mustHeld);
+				bool group = Expression(query, ref index, words, ref mustHeld, out good);
 				index++;	//past Notation.GroupEnd
 				return group;
 		}
