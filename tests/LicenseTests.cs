@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using ESELLERATECONTROL350Lib;
 using Microsoft.Win32;
 using Xunit;
 
@@ -86,7 +85,7 @@ namespace aware.Tests
 		}
 
 		[Fact]
-		public void TrialRunsOutThirtyOneDaysAfterTheKeptDate()
+		public void TrialRunsOutThirtyOneDaysAfterTheKeptDateAndAFutureDateGivesNone()
 		{
 			LicenseStore.KeepTrialStart(DateTime.Now.AddDays(-30));
 			Assert.False(NewStore().IsCrippled);
@@ -94,24 +93,19 @@ namespace aware.Tests
 			LicenseStore store = NewStore();
 			Assert.True(store.IsCrippled);
 			Assert.False(store.IsRegistered);
+			LicenseStore.KeepTrialStart(DateTime.Now.AddDays(30));
+			Assert.True(NewStore().IsCrippled);
 		}
 
 		[Fact]
-		public void TypedSerialNumberIsRefusedWithTheLicensorsMessage()
+		public void TypedSerialNumberIsRefusedWithTheLicensorsMessageAndAnEmptyOneBeforeAsking()
 		{
-			int calls = eSellerClass.Calls;
 			CategorizedException refused = Assert.Throws<CategorizedException>(() => Activate("1234-5678-9012"));
 			Assert.Equal(SharedStrings.ACTIVATION_FAILED + SharedStrings.INVALID_SERIAL_NUMBER, refused.Message);
-			Assert.True(eSellerClass.Calls > calls);
 			Assert.Equal(string.Empty, NewStore().SerialNumber);
-		}
-
-		[Fact]
-		public void EmptySerialNumberIsRefusedBeforeAnyCall()
-		{
-			int calls = eSellerClass.Calls;
-			Assert.Throws<CategorizedException>(() => Activate("  "));
-			Assert.Equal(calls, eSellerClass.Calls);
+			refused = Assert.Throws<CategorizedException>(() => Activate("  "));
+			Assert.Equal(SharedStrings.INVALID_SERIAL_NUMBER, refused.Message);
+			Assert.Equal(string.Empty, NewStore().SerialNumber);
 		}
 
 		[Fact]

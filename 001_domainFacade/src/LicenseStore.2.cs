@@ -14,8 +14,8 @@ public partial class LicenseStore
 
 	/// <summary>
 	/// Reads the date the trial began. On the first start, as a new user has it, there is none yet: the trial
-	/// begins now and that date is kept. A kept date that can't be read, or a first date that can't be kept,
-	/// leaves no trial (the date is taken as long past).
+	/// begins now and that date is kept. A kept date that can't be read or lies in the future, or a first date
+	/// that can't be kept, leaves no trial (the date is taken as long past).
 	/// </summary>
 	private void ExpiredDate()
 	{
@@ -35,7 +35,8 @@ public partial class LicenseStore
 				expDate = DateTime.MinValue;
 			}
 		}
-		else if (!DateTime.TryParseExact(kept, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out expDate))
+		else if (!DateTime.TryParseExact(kept, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out expDate)
+			|| expDate > DateTime.Now)
 		{
 			expDate = DateTime.MinValue;
 		}

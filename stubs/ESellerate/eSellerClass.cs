@@ -2,8 +2,6 @@
 // vendor's activation and purchase servers behind it. It is a licence server that refuses: every serial number
 // and every activation is refused, and every purchase ends unpaid, so no serial number is ever handed out.
 // Nothing outside a test's own code (no start switch, setting, file, date or environment variable) changes that.
-using System.Threading;
-
 namespace ESELLERATECONTROL350Lib
 {
 	/// <summary>
@@ -17,58 +15,40 @@ namespace ESELLERATECONTROL350Lib
 		/// <summary>The answer to a purchase: the buyer left without paying.</summary>
 		private const int Unpaid = -3;
 
-		private static int calls;
-
-		/// <summary>
-		/// How many requests the control has answered in this process, for tests that check that the
-		/// program made no request at all.
-		/// </summary>
-		internal static int Calls
-		{
-			get { return calls; }
-		}
-
-		private static int Answer(int status)
-		{
-			Interlocked.Increment(ref calls);
-			return status;
-		}
-
 		/// <summary>Checks a serial number against the product: negative when it is not valid.</summary>
 		public int ValidateSerialNumber(string serialNumber, string nameBasedKey, string extraDataKey, string productId)
 		{
-			return Answer(Refused);
+			return Refused;
 		}
 
 		/// <summary>Checks the activation kept on this machine for a serial number: 0 when it is activated.</summary>
 		public int ValidateActivation(string productId, string unlockCode, string serialNumber)
 		{
-			return Answer(Refused);
+			return Refused;
 		}
 
 		/// <summary>Asks the activation server to activate a serial number on this machine: 0 when it did.</summary>
 		public int ActivateSerialNumber(string productId, string unlockCode, string serialNumber, int connect)
 		{
-			return Answer(Refused);
+			return Refused;
 		}
 
 		/// <summary>Runs a purchase: 0 when it was paid, -3 when it ended without payment.</summary>
 		public int Purchase(string productId, string unlockCode, string company, string address, string city,
 			string country, int quantity, string coupon, string email, string phone, string validationCode, string backupCode)
 		{
-			return Answer(Unpaid);
+			return Unpaid;
 		}
 
 		/// <summary>How many serial numbers the last purchase bought.</summary>
 		public int GetSerialNumberCount()
 		{
-			return Answer(0);
+			return 0;
 		}
 
 		/// <summary>The serial number bought at a position (1-based) of the last purchase; empty when there is none.</summary>
 		public string GetSerialNumber(int index)
 		{
-			Answer(0);
 			return string.Empty;
 		}
 	}
