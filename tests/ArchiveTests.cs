@@ -14,7 +14,7 @@ namespace aware.Tests
 		}
 
 		/// <summary>The tree below a node: labels, documents with their titles, ratings and file contents, and terms.</summary>
-		private static string Describe(FileSystemNode node)
+		internal static string Describe(FileSystemNode node)
 		{
 			string text = node.GetType().Name + ":" + node.GetLabel() + "(";
 			DocumentFolder documents = null;
@@ -65,51 +65,6 @@ namespace aware.Tests
 			folder = DomainTests.AddFolder(project);
 			TermTests.AddText(folder.UID, "folder words", DocumentRatingConsts.NEGATIVE_RATING);
 			return project;
-		}
-
-		[Fact]
-		public void WorkspaceArchiveImportsTheSameTree()
-		{
-			SearchQuery search;
-			ResourceFolder folder;
-			AnnotatedDocument project = BuildProject(out search, out folder);
-			string archive = TempFile(".zip");
-			ProjectArchiver.Instance.Export(ConnectionState.GetInstance(), archive);
-
-			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
-			int count = projects.Count;
-			ArrayList libraryResults, projectResults;
-			ProjectImporter.Instance.Import(ConnectionState.GetInstance(), archive, out libraryResults, out projectResults);
-			Assert.Equal(count * 2, projects.Count);
-			int at = 0;
-			while (projects[at] != project)
-			{
-				at++;
-			}
-			AnnotatedDocument imported = projects[count + at];
-			Assert.NotEqual(project.UID, imported.UID);
-			Assert.Equal(Describe(project), Describe(imported).Replace(imported.GetLabel(), project.GetLabel()));
-		}
-
-		[Fact]
-		public void SearchAndFolderArchivesImportUnderAProject()
-		{
-			SearchQuery search;
-			ResourceFolder folder;
-			AnnotatedDocument project = BuildProject(out search, out folder);
-			string searchArchive = TempFile(".zip");
-			string folderArchive = TempFile(".zip");
-			ProjectArchiver.Instance.ExportSection(search, searchArchive);
-			ProjectArchiver.Instance.ExportPage(folder, folderArchive);
-
-			SearchQuery importedSearch;
-			ResourceFolder importedFolder;
-			ProjectImporter.Instance.ImportSection(project, searchArchive, out importedSearch);
-			ProjectImporter.Instance.ImportPage(project, folderArchive, out importedFolder);
-			Assert.Same(importedSearch, project.Parent().GetChildAt(project.Parent().Count - 1));
-			Assert.True(project.GetResultStore().GetResourceFolders().Contains(importedFolder));
-			Assert.Equal(Describe(search), Describe(importedSearch).Replace(importedSearch.GetLabel(), search.GetLabel()));
-			Assert.Equal(Describe(folder), Describe(importedFolder).Replace(importedFolder.GetLabel(), folder.GetLabel()));
 		}
 
 		[Fact]

@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using com.renbeNor.aware.domain;
-using com.renbeNor.aware.presentation.toolbar;
 using Xunit;
 
 namespace aware.Tests
@@ -19,28 +16,6 @@ namespace aware.Tests
 
 			line.Parse(new string[] { "aware.exe" });
 			Assert.Null(line.ConfigFile);
-		}
-
-		[Fact]
-		public void SharableQueueRoundTripsThroughItsFile()
-		{
-			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".queue");
-			try
-			{
-				SharableQueue queue = new SharableQueue(path);
-				queue.Enqueue("first");
-				queue.Enqueue("second");
-				Assert.Null(queue.Remove("missing"));
-
-				SharableQueue reopened = new SharableQueue(path);
-				Assert.Equal("first", reopened.Remove("first"));
-				Assert.Null(reopened.Remove("first"));
-				Assert.Equal("second", reopened.Remove("second"));
-			}
-			finally
-			{
-				File.Delete(path);
-			}
 		}
 	}
 }

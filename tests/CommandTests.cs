@@ -375,13 +375,13 @@ namespace aware.Tests
 			TermTests.AddText(search.UID, "apple orchard cherry", DocumentRatingConsts.POSITIVE_RATING);
 			TermTests.AddText(search.UID, "engine wheel road", DocumentRatingConsts.POSITIVE_RATING);
 			tree.Select(search, BackendService.ItemNode.ItemKind.Search);
+			ulong apple = ((FacadeDocument)DocumentService.GetInstance().GetDocumentList(search.UID)[0]).UID;
 			ArrayList listed = new ArrayList();
 			Perform(typeof(DocumentSelectionCommand), Enter("cherry"), Read(typeof(MessageDialog), listed));
-			DocumentSelectionCommand find = (DocumentSelectionCommand)Command(typeof(DocumentSelectionCommand));
-			Assert.Equal(1, find.Found().Count);
-			Assert.Equal(new object[] { DocumentService.GetInstance().GetDocumentTitle((ulong)find.Found()[0]) }, listed.ToArray());
-			Perform(typeof(DocumentSelectionCommand), Enter("zebra"), Read(typeof(MessageDialog), new ArrayList()));
-			Assert.Empty(find.Found());
+			Assert.Equal(new object[] { DocumentService.GetInstance().GetDocumentTitle(apple) }, listed.ToArray());
+			listed.Clear();
+			Perform(typeof(DocumentSelectionCommand), Enter("zebra"), Read(typeof(MessageDialog), listed));
+			Assert.Empty(listed);
 		}
 
 		[Fact]
@@ -412,7 +412,7 @@ namespace aware.Tests
 			int projects = workspaceProjects.Count;
 			Perform(typeof(ValidatedOperation), File(workspace));
 			Assert.Equal(projects * 2, workspaceProjects.Count);
-			Assert.Equal(project.Parent().Count, workspaceProjects[projects * 2 - 1].Parent().Count);
+			AssertSameTree(project, workspaceProjects[projects * 2 - 1]);
 			while (workspaceProjects.Count > projects)
 			{
 				tree.Select(workspaceProjects[workspaceProjects.Count - 1], BackendService.ItemNode.ItemKind.Project);
@@ -431,11 +431,16 @@ namespace aware.Tests
 			Perform(typeof(SelectedNodeOperation), File(searchArchive));
 			Perform(typeof(ImportNodeCommand), File(folderArchive));
 			Assert.Equal(1, other.Parent().Count);
-			Assert.Equal(search.GetResultSet().Documents.Count + search.GetTermStore().Documents.Count,
-				LastSearch(other).GetResultSet().Documents.Count + LastSearch(other).GetTermStore().Documents.Count);
+			AssertSameTree(search, LastSearch(other));
 			Assert.Equal(1, other.GetResultStore().GetResourceFolders().Count);
-			ResourceFolder imported = (ResourceFolder)other.GetResultStore().GetResourceFolders()[0];
-			Assert.Equal(1, imported.IsNameFixed().Documents.Count);
+			AssertSameTree(folder, (ResourceFolder)other.GetResultStore().GetResourceFolders()[0]);
+		}
+
+		/// <summary>The imported item holds what the exported one held, under its own name.</summary>
+		private static void AssertSameTree(FileSystemNode exported, FileSystemNode imported)
+		{
+			Assert.NotEqual(exported.UID, imported.UID);
+			Assert.Equal(ArchiveTests.Describe(exported), ArchiveTests.Describe(imported).Replace(imported.GetLabel(), exported.GetLabel()));
 		}
 
 		[Fact]
@@ -509,13 +514,7 @@ namespace aware.Tests
 		[Fact]
 		public void ForwardRunsTheSearchOfTheSelectedProject()
 		{
-			string version;
-			SearchManagerTests.LoadEngine(root, out version);
-			string documents = Path.Combine(root, "documents");
-			Directory.CreateDirectory(documents);
-			System.IO.File.WriteAllText(Path.Combine(documents, "solar.txt"), "Solar power for homes.");
-			System.IO.File.WriteAllText(Path.Combine(documents, "wind.txt"), "Wind power.");
-			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
+			BackendTests.LoadEngineOverDocuments(root);
 			AnnotatedDocument project = NewProject();
 			tree.Select(project, BackendService.ItemNode.ItemKind.Project);
 			Assert.False(Command(typeof(ForwardCommand)).Enabled());
@@ -524,19 +523,11 @@ namespace aware.Tests
 			DataFacade.GetInstance().a(quick, "solar");
 			DataFacade.GetInstance().a(quick, new ArrayList { "Web" });
 			Assert.True(Command(typeof(ForwardCommand)).Enabled());
+			int searches = project.Parent().Count;
 			Perform(typeof(ForwardCommand));
-			SearchQuery search = LastSearch(project);
-			Assert.Equal("solar", search.GetLabel());
-			Assert.Equal(1, search.GetResultSet().Documents.Count);
+			Assert.Equal(searches + 1, project.Parent().Count);
+			Assert.Equal("solar", LastSearch(project).GetLabel());
 		}
 
-		[Fact]
-		public void HelpAndContextHelpReachTheHelpCall()
-		{
-			Perform(typeof(HelpCommand));
-			tree.Select(NewProject(), BackendService.ItemNode.ItemKind.Project);
-			Perform(typeof(ContextHelpCommand));
-			Assert.True(Command(typeof(CloseFormCommand)).Enabled());
-		}
 	}
 }

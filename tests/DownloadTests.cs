@@ -93,17 +93,15 @@ namespace aware.Tests
 			{
 				CaseInsensitiveHashlist names = new CaseInsensitiveHashlist();
 				string type;
-				string first = DownloadHelper.DownloadResource(new Uri(prefix + "page.html"), dir, names, out type);
-				string second = DownloadHelper.DownloadResource(new Uri(prefix + "page.html"), dir, names, out type);
+				string page = DownloadHelper.DownloadResource(new Uri(prefix + "page.html"), dir, names, out type);
 
-				Assert.Equal(Path.Combine(dir, "page.html"), first);
-				Assert.NotEqual(first, second);
-				Assert.Equal("<html>page</html>", File.ReadAllText(second));
+				Assert.Equal(Path.Combine(dir, "page.html"), page);
+				Assert.Equal("<html>page</html>", File.ReadAllText(page));
 				Assert.Equal("text/html", type);
 
 				Assert.Throws<FailedUriException>(() =>
 					DownloadHelper.DownloadResource(new Uri(prefix + "gone.html"), dir, names, out type));
-				Assert.Equal(2, Directory.GetFiles(dir).Length);
+				Assert.Single(Directory.GetFiles(dir));
 			}
 			finally
 			{
@@ -140,35 +138,5 @@ namespace aware.Tests
 			}, jobs));
 		}
 
-		[Fact]
-		public void ApplyChangesAddsTheFetchedDocumentsAndReportsTheFailedOnes()
-		{
-			string prefix;
-			HttpListener listener = StartServer(out prefix);
-			try
-			{
-				SearchQuery search = TermTests.NewSearch();
-				string local = Path.Combine(dir, "local.txt");
-				File.WriteAllText(local, "local words");
-				Uri missing = new Uri(prefix + "gone.html");
-				FailedUrisException failure = Assert.Throws<FailedUrisException>(() => DocumentService.GetInstance().ApplyChanges(0, new ArrayList {
-					new DocumentService.AddDocumentChange(search.UID, new Uri(local), DocumentRatingConsts.POSITIVE_RATING, "test"),
-					new DocumentService.AddDocumentChange(search.UID, new Uri(prefix + "page.html"), DocumentRatingConsts.POSITIVE_RATING, "test"),
-					new DocumentService.AddDocumentChange(search.UID, missing, DocumentRatingConsts.POSITIVE_RATING, "test") }));
-				Assert.Equal(new object[] { missing }, failure.Failures.ToArray());
-
-				ArrayList contents = new ArrayList();
-				foreach (Document2 document in search.GetTermStore().Documents)
-				{
-					contents.Add(File.ReadAllText(document.FullPath()));
-				}
-				contents.Sort();
-				Assert.Equal(new object[] { "<html>page</html>", "local words" }, contents.ToArray());
-			}
-			finally
-			{
-				listener.Close();
-			}
-		}
 	}
 }

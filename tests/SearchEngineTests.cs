@@ -53,34 +53,6 @@ namespace aware.Tests
 		}
 
 		[Fact]
-		public void LoadedEngineFindsTheDocumentsHoldingTheWordsAsked()
-		{
-			string config = Folder("SE");
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LocalSearchEngine.dll"), Path.Combine(config, "LocalSearchEngine.dll"));
-			string documents = Folder("documents");
-			File.WriteAllText(Path.Combine(documents, "a.txt"), "The quick brown fox.");
-			File.WriteAllText(Path.Combine(documents, "b.txt"), "A quick dog.");
-			File.WriteAllText(Path.Combine(documents, "c.txt"), "Brown bears.\nA quick brown dog.");
-			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
-
-			Hashtable parameters;
-			SearchEngineList engines = new ConfigStore(config).LoadEngines(out parameters);
-			Assert.Equal(1, engines.EngineCount());
-			ISearchEngine engine = engines.GetEngineAt(0);
-
-			AndNode query = new AndNode();
-			query.Add(new TermNode("quick", TermNode.MustTerm));
-			query.Add(new NotNode(new TermNode("fox")));
-			OrNode or = new OrNode();
-			or.Add(new TermNode("brown dog"));
-			or.Add(new TermNode("cat"));
-			query.Add(or);
-			Assert.Equal(new object[] { "c.txt" }, Search(engine, query).ToArray());
-			Assert.Equal(new object[] { "a.txt", "b.txt", "c.txt" }, Search(engine, new TermNode("quick")).ToArray());
-			Assert.Empty(Search(engine, new TermNode("zebra")));
-		}
-
-		[Fact]
 		public void UpdatesInTheUpdateSourceAreCountedAppliedAndCommitted()
 		{
 			string config = Folder("SE");

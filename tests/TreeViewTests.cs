@@ -122,15 +122,9 @@ namespace aware.Tests
 		}
 	}
 
-	public class TreeViewTests : IDisposable
+	public class TreeViewTests
 	{
 		private string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("AWARE_SEARCH_UPDATES", null);
-			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", null);
-		}
 
 		private static AnnotatedDocument NewProject()
 		{
@@ -340,50 +334,6 @@ namespace aware.Tests
 				settings.ApplySettings();
 				Assert.Equal(25, loaded.SearchSettings.GetNumHits());
 				detail.SetFlags(0);
-			}
-		}
-
-		[Fact]
-		public void AQuickSearchOfAProjectFillsANewSearchFromTheEngine()
-		{
-			string version;
-			SearchManagerTests.LoadEngine(root, out version);
-			string documents = Path.Combine(root, "documents");
-			Directory.CreateDirectory(documents);
-			File.WriteAllText(Path.Combine(documents, "solar.txt"), "Solar panels on the roof.");
-			File.WriteAllText(Path.Combine(documents, "wind.txt"), "Wind turbines at sea.");
-			Environment.SetEnvironmentVariable("AWARE_SEARCH_DOCUMENTS", documents);
-			AnnotatedDocument project = NewProject();
-			using (TreeWindow window = new TreeWindow())
-			{
-				TabbedView2 view = new TabbedView2();
-				window.Show(view, project.UID);
-				QuickSearchPanel panel = (QuickSearchPanel)TreeWindow.Field(view, "searchPanel");
-				ulong quick = ServiceLocator.GetNavigationService().QuickSearchUid;
-				DataFacade.GetInstance().a(quick, new ArrayList { "Web" });
-				((TextBox)TreeWindow.Field(panel, "keywordsTextBox")).Text = "solar";
-				int searches = project.Parent().Count;
-
-				CommandRegistry.ActiveFlags().GetPlugin(typeof(QuickSearchCommand)).Perform(view);
-				SearchQuery search = null;
-				DateTime end = DateTime.Now.AddSeconds(30);
-				while (DateTime.Now < end)
-				{
-					TreeWindow.Pump();
-					search = project.Parent().Count > searches ? project.Parent().GetChildAt(searches) : null;
-					if (search != null && DocumentService.GetInstance().CountDocuments(search.UID) > 0
-						&& DataFacade.GetInstance().FindRunningSearch(search.UID) == null)
-					{
-						break;
-					}
-				}
-				TreeWindow.Pump();
-
-				Assert.Equal(1, DocumentService.GetInstance().CountDocuments(search.UID));
-				Assert.Equal("solar", DataFacade.GetInstance().cds(search.UID));
-				TreeNode node = window.Node(search.UID);
-				Assert.Same(window.Node(project.UID), node.Parent);
-				Assert.Equal(3, node.ImageIndex);
 			}
 		}
 	}

@@ -10,26 +10,15 @@ using com.renbeNor.aware.domainFacade;
 /// </summary>
 public class DocumentSelectionCommand : UiAction
 {
-	private ArrayList found;
-
 	public DocumentSelectionCommand()
 	{
 		menuText = "&Find in documents...";
-		this.found = new ArrayList();
 		Enabled(false);
 	}
 
 	public override void Update()
 	{
 		Enabled(NodeSelection.Is(BackendService.ItemNode.ItemKind.Project, BackendService.ItemNode.ItemKind.Search, BackendService.ItemNode.ItemKind.Folder));
-	}
-
-	/// <summary>
-	/// The ids of the documents the last find gave.
-	/// </summary>
-	public ArrayList Found()
-	{
-		return ArrayList.ReadOnly(this.found);
 	}
 
 	protected override bool InternalPerform(Control sender)
@@ -54,10 +43,10 @@ public class DocumentSelectionCommand : UiAction
 
 		DocumentService documents = DocumentService.GetInstance();
 		ArrayList ids = DocumentIds(uid);
-		this.found = ConnectionState.GetInstance().GetStorage().FindInDocuments(text, ids);
+		ArrayList found = ConnectionState.GetInstance().GetStorage().FindInDocuments(text, ids);
 
 		StringBuilder list = new StringBuilder();
-		foreach (ulong id in this.found)
+		foreach (ulong id in found)
 		{
 			list.Append(documents.GetDocumentTitle(id));
 			list.Append(Environment.NewLine);
@@ -65,7 +54,7 @@ public class DocumentSelectionCommand : UiAction
 		MessageDialog dialog = new MessageDialog(list.ToString(), "Find in documents");
 		try
 		{
-			dialog.b(this.found.Count + " of " + ids.Count + " documents of " + name + " contain \"" + text + "\"");
+			dialog.b(found.Count + " of " + ids.Count + " documents of " + name + " contain \"" + text + "\"");
 			dialog.ShowDialog(owner);
 		}
 		finally

@@ -246,10 +246,6 @@ public abstract class FileSystemNode : IdentifiedObject, IRootSerializer {
 		return isNameFixed;
 	}
 
-	public bool IsLocationFixed() {
-		return isLocationFixed;
-	}
-
 	public ulong ParentUID() {
 		if(parent != null) {
 			return parent.UID;
