@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using com.renbeNor.aware.collections;
-using com.renbeNor.aware.domainFacade;
 using Xunit;
 
 namespace aware.Tests
