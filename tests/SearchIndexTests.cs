@@ -69,5 +69,20 @@ namespace aware.Tests
 			Assert.Equal(Ids(30), again.FindInContext("plum", Ids(3)));
 			Assert.Equal(Ids(10), again.FindInDocuments("cherry", Ids(10, 30)));
 		}
+
+		[Fact]
+		public void SixHundredDocumentsIndexedOneByOneAreAllFound()
+		{
+			SearchIndex index = new SearchIndex(dir);
+			ArrayList ids = new ArrayList();
+			for (ulong id = 1; id <= 600; id++)
+			{
+				// as Document2.UpdateIndex does: the document's old entry goes before its text is added
+				index.Remove(id);
+				index.Add("report " + id, 1, id);
+				ids.Add(id);
+			}
+			Assert.Equal(600, index.FindInDocuments("report", ids).Count);
+		}
 	}
 }

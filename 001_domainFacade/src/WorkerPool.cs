@@ -107,7 +107,11 @@ public class WorkerPool
 			}
 			
 			worker.Interrupt();
-			worker.Join();
+			// under Mono an interrupt can be lost while the worker goes into its wait: it is asked again
+			while (!worker.Join(100))
+			{
+				worker.Interrupt();
+			}
 		}
 	}
 
