@@ -512,6 +512,41 @@ namespace aware.Tests
 		}
 
 		[Fact]
+		public void AnErrorOfASearchRunFromTheWindowReachesTheProgramsErrorHandling()
+		{
+			BackendTests.LoadEngineOverDocuments(root);
+			SearchQuery search = TermTests.NewSearch();
+			DataFacade.GetInstance().a(search.UID, new ArrayList { "Web" });
+			TermManager terms = TermManager.GetInstance();
+			terms.AddTerms(search.UID, new ArrayList { new TermManager.TermItem("ocean waves") });
+			TermManager.TermItem ocean = TermTests.Term(search, "ocean waves");
+			// no term at the top rating: the run is refused
+			terms.DecrementAndMatchRatings(search.UID, new ArrayList { ocean }, ocean);
+			tree.Select(search, BackendService.ItemNode.ItemKind.Search);
+
+			Exception handled = null;
+			System.Threading.ThreadExceptionEventHandler handler = delegate(object sender, System.Threading.ThreadExceptionEventArgs args) { handled = args.Exception; };
+			Application.ThreadException += handler;
+			using (Form window = new Form())
+			{
+				window.Show();
+				try
+				{
+					Command(typeof(SearchBarPanel.FullSearchCommand)).Perform(window);
+					for (DateTime end = DateTime.Now.AddSeconds(30); handled == null && DateTime.Now < end; )
+					{
+						TreeWindow.Pump();
+					}
+				}
+				finally
+				{
+					Application.ThreadException -= handler;
+				}
+			}
+			Assert.IsType<ValidationException>(handled);
+		}
+
+		[Fact]
 		public void ForwardRunsTheSearchOfTheSelectedProject()
 		{
 			BackendTests.LoadEngineOverDocuments(root);

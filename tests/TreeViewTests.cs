@@ -185,6 +185,28 @@ namespace aware.Tests
 		}
 
 		[Fact]
+		public void ASearchViewShownAgainShowsOnlyItsSelectedPage()
+		{
+			AnnotatedDocument project = NewProject();
+			SearchQuery search = NewSearch(project, 0);
+			using (TreeWindow window = new TreeWindow())
+			{
+				ExtendedTabbedView view = new ExtendedTabbedView();
+				window.Show(view, search.UID);
+				TabControl tabs = (TabControl)TreeWindow.Field(view, "tabControl");
+				TabPage terms = (TabPage)TreeWindow.Field(view, "termsTab");
+				TabPage documents = (TabPage)TreeWindow.Field(view, "documentsTab");
+				tabs.SelectedTab = terms;
+				window.Show(new TabbedView2(), project.UID);
+				window.Show(view, search.UID);
+				tabs.SelectedTab = documents;
+				TreeWindow.Pump();
+				Assert.True(documents.Visible);
+				Assert.False(terms.Visible);
+			}
+		}
+
+		[Fact]
 		public void AddedAndRemovedItemsFollowInTheTreeAndTheSearchView()
 		{
 			AnnotatedDocument project = NewProject();

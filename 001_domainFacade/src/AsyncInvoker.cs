@@ -3,8 +3,8 @@ using System.Threading;
 using System.Windows.Forms;
 
 /// <summary>
-/// Runs an action away from the thread of a control; an exception the action throws is raised
-/// again on the control's thread, where the program's error handling shows it.
+/// Runs an action away from the thread of a control; an exception the action throws is handed
+/// to the program's error handling on the control's thread, which shows it.
 /// </summary>
 public class AsyncInvoker
 {
@@ -40,6 +40,6 @@ public class AsyncInvoker
 
 	private static void Raise(Exception e)
 	{
-		throw e;
+		Application.OnThreadException(e);
 	}
 }

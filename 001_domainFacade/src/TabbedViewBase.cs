@@ -92,6 +92,22 @@ public abstract class TabbedViewBase : ViewBase
 		headerPanel.Controls.Add(titleLabel);
 		headerPanel.ResumeLayout(false);
 		Controls.Add(headerPanel);
+		tabControl.SelectedIndexChanged += new EventHandler(this.HideUnselectedPages);
+	}
+
+	/// <summary>
+	/// Hides every page but the selected one: Mono's tab control leaves the page it showed
+	/// visible when its selection goes to none.
+	/// </summary>
+	private void HideUnselectedPages(object sender, EventArgs e)
+	{
+		foreach (TabPage page in tabControl.TabPages)
+		{
+			if (page != tabControl.SelectedTab)
+			{
+				page.Hide();
+			}
+		}
 	}
 
 	protected virtual void InitializeHelp()
@@ -117,6 +133,12 @@ public abstract class TabbedViewBase : ViewBase
 	protected virtual void AddFacadeEventHandlers()
 	{
 		BackendService.GetInstance().AddChangeCallback(nameChangedHandler);
+		// a rename handed on before the view followed its item, as a new search's, is in the item's name
+		FileSystemNode item = IdentifiedObject.FindByUid(currentUid, false) as FileSystemNode;
+		if (item != null)
+		{
+			SetTitle(item.GetLabel());
+		}
 	}
 
 	protected virtual void RemoveFacadeEventHandlers()
