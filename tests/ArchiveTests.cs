@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
 using System.IO;
+using com.renbeNor.aware.domain;
 using com.renbeNor.aware.domainFacade;
+using com.renbeNor.aware.exceptions;
+using com.renbeNor.aware.licensing;
 using Xunit;
 
 namespace aware.Tests
@@ -86,6 +89,14 @@ namespace aware.Tests
 			Assert.Equal(searches, project.Parent().Count);
 			Assert.Equal(before, Describe(project));
 			Assert.False(ProjectImporter.Instance.IsImporting);
+		}
+
+		[Fact]
+		public void PathsOfArchivedItemsAreTakenRelativeToTheUserFolderButDataPathsAreNot()
+		{
+			Assert.Equal(Path.Combine("Project", "Search"), AwareEnvironment.ToUserDirRelativePath(Path.Combine(AwareEnvironment.UserDir, "Project", "Search")));
+			Assert.Equal("Project", AwareEnvironment.ToUserDirRelativePath(Path.Combine(Path.GetTempPath(), "elsewhere", LicensingConsts.PRODUCT_PATH, "Project")));
+			Assert.Throws<FatalException>(() => AwareEnvironment.ToUserDirRelativePath(AwareEnvironment.TempDir));
 		}
 	}
 }

@@ -58,6 +58,10 @@ namespace aware.Tests
 			Assert.StartsWith("caf\u00e9 \u00a9 ", result.Title);
 			Assert.DoesNotContain("&bogus;", result.Title);
 			Assert.Null(result.Snippet);
+
+			SearchResult adjacent = new SearchResult(new Uri("http://127.0.0.1/b"), "&eacute;t&eacute;", "&copy;2004;", "engine");
+			Assert.Equal("\u00e9t\u00e9", adjacent.Title);
+			Assert.Equal("\u00a92004;", adjacent.Snippet);
 		}
 	}
 }

@@ -3,6 +3,8 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
+using System.Threading.Tasks;
 using com.renbeNor.aware.domainFacade;
 using com.renbeNor.aware.presentation.toolbar;
 using SHDocVw;
@@ -53,6 +55,22 @@ namespace aware.Tests
 			}
 		}
 
+		[Fact]
+		public void LaunchWaitsForTheQueueThatAnotherHolds()
+		{
+			ViewerLaunch launch = new ViewerLaunch(new Uri("http://example.org/held.html"));
+			launch.UID = 79;
+			SharableQueue queue = new SharableQueue(EnvironmentFacade.QueueFile);
+			Task enqueue;
+			using (new FileStream(EnvironmentFacade.QueueFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+			{
+				enqueue = Task.Run(() => queue.Enqueue(launch));
+				Thread.Sleep(300);
+			}
+			enqueue.Wait();
+			Assert.Equal(79UL, ((ViewerLaunch)queue.Remove(launch)).UID);
+		}
+
 		private static IntPtr Receive(BrowserRating rating)
 		{
 			BrowserRating.COPYDATASTRUCT data = rating.Encode();
@@ -98,6 +116,12 @@ namespace aware.Tests
 
 			Assert.Equal(BrowserRating.TRUE, Receive(rating));
 			Assert.Contains(later.Documents.Cast<Document2>(), document => document.GetFileLocation() == new Uri(page));
+
+			string accented = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "-caf\u00e9.html");
+			File.WriteAllText(accented, "<html>snow</html>");
+			rating.Location = new Uri(accented).ToString();
+			Assert.Equal(BrowserRating.TRUE, Receive(rating));
+			Assert.Contains(later.Documents.Cast<Document2>(), document => document.GetFileLocation() == new Uri(accented));
 
 			BrowserRating.COPYDATASTRUCT data = rating.Encode();
 			Marshal.FreeHGlobal(data.lpData);

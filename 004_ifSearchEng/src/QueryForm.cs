@@ -81,7 +81,8 @@ public class SearchResult : ISerializable, ISearchResult
             }
         }
 
-        _location = new Uri(info.GetString(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005659;.354")));
+        string location = info.GetString(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005659;.354"));
+        _location = location == null ? null : new Uri(location);
         _source = info.GetString(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005)5/(9?"));
         _title = info.GetString(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005.3.6?"));
         _snippet = info.GetString(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005)43**?."));
@@ -94,7 +95,7 @@ public class SearchResult : ISerializable, ISearchResult
 	/// <param name="context">Serial context</param>
 	public void GetObjectData(SerializationInfo info, StreamingContext context)
 	{
-		info.AddValue(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005659;.354"), _location.ToString());
+		info.AddValue(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005659;.354"), _location == null ? null : _location.ToString());
 		info.AddValue(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005)5/(9?"), _source);
 		info.AddValue(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005.3.6?"), _title);
 		info.AddValue(StringDecoder.Decode("\u000B/?(#\u0008?)/6.\u0005)43**?."), _snippet);
@@ -119,7 +120,8 @@ public class SearchResult : ISerializable, ISearchResult
         if (stringIn == null || stringIn == String.Empty)
             return stringIn;
 
-        Match m = Regex.Match(stringIn, @"&\S+;", RegexOptions.IgnoreCase);
+        // An entity runs from '&' to the first ';', with no space or other '&' inside.
+        Match m = Regex.Match(stringIn, @"&[^\s&;]+;", RegexOptions.IgnoreCase);
 
         // Let's replace if we find any entities.
         if (m.Success)

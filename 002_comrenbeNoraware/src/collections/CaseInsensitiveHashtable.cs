@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Runtime.Serialization;
 
 namespace com.renbeNor.aware.collections {
     /// <summary>
@@ -21,6 +22,11 @@ namespace com.renbeNor.aware.collections {
         /// </summary>
         /// <param name="capacity"></param>
         public CaseInsensitiveHashtable(int capacity) : base(capacity, new CaseInsensitiveHashCodeProvider(), new CaseInsensitiveComparer()) {}
+
+        /// <summary>
+        /// Constructs a case-insensitive hashtable from serialized data.
+        /// </summary>
+        protected CaseInsensitiveHashtable(SerializationInfo info, StreamingContext context) : base(info, context) {}
         #endregion
     }
 }

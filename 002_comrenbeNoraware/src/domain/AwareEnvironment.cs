@@ -185,11 +185,15 @@ namespace com.renbeNor.aware.domain {
         /// <returns></returns>
         public static string ToUserDirRelativePath(string path) {
             FatalException.CheckNullArgs(path);
-            // Matches the first occurrence of the product path anywhere in the string,
-            // case-sensitively, not necessarily at the start.
-            int index = path.IndexOf(LicensingConsts.PRODUCT_PATH);
+            // Matches the user directory at the start, case-sensitively. A path outside it and outside
+            // the data directory (one kept in an archive made under another user directory) is matched
+            // at the first occurrence of the product path in it.
+            int index = path.StartsWith(UserDir, StringComparison.Ordinal) ? UserDir.Length : -1;
+            if (index < 0 && !path.StartsWith(DataDir, StringComparison.Ordinal)) {
+                index = path.IndexOf(LicensingConsts.PRODUCT_PATH);
+                index += index >= 0 ? LicensingConsts.PRODUCT_PATH.Length : 0;
+            }
             if (index >= 0) {
-                index += LicensingConsts.PRODUCT_PATH.Length;
                 // The user directory itself maps to an empty string.
                 if (index == path.Length) {
                     return "";

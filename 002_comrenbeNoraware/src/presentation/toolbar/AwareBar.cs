@@ -279,19 +279,31 @@ namespace com.renbeNor.aware.presentation.toolbar
 
 			// For each process that is a main module and an aware.exe,
 			// we get its window hWnd.
-			foreach (System.Diagnostics.Process proc in procs)
+			try
 			{
-				// This checks to see if the process has a main module.
-				if (proc.Id != 0)
+				foreach (System.Diagnostics.Process proc in procs)
 				{
-					Diag.ProcessModule procMod = proc.MainModule;
-					string name = procMod.ModuleName;
-					if (name.ToLower().Equals(AWARE_EXE))
+					// This checks to see if the process has a main module.
+					if (proc.Id != 0)
 					{
-						// The first aware.exe found wins; MainWindowHandle is zero while it has no
-						// main window yet, which callers treat the same as no process.
-						return proc.MainWindowHandle;
+						Diag.ProcessModule procMod = proc.MainModule;
+						string name = procMod.ModuleName;
+						if (name.ToLower().Equals(AWARE_EXE))
+						{
+							// The first aware.exe found wins; MainWindowHandle is zero while it has no
+							// main window yet, which callers treat the same as no process.
+							return proc.MainWindowHandle;
+						}
 					}
+				}
+			}
+			finally
+			{
+				// Each process object holds a native handle, so all of them are released, the one
+				// whose window is returned as well.
+				foreach (Diag.Process proc in procs)
+				{
+					proc.Dispose();
 				}
 			}
 
@@ -342,6 +354,8 @@ namespace com.renbeNor.aware.presentation.toolbar
 						Thread.Sleep(POLLING_INTERVAL);
 						hWnd = GetRunningAwareHwnd();
 					}
+					// Release the process object and its handle once the wait is over.
+					proc.Dispose();
 				}
 				catch (Exception e)
 				{
@@ -410,7 +424,7 @@ namespace com.renbeNor.aware.presentation.toolbar
 				IntPtr result = SendMessage(hWnd, BrowserRating.WM_COPYDATA, Handle,
 					ref copyData);
 				// WM_COPYDATA is sent synchronously, so the receiver is done with the buffer when
-				// SendMessage returns; Encode allocated it with StringToHGlobalAnsi, which
+				// SendMessage returns; Encode allocated it with AllocHGlobal, which
 				// FreeHGlobal releases.
 				Marshal.FreeHGlobal(copyData.lpData);
 				// A zero reply means Aware refused the rating, and the toolbar stays in place.

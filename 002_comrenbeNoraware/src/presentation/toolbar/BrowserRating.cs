@@ -193,17 +193,17 @@ namespace com.renbeNor.aware.presentation.toolbar
 				}
 			}
 
-			// Store that text as a non-unicode representation
-			string textual = Encoding.ASCII.GetString(stream.ToArray());
+			// Store that text as the serializer wrote it (UTF-8), byte for byte
+			byte[] textual = stream.ToArray();
 
 			// Create a copy-data structure for the sending.
-			IntPtr data = Marshal.StringToHGlobalAnsi(textual);
+			IntPtr data = Marshal.AllocHGlobal(textual.Length);
+			Marshal.Copy(textual, 0, data, textual.Length);
 
 			COPYDATASTRUCT copyData;
 			copyData.dwData = CDS_ID;
-			// GlobalSize reports the size of the allocation, which covers the ANSI text and its
-			// terminating null and may be larger.
-			copyData.cbData = GlobalSize(data);
+			// Exactly the text's bytes, with no terminating null or allocation padding.
+			copyData.cbData = textual.Length;
 			copyData.lpData = data;
 			return copyData;
 		}
@@ -229,11 +229,12 @@ namespace com.renbeNor.aware.presentation.toolbar
 			bf.Binder = new LocalTypeBinder();
 
 			// Transfer the data from unmanaged memory to a memory stream.
-			string result = Marshal.PtrToStringAnsi(encoding.lpData, encoding.cbData);
+			byte[] result = new byte[encoding.cbData];
+			Marshal.Copy(encoding.lpData, result, 0, encoding.cbData);
 			MemoryStream stream = null;
 			try
 			{
-				stream = new MemoryStream(Encoding.ASCII.GetBytes(result));
+				stream = new MemoryStream(result);
 
 				// Create and copy the data from the stream into the structure
 				return (BrowserRating) bf.Deserialize(stream);

@@ -18,26 +18,18 @@ namespace com.renbeNor.aware.presentation.toolbar
 	public class SharableQueue
 	{
 		/// <summary>
-		/// This message, with the text of a place holder, is used
+		/// This error code (the HRESULT of ERROR_SHARING_VIOLATION) is used
 		/// to identify when a file open IOException is due to
-		/// a placing a file lock before continuing.  This error
-		/// message is currently the same as in .net 1.1 under both
-		/// windows and linux.
+		/// a placing a file lock before continuing.  Unlike the error
+		/// message, it is the same for every runtime and language.
 		/// </summary>
-		private const string INUSE_ERR 
-			= "The process cannot access the file \"{0}\" because it is being used " +
-			"by another process.";
+		private const int INUSE_ERR = unchecked((int)0x80070020);
 
 		/// <summary>
 		/// This is the path of the object being serialized and deserialized and
 		/// used to synchronize access.
 		/// </summary>
 		private string _path;
-
-		/// <summary>
-		/// This is the formatted error message for this queue.
-		/// </summary>
-		private string _errMsg;
 
 		/// <summary>
 		/// This is a private class that I'm using to avoid the mess
@@ -94,9 +86,6 @@ namespace com.renbeNor.aware.presentation.toolbar
 			FatalException.CheckNullArgs(queuePath);
 
 			_path = queuePath;
-			// This text must equal the runtime's sharing-violation message, including the full
-			// path, for Lock to retry instead of rethrow.
-			_errMsg = String.Format(INUSE_ERR, System.IO.Path.GetFullPath(_path));
 		}
 
 		/// <summary>
@@ -203,10 +192,9 @@ namespace com.renbeNor.aware.presentation.toolbar
 				}
 				catch (IOException error)
 				{
-					// Undocumented, but we need this until .net 2.0 since it
-					// doesn't explicit become available until 2.0, we loop
-					// if we cannot open the file.
-					if (error.Message == _errMsg)
+					// Another process holds the file (a sharing violation), so we
+					// loop until we can open the file.
+					if (error.HResult == INUSE_ERR)
 					{
 						// There is no retry limit; the call blocks until the holder closes the
 						// file.
