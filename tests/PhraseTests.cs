@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using com.renbeNor.aware.domain;
 using com.renbeNor.aware.domainFacade;
 using Xunit;
 
@@ -39,6 +41,54 @@ namespace aware.Tests
 			Assert.Equal(0u, store.NumNegativeDocs);
 			CommandHistory.Instance().Redo(0);
 			Assert.True(index.GetLevel("slow green turtles") < index.CenterLevel);
+		}
+
+		[Fact]
+		public void AnEmptyPhraseAndOneReadFromBeforeVersionOneTwoTwoHaveNoScores()
+		{
+			ScoredPhrase empty = ScoredPhrase.FromText("", null);
+			Assert.False(empty.HasScores);
+
+			MemoryStream stream = new MemoryStream();
+			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Serialize(stream, empty);
+			stream.Position = 0;
+			AwareEnvironment.LoadedVersion = new Version("1.2.0");
+			try
+			{
+				Assert.False(((ScoredPhrase)formatter.Deserialize(stream)).HasScores);
+			}
+			finally
+			{
+				AwareEnvironment.LoadedVersion = null;
+			}
+		}
+
+		[Fact]
+		public void TheWordIndexTakesAnyNumberOfWordsAndSkipsBlankNoiseLines()
+		{
+			string[] words = new string[100001];
+			for (int i = 0; i < words.Length; i++)
+			{
+				words[i] = "many" + i;
+			}
+			WordIndex shared = WordIndex.GetInstance();
+			int[] ids = shared.ToIds(words);
+			Assert.Equal("many100000", shared.GetWord(ids[100000]));
+			Assert.False(shared.IsStopWord(ids[100000]));
+
+			string noise = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringDecoder.Decode("\t.5*\u00163).t.\"."));
+			File.WriteAllText(noise, "the\n\nof\n");
+			try
+			{
+				WordIndex fresh = (WordIndex)Activator.CreateInstance(typeof(WordIndex), true);
+				Assert.True(fresh.IsStopWord(fresh.ToIds("of")[0]));
+				Assert.False(fresh.IsStopWord(fresh.ToIds("fox")[0]));
+			}
+			finally
+			{
+				File.Delete(noise);
+			}
 		}
 	}
 }

@@ -165,5 +165,38 @@ namespace aware.Tests
 			Assert.Equal(index.MinLevel, index.GetLevel("red fox"));
 			Assert.Equal(index.MaxLevel, index.GetLevel("blue fox"));
 		}
+
+		[Fact]
+		public void EnablingOrDisablingATextNotInTheIndexChangesNothing()
+		{
+			SearchQuery search = NewSearch();
+			TermIndex index = search.TermCollection;
+			new TermIndex.EnableTermCommand(index, "blue whale", null).Execute();
+			new TermIndex.DisableTermCommand(index, "blue whale", null).Execute();
+			Assert.Equal(0, index.TermCount);
+		}
+
+		[Fact]
+		public void ATermEqualsNoObjectOfAnotherKind()
+		{
+			WordPair term = new WordPair("red fox");
+			Assert.False(term.Equals("red fox"));
+			Hashtable keys = new Hashtable();
+			keys[term] = term;
+			Assert.False(keys.ContainsKey("red fox"));
+			Assert.True(keys.ContainsKey(new WordPair("Red Fox")));
+		}
+
+		[Fact]
+		public void LevelsAreSpreadByTenthsWhoseSumIsOneOnlyWhenRounded()
+		{
+			double[] tenths = new double[10];
+			for (int i = 0; i < tenths.Length; i++)
+			{
+				tenths[i] = 0.1;
+			}
+			RatingSplit split = new RatingSplit(tenths, new SortedList(new TermIndex.TermScore.TermScoreComparer()), true);
+			Assert.Equal(9, split.Classify(new TermIndex.TermScore(0d, ScoredPhrase.ScoreLevel.Neither)));
+		}
 	}
 }

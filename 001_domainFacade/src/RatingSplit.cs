@@ -28,7 +28,7 @@ public class RatingSplit :  ISerializable
 			if (rating < 0.0) throw new ValidationException("Negative rating");
 			sum += rating;
 		}
-		if (sum != 1.0) throw new ValidationException("Invalid rating sum");
+		if (Math.Abs(sum - 1.0) > 1e-9) throw new ValidationException("Invalid rating sum");
 
 		distribution = (double[]) ratingDistribution.Clone();
 		opinionRatingSpans = new double[Size];

@@ -52,6 +52,8 @@ public partial class ScoredPhrase : WordSequence
 		negativeOpinionScore = 0.0;
 		inferencedPhraseType = ScoreLevel.OpinionPhrase;
 		weight = 0.0;
+		positiveOpinionCandidates = new System.Collections.Hashtable();
+		negativeOpinionCandidates = new System.Collections.Hashtable();
 
 		if (AwareEnvironment.LoadedVersion >= new Version("1.2.2"))
 		{
@@ -77,6 +79,8 @@ public partial class ScoredPhrase : WordSequence
 		negativeOpinionScore = 0.0;
 		inferencedPhraseType = ScoreLevel.OpinionPhrase;
 		weight = 0.0;
+		positiveOpinionCandidates = new System.Collections.Hashtable();
+		negativeOpinionCandidates = new System.Collections.Hashtable();
 	}
 
 	/// <summary>Factory method.</summary>

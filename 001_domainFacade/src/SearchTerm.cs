@@ -116,7 +116,7 @@ public class SearchTerm : IComparable, ISerializable
         SearchTerm word = obj as SearchTerm;
 		if (word == null)
 		{
-			throw new ValidationException("Argument: obj is not of type SearchTerm.");
+			return false;
 		}
 		if (GetType() != obj.GetType())
 		{

@@ -598,6 +598,7 @@ public partial class  TermIndex: IdentifiedObject {
 	public class EnableTermCommand: UndoableCommand{
 		private TermIndex index;
 		private WordPair term;
+		private string termText;
 		
 		public EnableTermCommand(TermIndex receiver, string termText, UndoableCommand.LogBlock logInfo)
 			: base(logInfo){	
@@ -605,6 +606,7 @@ public partial class  TermIndex: IdentifiedObject {
 
 			index = receiver;
 			term = index.FindTerm(termText);
+			this.termText = termText;
 
 		}
 
@@ -614,7 +616,7 @@ public partial class  TermIndex: IdentifiedObject {
 
 		protected override string GetLoggingInfo(){
 			return string.Format(StringDecoder.Decode("㌶袤ㅾ圼㌸里람劄㮸崧㜗蝗㌺袂ㅀ副㌼袂ㅀ副㌾衟ᓾ圼㌸］습勔㌷里람劄㮸活圿㌼袈ᅰ呄㌸里"),
-				term.GetSecondaryText());
+				term != null ? term.GetSecondaryText() : termText);
 		}
 
 		private void SetEnabled(bool b){
@@ -634,6 +636,7 @@ public partial class  TermIndex: IdentifiedObject {
 	public class DisableTermCommand: UndoableCommand{
 		private TermIndex index;
 		private WordPair term;
+		private string termText;
 
 		public DisableTermCommand(TermIndex receiver, string termText, UndoableCommand.LogBlock logInfo)
 			: base(logInfo){	
@@ -641,6 +644,7 @@ public partial class  TermIndex: IdentifiedObject {
 
 			index = receiver;
 			term = index.FindTerm(termText);
+			this.termText = termText;
 
 		}
 
@@ -650,7 +654,7 @@ public partial class  TermIndex: IdentifiedObject {
 
 		protected override string GetLoggingInfo(){
 			return string.Format(StringDecoder.Decode("䍒焊舶硄널⧒츄ፈꬌ賀準쾐몸炽鿊㋒麜횤놲탊ᥖ鯘쾈监⛖"),
-				term.GetSecondaryText());
+				term != null ? term.GetSecondaryText() : termText);
 		}
 
 		private void SetEnabled(bool b){

@@ -155,6 +155,11 @@ public class WordIndex
 				m_colls[atom];
 			if(h == null)
 			{
+				if(nextAtom == m_atomsReversed.Length)
+				{
+					Array.Resize(ref m_atomsReversed, nextAtom * 2);
+					m_isNoise.Length = nextAtom * 2;
+				}
 				h = new WordIndex.WordId(nextAtom);
 				m_colls[atom] = h;
 				m_atomsReversed[nextAtom] = String.Intern(atom);
@@ -194,6 +199,10 @@ public class WordIndex
 				while(reader.Peek() > -1)
 				{
 					String line = reader.ReadLine();
+					if(line.Length == 0)
+					{
+						continue;
+					}
 					int newAtom = this.GetAtom(line);
 					this.m_isNoise[newAtom] = true;
 				}
