@@ -159,9 +159,9 @@ public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSett
 		set
 		{
 			ValidationException.RequireNonNull(new object[] { value });
+			string changes = settingsStore.GetSearchSettings().DiffSettings(value);
 			settingsStore.SetSearchSettings(value);
 
-			string changes = settingsStore.GetSearchSettings().DiffSettings(value);
 			if (changes != null)
 			{
 				changes = StringDecoder.Decode("") + GetLabel() + StringDecoder.Decode("`z") + changes;

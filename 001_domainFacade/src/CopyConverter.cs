@@ -25,8 +25,9 @@ public class CopyConverter : TextConverter
 			System.IO.File.Copy(sourceLocation, returnValue, true);
 			System.IO.File.SetAttributes(returnValue, System.IO.FileAttributes.ReadOnly);
 		}
-		catch(System.Exception)
+		catch(System.Exception generalException)
 		{
+			TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("") + generalException.Message + StringDecoder.Decode("t"));
 			try
 			{
 				if(returnValue != null)

@@ -48,8 +48,9 @@ public class MarkupConverter : TextConverter
 			(writeFile).Close();
 			System.IO.File.SetAttributes(returnValue, System.IO.FileAttributes.ReadOnly);
 		}
-		catch(System.Exception)
+		catch(System.Exception generalException)
 		{
+			TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("") + generalException.Message + StringDecoder.Decode("t"));
 			try
 			{
 				if(returnValue != null)

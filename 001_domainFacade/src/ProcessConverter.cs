@@ -84,6 +84,7 @@ public abstract class ProcessConverter : TextConverter
 				return AwareEnvironment.NoExtractFile;
 			}
 
+			process.Close();
 			process = null;
 			errorThread = null;
 
@@ -122,6 +123,10 @@ public abstract class ProcessConverter : TextConverter
 			if((errorThread!=null) && (errorThread.IsAlive == true))
 			{
 				this.StopThread(errorThread);
+			}
+			if(process != null)
+			{
+				process.Close();
 			}
 
 			if(returnValue == null)
