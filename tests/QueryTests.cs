@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
 using com.renbeNor.aware.domainFacade;
 using Xunit;
 
@@ -70,6 +71,27 @@ namespace aware.Tests
 			TermManager.GetInstance().AddTerms(search.UID, new ArrayList(new object[] { new TermManager.TermItem("green turtles") }));
 			Assert.Equal(1, search.TermCollection.BuildTermMap(new ArrayList(new object[] { "Green  Turtles" })).Count);
 			Assert.Throws<ValidationException>(() => search.TermCollection.BuildTermMap(new ArrayList(new object[] { "blue whale" })));
+
+			Item wind = new Item("wind");
+			search.GetLogGroup().SetEngine("wind", wind);
+			Assert.Same(wind, search.GetLogGroup().GetEngine("wind"));
+		}
+
+		[Fact]
+		public void CandidateQueriesTakeEveryTermCountOfTheDistribution()
+		{
+			// the search run draws the term count of each random candidate query from its count source
+			object source = Activator.CreateInstance(typeof(SearchQuery).GetNestedType("RandomCount", BindingFlags.NonPublic));
+			PropertyInfo count = source.GetType().GetProperty("Count");
+			ArrayList drawn = new ArrayList();
+			for (int i = 0; i < 1000; i++)
+			{
+				drawn.Add(count.GetValue(source, null));
+			}
+			for (int i = 1; i <= 9; i++)
+			{
+				Assert.Contains(i, drawn.ToArray());
+			}
 		}
 	}
 }

@@ -412,7 +412,7 @@ public partial class Document2 : DocumentBase {
 
     protected override void SetParentUID(ulong uid) {
         if ( uid != UID ) {
-            ulong oldUid = UID;
+            ulong oldUid = ParentUID();
             base.SetParentUID(uid);
             if ( uid != 0 ) {
                 try {

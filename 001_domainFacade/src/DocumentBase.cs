@@ -87,6 +87,10 @@ public abstract class DocumentBase : FileSystemNode
     ///</param>
     protected override void MoveTo(string location)
 	{
+		if (fileInfo == null)
+		{ throw new ValidationException(
+			"Trying to move an unset file."); }
+
 		string fullPath = base.NormalizePath(location);
 
 		CheckPathChangeable(fullPath);
@@ -129,8 +133,8 @@ public abstract class DocumentBase : FileSystemNode
 			else if (ex is UnauthorizedAccessException ||
 				ex is IOException)
 			{
-				throw new CategorizedException("Unable to check " +
-					"the write access of " + fileInfo.Name);
+				throw new CategorizedException("Unable to move " +
+					fileInfo.Name + " to " + fullPath, ex);
 			}
 			else if (ex is SecurityException)
 			{

@@ -517,15 +517,16 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 					if (Directory.Exists(tempPath))
 					{
 						Directory.Delete(tempPath, true);
-						countOfNonDeletedFiles++;
 					}
 					else if (File.Exists(tempPath))
 					{
 						File.Delete(tempPath);
-						countOfNonDeletedFiles++;
 					}
 				}
-				catch (Exception) {}
+				catch (Exception)
+				{
+					countOfNonDeletedFiles++;
+				}
 			}
 				
 			string msgCountOfNonDeletedFiles = "Failed to remove the indicated temporary directories: " +

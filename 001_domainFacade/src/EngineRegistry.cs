@@ -53,7 +53,9 @@ public class EngineRegistry : DictionaryBase {
     }
 
     protected override void OnSet(Object key, Object oldValue, Object newValue) {
-        validateEntry(key, oldValue);     
+        if(oldValue != null) {
+            validateEntry(key, oldValue);     
+        }
         validateEntry(key, newValue);     
     }
 

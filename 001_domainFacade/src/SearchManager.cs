@@ -402,6 +402,10 @@ public partial class SearchManager
 
     private ISearchEngine findEngine(string engineName)
     {
+        if (searchEngines == null)
+        {
+            return null;
+        }
         SearchEngineList.SearchEngineEnumerator enumerator = searchEngines.CreateEnumerator();
         try
         {
@@ -953,7 +957,7 @@ public partial class SearchManager
             changed = true;
         }
 
-        changed = changed || appendChangedStreams(oldStreams, ref report);
+        changed = appendChangedStreams(oldStreams, ref report) || changed;
         if (changed)
         {
             ConnectionState.GetInstance().GetNetworkState().Notify(report.ToString());

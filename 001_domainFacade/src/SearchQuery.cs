@@ -701,7 +701,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		{
 			get
 			{
-				double draw = SearchQuery.randomGenerator.NextDouble();
+				double draw = SearchQuery.randomGenerator.NextDouble() * System.Linq.Enumerable.Sum(SearchQuery.defaultCatValues);
 				double total = 0d;
 				for(int i=0;i<SearchQuery.defaultCatValues.Length;i++)
 				{

@@ -366,7 +366,7 @@ namespace com.renbeNor.aware.domainFacade
 		{
 			get
 			{
-				return ( !FilePath.Equals( string.Empty ) ) || (documentRating==3||documentRating==2);
+				return ( !string.IsNullOrEmpty( FilePath ) ) || (documentRating==3||documentRating==2);
 			}
 		}
 		public double Score
