@@ -348,6 +348,24 @@ namespace aware.Tests
 			Assert.Contains(message, (string[])shown.ToArray(typeof(string)));
 			Assert.Equal("alpha", DocumentService.GetInstance().GetDocumentTitle(((FacadeDocument)documents[1]).UID));
 			Assert.False(grid.CurrentCell.IsEditing);
+
+			// leaving the emptied cell for another row after the Left key asks the same
+			grid.Press(Keys.F2);
+			((TitleTextBoxRenderer)grid.CurrentCellRenderer).TextBox.Text = "";
+			grid.Press(Keys.Left);
+			shown.Clear();
+			closer.Start();
+			try
+			{
+				grid.ClickCell((int)rows[1], 1);
+			}
+			finally
+			{
+				closer.Stop();
+			}
+			Assert.Contains(message, (string[])shown.ToArray(typeof(string)));
+			Assert.Equal("alpha", DocumentService.GetInstance().GetDocumentTitle(((FacadeDocument)documents[1]).UID));
+			Assert.Equal((int)rows[1], grid.CurrentCell.RowIndex);
 		}
 
 		[Fact]

@@ -159,6 +159,10 @@ public class BackgroundTaskDialog : Form {
         {
             components.Dispose();
         }
+        if (disposing)
+        {
+            shownEvent.Close();
+        }
         base.Dispose(disposing);
     }
     #region Windows Form Designer generated code

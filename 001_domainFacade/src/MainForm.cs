@@ -188,10 +188,12 @@ public partial class MainForm : Form {
 
     Cursor.Current = Cursors.WaitCursor;
 
-    queryResult = domainObjectDeletionMethod(domainObjectUID);
-
-    this.RestoreCursor();
-    this.ResetStatusBar();
+    try {
+      queryResult = domainObjectDeletionMethod(domainObjectUID);
+    } finally {
+      this.RestoreCursor();
+      this.ResetStatusBar();
+    }
 
     return queryResult;
   }
@@ -202,10 +204,12 @@ public partial class MainForm : Form {
 
     Cursor.Current = Cursors.WaitCursor;
 
-    domainObjectLowClassifierMethod(context, uids, rating);
-
-    this.RestoreCursor();
-    this.ResetStatusBar();
+    try {
+      domainObjectLowClassifierMethod(context, uids, rating);
+    } finally {
+      this.RestoreCursor();
+      this.ResetStatusBar();
+    }
   }
 
   protected override void OnHelpRequested(HelpEventArgs args) {
@@ -583,7 +587,7 @@ public partial class MainForm : Form {
   private void OnSplitterMoved(object sender, SplitterEventArgs e) {
     int minimumFrameWidth = this.minimumWidth;
 
-    if (e.X > this.minimumWidth) {
+    if (e.X + MinimumPaneSize + this.splitter.Width > this.minimumWidth) {
       minimumFrameWidth = e.X + MinimumPaneSize + this.splitter.Width;
     }
 

@@ -188,6 +188,15 @@ public class MenuItemBinder : ControlBinder
 			throw new ValidationException("The menu item has no parent menu.");
 		}
 
+		foreach (MenuItem bound in boundActions.Keys)
+		{
+			if (bound != item && bound.Parent == parent)
+			{
+				// the other items bound under this menu still refresh when it opens
+				return;
+			}
+		}
+
 		if (parent is MenuItem)
 		{
 			if (hookedMenus.Contains(parent))

@@ -53,7 +53,7 @@ public class ShellIconLoader : IDisposable {
     public ShellIconLoader(string extension) : this(extension, 0x00000101) { }
 
     ~ShellIconLoader() {
-        Dispose(true);
+        Dispose(false);
     }
 
     public void Dispose() {

@@ -1208,7 +1208,7 @@ public partial class SortableGridControl : GridControl
                 TermItem xItem = (TermItem) xValue;
                 TermItem yItem = (TermItem) yValue;
 
-                int cmp = -(xItem.a().CompareTo(yItem.a()));
+                int cmp = -(xItem.IsCustomTerm().CompareTo(yItem.IsCustomTerm()));
 
                 if (cmp == 0)
                 {

@@ -62,6 +62,7 @@ public class UriListDialog : Form
 
     if(e.Index < 0)
     {
+      stringFormat.Dispose();
       return;
     }
 
@@ -69,6 +70,7 @@ public class UriListDialog : Form
 		Brush textBrush = new SolidBrush(e.ForeColor);
 		e.Graphics.DrawString(text, e.Font, textBrush, e.Bounds, stringFormat);
     textBrush.Dispose();
+    stringFormat.Dispose();
   }
 
 #endregion

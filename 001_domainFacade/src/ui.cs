@@ -31,6 +31,7 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 			int x = args.Bounds.X + (args.Bounds.Width - image.Width) / 2;
 			int y = args.Bounds.Y;
 			args.Graphics.FillRectangle(solidBrush, args.Bounds);
+			solidBrush.Dispose();
 			args.Graphics.DrawImage(image, x, y, image.Width, image.Height);
 		}
 		protected override void OnMouseDown(MouseEventArgs args)
@@ -115,9 +116,11 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 			if (!rectangle.IsEmpty)
 			{
 				RatingCellModelBase cellModel = (RatingCellModelBase)style.CellModel;
-				g.FillRectangle(new SolidBrush(style.BackColor), rectangle);
+				SolidBrush back = new SolidBrush(style.BackColor);
+				g.FillRectangle(back, rectangle);
+				back.Dispose();
 				int rating = ((FacadeDocument.DocumentRatingInfo)style.CellValue).Rating;
-				g.Clip = new Region(clientRectangle);
+				g.SetClip(clientRectangle);
 				Image image = ImageCache.GetInstance().GetImage(rating);
 				bool flag = image != null;
 				if (flag)
@@ -150,6 +153,7 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 				}
 				g.Clip = clip;
 			}
+			clip.Dispose();
 		}
 		catch (Exception ex)
 		{
@@ -726,7 +730,7 @@ public class TitleTextBoxRenderer : GridTextBoxCellRenderer
                 }
                 else if (lastKeyCode == Keys.Left)
                 {
-                    base.TextBox.SelectionStart = base.TextBox.TextLength - 1;
+                    base.TextBox.SelectionStart = Math.Max(0, base.TextBox.TextLength - 1);
                 }
             }
             lastKeyCode = Keys.None;
