@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using com.renbeNor.aware.domain;
 using com.renbeNor.aware.domainFacade;
 using com.renbeNor.aware.exceptions;
@@ -70,6 +72,23 @@ namespace aware.Tests
 			return project;
 		}
 
+		/// <summary>Exports the folder with the item put among the key terms of its first document.</summary>
+		private static void ExportHolding(ResourceFolder folder, object item, string archive)
+		{
+			FieldInfo keyTerms = typeof(Document2).GetField("keyTerms", BindingFlags.Instance | BindingFlags.NonPublic);
+			Document2 document = (Document2)folder.IsNameFixed().Documents[0];
+			object terms = keyTerms.GetValue(document);
+			keyTerms.SetValue(document, new ArrayList { item });
+			try
+			{
+				ProjectArchiver.Instance.ExportPage(folder, archive);
+			}
+			finally
+			{
+				keyTerms.SetValue(document, terms);
+			}
+		}
+
 		[Fact]
 		public void DamagedOrWrongArchiveIsRefusedAndChangesNothing()
 		{
@@ -80,12 +99,17 @@ namespace aware.Tests
 			ProjectArchiver.Instance.ExportPage(folder, folderArchive);
 			string damaged = TempFile(".zip");
 			File.WriteAllText(damaged, "not an archive");
+			// An archive whose objects hold a type that the program's archives never hold.
+			string foreign = TempFile(".zip");
+			ExportHolding(folder, new Stack(), foreign);
 			string before = Describe(project);
 			int searches = project.Parent().Count;
 
 			SearchQuery imported;
+			ResourceFolder importedFolder;
 			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportSection(project, folderArchive, out imported));
 			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportSection(project, damaged, out imported));
+			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportPage(project, foreign, out importedFolder));
 			Assert.Equal(searches, project.Parent().Count);
 			Assert.Equal(before, Describe(project));
 			Assert.False(ProjectImporter.Instance.IsImporting);
@@ -97,6 +121,37 @@ namespace aware.Tests
 			Assert.Equal(Path.Combine("Project", "Search"), AwareEnvironment.ToUserDirRelativePath(Path.Combine(AwareEnvironment.UserDir, "Project", "Search")));
 			Assert.Equal("Project", AwareEnvironment.ToUserDirRelativePath(Path.Combine(Path.GetTempPath(), "elsewhere", LicensingConsts.PRODUCT_PATH, "Project")));
 			Assert.Throws<FatalException>(() => AwareEnvironment.ToUserDirRelativePath(AwareEnvironment.TempDir));
+		}
+
+		/// <summary>Starts a second export while the export that writes it runs.</summary>
+		[Serializable]
+		private class SecondExport
+		{
+			[NonSerialized]
+			private ResourceFolder folder;
+
+			public SecondExport(ResourceFolder folder)
+			{
+				this.folder = folder;
+			}
+
+			[OnSerializing]
+			private void Export(StreamingContext context)
+			{
+				Assert.Throws<ValidationException>(() => ProjectArchiver.Instance.ExportPage(folder, TempFile(".zip")));
+			}
+		}
+
+		[Fact]
+		public void ASecondExportIsRefusedAndTheRunningOneFinishes()
+		{
+			SearchQuery search;
+			ResourceFolder folder;
+			BuildProject(out search, out folder);
+			string archive = TempFile(".zip");
+			ExportHolding(folder, new SecondExport(folder), archive);
+			Assert.True(File.Exists(archive));
+			Assert.False(ProjectArchiver.Instance.IsExporting);
 		}
 	}
 }

@@ -242,6 +242,7 @@ public partial class ProjectArchiver
         params object[] paramObjects)
     {
         bool exportIsCanceled = false;//出力ファイルの作成を開始した場合はtrue
+        bool exportStarted = false;//排他処理を開始したか
 
         try
         {
@@ -250,6 +251,7 @@ public partial class ProjectArchiver
 
             //排他処理開始
             this.StaticConstructor();
+            exportStarted = true;
 
             //シリアライズを行うオブジェクトを生成
             BinaryFormatter formatter = new BinaryFormatter();
@@ -317,8 +319,11 @@ public partial class ProjectArchiver
         }
         finally
         {
-            //排他の終了処理
-            this.Release();
+            //排他の終了処理（実行中の別のエクスポートは解放しない）
+            if (exportStarted)
+            {
+                this.Release();
+            }
         }
     }
 

@@ -1,6 +1,9 @@
 using com.renbeNor.aware.domain;
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using ICSharpCode.SharpZipLib.Zip;
 
@@ -24,6 +27,7 @@ public partial class ProjectImporter
         this.ExtractHeaderFiles(filePath, ProjectImporter.PROJECT_FILE_NAME, ProjectImporter.BUTTON_FILE_NAME);
 
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new ArchiveTypeBinder();
         ZipFile projectFile = new ZipFile(ProjectImporter.PROJECT_FILE_NAME);
         try
         {
@@ -46,6 +50,48 @@ public partial class ProjectImporter
         finally
         {
             projectFile.Close();
+        }
+    }
+
+    /// <summary>
+    /// Binds only the types that the program's own archives hold: the types of the program's
+    /// assemblies, and the framework's simple values, collections, versions, paths and addresses
+    /// that they are made of. Any other type in an archive is refused, and no other assembly is loaded.
+    /// </summary>
+    private class ArchiveTypeBinder : SerializationBinder
+    {
+        private static readonly Assembly[] ownAssemblies = { typeof(ProjectImporter).Assembly, typeof(AwareEnvironment).Assembly, typeof(SearchResult).Assembly };
+
+        private static readonly Assembly[] frameworkAssemblies = { typeof(object).Assembly, typeof(Uri).Assembly };
+
+        private static readonly Type[] frameworkTypes = { typeof(string), typeof(decimal), typeof(DateTime), typeof(TimeSpan), typeof(Version), typeof(Uri),
+            typeof(FileInfo), typeof(DirectoryInfo), typeof(ArrayList), typeof(Hashtable), typeof(SortedList) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            string name = new AssemblyName(assemblyName).Name;
+            foreach (Assembly assembly in ownAssemblies)
+            {
+                if (assembly.GetName().Name == name && assembly.GetType(typeName) != null)
+                {
+                    return assembly.GetType(typeName);
+                }
+            }
+            foreach (Assembly assembly in frameworkAssemblies)
+            {
+                Type type = assembly.GetName().Name == name ? assembly.GetType(typeName) : null;
+                Type element = type;
+                while (element != null && element.IsArray)
+                {
+                    element = element.GetElementType();
+                }
+                // A nested type of an admitted collection is one of its own views (e.g. SortedList's value list).
+                if (element != null && (element.IsPrimitive || Array.IndexOf(frameworkTypes, element) >= 0 || Array.IndexOf(frameworkTypes, element.DeclaringType) >= 0))
+                {
+                    return type;
+                }
+            }
+            throw new SerializationException("The archive holds a type that archives do not hold: " + typeName);
         }
     }
 }

@@ -136,6 +136,7 @@ public partial class ProjectImporter
         GlossaryFolder layoutFolder = null;
         ProjectCollection keyboardFolder = null;
         string targetName = StringDecoder.Decode("-5(1)*;9?");//対象名
+        bool importStarted = false;//排他処理を開始したか
         try
         {
             //開始時刻を取得
@@ -147,6 +148,7 @@ public partial class ProjectImporter
 
             //排他処理を開始
             this.Initialize();
+            importStarted = true;
 
             //zipファイルを解凍し、結果を取得
             string[] resultFileNames = null;
@@ -197,8 +199,11 @@ public partial class ProjectImporter
         }
         finally
         {
-            //排他処理を終了
-            this.Release(true);
+            //排他処理を終了（実行中の別のインポートは解放しない）
+            if (importStarted)
+            {
+                this.Release(true);
+            }
         }
     }
 
@@ -220,6 +225,7 @@ public partial class ProjectImporter
         section = null;//結果を初期化
         SearchGroup group = null;
         string targetName = StringDecoder.Decode(")?;(92");//対象名
+        bool importStarted = false;//排他処理を開始したか
         ArrayList importedList = null;
         try
         {
@@ -231,6 +237,7 @@ public partial class ProjectImporter
 
             //排他処理を開始
             this.Initialize();
+            importStarted = true;
 
             //zipファイルを解凍し、結果を取得
             string[] resultFileNames = null;
@@ -268,8 +275,11 @@ public partial class ProjectImporter
         }
         finally
         {
-            //排他処理を終了
-            this.Release(true);
+            //排他処理を終了（実行中の別のインポートは解放しない）
+            if (importStarted)
+            {
+                this.Release(true);
+            }
         }
     }
 
@@ -291,6 +301,7 @@ public partial class ProjectImporter
         page = null;//結果を初期化
         SearchResultsStore store = null;
         string targetName = StringDecoder.Decode("<56>?(");//対象名
+        bool importStarted = false;//排他処理を開始したか
         ArrayList importedList = null;
         try
         {
@@ -302,6 +313,7 @@ public partial class ProjectImporter
 
             //排他処理を開始
             this.Initialize();
+            importStarted = true;
 
             //zipファイルを解凍し、結果を取得
             string[] resultFileNames = null;
@@ -339,8 +351,11 @@ public partial class ProjectImporter
         }
         finally
         {
-            //排他処理を終了
-            this.Release(true);
+            //排他処理を終了（実行中の別のインポートは解放しない）
+            if (importStarted)
+            {
+                this.Release(true);
+            }
         }
     }
 
@@ -509,7 +524,7 @@ public partial class ProjectImporter
             }
             string[] listOfButtonFileNames = null;
             object[] result = this.zipper.DeserializeObjects(entryAry, entry, this.tempFile,
-                new BinaryFormatter());
+                new BinaryFormatter() { Binder = new ArchiveTypeBinder() });
             listOfButtonFileNames = (string[])result[0];
 
             //エントリストリームを解放
