@@ -137,5 +137,25 @@ namespace aware.Tests
 			}, jobs));
 		}
 
+		[Fact]
+		public void WorkerThreadsOutliveAFailingJobAndStopWhileAJobWaits()
+		{
+			WorkerPool pool = new WorkerPool(1);
+			ManualResetEvent ran = new ManualResetEvent(false);
+			pool.Enqueue(1, delegate(ulong uid, object[] args) { throw new InvalidOperationException("job failed"); });
+			pool.Enqueue(2, delegate(ulong uid, object[] args) { ran.Set(); });
+			Assert.True(ran.WaitOne(10000));
+			pool.Stop();
+
+			ThreadInvoker invoker = new ThreadInvoker("invoker");
+			ManualResetEvent running = new ManualResetEvent(false);
+			IAsyncResult waiting = invoker.BeginInvoke(new ThreadStart(delegate { running.Set(); Thread.Sleep(Timeout.Infinite); }), null);
+			running.WaitOne();
+			Thread disposer = new Thread(invoker.Dispose);
+			disposer.IsBackground = true;
+			disposer.Start();
+			Assert.True(disposer.Join(10000));
+			Assert.Throws<ThreadInterruptedException>(() => invoker.EndInvoke(waiting));
+		}
 	}
 }

@@ -9,6 +9,9 @@ public class ThreadInvoker: ISynchronizeInvoke, IDisposable
 	
 	Thread 					thread;
 	
+	// set by Dispose: an interrupt that a running delegate took still ends the queue's thread
+	volatile bool			disposed		= false;
+	
 	public ThreadInvoker(): this(StringDecoder.Decode(""))
 	{
 	}
@@ -32,6 +35,7 @@ public class ThreadInvoker: ISynchronizeInvoke, IDisposable
 			return;
 		}
 
+		disposed = true;
 		thread.Interrupt();
 		thread.Join();
 	}
@@ -200,7 +204,7 @@ public class ThreadInvoker: ISynchronizeInvoke, IDisposable
 	{
 		try
 		{
-			while(true)
+			while(!disposed)
 			{			
 				PendingInvocation t = (PendingInvocation) queue.Dequeue();
 				t.Execute();

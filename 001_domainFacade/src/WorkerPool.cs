@@ -143,6 +143,14 @@ public class WorkerPool
 				catch (ThreadAbortException)
 				{
 				}
+				catch (Exception ex)
+				{
+					// a job that failed ends only itself: the worker goes on with the next job
+					if (ex is CriticalException)
+					{
+						throw;
+					}
+				}
 			}
 		}
 		catch (Exception ex)
