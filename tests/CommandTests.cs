@@ -474,6 +474,26 @@ namespace aware.Tests
 			Assert.True(Command(typeof(OpenOriginalDocumentCommand)).Enabled());
 		}
 
+		[Fact]
+		public void OriginalDocumentIsOpenedAtItsOwnPath()
+		{
+			SearchQuery search = TermTests.NewSearch();
+			string path = Path.Combine(root, "caf\u00e9.txt");
+			System.IO.File.WriteAllText(path, "apple orchard");
+			DocumentService.GetInstance().ApplyChanges(0, new ArrayList(new object[] {
+				new DocumentService.AddDocumentChange(search.UID, new Uri(path), DocumentRatingConsts.UNRATED_RATING, "test") }));
+			ServiceLocator.SetSessionManagerInstance(new Documents(((FacadeDocument)DocumentService.GetInstance().GetDocumentList(search.UID)[0]).UID));
+			// Mono here starts no desktop program for a file: the warning it then gives must not be the one for a missing file.
+			try
+			{
+				Perform(typeof(OpenOriginalDocumentCommand));
+			}
+			catch (CategorizedException e)
+			{
+				Assert.DoesNotContain(new Uri(path).AbsolutePath, e.Message);
+			}
+		}
+
 		// The properties show the file type's icon, which ShellIconLoader asks of shell32 (SHGetFileInfo), whose stand-in stubs/Win32Host does not hold yet.
 		[Fact]
 		public void PropertiesShowTheSelectedDocument()

@@ -708,7 +708,7 @@ public class OpenOriginalDocumentCommand : OpenDocumentCommand
 		Uri originalUri = ServiceLocator.GetSessionManager().GetSelectedDocumentOriginalUri();
 		if (originalUri.IsFile)
 		{
-			launched = ToolTip(originalUri.AbsolutePath.Replace(StringDecoder.Decode("\u007Fhj"), StringDecoder.Decode("z")));
+			launched = ToolTip(originalUri.LocalPath);
 		}
 		else
 		{
