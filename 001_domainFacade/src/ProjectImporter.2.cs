@@ -72,9 +72,10 @@ public partial class ProjectImporter
             string name = new AssemblyName(assemblyName).Name;
             foreach (Assembly assembly in ownAssemblies)
             {
-                if (assembly.GetName().Name == name && assembly.GetType(typeName) != null)
+                Type type = assembly.GetName().Name == name ? assembly.GetType(typeName) : null;
+                if (type != null)
                 {
-                    return assembly.GetType(typeName);
+                    return type;
                 }
             }
             foreach (Assembly assembly in frameworkAssemblies)
