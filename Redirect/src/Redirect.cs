@@ -18,23 +18,23 @@ namespace com.renbeNor.aware.presentation.batch
         }
       public static void Main(String[] args)
         {
-          StringBuilder arrglistBuilder = new StringBuilder();
+          StringBuilder argumentsBuilder = new StringBuilder();
           for (int i = 0; i < args.Length; i++){
-              arrglistBuilder.Append(QuoteArgument(args[i]));
-              arrglistBuilder.Append(" ");
+              argumentsBuilder.Append(QuoteArgument(args[i]));
+              argumentsBuilder.Append(" ");
           }
 
-          Process p = new Process();
-          p.StartInfo.Arguments = arrglistBuilder.ToString().Trim();
-		  p.StartInfo.UseShellExecute = false;
-		  p.StartInfo.RedirectStandardError = true;
-          p.StartInfo.RedirectStandardOutput = true;
+          Process process = new Process();
+          process.StartInfo.Arguments = argumentsBuilder.ToString().Trim();
+		  process.StartInfo.UseShellExecute = false;
+		  process.StartInfo.RedirectStandardError = true;
+          process.StartInfo.RedirectStandardOutput = true;
           // aware.exe is the program beside this wrapper, whatever the current directory.
-          p.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "aware.exe");
-          p.Start();
+          process.StartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "aware.exe");
+          process.Start();
 
-          Redirect errRedirect = new Redirect(p.StandardError, Console.Error);
-          Redirect outRedirect = new Redirect(p.StandardOutput, Console.Out);
+          Redirect errRedirect = new Redirect(process.StandardError, Console.Error);
+          Redirect outRedirect = new Redirect(process.StandardOutput, Console.Out);
 
           // Each stream gets its own thread; reading them in turn could deadlock once the unread
           // pipe's buffer fills and the child blocks.
@@ -44,11 +44,11 @@ namespace com.renbeNor.aware.presentation.batch
           errorThread.Start();
           outThread.Start();
 
-          p.WaitForExit();
+          process.WaitForExit();
           // Joining after exit lets both readers drain buffered lines until end of stream.
           errorThread.Join();
           outThread.Join();
-          Environment.ExitCode = p.ExitCode;
+          Environment.ExitCode = process.ExitCode;
         }
 
       /// <summary>
