@@ -243,8 +243,8 @@ public class AndNode : CompositeQueryNode
 	/// <param name="builder">Query string builder class</param>
 	public override void Construct(IQueryBuilder builder)
 	{
-		int builderCount = ChildCount;
-		if(builderCount < 2)
+		int childCount = ChildCount;
+		if(childCount < 2)
 		{
 			throw new QueryException("Query node cannot be constructed");
 		}
@@ -253,10 +253,10 @@ public class AndNode : CompositeQueryNode
 		{
 			builder.BuildGroupStart();
 		}
-		for(int i=0; i<builderCount; i++)
+		for(int i=0; i<childCount; i++)
 		{
 			this[i].Construct(builder);
-			if((i+1) < builderCount)
+			if((i+1) < childCount)
 			{
 				builder.BuildAnd();
 			}
@@ -395,8 +395,8 @@ public class OrNode : CompositeQueryNode
 	/// <param name="builder">Query string builder class</param>
 	public override void Construct(IQueryBuilder builder)
 	{
-		int builderCount = ChildCount;
-		if(builderCount < 2)
+		int childCount = ChildCount;
+		if(childCount < 2)
 		{
 			throw new QueryException("Query node cannot be constructed");
 		}
@@ -405,10 +405,10 @@ public class OrNode : CompositeQueryNode
 		{
 			builder.BuildGroupStart();
 		}
-		for(int i=0; i<builderCount; i++)
+		for(int i=0; i<childCount; i++)
 		{
 			this[i].Construct(builder);
-			if((i+1) < builderCount)
+			if((i+1) < childCount)
 			{
 				builder.BuildOr();
 			}

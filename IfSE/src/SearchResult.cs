@@ -48,7 +48,7 @@ public class SearchResult : ISerializable, ISearchResult
     {
         lock (SyncRoot)
         {
-            if (!statusFlag)
+            if (!entityTableLoaded)
             {
                 createEntityTable();
             }
@@ -75,7 +75,7 @@ public class SearchResult : ISerializable, ISearchResult
 	{
         lock (SyncRoot)
         {
-            if (!statusFlag)
+            if (!entityTableLoaded)
             {
                 createEntityTable();
             }
@@ -107,7 +107,7 @@ public class SearchResult : ISerializable, ISearchResult
     private static void createEntityTable()
     {
         XMLEntityLoader();
-        statusFlag = true;
+        entityTableLoaded = true;
     }
 
     /// <summary>
@@ -165,14 +165,14 @@ public class SearchResult : ISerializable, ISearchResult
 
                 while(sr.Peek() > -1)
                 {
-                    string[] strTemp = sr.ReadLine().Split(new char[]{' '});
+                    string[] fields = sr.ReadLine().Split(new char[]{' '});
 
-                    if (strTemp.Length == 2)
+                    if (fields.Length == 2)
                     {
-                        if (strTemp[1] == string.Empty) {
-                            strTemp[1] = StringDecoder.Decode("z");
+                        if (fields[1] == string.Empty) {
+                            fields[1] = StringDecoder.Decode("z");
                         }
-                        entityTable.Add(strTemp[0], strTemp[1]);
+                        entityTable.Add(fields[0], fields[1]);
                     }
                 }
             }
@@ -254,7 +254,7 @@ public class SearchResult : ISerializable, ISearchResult
 	/// <summary>
 	/// XML entity lookup table load flag
 	/// </summary>
-	static private bool statusFlag = false;
+	static private bool entityTableLoaded = false;
 
 	/// <summary>
 	/// Replacement for unknown entities

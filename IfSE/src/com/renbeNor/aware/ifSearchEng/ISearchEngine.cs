@@ -31,8 +31,8 @@ namespace com.renbeNor.aware.ifSearchEng
 		/// Submits a query to a search engine.  Use of this function returns the
 		/// search results immediately to the presentation layer.
 		/// </summary>
-		/// <param name="q">Query containing terms to search</param>
+		/// <param name="query">Query containing terms to search</param>
 		/// <returns>QueryState used to start the GetResults functionality</returns>
-		QueryState SubmitQuery(QueryNode q);
+		QueryState SubmitQuery(QueryNode query);
 	}
 }
