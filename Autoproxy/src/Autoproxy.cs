@@ -30,7 +30,7 @@ namespace Autoproxy
                 fixed (char* agent = userAgent)
                 {
                     // The session itself fetches the script directly, never through a proxy.
-                    this._hHttpSession = Module.WinHttpOpen((ushort*)agent, WINHTTP_ACCESS_TYPE_NO_PROXY, null, null, 0);
+                    this._hHttpSession = NativeMethods.WinHttpOpen((ushort*)agent, WINHTTP_ACCESS_TYPE_NO_PROXY, null, null, 0);
                 }
                 if (this._hHttpSession == null)
                 {
@@ -57,20 +57,20 @@ namespace Autoproxy
                 options.fAutoLogonIfChallenged = 1;
                 fixed (char* target = url)
                 {
-                    found = Module.WinHttpGetProxyForUrl(this._hHttpSession, (ushort*)target, &options, &info);
+                    found = NativeMethods.WinHttpGetProxyForUrl(this._hHttpSession, (ushort*)target, &options, &info);
                 }
                 if (found != 0 && info.dwAccessType == WINHTTP_ACCESS_TYPE_NAMED_PROXY && info.lpszProxy != null)
                 {
-                    proxy = new string((char*)info.lpszProxy, 0, Module.lstrlenW(info.lpszProxy));
+                    proxy = new string((char*)info.lpszProxy, 0, NativeMethods.lstrlenW(info.lpszProxy));
                 }
                 // WinHTTP hands the strings over; they go back through GlobalFree.
                 if (info.lpszProxy != null)
                 {
-                    Module.GlobalFree(info.lpszProxy);
+                    NativeMethods.GlobalFree(info.lpszProxy);
                 }
                 if (info.lpszProxyBypass != null)
                 {
-                    Module.GlobalFree(info.lpszProxyBypass);
+                    NativeMethods.GlobalFree(info.lpszProxyBypass);
                 }
                 return proxy;
             }
@@ -86,16 +86,14 @@ namespace Autoproxy
                 {
                     // The session handle came from WinHTTP, so it must go back through
                     // WinHttpCloseHandle rather than any memory free routine.
-                    Module.WinHttpCloseHandle((void*)this._hHttpSession);
+                    NativeMethods.WinHttpCloseHandle(this._hHttpSession);
                     this._hHttpSession = null;
                 }
                 if (this._szAutoConfigUrl != null)
                 {
-                    IntPtr ptr;
-                    ptr = new IntPtr((void*)this._szAutoConfigUrl);
                     // The script address string is freed with FreeCoTaskMem, so whatever sets this
                     // field must allocate it from the COM task allocator.
-                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(ptr);
+                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(new IntPtr(this._szAutoConfigUrl));
                     this._szAutoConfigUrl = null;
                 }
             }
@@ -105,18 +103,18 @@ namespace Autoproxy
     /// Native entry points bound as unmanaged calls; PreserveSig keeps raw return codes, so callers
     /// must check results themselves.
     /// </summary>
-    unsafe class Module
+    unsafe class NativeMethods
     {
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int CoInitialize(void* p0);
-        [DllImport("winhttp.dll")][SuppressUnmanagedCodeSecurity] public static extern int WinHttpCloseHandle(void* p0);
-        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern void* GlobalFree(void* p0);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void delete(void* p0);
-        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern ushort* lstrcpyW(ushort* p0, ushort* p1);
-        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* @new(uint p0);
-        [DllImport("winhttp.dll", SetLastError = true)][SuppressUnmanagedCodeSecurity] public static extern int WinHttpGetProxyForUrl(void* p0, ushort* p1, WINHTTP_AUTOPROXY_OPTIONS* p2, WINHTTP_PROXY_INFO* p3);
-        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern int lstrlenW(ushort* p0);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern int CoInitialize(void* reserved);
+        [DllImport("winhttp.dll")][SuppressUnmanagedCodeSecurity] public static extern int WinHttpCloseHandle(void* handle);
+        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern void* GlobalFree(void* memory);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void delete(void* pointer);
+        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern ushort* lstrcpyW(ushort* target, ushort* source);
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void* @new(uint size);
+        [DllImport("winhttp.dll", SetLastError = true)][SuppressUnmanagedCodeSecurity] public static extern int WinHttpGetProxyForUrl(void* session, ushort* url, WINHTTP_AUTOPROXY_OPTIONS* options, WINHTTP_PROXY_INFO* proxyInfo);
+        [DllImport("kernel32.dll")][SuppressUnmanagedCodeSecurity] public static extern int lstrlenW(ushort* text);
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)][SuppressUnmanagedCodeSecurity] public static extern void CoUninitialize();
-        [DllImport("winhttp.dll", SetLastError = true)][SuppressUnmanagedCodeSecurity] public static extern void* WinHttpOpen(ushort* p0, uint p1, ushort* p2, ushort* p3, uint p4);
+        [DllImport("winhttp.dll", SetLastError = true)][SuppressUnmanagedCodeSecurity] public static extern void* WinHttpOpen(ushort* userAgent, uint accessType, ushort* proxyName, ushort* proxyBypass, uint flags);
     }
     /// <summary>
     /// WinHTTP auto-proxy request options (winhttp.h).
