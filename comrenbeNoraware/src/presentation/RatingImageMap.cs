@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using com.renbeNor.aware.domainFacade;
 
 namespace com.renbeNor.aware.presentation
 {
@@ -31,7 +32,7 @@ namespace com.renbeNor.aware.presentation
 		/// This is the list of images in positive to negative.
 		/// </summary>
 		private static int[] ORDERED_RATINGS =
-			new int[] { 2, 3 };
+			new int[] { DocumentRatingConsts.POSITIVE_RATING, DocumentRatingConsts.NEGATIVE_RATING };
 
 		/// <summary>
 		/// This is a comparator object to determine the positive to negative
@@ -107,10 +108,10 @@ namespace com.renbeNor.aware.presentation
 			// follows it.
 			_docRatingImageMap = new SortedList(new RatingComparer());
 
-			_docRatingImageMap[2] = Image.FromStream(
+			_docRatingImageMap[DocumentRatingConsts.POSITIVE_RATING] = Image.FromStream(
 				GetType().Module.Assembly.GetManifestResourceStream(POSITIVE_IMAGE));
 
-			_docRatingImageMap[3] = Image.FromStream(
+			_docRatingImageMap[DocumentRatingConsts.NEGATIVE_RATING] = Image.FromStream(
 				GetType().Module.Assembly.GetManifestResourceStream(NEGATIVE_IMAGE));
 
 			// Determine Max Images
