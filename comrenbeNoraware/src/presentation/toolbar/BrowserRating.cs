@@ -176,12 +176,11 @@ namespace com.renbeNor.aware.presentation.toolbar
 		{
 			// We serialize the rating into textual memory.
 			MemoryStream stream = null;
-			SoapFormatter bf;
 			try
 			{
 				stream = new MemoryStream();
-				bf = new SoapFormatter();
-				bf.Serialize(stream, this);
+				SoapFormatter formatter = new SoapFormatter();
+				formatter.Serialize(stream, this);
 			}
 			finally
 			{
@@ -224,9 +223,9 @@ namespace com.renbeNor.aware.presentation.toolbar
 				return null;
 			}
 
-			SoapFormatter bf = new SoapFormatter();
+			SoapFormatter formatter = new SoapFormatter();
 			// The binder restricts deserialization to the rating's own types.
-			bf.Binder = new LocalTypeBinder();
+			formatter.Binder = new LocalTypeBinder();
 
 			// Transfer the data from unmanaged memory to a memory stream.
 			byte[] result = new byte[encoding.cbData];
@@ -237,7 +236,7 @@ namespace com.renbeNor.aware.presentation.toolbar
 				stream = new MemoryStream(result);
 
 				// Create and copy the data from the stream into the structure
-				return (BrowserRating) bf.Deserialize(stream);
+				return (BrowserRating) formatter.Deserialize(stream);
 			}
 			finally
 			{
