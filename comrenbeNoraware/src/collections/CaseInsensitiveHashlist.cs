@@ -16,8 +16,7 @@ namespace com.renbeNor.aware.collections {
         /// </summary>
         public bool CaseSensitiveContains(object key) {
             FatalException.CheckNullArgs(key);
-            Hashtable test = new Hashtable(_hash);
-            return test.Contains(key);
+            return new Hashtable(_hash).Contains(key);
         }
         #endregion
 

@@ -291,8 +291,7 @@ namespace com.renbeNor.aware.domain {
             string name = Path.Combine(_extractsDir, NO_EXTRACT_FILE);
             // Existing files are left untouched, including their attributes.
             if (!File.Exists(name)) {
-                FileStream noExtractFile = File.Create(name);
-                noExtractFile.Close();
+                File.Create(name).Close();
                 // The file is made read-only, which is why RemoveAllAttributes must run before
                 // recursive deletes of the data folder.
                 File.SetAttributes(name, FileAttributes.ReadOnly);

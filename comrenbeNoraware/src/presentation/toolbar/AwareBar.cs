@@ -286,9 +286,7 @@ namespace com.renbeNor.aware.presentation.toolbar
 					// This checks to see if the process has a main module.
 					if (proc.Id != 0)
 					{
-						Diag.ProcessModule procMod = proc.MainModule;
-						string name = procMod.ModuleName;
-						if (name.ToLower().Equals(AWARE_EXE))
+						if (proc.MainModule.ModuleName.ToLower().Equals(AWARE_EXE))
 						{
 							// The first aware.exe found wins; MainWindowHandle is zero while it has no
 							// main window yet, which callers treat the same as no process.
@@ -466,8 +464,7 @@ namespace com.renbeNor.aware.presentation.toolbar
 				ViewerLaunch launch = new ViewerLaunch(new Uri(url));
 				// Remove waits on the queue file lock, so this navigation handler can block while
 				// another process holds the file.
-				SharableQueue q = new SharableQueue(EnvironmentFacade.QueueFile);
-				return (ViewerLaunch) q.Remove(launch);
+				return (ViewerLaunch) new SharableQueue(EnvironmentFacade.QueueFile).Remove(launch);
 			}
 			catch (IOException)
 			{
