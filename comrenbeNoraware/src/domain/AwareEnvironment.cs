@@ -231,16 +231,16 @@ namespace com.renbeNor.aware.domain {
                 // computer the new back up directories
                 do {
                     string now = GetNowTime();
-                    StringBuilder b = new StringBuilder();
-                    b.Append(currDataPath);
-                    b.Append(BACKUP_DIR_NAME);
-                    b.Append(now);
-                    newDataPath = b.ToString();
-                    b = new StringBuilder();
-                    b.Append(currUserPath);
-                    b.Append(BACKUP_DIR_NAME);
-                    b.Append(now);
-                    newUserPath = b.ToString();
+                    StringBuilder builder = new StringBuilder();
+                    builder.Append(currDataPath);
+                    builder.Append(BACKUP_DIR_NAME);
+                    builder.Append(now);
+                    newDataPath = builder.ToString();
+                    builder = new StringBuilder();
+                    builder.Append(currUserPath);
+                    builder.Append(BACKUP_DIR_NAME);
+                    builder.Append(now);
+                    newUserPath = builder.ToString();
                 }
                 while (Directory.Exists(newUserPath) || Directory.Exists(newDataPath));
                 
