@@ -164,7 +164,7 @@ namespace com.renbeNor.aware.presentation
 					return (int) entry.Key;
 				}
 			}
-			return 0;
+			return DocumentRatingConsts.INVALID_RATING;
 		}
 
 		/// <summary>

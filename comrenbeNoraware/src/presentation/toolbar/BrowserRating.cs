@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Text;
 
 using System.Runtime.Serialization.Formatters.Soap;
+using com.renbeNor.aware.domainFacade;
 
 namespace com.renbeNor.aware.presentation.toolbar
 {
@@ -146,7 +147,7 @@ namespace com.renbeNor.aware.presentation.toolbar
 			// INVALID and an unset UID mark a rating that was never filled in.
 			_location = null;
 			_isUidValid = false;
-			_rating = 0;
+			_rating = DocumentRatingConsts.INVALID_RATING;
 			_destination = BrowserRating.Destination.INVALID;
 		}
 
