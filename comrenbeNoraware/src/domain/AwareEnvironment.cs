@@ -231,16 +231,16 @@ namespace com.renbeNor.aware.domain {
                 // computer the new back up directories
                 do {
                     string now = GetNowTime();
-                    StringBuilder b = new StringBuilder();
-                    b.Append(currDataPath);
-                    b.Append(BACKUP_DIR_NAME);
-                    b.Append(now);
-                    newDataPath = b.ToString();
-                    b = new StringBuilder();
-                    b.Append(currUserPath);
-                    b.Append(BACKUP_DIR_NAME);
-                    b.Append(now);
-                    newUserPath = b.ToString();
+                    StringBuilder builder = new StringBuilder();
+                    builder.Append(currDataPath);
+                    builder.Append(BACKUP_DIR_NAME);
+                    builder.Append(now);
+                    newDataPath = builder.ToString();
+                    builder = new StringBuilder();
+                    builder.Append(currUserPath);
+                    builder.Append(BACKUP_DIR_NAME);
+                    builder.Append(now);
+                    newUserPath = builder.ToString();
                 }
                 while (Directory.Exists(newUserPath) || Directory.Exists(newDataPath));
                 
@@ -291,8 +291,7 @@ namespace com.renbeNor.aware.domain {
             string name = Path.Combine(_extractsDir, NO_EXTRACT_FILE);
             // Existing files are left untouched, including their attributes.
             if (!File.Exists(name)) {
-                FileStream noExtractFile = File.Create(name);
-                noExtractFile.Close();
+                File.Create(name).Close();
                 // The file is made read-only, which is why RemoveAllAttributes must run before
                 // recursive deletes of the data folder.
                 File.SetAttributes(name, FileAttributes.ReadOnly);

@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Text;
 
 using System.Runtime.Serialization.Formatters.Soap;
+using com.renbeNor.aware.domainFacade;
 
 namespace com.renbeNor.aware.presentation.toolbar
 {
@@ -146,7 +147,7 @@ namespace com.renbeNor.aware.presentation.toolbar
 			// INVALID and an unset UID mark a rating that was never filled in.
 			_location = null;
 			_isUidValid = false;
-			_rating = 0;
+			_rating = DocumentRatingConsts.INVALID_RATING;
 			_destination = BrowserRating.Destination.INVALID;
 		}
 
@@ -176,12 +177,11 @@ namespace com.renbeNor.aware.presentation.toolbar
 		{
 			// We serialize the rating into textual memory.
 			MemoryStream stream = null;
-			SoapFormatter bf;
 			try
 			{
 				stream = new MemoryStream();
-				bf = new SoapFormatter();
-				bf.Serialize(stream, this);
+				SoapFormatter formatter = new SoapFormatter();
+				formatter.Serialize(stream, this);
 			}
 			finally
 			{
@@ -224,9 +224,9 @@ namespace com.renbeNor.aware.presentation.toolbar
 				return null;
 			}
 
-			SoapFormatter bf = new SoapFormatter();
+			SoapFormatter formatter = new SoapFormatter();
 			// The binder restricts deserialization to the rating's own types.
-			bf.Binder = new LocalTypeBinder();
+			formatter.Binder = new LocalTypeBinder();
 
 			// Transfer the data from unmanaged memory to a memory stream.
 			byte[] result = new byte[encoding.cbData];
@@ -237,7 +237,7 @@ namespace com.renbeNor.aware.presentation.toolbar
 				stream = new MemoryStream(result);
 
 				// Create and copy the data from the stream into the structure
-				return (BrowserRating) bf.Deserialize(stream);
+				return (BrowserRating) formatter.Deserialize(stream);
 			}
 			finally
 			{
