@@ -47,11 +47,11 @@ namespace aware.Tests
 		public void WorkspaceIsBuiltRenamedAnnotatedSavedAndLoadedEqual()
 		{
 			BackendService backend = BackendService.GetInstance();
-			backend.cdb();
+			backend.OpenWorkspace();
 			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
 			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
 			BackendService.ItemNode project = Last(backend.GetRootNode());
-			backend.c(0, project.GetUid());
+			backend.AddSearch(0, project.GetUid());
 			BackendService.ItemNode search = Last(Last(backend.GetRootNode()));
 			Assert.Equal(BackendService.ItemNode.ItemKind.Search, search.GetKind());
 
@@ -72,8 +72,8 @@ namespace aware.Tests
 			backend.SaveAnnotation(search.GetUid(), "search note");
 
 			string before = Describe(backend.GetRootNode());
-			backend.a(true);
-			backend.cdb();
+			backend.CloseWorkspace(true);
+			backend.OpenWorkspace();
 			Assert.NotSame(projects, ConnectionState.GetInstance().GetProfile());
 			Assert.Equal(before, Describe(backend.GetRootNode()));
 			AnnotatedDocument loaded = ConnectionState.GetInstance().GetProfile()[projects.Count - 1];
@@ -86,27 +86,27 @@ namespace aware.Tests
 		{
 			BackendService backend = BackendService.GetInstance();
 			BackendService.ItemNode project = Last(backend.GetRootNode());
-			backend.c(7, project.GetUid());
+			backend.AddSearch(7, project.GetUid());
 			BackendService.ItemNode search = Last(Last(backend.GetRootNode()));
 			string label = search.GetLabel();
 			backend.RenameItem(search.GetUid(), label + " renamed", 7);
-			Assert.True(backend.cdc(7));
-			Assert.False(backend.cde(7));
-			Assert.NotEqual(string.Empty, backend.ccy());
-			Assert.Equal(string.Empty, backend.c());
+			Assert.True(backend.CanUndo(7));
+			Assert.False(backend.CanRedo(7));
+			Assert.NotEqual(string.Empty, backend.GetUndoDescription());
+			Assert.Equal(string.Empty, backend.GetRedoDescription());
 
-			backend.a(7);
+			backend.Undo(7);
 			Assert.Equal(label, Last(Last(backend.GetRootNode())).GetLabel());
-			Assert.True(backend.cde(7));
-			Assert.NotEqual(string.Empty, backend.c());
-			backend.a(7);
-			Assert.False(backend.cdc(7));
+			Assert.True(backend.CanRedo(7));
+			Assert.NotEqual(string.Empty, backend.GetRedoDescription());
+			backend.Undo(7);
+			Assert.False(backend.CanUndo(7));
 			Assert.Equal(Describe(project), Describe(Last(backend.GetRootNode())));
 
-			backend.c(7);
-			backend.c(7);
+			backend.Redo(7);
+			backend.Redo(7);
 			Assert.Equal(label + " renamed", Last(Last(backend.GetRootNode())).GetLabel());
-			Assert.False(backend.cde(7));
+			Assert.False(backend.CanRedo(7));
 		}
 
 		[Fact]

@@ -53,7 +53,7 @@ namespace aware.Tests
 			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
 			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
 			ulong added = projects[projects.Count - 1].UID;
-			BackendService.GetInstance().a(true);
+			BackendService.GetInstance().CloseWorkspace(true);
 
 			Window window;
 			TreeNode first = Open(out window);

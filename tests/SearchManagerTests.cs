@@ -40,10 +40,10 @@ namespace aware.Tests
 			Assert.Equal("Web", CacheService.Instance.a());
 			Assert.Equal(new object[] { "Local" }, CacheService.Instance.LookupValues("Web").ToArray());
 
-			int notes = BackendService.GetInstance().a().Count;
+			int notes = BackendService.GetInstance().GetNotifications().Count;
 			int told = 0;
-			BackendService.A tell = delegate() { told++; };
-			BackendService.GetInstance().a(tell);
+			BackendService.NotificationHandler tell = delegate() { told++; };
+			BackendService.GetInstance().AddNotificationHandler(tell);
 			string delta = Path.Combine(root, "delta", version);
 			Directory.CreateDirectory(delta);
 			UpdateServer.WriteConfiguration(Path.Combine(delta, "SearchSources.xml"), Guid.NewGuid().ToString("N"), "News");
@@ -54,8 +54,8 @@ namespace aware.Tests
 			Assert.True(offered);
 			Assert.True(manager.ContainsGroup("News"));
 			Assert.False(manager.ContainsGroup("Web"));
-			BackendService.GetInstance().b(tell);
-			Assert.Equal(notes + 1, BackendService.GetInstance().a().Count);
+			BackendService.GetInstance().RemoveNotificationHandler(tell);
+			Assert.Equal(notes + 1, BackendService.GetInstance().GetNotifications().Count);
 			Assert.Equal(1, told);
 		}
 			/// <summary>Loads the stand-in engine into the search configuration.</summary>

@@ -128,7 +128,7 @@ namespace aware.Tests
 
 		private static AnnotatedDocument NewProject()
 		{
-			BackendService.GetInstance().cdb();
+			BackendService.GetInstance().OpenWorkspace();
 			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
 			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
 			return projects[projects.Count - 1];
@@ -136,7 +136,7 @@ namespace aware.Tests
 
 		private static SearchQuery NewSearch(AnnotatedDocument project, ushort context)
 		{
-			BackendService.GetInstance().c(context, project.UID);
+			BackendService.GetInstance().AddSearch(context, project.UID);
 			return project.Parent().GetChildAt(project.Parent().Count - 1);
 		}
 
@@ -335,8 +335,8 @@ namespace aware.Tests
 				((TextBox)TreeWindow.Field(info, "annotationBox")).Text = "wind farms only";
 				detail.SetFlags(0);
 				BackendService backend = BackendService.GetInstance();
-				backend.a(true);
-				backend.cdb();
+				backend.CloseWorkspace(true);
+				backend.OpenWorkspace();
 				Assert.Equal("wind farms only", backend.GetAnnotation(search.UID));
 
 				detail.SetFlags(search.UID);

@@ -8,7 +8,7 @@ using com.renbeNor.aware.domainFacade;
 /// </summary>
 public class BackendService
 {
-	public delegate void A();
+	public delegate void NotificationHandler();
 	public delegate void ChangeCallback(ulong nodeId, BackendService.DocumentChangedArgs args);
 	public delegate void ViewEventHandler(ulong id, BackendService.ViewEventInfo info);
 
@@ -41,7 +41,7 @@ public class BackendService
 	/// <summary>
 	/// Loads the workspace and starts following its changes.
 	/// </summary>
-	public void cdb()
+	public void OpenWorkspace()
 	{
 		ConnectionState state = ConnectionState.GetInstance();
 		state.Load();
@@ -51,7 +51,7 @@ public class BackendService
 	/// <summary>
 	/// Ends the work with the workspace, saving it when asked.
 	/// </summary>
-	public void a(bool save)
+	public void CloseWorkspace(bool save)
 	{
 		if (save)
 		{
@@ -101,7 +101,7 @@ public class BackendService
 	/// <summary>
 	/// Adds a new search to the project, or to the first project of the workspace.
 	/// </summary>
-	public void c(ushort context, ulong nodeId)
+	public void AddSearch(ushort context, ulong nodeId)
 	{
 		AnnotatedDocument project = IdentifiedObject.GetByUid(nodeId) as AnnotatedDocument;
 		if (project == null)
@@ -114,7 +114,7 @@ public class BackendService
 	/// <summary>
 	/// Imports the archive of a whole workspace into the workspace.
 	/// </summary>
-	public bool a(ushort context, object archivePath)
+	public bool ImportWorkspace(ushort context, object archivePath)
 	{
 		ArrayList projects;
 		ArrayList libraryResults;
@@ -125,7 +125,7 @@ public class BackendService
 	/// <summary>
 	/// Imports the archive of a search into the project.
 	/// </summary>
-	public void c(ushort context, ulong projectId, object archivePath)
+	public void ImportSearch(ushort context, ulong projectId, object archivePath)
 	{
 		SearchQuery search;
 		ProjectImporter.Instance.ImportSection((AnnotatedDocument)IdentifiedObject.GetByUid(projectId), (string)archivePath, out search);
@@ -138,7 +138,7 @@ public class BackendService
 	/// <summary>
 	/// Whether there is a change to undo.
 	/// </summary>
-	public bool cdc(ushort context)
+	public bool CanUndo(ushort context)
 	{
 		lastContext = context;
 		return CommandHistory.Instance().CanUndo(context);
@@ -147,7 +147,7 @@ public class BackendService
 	/// <summary>
 	/// Whether there is a change to redo.
 	/// </summary>
-	public bool cde(ushort context)
+	public bool CanRedo(ushort context)
 	{
 		lastContext = context;
 		return CommandHistory.Instance().CanRedo(context);
@@ -156,7 +156,7 @@ public class BackendService
 	/// <summary>
 	/// Undoes the last change.
 	/// </summary>
-	public void a(ushort context)
+	public void Undo(ushort context)
 	{
 		CommandHistory.Instance().Undo(context);
 	}
@@ -164,7 +164,7 @@ public class BackendService
 	/// <summary>
 	/// Redoes the last undone change.
 	/// </summary>
-	public void c(ushort context)
+	public void Redo(ushort context)
 	{
 		CommandHistory.Instance().Redo(context);
 	}
@@ -172,7 +172,7 @@ public class BackendService
 	/// <summary>
 	/// What undo would undo, or an empty text.
 	/// </summary>
-	public string ccy()
+	public string GetUndoDescription()
 	{
 		string description = CommandHistory.Instance().UndoDescription(lastContext);
 		return description == null ? string.Empty : description;
@@ -181,7 +181,7 @@ public class BackendService
 	/// <summary>
 	/// What redo would redo, or an empty text.
 	/// </summary>
-	public string c()
+	public string GetRedoDescription()
 	{
 		string description = CommandHistory.Instance().RedoDescription(lastContext);
 		return description == null ? string.Empty : description;
@@ -194,7 +194,7 @@ public class BackendService
 	/// <summary>
 	/// The notifications for the user.
 	/// </summary>
-	public ArrayList a()
+	public ArrayList GetNotifications()
 	{
 		return ConnectionState.GetInstance().GetNetworkState().GetNotifications();
 	}
@@ -210,17 +210,17 @@ public class BackendService
 	/// <summary>
 	/// Tells the handler when a notification comes.
 	/// </summary>
-	public void a(A handler)
+	public void AddNotificationHandler(NotificationHandler handler)
 	{
 		ConnectionState.GetInstance().GetNetworkState().Notified += Notified(handler);
 	}
 
-	public void b(A handler)
+	public void RemoveNotificationHandler(NotificationHandler handler)
 	{
 		ConnectionState.GetInstance().GetNetworkState().Notified -= Notified(handler);
 	}
 
-	private static ConnectionState.NetworkState.NotifiedHandler Notified(A handler)
+	private static ConnectionState.NetworkState.NotifiedHandler Notified(NotificationHandler handler)
 	{
 		return (ConnectionState.NetworkState.NotifiedHandler)Delegate.CreateDelegate(typeof(ConnectionState.NetworkState.NotifiedHandler), handler.Target, handler.Method);
 	}

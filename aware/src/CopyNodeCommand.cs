@@ -23,7 +23,7 @@ public class CopyNodeCommand : UiAction
 		DataFacade facade = DataFacade.GetInstance();
 		ulong sourceUid = facade.GetSearchUid(NodeSelection.Uid());
 		AnnotatedDocument project = NodeSelection.Project(sourceUid);
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), project.UID);
+		BackendService.GetInstance().AddSearch(CommandRegistry.ActiveFlags(), project.UID);
 		SearchGroup searches = project.Parent();
 		ulong copyUid = searches.GetChildAt(searches.Count - 1).UID;
 		facade.a(copyUid, facade.cds(sourceUid));

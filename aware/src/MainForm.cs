@@ -57,7 +57,7 @@ public partial class MainForm : Form {
       this.RunSearchSetup();
     }
 
-    backend.cdb();
+    backend.OpenWorkspace();
 
     this.InitializeComponent();
     this.MinimumSize = new Size(minimumWidth, minimumHeight);
@@ -84,7 +84,7 @@ public partial class MainForm : Form {
           configurationFileName = this.SaveStateToTempFile();
         }
 
-        backend.a(!configurationFailed);
+        backend.CloseWorkspace(!configurationFailed);
 
         CacheService.Instance.Close();
         CommandRegistry dialogManager = CommandRegistry.ActiveFlags();
@@ -95,7 +95,7 @@ public partial class MainForm : Form {
         }
 
         CacheService.Instance.RemoveErrorHandler(new CacheService.ErrorHandler(this.a));
-        backend.b(new BackendService.A(this.AddNotificationPanel));
+        backend.RemoveNotificationHandler(new BackendService.NotificationHandler(this.AddNotificationPanel));
 
         this.ReplaceStateFile(ref configurationFileName);
       } finally {
@@ -450,7 +450,7 @@ public partial class MainForm : Form {
     com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged += proxyServerChangedHandler;
 
     CacheService.Instance.AddErrorHandler(new CacheService.ErrorHandler(this.a));
-    backend.a(new BackendService.A(this.AddNotificationPanel));
+    backend.AddNotificationHandler(new BackendService.NotificationHandler(this.AddNotificationPanel));
   }
 
   private void CreateDropDownMenus() {

@@ -22,7 +22,7 @@ public class RemoveNodeCommand : UiAction
 	protected override bool InternalPerform(Control sender)
 	{
 		AnnotatedDocument project = NodeSelection.Project(NodeSelection.Uid());
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), project.UID);
+		BackendService.GetInstance().AddSearch(CommandRegistry.ActiveFlags(), project.UID);
 		CommandRegistry.a().UpdateAll();
 		return true;
 	}

@@ -30,7 +30,7 @@ public class SelectedNodeOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
+		BackendService.GetInstance().ImportSearch(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
 	}
 
 	protected override string DataTypeName
@@ -58,7 +58,7 @@ public class ValidatedOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		if (!BackendService.GetInstance().a(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
+		if (!BackendService.GetInstance().ImportWorkspace(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
 		{
 			throw new CategorizedException(StringDecoder.Decode(""));
 		}
@@ -286,13 +286,13 @@ public class ResetSearchCommand : UiAction
 
 	public override void Update()
 	{
-		Enabled(BackendService.GetInstance().cde(CommandRegistry.ActiveFlags()));
+		Enabled(BackendService.GetInstance().CanRedo(CommandRegistry.ActiveFlags()));
 		ToolTip(BuildToolTip());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags());
+		BackendService.GetInstance().Redo(CommandRegistry.ActiveFlags());
 		CommandRegistry.a().UpdateAll();
 		return true;
 	}
@@ -300,7 +300,7 @@ public class ResetSearchCommand : UiAction
 	private string BuildToolTip()
 	{
 		string text = AppStrings2.SaveLabelText;
-		string description = BackendService.GetInstance().c();
+		string description = BackendService.GetInstance().GetRedoDescription();
 		if (!string.Empty.Equals(description))
 		{
 			text = text + StringDecoder.Decode("z") + description;
@@ -484,13 +484,13 @@ public class ClearSearchHistoryCommand : UiAction
 
 	public override void Update()
 	{
-		Enabled(BackendService.GetInstance().cdc(CommandRegistry.ActiveFlags()));
+		Enabled(BackendService.GetInstance().CanUndo(CommandRegistry.ActiveFlags()));
         ToolTip(BuildToolTip());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		BackendService.GetInstance().a(CommandRegistry.ActiveFlags());
+		BackendService.GetInstance().Undo(CommandRegistry.ActiveFlags());
 		CommandRegistry.a().UpdateAll();
 		return true;
 	}
@@ -498,7 +498,7 @@ public class ClearSearchHistoryCommand : UiAction
 	private string BuildToolTip()
 	{
         string text = AppStrings2.OpenLabelText;
-		string description = BackendService.GetInstance().ccy();
+		string description = BackendService.GetInstance().GetUndoDescription();
 		if (!string.Empty.Equals(description))
 		{
 			text = text + StringDecoder.Decode("z") + description;
@@ -672,7 +672,7 @@ public class ShowDocumentListCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ArrayList entries = BackendService.GetInstance().a();
+		ArrayList entries = BackendService.GetInstance().GetNotifications();
 		string text = StringDecoder.Decode("f45z7?));=?)d");
 		if (entries.Count > 0)
 		{
@@ -740,7 +740,7 @@ public class ReportRunner : ISingleInstanceHost
 		try
 		{
 			FlushCache();
-            BackendService.GetInstance().c(0, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
+            BackendService.GetInstance().AddSearch(0, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
 			ulong searchUid = FindNodeUid(BackendService.ItemNode.ItemKind.Search);
 			XmlSearchConfigReader reader = new XmlSearchConfigReader(this.configFile);
 			reader.LoadSearches(searchUid);
