@@ -118,8 +118,8 @@ namespace aware.Tests
 			AnnotatedDocument project = projects[projects.Count - 1];
 			DataFacade facade = DataFacade.GetInstance();
 			ulong quick = facade.GetSearchUid(project.UID);
-			facade.a(quick, "solar");
-			facade.a(quick, new ArrayList { "Web" });
+			facade.SetKeywords(quick, "solar");
+			facade.SetSources(quick, new ArrayList { "Web" });
 			int searches = project.Parent().Count;
 
 			ArrayList progress = new ArrayList();
@@ -132,7 +132,7 @@ namespace aware.Tests
 				}
 			};
 			facade.AddNodeChangedHandler(quick, watch);
-			facade.a(0, quick, "Solar search");
+			facade.RunSearch(0, quick, "Solar search");
 			facade.RemoveNodeChangedHandler(quick, watch);
 
 			Assert.Equal(searches + 1, project.Parent().Count);
@@ -143,7 +143,7 @@ namespace aware.Tests
 			Assert.Equal(100, progress[progress.Count - 1]);
 
 			// run again, the search finds what its results already list
-			facade.a(0, search.UID, search.GetLabel());
+			facade.RunSearch(0, search.UID, search.GetLabel());
 			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
 		}
 
@@ -153,13 +153,13 @@ namespace aware.Tests
 			LoadEngineOverDocuments(root);
 			SearchQuery search = TermTests.NewSearch();
 			DataFacade facade = DataFacade.GetInstance();
-			facade.a(search.UID, new ArrayList { "Web" });
+			facade.SetSources(search.UID, new ArrayList { "Web" });
 			TermManager terms = TermManager.GetInstance();
 			terms.AddTerms(search.UID, new ArrayList { new TermManager.TermItem("solar panels"), new TermManager.TermItem("ocean waves") });
 			TermManager.TermItem ocean = TermTests.Term(search, "ocean waves");
 			terms.DecrementAndMatchRatings(search.UID, new ArrayList { ocean }, ocean);
 
-			facade.a(0, search.UID, search.GetLabel());
+			facade.RunSearch(0, search.UID, search.GetLabel());
 			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
 		}
 

@@ -307,13 +307,13 @@ namespace aware.Tests
 			Assert.Equal(searches + 1, project.Parent().Count);
 
 			SearchQuery search = LastSearch(project);
-			DataFacade.GetInstance().a(search.UID, "solar power");
+			DataFacade.GetInstance().SetKeywords(search.UID, "solar power");
 			tree.Select(search, BackendService.ItemNode.ItemKind.Search);
 			Assert.False(Command(typeof(SelectNodeCommand)).Enabled());
 			Perform(typeof(CopyNodeCommand));
 			Assert.Equal(searches + 2, project.Parent().Count);
 			Assert.NotSame(search, LastSearch(project));
-			Assert.Equal("solar power", DataFacade.GetInstance().cds(LastSearch(project).UID));
+			Assert.Equal("solar power", DataFacade.GetInstance().GetKeywords(LastSearch(project).UID));
 
 			tree.Select(null, BackendService.ItemNode.ItemKind.Search);
 			Assert.False(Command(typeof(RemoveNodeCommand)).Enabled());
@@ -536,7 +536,7 @@ namespace aware.Tests
 		{
 			BackendTests.LoadEngineOverDocuments(root);
 			SearchQuery search = TermTests.NewSearch();
-			DataFacade.GetInstance().a(search.UID, new ArrayList { "Web" });
+			DataFacade.GetInstance().SetSources(search.UID, new ArrayList { "Web" });
 			TermManager terms = TermManager.GetInstance();
 			terms.AddTerms(search.UID, new ArrayList { new TermManager.TermItem("ocean waves") });
 			TermManager.TermItem ocean = TermTests.Term(search, "ocean waves");
@@ -575,8 +575,8 @@ namespace aware.Tests
 			Assert.False(Command(typeof(ForwardCommand)).Enabled());
 
 			ulong quick = DataFacade.GetInstance().GetSearchUid(project.UID);
-			DataFacade.GetInstance().a(quick, "solar");
-			DataFacade.GetInstance().a(quick, new ArrayList { "Web" });
+			DataFacade.GetInstance().SetKeywords(quick, "solar");
+			DataFacade.GetInstance().SetSources(quick, new ArrayList { "Web" });
 			Assert.True(Command(typeof(ForwardCommand)).Enabled());
 			int searches = project.Parent().Count;
 			Perform(typeof(ForwardCommand));

@@ -56,9 +56,9 @@ public class CacheSettingsPanel : HelpAwarePanel
         SearchSettings chosen = new SearchSettings(current);
         chosen.SetSources(CheckedSources());
         DataFacade.CacheSettings settings = new DataFacade.CacheSettings(chosen);
-        settings.b(ParseInt(resultsTextBox.Text));
-        settings.a(ParseInt(queriesTextBox.Text));
-        settings.a(ParseDouble(ratioTextBox.Text));
+        settings.SetNumHits(ParseInt(resultsTextBox.Text));
+        settings.SetNumQueries(ParseInt(queriesTextBox.Text));
+        settings.SetRatioToScore(ParseDouble(ratioTextBox.Text));
         try
         {
             holder.SearchSettings = settings.Settings;

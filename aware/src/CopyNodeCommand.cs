@@ -26,8 +26,8 @@ public class CopyNodeCommand : UiAction
 		BackendService.GetInstance().AddSearch(CommandRegistry.ActiveFlags(), project.UID);
 		SearchGroup searches = project.Parent();
 		ulong copyUid = searches.GetChildAt(searches.Count - 1).UID;
-		facade.a(copyUid, facade.cds(sourceUid));
-		facade.a(copyUid, new DataFacade.CacheSettings(facade.cdw(sourceUid)));
+		facade.SetKeywords(copyUid, facade.GetKeywords(sourceUid));
+		facade.SetSettings(copyUid, new DataFacade.CacheSettings(facade.GetSettings(sourceUid)));
 		CommandRegistry.a().UpdateAll();
 		return true;
 	}

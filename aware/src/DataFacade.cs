@@ -47,31 +47,31 @@ public class DataFacade
 	#region Search properties
 
 	/// <summary>The name of the search.</summary>
-	public string c(ulong searchUid)
+	public string GetSearchName(ulong searchUid)
 	{
 		return Search(searchUid).GetLabel();
 	}
 
 	/// <summary>The keywords of the search.</summary>
-	public string cds(ulong searchUid)
+	public string GetKeywords(ulong searchUid)
 	{
 		return Search(searchUid).GetQueryText();
 	}
 
 	/// <summary>Sets the keywords of the search.</summary>
-	public void a(ulong searchUid, string keywords)
+	public void SetKeywords(ulong searchUid, string keywords)
 	{
 		new SearchQuery.QueryFieldCommand(Search(searchUid), keywords, null).Execute();
 	}
 
 	/// <summary>The sources the search is run on.</summary>
-	public ArrayList cdu(ulong searchUid)
+	public ArrayList GetSources(ulong searchUid)
 	{
 		return new ArrayList(Search(searchUid).SearchSettings.GetSources());
 	}
 
 	/// <summary>Sets the sources the search is run on.</summary>
-	public void a(ulong searchUid, ArrayList sources)
+	public void SetSources(ulong searchUid, ArrayList sources)
 	{
 		SearchQuery search = Search(searchUid);
 		SearchSettings settings = new SearchSettings(search.SearchSettings);
@@ -80,13 +80,13 @@ public class DataFacade
 	}
 
 	/// <summary>The settings of the search.</summary>
-	public object cdw(ulong searchUid)
+	public object GetSettings(ulong searchUid)
 	{
 		return Search(searchUid).SearchSettings;
 	}
 
 	/// <summary>Sets the settings of the search.</summary>
-	public void a(ulong searchUid, CacheSettings settings)
+	public void SetSettings(ulong searchUid, CacheSettings settings)
 	{
 		Search(searchUid).SearchSettings = settings.Settings;
 	}
@@ -127,7 +127,7 @@ public class DataFacade
 	/// Runs the search on its sources. The quick search of a project is run as a new search of
 	/// the project, under the given name.
 	/// </summary>
-	public void a(ushort context, ulong searchUid, string searchName)
+	public void RunSearch(ushort context, ulong searchUid, string searchName)
 	{
 		SearchQuery search = Search(searchUid);
 		AnnotatedDocument project = IdentifiedObject.GetByUid(((FileSystemNode)((FileSystemNode)search).Parent()).ParentUID()) as AnnotatedDocument;
@@ -295,19 +295,19 @@ public class DataFacade
 		}
 
 		/// <summary>Sets the number of queries a run sends.</summary>
-		public void a(int numQueries)
+		public void SetNumQueries(int numQueries)
 		{
 			this.numQueries = numQueries;
 		}
 
 		/// <summary>Sets the number of results a run keeps.</summary>
-		public void b(int numHits)
+		public void SetNumHits(int numHits)
 		{
 			this.numHits = numHits;
 		}
 
 		/// <summary>Sets the ratio of results that are scored.</summary>
-		public void a(double ratioToScore)
+		public void SetRatioToScore(double ratioToScore)
 		{
 			this.ratioToScore = ratioToScore;
 		}

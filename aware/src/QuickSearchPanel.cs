@@ -411,10 +411,10 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		if(!HasFlags())
 			return;
         DataFacade facade = DataFacade.GetInstance();
-        string storedKeywords = facade.cds(GetFlags());
+        string storedKeywords = facade.GetKeywords(GetFlags());
 		keywordsTextBox.Text = keywordsTextBox.Text.Trim();
         if(!keywordsTextBox.Text.Equals(storedKeywords)) {
-			facade.a(GetFlags(), keywordsTextBox.Text);
+			facade.SetKeywords(GetFlags(), keywordsTextBox.Text);
         }
     }
     
@@ -429,11 +429,11 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         bool hasStoredName = viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")) 
             && viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")) 
             && (ulong) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] == GetFlags();
-        searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.GetInstance().c(GetFlags());
+        searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.GetInstance().GetSearchName(GetFlags());
         documentUid = DocumentService.GetInstance().FindDocumentUid(GetFlags());
 		searchTerms.a(GetFlags ());
         AddBackendHandlers();
-        keywordsTextBox.Text = DataFacade.GetInstance().cds(GetFlags());
+        keywordsTextBox.Text = DataFacade.GetInstance().GetKeywords(GetFlags());
 		System.Collections.IList documents = GetQuickSearchDocuments();
 		documentCountLabel.Text = documents.Count.ToString ();
 		AdjustCountLabel();
@@ -451,7 +451,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             sourceComboBox.Items.Remove(StringDecoder.Decode("wz\u001957834;.354zw"));
         } catch (System.ArgumentOutOfRangeException) {
         }
-        string sourceName = FindSourceName(DataFacade.GetInstance().cdu(GetFlags()));
+        string sourceName = FindSourceName(DataFacade.GetInstance().GetSources(GetFlags()));
         if(sourceName==StringDecoder.Decode("wz\u001957834;.354zw")) {
             sourceComboBox.Items.Add(StringDecoder.Decode("wz\u001957834;.354zw"));
         }
@@ -598,7 +598,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             }
         }
         sources.Add(s);
-        DataFacade.GetInstance().a(GetFlags(),sources);
+        DataFacade.GetInstance().SetSources(GetFlags(),sources);
         try {
             sourceComboBox.Items.Remove(StringDecoder.Decode("wz\u001957834;.354zw"));
         } catch (System.ArgumentOutOfRangeException) {

@@ -31,7 +31,7 @@ public class SearchBarPanel : HelpAwarePanel, IKeywordSource
         if (active)
         {
             searchUid = ServiceLocator.GetDataContext().SelectedNodeId;
-            keywordsTextBox.Text = DataFacade.GetInstance().cds(searchUid);
+            keywordsTextBox.Text = DataFacade.GetInstance().GetKeywords(searchUid);
             ServiceLocator.SetLocalizationManagerInstance(this);
         }
         else
@@ -128,9 +128,9 @@ public class SearchBarPanel : HelpAwarePanel, IKeywordSource
         }
         keywordsTextBox.Text = keywordsTextBox.Text.Trim();
         DataFacade facade = DataFacade.GetInstance();
-        if (!keywordsTextBox.Text.Equals(facade.cds(searchUid)))
+        if (!keywordsTextBox.Text.Equals(facade.GetKeywords(searchUid)))
         {
-            facade.a(searchUid, keywordsTextBox.Text);
+            facade.SetKeywords(searchUid, keywordsTextBox.Text);
         }
     }
 

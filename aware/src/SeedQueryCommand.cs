@@ -27,7 +27,7 @@ public abstract class SeedQueryCommand : UiAction
 		{
 			return true;
 		}
-		return DataFacade.GetInstance().cds(searchUid).Trim().Length > 0 || TermManager.GetInstance().HasTerms(searchUid);
+		return DataFacade.GetInstance().GetKeywords(searchUid).Trim().Length > 0 || TermManager.GetInstance().HasTerms(searchUid);
 	}
 
 	/// <summary>
@@ -49,10 +49,10 @@ public abstract class SeedQueryCommand : UiAction
 		string seed = SeedKeywords();
 		if (seed.Length > 0)
 		{
-			facade.a(searchUid, seed);
+			facade.SetKeywords(searchUid, seed);
 		}
-		string keywords = facade.cds(searchUid).Trim();
-		string name = keywords.Length > 0 ? keywords : facade.c(searchUid);
+		string keywords = facade.GetKeywords(searchUid).Trim();
+		string name = keywords.Length > 0 ? keywords : facade.GetSearchName(searchUid);
 		Control owner = sender != null ? sender : MainForm.GetMainForm();
 		if (owner == null)
 		{
@@ -67,7 +67,7 @@ public abstract class SeedQueryCommand : UiAction
 
 	private void RunSearch(params object[] args)
 	{
-		DataFacade.GetInstance().a(CommandRegistry.ActiveFlags(), (ulong)args[0], (string)args[1]);
+		DataFacade.GetInstance().RunSearch(CommandRegistry.ActiveFlags(), (ulong)args[0], (string)args[1]);
 	}
 
 	/// <summary>

@@ -48,13 +48,13 @@ public class XmlReportWriter
 	private static void WriteSearch(XmlTextWriter xml, ulong searchUid)
 	{
 		DataFacade facade = DataFacade.GetInstance();
-		SearchSettings settings = (SearchSettings)facade.cdw(searchUid);
+		SearchSettings settings = (SearchSettings)facade.GetSettings(searchUid);
 		xml.WriteStartElement("search");
-		xml.WriteAttributeString("name", facade.c(searchUid));
+		xml.WriteAttributeString("name", facade.GetSearchName(searchUid));
 		xml.WriteAttributeString("queries", XmlConvert.ToString(settings.GetNumQueries()));
 		xml.WriteAttributeString("hits", XmlConvert.ToString(settings.GetNumHits()));
 		xml.WriteAttributeString("ratio", XmlConvert.ToString(settings.GetRatioToScore()));
-		foreach (object source in facade.cdu(searchUid))
+		foreach (object source in facade.GetSources(searchUid))
 		{
 			xml.WriteElementString("source", Convert.ToString(source));
 		}

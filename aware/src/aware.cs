@@ -171,7 +171,7 @@ public class QuickSearchCommand : UiAction
 		}
 		if (searchUid != 0uL)
 		{
-            DataFacade.GetInstance().a(CommandRegistry.ActiveFlags(), searchUid, searchName);
+            DataFacade.GetInstance().RunSearch(CommandRegistry.ActiveFlags(), searchUid, searchName);
 		}
 	}
 }
@@ -863,11 +863,11 @@ public class XmlSearchConfigReader
 	{
 		public override void Begin(StringDictionary attributes, XmlSearchConfigReader config, ulong searchUid)
 		{
-			DataFacade.CacheSettings settings = new DataFacade.CacheSettings(DataFacade.GetInstance().cdw(searchUid));
-            settings.a(GetIntAttribute(attributes, StringDecoder.Decode("+/?(3?)")));
-            settings.b(GetIntAttribute(attributes, StringDecoder.Decode("(?)/6.)")));
-            settings.a((double)GetIntAttribute(attributes, StringDecoder.Decode(">?*.2(;.35")));
-			DataFacade.GetInstance().a(searchUid, settings);
+			DataFacade.CacheSettings settings = new DataFacade.CacheSettings(DataFacade.GetInstance().GetSettings(searchUid));
+            settings.SetNumQueries(GetIntAttribute(attributes, StringDecoder.Decode("+/?(3?)")));
+            settings.SetNumHits(GetIntAttribute(attributes, StringDecoder.Decode("(?)/6.)")));
+            settings.SetRatioToScore(GetIntAttribute(attributes, StringDecoder.Decode(">?*.2(;.35")));
+			DataFacade.GetInstance().SetSettings(searchUid, settings);
 		}
 
 		public override void End(XmlSearchConfigReader config, ulong searchUid)
@@ -877,7 +877,7 @@ public class XmlSearchConfigReader
 			{
 				values.Add(value.Children());
 			}
-			DataFacade.GetInstance().a(searchUid, values);
+			DataFacade.GetInstance().SetSources(searchUid, values);
 		}
 
 		public SearchElement() : base()
