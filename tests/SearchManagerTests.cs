@@ -37,7 +37,7 @@ namespace aware.Tests
 			SearchManager manager = LoadEngine(root, out version);
 			Assert.True(manager.ContainsGroup("Web"));
 			Assert.Equal("Local documents", manager.GetDisplayNames()["Local"]);
-			Assert.Equal("Web", CacheService.Instance.a());
+			Assert.Equal("Web", CacheService.Instance.GetDefaultKey());
 			Assert.Equal(new object[] { "Local" }, CacheService.Instance.LookupValues("Web").ToArray());
 
 			int notes = BackendService.GetInstance().GetNotifications().Count;

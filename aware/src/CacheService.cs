@@ -75,7 +75,7 @@ public class CacheService
 	/// <summary>
 	/// The stream marked as the default one.
 	/// </summary>
-	public string a()
+	public string GetDefaultKey()
 	{
 		return SearchManager.Instance.DefaultStreamName;
 	}

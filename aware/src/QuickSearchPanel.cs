@@ -590,7 +590,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         }
         System.Collections.ArrayList sources = new System.Collections.ArrayList();
         if(s.Equals(StringDecoder.Decode(""))) {
-            string key = CacheService.Instance.a();
+            string key = CacheService.Instance.GetDefaultKey();
             if (key != null) {
                 int index = sourceComboBox.FindStringExact(key);
                 sourceComboBox.Text = (string)sourceComboBox.Items[index];
