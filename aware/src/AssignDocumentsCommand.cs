@@ -66,7 +66,7 @@ public class AssignDocumentsCommand : UiAction
 		}
 		finally
 		{
-			CommandRegistry.a().UpdateAll();
+			CommandRegistry.GetInstance().UpdateAll();
 		}
 		return true;
 	}

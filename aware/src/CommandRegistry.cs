@@ -37,11 +37,6 @@ public class CommandRegistry
 		return instance;
 	}
 
-	public static CommandRegistry a()
-	{
-		return instance;
-	}
-
 	public static CommandRegistry ActiveFlags()
 	{
 		return instance;

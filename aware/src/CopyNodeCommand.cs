@@ -28,7 +28,7 @@ public class CopyNodeCommand : UiAction
 		ulong copyUid = searches.GetChildAt(searches.Count - 1).UID;
 		facade.SetKeywords(copyUid, facade.GetKeywords(sourceUid));
 		facade.SetSettings(copyUid, new DataFacade.CacheSettings(facade.GetSettings(sourceUid)));
-		CommandRegistry.a().UpdateAll();
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 }

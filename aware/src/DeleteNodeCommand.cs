@@ -32,7 +32,7 @@ public class DeleteNodeCommand : UiAction
 			return false;
 		}
 		CommandHistory.Instance().Record(new DocumentItem.RemoveChildCommand(parent, node, null), "delete " + node.GetLabel(), CommandRegistry.ActiveFlags());
-		CommandRegistry.a().UpdateAll();
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 }

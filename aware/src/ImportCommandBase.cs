@@ -68,7 +68,7 @@ public abstract class ImportCommandBase : UiAction
 		finally
 		{
 			this.archivePath = null;
-			CommandRegistry.a().UpdateAll();
+			CommandRegistry.GetInstance().UpdateAll();
 		}
 		return true;
 	}

@@ -26,7 +26,7 @@ public class PlaceholderCommand : UiAction
 		ArrayList documentIds = DocumentSelection.Ids();
 		bool ignore = !ServiceLocator.GetSessionManager().IsSelectedDocumentIgnored();
 		DocumentService.GetInstance().SetIgnoreSites(CommandRegistry.ActiveFlags(), documentIds, ignore);
-		CommandRegistry.a().UpdateAll();
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 }

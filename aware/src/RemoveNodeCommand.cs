@@ -23,7 +23,7 @@ public class RemoveNodeCommand : UiAction
 	{
 		AnnotatedDocument project = NodeSelection.Project(NodeSelection.Uid());
 		BackendService.GetInstance().AddSearch(CommandRegistry.ActiveFlags(), project.UID);
-		CommandRegistry.a().UpdateAll();
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 }

@@ -293,7 +293,7 @@ public class ResetSearchCommand : UiAction
 	protected override bool InternalPerform(Control sender)
 	{
 		BackendService.GetInstance().Redo(CommandRegistry.ActiveFlags());
-		CommandRegistry.a().UpdateAll();
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 
@@ -404,7 +404,7 @@ public class ForwardCommand : UiAction
 	{
 		if (target == null)
 		{
-			target = CommandRegistry.a().GetPlugin(typeof(SeedSearchCommand));
+			target = CommandRegistry.GetInstance().GetPlugin(typeof(SeedSearchCommand));
 		}
 		return target;
 	}
@@ -466,7 +466,7 @@ public class SelectionEnabledCommand : UiAction
     {
         ArrayList documentIds = DocumentSelection.Ids();
         DocumentService.GetInstance().RemoveDocuments(CommandRegistry.ActiveFlags(), documentIds, false);
-        CommandRegistry.a().UpdateAll();
+        CommandRegistry.GetInstance().UpdateAll();
         return true;
     }
 }
@@ -491,7 +491,7 @@ public class ClearSearchHistoryCommand : UiAction
 	protected override bool InternalPerform(Control sender)
 	{
 		BackendService.GetInstance().Undo(CommandRegistry.ActiveFlags());
-		CommandRegistry.a().UpdateAll();
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 
