@@ -14,31 +14,30 @@ public partial class AnchoredQuery : ISerializable
 
   private partial struct TypedValue
   {
-    private AnchoredQuery.ValueKind a;
-    private object pj;
+    private AnchoredQuery.ValueKind type;
+    private object value;
 
     public TypedValue(AnchoredQuery.ValueKind type, object val)
     {
-      this.a = type;
-      pj = val;
+      this.type = type;
+      value = val;
     }
   }
 
   public partial class RatingChangeCommand : UndoableCommand
   {
-    private AnchoredQuery a;
-    private Document2.RatingLevel qd;
-    private Document2.RatingLevel b;
-    private CompositeCommand qc;
+    private AnchoredQuery query;
+    private Document2.RatingLevel oldRating;
+    private Document2.RatingLevel newRating;
+    private CompositeCommand commands;
 
     public RatingChangeCommand(AnchoredQuery anchoredQuery, Document2.RatingLevel oldRating, Document2.RatingLevel newRating, UndoableCommand.LogBlock logInfo)
     : base( logInfo )
     {
-      object [] objs={anchoredQuery};
-      ValidationException.RequireNonNull(objs);
-      this.a=anchoredQuery;
-      qd=oldRating;
-      this.b=newRating;
+      ValidationException.RequireNonNull(new object[] {anchoredQuery});
+      this.query=anchoredQuery;
+      this.oldRating=oldRating;
+      this.newRating=newRating;
     }
 
     protected override void Validate( UndoableCommand.CommandState cmdState )
@@ -47,31 +46,31 @@ public partial class AnchoredQuery : ISerializable
 
     protected override void InternalExecute()
     {
-      qc=new CompositeCommand( StringDecoder.Decode(""), this.Log() );
-      foreach( Item item in this.a.LeftItems() )
+      commands=new CompositeCommand( StringDecoder.Decode(""), this.Log() );
+      foreach( Item item in this.query.LeftItems() )
       {
-        qc.Add( new Item.ResultUpdateCommand( item, 0, qd, this.b, qc.Log() ) );
+        commands.Add( new Item.ResultUpdateCommand( item, 0, oldRating, this.newRating, commands.Log() ) );
       }
-      foreach( Item item in this.a.ExtraItems() )
+      foreach( Item item in this.query.ExtraItems() )
       {
-        qc.Add( new Item.ResultUpdateCommand( item, 1, qd, this.b, qc.Log() ) );
+        commands.Add( new Item.ResultUpdateCommand( item, 1, oldRating, this.newRating, commands.Log() ) );
       }
-      qc.Execute();
+      commands.Execute();
     }
 
     protected override void InternalUndo()
     {
-      qc.Undo();
+      commands.Undo();
     }
 
     protected override void InternalRedo()
     {
-      qc.Redo();
+      commands.Redo();
     }
 
     protected override string GetLoggingInfo()
     {
-      return StringDecoder.Decode("") + this.a.ToString() + StringDecoder.Decode("}t");
+      return StringDecoder.Decode("") + this.query.ToString() + StringDecoder.Decode("}t");
     }
   }
 }

@@ -5,41 +5,40 @@ public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSett
 {
   public partial class DocumentCommand : UndoableCommand
   {
-    private AnnotatedDocument ais;
-    private FileSystemNode.MoveNodeCommand aiw;
+    private AnnotatedDocument project;
+    private FileSystemNode.MoveNodeCommand moveCommand;
 
     public DocumentCommand( AnnotatedDocument receiver, UndoableCommand.LogBlock logInfo )
     : base( logInfo )
     {
-      object [] objs={receiver};
-      ValidationException.RequireNonNull(objs);
-      ais=receiver;
+      ValidationException.RequireNonNull(new object[] {receiver});
+      project=receiver;
     }
 
     protected override void InternalExecute()
     {
-      ais.Assure();
+      project.Assure();
     }
 
     protected override void InternalUndo()
     {
-      aiw=new FileSystemNode.MoveNodeCommand( ais, AwareEnvironment.GetUniqueTempFilePath( StringDecoder.Decode(""), false ), this.Log() );
-      aiw.Execute();
+      moveCommand=new FileSystemNode.MoveNodeCommand( project, AwareEnvironment.GetUniqueTempFilePath( StringDecoder.Decode(""), false ), this.Log() );
+      moveCommand.Execute();
     }
 
     protected override string GetLoggingInfo()
     {
-      return ais.GetLabel();
+      return project.GetLabel();
     }
 
     protected override void Validate( UndoableCommand.CommandState cmdState )
     {
-      ((DocumentItem)ais).GetResultStore();
+      ((DocumentItem)project).GetResultStore();
     }
 
     protected override void InternalRedo()
     {
-      aiw.Undo();
+      moveCommand.Undo();
     }
   }
 }
