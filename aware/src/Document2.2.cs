@@ -40,14 +40,6 @@ public partial class Document2 : DocumentBase
   }
 
   /// <summary>
-  /// The title of the document.
-  /// </summary>
-  public string d()
-  {
-    return GetTitle();
-  }
-
-  /// <summary>
   /// The path of the local copy, or null when there is none.
   /// </summary>
   public string getRecallFilePath()

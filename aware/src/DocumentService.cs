@@ -617,7 +617,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     {
         Document2 document;
         document = this.GetDocument(uid);
-        return document.d();
+        return document.GetTitle();
     }
     
     public string GetDocumentTitle(ulong uid)
