@@ -112,7 +112,7 @@ namespace aware.Tests
 			rating.Location = new Uri(page).AbsoluteUri;
 			rating.PageRating = DocumentRatingConsts.POSITIVE_RATING;
 			rating.PageDestination = BrowserRating.Destination.FILE_LATER;
-			DocumentFolder later = ConnectionState.GetInstance().GetConnectionSettings().Parent();
+			DocumentFolder later = ConnectionState.GetInstance().GetConnectionSettings().GetTermIndex();
 
 			Assert.Equal(BrowserRating.TRUE, Receive(rating));
 			Assert.Contains(later.Documents.Cast<Document2>(), document => document.GetFileLocation() == new Uri(page));

@@ -776,7 +776,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                     {
                         if ((entity is GlossaryFolder))
                         {
-                            folder = ((GlossaryFolder)(entity)).Parent();
+                            folder = ((GlossaryFolder)(entity)).GetTermIndex();
                         }
                     }
                 }

@@ -11,7 +11,7 @@ using System.Runtime.Serialization;
 [Serializable]
 public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 {
-	private TermIndex2 irc;
+	private TermIndex2 termIndex;
 
 	public GlossaryFolder() : base(0)
 	{
@@ -46,7 +46,7 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 			this.CreateDirectory(defaultLocation);
 
 			// Create the term index and pass a reference to self.
-			irc = new TermIndex2(this, 
+			termIndex = new TermIndex2(this, 
 				StringDecoder.Decode("\u0019566?9.354"));
 		}
 		catch(CategorizedException ge)
@@ -71,7 +71,7 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 	protected GlossaryFolder(SerializationInfo info, StreamingContext context) : 
 		base(info, context)
 	{
-		irc = (TermIndex2)info.GetValue(
+		termIndex = (TermIndex2)info.GetValue(
 			StringDecoder.Decode("\u001C36?\u0016;.?(\u00185\"\u0005>59/7?4.\u0019566?9.354"), 
 			typeof(TermIndex2));
 	}
@@ -85,7 +85,7 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 		StreamingContext context)
 	{
 		base.GetObjectData (info, context);  // generic processing
-		info.AddValue(StringDecoder.Decode("\u001C36?\u0016;.?(\u00185\"\u0005>59/7?4.\u0019566?9.354"), irc);
+		info.AddValue(StringDecoder.Decode("\u001C36?\u0016;.?(\u00185\"\u0005>59/7?4.\u0019566?9.354"), termIndex);
 	}
 
 	#endregion
@@ -94,8 +94,8 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 	{
 		ArrayList c = new ArrayList(); // list of serializable children
 
-		if (irc != null) 
-			c.Add(irc);
+		if (termIndex != null) 
+			c.Add(termIndex);
 
 		return c;
 	}
@@ -135,9 +135,9 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 				 AWARE.Resources.LibFolderImportSameLibException);
 		}
 
-		// Can do operation using the irc member.
-		return irc.MergeImportedObject(
-			importedLibFolder.irc, 
+		// Can do operation using the termIndex member.
+		return termIndex.MergeImportedObject(
+			importedLibFolder.termIndex, 
 			importZipFile, 
 			zipEntries, 
 			relativePaths, 
@@ -147,9 +147,9 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 	/// <summary>
 	/// Gets the term index of this folder.
 	/// </summary>
-	public DocumentFolder Parent()
+	public DocumentFolder GetTermIndex()
 	{
-		return irc;
+		return termIndex;
 	}
 
 	/// <summary>
@@ -159,6 +159,6 @@ public class GlossaryFolder : DocumentItem, ITermCollectionHolder
 	/// <remarks>A wrapper of the term collection.</remarks> 
 	public TermIndex TermCollection
 	{
-		get {return irc.TermCollection;}
+		get {return termIndex.TermCollection;}
 	}
 }

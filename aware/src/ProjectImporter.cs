@@ -188,7 +188,7 @@ public partial class ProjectImporter
             try
             {
                 //インポート中に作成した全てのオブジェクトを削除し、エラーを通知する
-                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.Parent() }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
+                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.GetTermIndex() }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
             }
             finally
             {
