@@ -17,8 +17,6 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	/// <remarks/>
 	protected ArrayList children = null;
 	/// <remarks>The children, under the names the subclasses use.</remarks>
-	protected ArrayList qz { get { return children; } }
-	/// <remarks/>
 	protected ArrayList m_aChildren { get { return children; } }
 	/// <remarks/>
 	protected ArrayList childNodes { get { return children; } }

@@ -130,7 +130,7 @@ public partial class SearchGroup : DocumentItem
 		}
 
 		// Because load Search Group is not exposed, it must be added manually !
-		return qz.Contains (child) ||
+		return children.Contains (child) ||
 			this.GetChildSearch().Equals(child);
 	}
 	#endregion
@@ -153,7 +153,7 @@ public partial class SearchGroup : DocumentItem
 		System.Collections.ArrayList children1 =
 			new System.Collections.ArrayList();
 
-		children1.AddRange(qz);
+		children1.AddRange(children);
 		if (loadSearchGroup != null)
 			children1.Add(loadSearchGroup);
 		return children1;
@@ -237,7 +237,7 @@ public partial class SearchGroup : DocumentItem
 		{
 			foreach (SearchQuery search1 in newChildren)
 			{
-				int SearchIndex = qz.IndexOf(search1);
+				int SearchIndex = children.IndexOf(search1);
 
 				if (SearchIndex < 0)
 				{
@@ -289,7 +289,7 @@ public partial class SearchGroup : DocumentItem
 	/// </returns>
 	private int AddSearch(SearchQuery search, AnnotatedDocument AwareHandler, bool QuickSearch)
 	{
-		int indexOfInsertion = qz.Add(search);
+		int indexOfInsertion = children.Add(search);
 		
 		// Send AwareHandler a Search added event
 		if (this.changedHandler != null)
@@ -333,7 +333,7 @@ public partial class SearchGroup : DocumentItem
 		if (index == -1)
 			throw new ValidationException(ABStrings.ABEX142 + index); 
 
-		qz.Insert(index, search);
+		children.Insert(index, search);
 		if (changedHandler != null)
 			changedHandler(AwareHandler, new SearchChangedEventArgs(SearchChangedEventArgs.SearchAction.SEARCH_ADDED, search, index, QuickSearch));
 	}
@@ -354,9 +354,9 @@ public partial class SearchGroup : DocumentItem
 	private SearchQuery DetachSearchAt(AnnotatedDocument AwareHandler, int index, bool QuickSearch)
 	{
 		// Cache the searches for notification after it has been removed
-		SearchQuery search = (SearchQuery) qz[index];
+		SearchQuery search = (SearchQuery) children[index];
 		
-		qz.RemoveAt(index);
+		children.RemoveAt(index);
 		
 		// Send a Search removed event
 		if (this.changedHandler != null)
@@ -390,7 +390,7 @@ public partial class SearchGroup : DocumentItem
 
 		// List.IndexOf is expected to return -1 if the object isn't found,
 		// otherwise IndexOf should return 0 <= index < length.
-		int indexOfRemoval = qz.IndexOf(search);
+		int indexOfRemoval = children.IndexOf(search);
 
 		if (indexOfRemoval == -1)
 		{
@@ -423,7 +423,7 @@ public partial class SearchGroup : DocumentItem
 		{
 			throw new ValidationException(ABStrings.ABEX142 + index);
 		}
-		return (SearchQuery) (qz[index]);
+		return (SearchQuery) (children[index]);
 	}
 
 	/// <summary>
@@ -573,7 +573,7 @@ public partial class SearchGroup : DocumentItem
 		{
 			m_newSearch = m_basicRoot.CreateSearch(m_parentFile);
 			m_logInfo = ((IdentifiedObject)m_newSearch).GetLabel();
-			m_index = m_basicRoot.qz.IndexOf(m_newSearch);
+			m_index = m_basicRoot.children.IndexOf(m_newSearch);
 		}
 
 		/// <summary>

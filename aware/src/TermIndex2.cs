@@ -110,7 +110,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 			foreach(Document2 rule in newChildren)
 			{
 				//Insert it w/ index info
-				int rindex = qz.IndexOf(rule);
+				int rindex = children.IndexOf(rule);
 				if (rindex < 0)
 				{
 					throw new 
