@@ -25,7 +25,7 @@ namespace aware.Tests
 			DocumentFolder documents = null;
 			if (node is AnnotatedDocument)
 			{
-				SearchGroup group = ((AnnotatedDocument)node).Parent();
+				SearchGroup group = ((AnnotatedDocument)node).GetSearchGroup();
 				for (int i = 0; i < group.Count; i++)
 				{
 					text += Describe(group.GetChildAt(i));
@@ -62,7 +62,7 @@ namespace aware.Tests
 			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
 			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
 			AnnotatedDocument project = projects[projects.Count - 1];
-			SearchGroup group = project.Parent();
+			SearchGroup group = project.GetSearchGroup();
 			CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(group, project, null), "add search");
 			search = group.GetChildAt(group.Count - 1);
 			TermTests.AddText(search.UID, TermTests.LikedText, DocumentRatingConsts.POSITIVE_RATING);
@@ -103,14 +103,14 @@ namespace aware.Tests
 			string foreign = TempFile(".zip");
 			ExportHolding(folder, new Stack(), foreign);
 			string before = Describe(project);
-			int searches = project.Parent().Count;
+			int searches = project.GetSearchGroup().Count;
 
 			SearchQuery imported;
 			ResourceFolder importedFolder;
 			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportSection(project, folderArchive, out imported));
 			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportSection(project, damaged, out imported));
 			Assert.Throws<CategorizedException>(() => ProjectImporter.Instance.ImportPage(project, foreign, out importedFolder));
-			Assert.Equal(searches, project.Parent().Count);
+			Assert.Equal(searches, project.GetSearchGroup().Count);
 			Assert.Equal(before, Describe(project));
 			Assert.False(ProjectImporter.Instance.IsImporting);
 		}

@@ -78,7 +78,7 @@ namespace aware.Tests
 			Assert.Equal(before, Describe(backend.GetRootNode()));
 			AnnotatedDocument loaded = ConnectionState.GetInstance().GetProfile()[projects.Count - 1];
 			Assert.Equal("project note", loaded.Annotation);
-			Assert.Equal("search note", loaded.Parent().GetChildAt(0).Annotation);
+			Assert.Equal("search note", loaded.GetSearchGroup().GetChildAt(0).Annotation);
 		}
 
 		[Fact]
@@ -120,7 +120,7 @@ namespace aware.Tests
 			ulong quick = facade.GetSearchUid(project.UID);
 			facade.SetKeywords(quick, "solar");
 			facade.SetSources(quick, new ArrayList { "Web" });
-			int searches = project.Parent().Count;
+			int searches = project.GetSearchGroup().Count;
 
 			ArrayList progress = new ArrayList();
 			DataFacade.NodeChangedHandler watch = delegate(ulong uid)
@@ -135,8 +135,8 @@ namespace aware.Tests
 			facade.RunSearch(0, quick, "Solar search");
 			facade.RemoveNodeChangedHandler(quick, watch);
 
-			Assert.Equal(searches + 1, project.Parent().Count);
-			SearchQuery search = project.Parent().GetChildAt(searches);
+			Assert.Equal(searches + 1, project.GetSearchGroup().Count);
+			SearchQuery search = project.GetSearchGroup().GetChildAt(searches);
 			Assert.Equal("Solar search", search.GetLabel());
 			Assert.Null(facade.FindRunningSearch(search.UID));
 			Assert.Equal(new object[] { "solar.txt" }, Titles(search));

@@ -292,26 +292,26 @@ namespace aware.Tests
 
 		private static SearchQuery LastSearch(AnnotatedDocument project)
 		{
-			return project.Parent().GetChildAt(project.Parent().Count - 1);
+			return project.GetSearchGroup().GetChildAt(project.GetSearchGroup().Count - 1);
 		}
 
 		[Fact]
 		public void NewSearchIsAddedCopiedWithItsKeywordsAndProjectsOpen()
 		{
 			AnnotatedDocument project = NewProject();
-			int searches = project.Parent().Count;
+			int searches = project.GetSearchGroup().Count;
 			tree.Select(project, BackendService.ItemNode.ItemKind.Project);
 			Assert.True(Command(typeof(SelectNodeCommand)).Enabled());
 			Perform(typeof(SelectNodeCommand));
 			Perform(typeof(RemoveNodeCommand));
-			Assert.Equal(searches + 1, project.Parent().Count);
+			Assert.Equal(searches + 1, project.GetSearchGroup().Count);
 
 			SearchQuery search = LastSearch(project);
 			DataFacade.GetInstance().SetKeywords(search.UID, "solar power");
 			tree.Select(search, BackendService.ItemNode.ItemKind.Search);
 			Assert.False(Command(typeof(SelectNodeCommand)).Enabled());
 			Perform(typeof(CopyNodeCommand));
-			Assert.Equal(searches + 2, project.Parent().Count);
+			Assert.Equal(searches + 2, project.GetSearchGroup().Count);
 			Assert.NotSame(search, LastSearch(project));
 			Assert.Equal("solar power", DataFacade.GetInstance().GetKeywords(LastSearch(project).UID));
 
@@ -346,10 +346,10 @@ namespace aware.Tests
 			Assert.Contains("delete " + label, redo.b());
 
 			AnnotatedDocument first = ConnectionState.GetInstance().GetProfile()[0];
-			int searches = first.Parent().Count;
+			int searches = first.GetSearchGroup().Count;
 			tree.Select(search, BackendService.ItemNode.ItemKind.Search);
 			Perform(typeof(DeleteNodeCommand), Click("Yes"));
-			Assert.Equal(searches - 1, first.Parent().Count);
+			Assert.Equal(searches - 1, first.GetSearchGroup().Count);
 			Perform(typeof(ClearSearchHistoryCommand));
 			Assert.Same(search, LastSearch(first));
 		}
@@ -430,7 +430,7 @@ namespace aware.Tests
 			tree.Select(other, BackendService.ItemNode.ItemKind.Project);
 			Perform(typeof(SelectedNodeOperation), File(searchArchive));
 			Perform(typeof(ImportNodeCommand), File(folderArchive));
-			Assert.Equal(1, other.Parent().Count);
+			Assert.Equal(1, other.GetSearchGroup().Count);
 			AssertSameTree(search, LastSearch(other));
 			Assert.Equal(1, other.GetResultStore().GetResourceFolders().Count);
 			AssertSameTree(folder, (ResourceFolder)other.GetResultStore().GetResourceFolders()[0]);
@@ -578,9 +578,9 @@ namespace aware.Tests
 			DataFacade.GetInstance().SetKeywords(quick, "solar");
 			DataFacade.GetInstance().SetSources(quick, new ArrayList { "Web" });
 			Assert.True(Command(typeof(ForwardCommand)).Enabled());
-			int searches = project.Parent().Count;
+			int searches = project.GetSearchGroup().Count;
 			Perform(typeof(ForwardCommand));
-			Assert.Equal(searches + 1, project.Parent().Count);
+			Assert.Equal(searches + 1, project.GetSearchGroup().Count);
 			Assert.Equal("solar", LastSearch(project).GetLabel());
 		}
 

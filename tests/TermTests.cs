@@ -15,7 +15,7 @@ namespace aware.Tests
 		public static SearchQuery NewSearch()
 		{
 			AnnotatedDocument project = ConnectionState.GetInstance().GetProfile()[0];
-			SearchGroup group = project.Parent();
+			SearchGroup group = project.GetSearchGroup();
 			CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(group, project, null), "add search");
 			return group.GetChildAt(group.Count - 1);
 		}

@@ -137,7 +137,7 @@ namespace aware.Tests
 		private static SearchQuery NewSearch(AnnotatedDocument project, ushort context)
 		{
 			BackendService.GetInstance().AddSearch(context, project.UID);
-			return project.Parent().GetChildAt(project.Parent().Count - 1);
+			return project.GetSearchGroup().GetChildAt(project.GetSearchGroup().Count - 1);
 		}
 
 		private static BackendService.ItemNode.ItemKind Kind(TreeNode node)

@@ -128,7 +128,7 @@ public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSett
 	/// <summary>
 	/// Gets the search group.
 	/// </summary>
-	public SearchGroup Parent()
+	public SearchGroup GetSearchGroup()
 	{
 		return settingsStore;
 	}

@@ -108,7 +108,7 @@ public class BackendService
 		{
 			project = ((ProjectCollection)IdentifiedObject.GetByUid(nodeId))[0];
 		}
-		CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(project.Parent(), project, null), "add search", context);
+		CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(project.GetSearchGroup(), project, null), "add search", context);
 	}
 
 	/// <summary>
@@ -298,8 +298,8 @@ public class BackendService
 		else if (item is AnnotatedDocument)
 		{
 			AnnotatedDocument project = (AnnotatedDocument)item;
-			project.Parent().AddChangedHandler(new SearchGroup.SearchChangedHandler(OnSearchChanged));
-			Watch(project.Parent());
+			project.GetSearchGroup().AddChangedHandler(new SearchGroup.SearchChangedHandler(OnSearchChanged));
+			Watch(project.GetSearchGroup());
 			project.GetResultStore().AddResourceFolderChangedHandler(new SearchResultsStore.ResourceFolderChangedHandler(OnFolderChanged));
 			Watch(project.GetResultStore());
 		}
@@ -404,9 +404,9 @@ public class BackendService
 			{
 				kind = ItemKind.Project;
 				AnnotatedDocument project = (AnnotatedDocument)node;
-				for (int i = 0; i < project.Parent().Count; i++)
+				for (int i = 0; i < project.GetSearchGroup().Count; i++)
 				{
-					children.Add(new ItemNode(project.Parent().GetChildAt(i)));
+					children.Add(new ItemNode(project.GetSearchGroup().GetChildAt(i)));
 				}
 				foreach (ResourceFolder folder in project.GetResultStore().GetResourceFolders())
 				{

@@ -24,7 +24,7 @@ public class CopyNodeCommand : UiAction
 		ulong sourceUid = facade.GetSearchUid(NodeSelection.Uid());
 		AnnotatedDocument project = NodeSelection.Project(sourceUid);
 		BackendService.GetInstance().AddSearch(CommandRegistry.ActiveFlags(), project.UID);
-		SearchGroup searches = project.Parent();
+		SearchGroup searches = project.GetSearchGroup();
 		ulong copyUid = searches.GetChildAt(searches.Count - 1).UID;
 		facade.SetKeywords(copyUid, facade.GetKeywords(sourceUid));
 		facade.SetSettings(copyUid, new DataFacade.CacheSettings(facade.GetSettings(sourceUid)));

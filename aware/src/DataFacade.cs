@@ -100,7 +100,7 @@ public class DataFacade
 		IdentifiedObject node = IdentifiedObject.GetByUid(uid);
 		if (node is AnnotatedDocument)
 		{
-			return ((AnnotatedDocument)node).Parent().GetChildSearch().UID;
+			return ((AnnotatedDocument)node).GetSearchGroup().GetChildSearch().UID;
 		}
 		while (node != null && !(node is SearchQuery))
 		{
@@ -131,7 +131,7 @@ public class DataFacade
 	{
 		SearchQuery search = Search(searchUid);
 		AnnotatedDocument project = IdentifiedObject.GetByUid(((FileSystemNode)((FileSystemNode)search).Parent()).ParentUID()) as AnnotatedDocument;
-		if (project != null && project.Parent().GetChildSearch() == search)
+		if (project != null && project.GetSearchGroup().GetChildSearch() == search)
 		{
 			search = NewSearch(context, project, search, searchName);
 		}
@@ -174,7 +174,7 @@ public class DataFacade
 	/// </summary>
 	private SearchQuery NewSearch(ushort context, AnnotatedDocument project, SearchQuery quickSearch, string name)
 	{
-		SearchGroup group = project.Parent();
+		SearchGroup group = project.GetSearchGroup();
 		CommandHistory.Instance().Record(new SearchGroup.AddSearchCommand(group, project, null), "new search", context);
 		SearchQuery search = group.GetChildAt(group.Count - 1);
 		// the quick search's own name, which the view offers, leaves the new search its own

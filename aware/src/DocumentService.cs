@@ -770,7 +770,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                 {
                     if ((entity is AnnotatedDocument))
                     {
-                        folder = ((AnnotatedDocument)(entity)).Parent().GetChildSearch().GetTermStore();
+                        folder = ((AnnotatedDocument)(entity)).GetSearchGroup().GetChildSearch().GetTermStore();
                     }
                     else
                     {

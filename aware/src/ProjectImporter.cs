@@ -233,7 +233,7 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            group = (SearchGroup)IdentifiedObject.GetByUid(disp.Parent().UID);
+            group = (SearchGroup)IdentifiedObject.GetByUid(disp.GetSearchGroup().UID);
 
             //排他処理を開始
             this.Initialize();

@@ -93,7 +93,7 @@ public partial class SearchGroup : DocumentItem
 	/// </param>
 	public void NotifySearchChanged(AnnotatedDocument sender, SearchQuery search)
 	{
-		bool isQuickSearch = sender.Parent().GetChildSearch().UID == search.UID;
+		bool isQuickSearch = sender.GetSearchGroup().GetChildSearch().UID == search.UID;
 
 		if (this.changedHandler != null)
 		{

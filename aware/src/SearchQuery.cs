@@ -892,7 +892,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			{
 				throw new ValidationException(StringDecoder.Decode(""));
 			}
-			document.Parent().NotifySearchChanged(document, search);
+			document.GetSearchGroup().NotifySearchChanged(document, search);
 		}
 
 		private void SwapTimestamp()
