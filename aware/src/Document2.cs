@@ -50,7 +50,7 @@ public partial class Document2 : DocumentBase {
         /// <summary>
         /// The phrases found in the original document description.
         /// </summary>
-        public new IList Kind() {
+        public IList GetOriginalPhrases() {
             return originalPhrases;
         }
 
@@ -243,7 +243,7 @@ public partial class Document2 : DocumentBase {
         converterName = oldDocRef.converterName;
         markedFlag = oldDocRef.markedFlag;
 
-        if ( oldDocRef.ConverterRegistry() ) {
+        if ( oldDocRef.HasFileLength() ) {
            fileLength = oldDocRef.GetFileLength();
         }
 
@@ -367,7 +367,7 @@ public partial class Document2 : DocumentBase {
         return true;
     }
 
-    public bool ConverterRegistry() {
+    public bool HasFileLength() {
         return HasPath();
     }
 
@@ -670,7 +670,7 @@ public partial class Document2 : DocumentBase {
     }
 
     public ulong GetFileLength() {
-        if ( ConverterRegistry() ) {
+        if ( HasFileLength() ) {
             return fileLength;
         }
         throw new ValidationException(Resources.mbrTitle);

@@ -53,7 +53,7 @@ namespace com.renbeNor.aware.domainFacade
 			documentRating = ToFacadeDocumentRating(docRef.Rating);			
 			dateTime = docRef.GetCreatedTime();
 			aggregate = docRef.IsConvertible();
-			hasSizeFile = docRef.ConverterRegistry();
+			hasSizeFile = docRef.HasFileLength();
 			if(hasSizeFile)
 				size = docRef.GetFileLength();
 			isSearchResult = docRef.IsSearchResult;			
