@@ -33,7 +33,7 @@ public partial class AnnotatedDocument : DocumentItem, IAnnotatable, ISearchSett
 
     protected override void Validate( UndoableCommand.CommandState cmdState )
     {
-      ((DocumentItem)project).GetResultStore();
+      project.Assure();
     }
 
     protected override void InternalRedo()

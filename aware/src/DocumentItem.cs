@@ -114,14 +114,6 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	}
 
 
-	/// <summary>
-	/// Makes sure the object has its directory on disk before it is used.
-	/// </summary>
-	public void GetResultStore()
-	{
-		Assure();
-	}
-
 	/// <remarks/>
 	public IEnumerator GetEnumerator() { return children.GetEnumerator(); }
 	/// <remarks/>
@@ -275,7 +267,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			{
 				// sposto prima la directory in una locazione temporanea
 				string newLocation = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*"), false);
-				MoveTo2(newLocation);
+				MoveDirectory(newLocation);
 
 				modMyLocation = true;
 			}
@@ -289,7 +281,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 
 		try
 		{
-			MoveTo2(fullLocation);
+			MoveDirectory(fullLocation);
 		}
 		catch (Exception exc)
 		{
@@ -299,7 +291,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			{
 				try
 				{ 
-					MoveTo2(oldLocation); 
+					MoveDirectory(oldLocation); 
 				}
 				catch (Exception exc2)
 				{
@@ -325,7 +317,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	/// effettua lo spostamento reale
 	/// </summary>
 	/// <remarks/>
-	private void MoveTo2(string location)
+	private void MoveDirectory(string location)
 	{
 		try
 		{

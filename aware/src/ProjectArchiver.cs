@@ -127,8 +127,8 @@ public partial class ProjectArchiver
         paramObjects[1] = filePath;
         ValidationException.RequireNonNull(paramObjects);
 
-        disp.GetConnectionSettings().GetResultStore();
-        ((DocumentItem)disp.GetProfile()).GetResultStore();
+        disp.GetConnectionSettings().Assure();
+        ((DocumentItem)disp.GetProfile()).Assure();
 
         //出力対象の情報を設定
         ExportTarget arrayIndex = ExportTarget.Full;//エクスポート対象の種類
@@ -156,7 +156,7 @@ public partial class ProjectArchiver
         paramObjects[1] = filePath;
         ValidationException.RequireNonNull(paramObjects);
 
-        ((DocumentItem)layout).GetResultStore();
+        ((DocumentItem)layout).Assure();
 
         //出力対象の情報を設定
         ExportTarget arrayIndex = ExportTarget.Section;//エクスポート対象の種類
@@ -183,7 +183,7 @@ public partial class ProjectArchiver
         paramObjects[1] = filePath;
         ValidationException.RequireNonNull(paramObjects);
 
-        ((DocumentItem)keyboard).GetResultStore();
+        ((DocumentItem)keyboard).Assure();
 
         //出力対象の情報を設定
         ExportTarget arrayIndex = ExportTarget.Page;//エクスポート対象の種類

@@ -719,7 +719,7 @@ public partial class SearchGroup : DocumentItem
 		/// </summary>
 		protected override void Validate(UndoableCommand.CommandState cmdState)
 		{
-			((DocumentItem) m_basicRoot.GetChildSearch()).GetResultStore();
+			((DocumentItem) m_basicRoot.GetChildSearch()).Assure();
 		}
 
 		/// <summary>

@@ -853,7 +853,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 
 		protected override void Validate(UndoableCommand.CommandState cmdState)
 		{
-			((DocumentItem)search).GetResultStore();
+			((DocumentItem)search).Assure();
 		}
 
 		protected override string GetLoggingInfo()
