@@ -37,8 +37,7 @@ public class SelectedNodeOperation : ImportCommandBase
 	{
 		get
 		{
-			 string text = StringDecoder.Decode("\t?;(92");
-            return text;
+			return StringDecoder.Decode("\t?;(92");
 		}
 	}
 }
@@ -68,8 +67,7 @@ public class ValidatedOperation : ImportCommandBase
 	{
 		get
 		{
-			 string text = StringDecoder.Decode("\r5(1)*;9?");
-            return text;
+			return StringDecoder.Decode("\r5(1)*;9?");
 		}
 	}
 }
