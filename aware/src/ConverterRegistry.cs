@@ -19,13 +19,13 @@ public class ConverterRegistry
 	/// <returns>the matching converter, or the pass-through converter if none matches</returns>
 	public TextConverter GetConverter(string mimeType, string extension)
 	{
-		TextConverter mtD = this.FindConverter(mimeType, extension);
-		if(mtD == null)
+		TextConverter converter = this.FindConverter(mimeType, extension);
+		if(converter == null)
 		{
 			// NullConverter performs no conversion and is used when no specific converter matches
-			mtD = NullConverter.GetInstance();
+			converter = NullConverter.GetInstance();
 		}
-		return mtD;
+		return converter;
 	}
 
 	/// <summary>
@@ -74,17 +74,17 @@ public class ConverterRegistry
 
 	private TextConverter FindConverter(string mimeType, string extension)
 	{
-		TextConverter mtDocConverter = null;
+		TextConverter converter = null;
 
 		if (extension != null)
 		{
-			mtDocConverter = (TextConverter)converterMap[extension];
+			converter = (TextConverter)converterMap[extension];
 		}
-		if((mtDocConverter == null) && (mimeType != null))
+		if((converter == null) && (mimeType != null))
 		{
-			mtDocConverter = (TextConverter)converterMap[mimeType];
+			converter = (TextConverter)converterMap[mimeType];
 		}
-		return mtDocConverter;
+		return converter;
 	}
 	private static ConverterRegistry instance = null;
 	public static ConverterRegistry GetInstance()
