@@ -31,24 +31,20 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public bool DocumentExists(ulong uid)
     {
-        DocumentService.HasDocumentDelegate method;
-        object[] args;
-        method = new DocumentService.HasDocumentDelegate(this.DocumentExistsInternal);
-        args = new object[1];
+        DocumentService.HasDocumentDelegate method = new DocumentService.HasDocumentDelegate(this.DocumentExistsInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((bool)(this.Invoke(method, args)));
     }
     
     private System.Collections.IList GetDocumentsInternal(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
     {
-        DocumentFolder folder;
-        System.Collections.IList documents;
-        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
         folder.RemoveChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         folder.AddChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         this.eventInvoker.RemoveDelegate(folder.UID, changeDelegate);
         this.eventInvoker.AddDelegate(folder.UID, folder.UID, changeDelegate);
-        documents = new System.Collections.ArrayList();
+        System.Collections.IList documents = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -64,10 +60,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public System.Collections.IList GetDocuments(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
     {
-        DocumentService.SubscribeAndGetDocumentsDelegate method;
-        object[] args;
-        method = new DocumentService.SubscribeAndGetDocumentsDelegate(this.GetDocumentsInternal);
-        args = new object[2];
+        DocumentService.SubscribeAndGetDocumentsDelegate method = new DocumentService.SubscribeAndGetDocumentsDelegate(this.GetDocumentsInternal);
+        object[] args = new object[2];
         args[0] = uid;
         args[1] = changeDelegate;
         return ((System.Collections.IList)(this.Invoke(method, args)));
@@ -75,13 +69,11 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void SubscribeToDocumentInternal(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
     {
-        DocumentFolder folder;
-        object[] checkArgs;
         Document2 document;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = changeDelegate;
         ValidationException.RequireNonNull(checkArgs);
-        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
         this.eventInvoker.RemoveDelegate(uid, changeDelegate);
         if ((this.eventInvoker[uid] == null))
         {
@@ -101,10 +93,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public void SubscribeToDocument(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
     {
-        DocumentService.SubscribeDelegate method;
-        object[] args;
-        method = new DocumentService.SubscribeDelegate(this.SubscribeToDocumentInternal);
-        args = new object[2];
+        DocumentService.SubscribeDelegate method = new DocumentService.SubscribeDelegate(this.SubscribeToDocumentInternal);
+        object[] args = new object[2];
         args[0] = uid;
         args[1] = changeDelegate;
         this.Invoke(method, args);
@@ -112,17 +102,14 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void RenameDocumentInternal(ushort context, ulong docRefId, string newTitle)
     {
-        Document2 document;
-        document = this.GetDocument(docRefId);
+        Document2 document = this.GetDocument(docRefId);
         CommandHistory.Instance().Record(new Document2.DocumentTitleField(document, newTitle, null), StringDecoder.Decode("Cr91AQ0="));
     }
     
     public void RenameDocument(ushort context, ulong docRefId, string newTitle)
     {
-        DocumentService.RenameDocumentDelegate method;
-        object[] args;
-        method = new DocumentService.RenameDocumentDelegate(this.RenameDocumentInternal);
-        args = new object[3];
+        DocumentService.RenameDocumentDelegate method = new DocumentService.RenameDocumentDelegate(this.RenameDocumentInternal);
+        object[] args = new object[3];
         args[0] = context;
         args[1] = docRefId;
         args[2] = newTitle;
@@ -131,14 +118,11 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private bool CheckDocumentInternal(ulong docRefId)
     {
-        bool result;
-        IdentifiedObject entity;
-        result = false;
-        entity = IdentifiedObject.GetByUid(docRefId);
+        bool result = false;
+        IdentifiedObject entity = IdentifiedObject.GetByUid(docRefId);
         if ((entity is Document2))
         {
-            Document2 document;
-            document = ((Document2)(entity));
+            Document2 document = ((Document2)(entity));
             result = document.IsInCollection();
         }
         return result;
@@ -146,10 +130,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public bool CheckDocument(ulong docRefId)
     {
-        DocumentService.CheckDocumentDelegate method;
-        object[] args;
-        method = new DocumentService.CheckDocumentDelegate(this.CheckDocumentInternal);
-        args = new object[1];
+        DocumentService.CheckDocumentDelegate method = new DocumentService.CheckDocumentDelegate(this.CheckDocumentInternal);
+        object[] args = new object[1];
         args[0] = docRefId;
         return ((bool)(this.Invoke(method, args)));
     }
@@ -161,11 +143,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private bool ContainsDocumentInternal(ulong docRefUid, ulong colUid)
     {
-        Document2 document;
-        IdentifiedObject entity;
-        DocumentFolder folder;
-        document = this.GetDocument(docRefUid);
-        entity = IdentifiedObject.GetByUid(colUid);
+        Document2 document = this.GetDocument(docRefUid);
+        IdentifiedObject entity = IdentifiedObject.GetByUid(colUid);
         if ((entity is DocumentFolder))
         {
         }
@@ -173,16 +152,14 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             throw new ValidationException(StringDecoder.Decode("xJKSuavTdMXBj6jWFNB+RsLYBJGs4Boq8saetTEX7OM={jRE300hT5aI=}"));
         }
-        folder = ((DocumentFolder)(entity));
+        DocumentFolder folder = ((DocumentFolder)(entity));
         return folder.Documents.Contains(document);
     }
     
     public bool ContainsDocument(ulong docRefUid, ulong colUid)
     {
-        DocumentService.ContainsDocumentDelegate method;
-        object[] args;
-        method = new DocumentService.ContainsDocumentDelegate(this.ContainsDocumentInternal);
-        args = new object[2];
+        DocumentService.ContainsDocumentDelegate method = new DocumentService.ContainsDocumentDelegate(this.ContainsDocumentInternal);
+        object[] args = new object[2];
         args[0] = docRefUid;
         args[1] = colUid;
         return ((bool)(this.Invoke(method, args)));
@@ -190,18 +167,15 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public void SetRating(ushort context, ulong docRefId, int newRating)
     {
-        System.Collections.ArrayList docRefIds;
-        docRefIds = new System.Collections.ArrayList();
+        System.Collections.ArrayList docRefIds = new System.Collections.ArrayList();
         docRefIds.Add(docRefId);
         this.SetRatings(context, docRefIds, newRating);
     }
     
     public void SetRatings(ushort context, System.Collections.ArrayList docRefIds, int newRating)
     {
-        DocumentService.SetRatingDelegate method;
-        object[] args;
-        method = new DocumentService.SetRatingDelegate(this.SetRatingsInternal);
-        args = new object[3];
+        DocumentService.SetRatingDelegate method = new DocumentService.SetRatingDelegate(this.SetRatingsInternal);
+        object[] args = new object[3];
         args[0] = context;
         args[1] = docRefIds;
         args[2] = newRating;
@@ -210,17 +184,14 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void SetRatingsInternal(ushort context, System.Collections.ArrayList docRefIds, int newRating)
     {
-        System.Collections.ArrayList changes;
-        object[] checkArgs;
-        System.Collections.IEnumerator enumerator;
         Document2 document;
         object[] documentArgs;
         string description;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = docRefIds;
         ValidationException.RequireNonNull(checkArgs);
-        changes = new System.Collections.ArrayList();
-        enumerator = docRefIds.GetEnumerator();
+        System.Collections.ArrayList changes = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = docRefIds.GetEnumerator();
         while (enumerator.MoveNext())
         {
             document = IdentifiedObject.GetByUid(((ulong)(enumerator.Current))) as Document2;
@@ -241,18 +212,15 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public void SetIgnoreSite(ushort context, ulong docRefId, bool ignoreSite)
     {
-        System.Collections.ArrayList docRefIds;
-        docRefIds = new System.Collections.ArrayList();
+        System.Collections.ArrayList docRefIds = new System.Collections.ArrayList();
         docRefIds.Add(docRefId);
         this.SetIgnoreSites(context, docRefIds, ignoreSite);
     }
     
     public void SetIgnoreSites(ushort context, System.Collections.ArrayList docRefIds, bool ignoreSite)
     {
-        DocumentService.IgnoreSiteDelegate method;
-        object[] args;
-        method = new DocumentService.IgnoreSiteDelegate(this.SetIgnoreSitesInternal);
-        args = new object[3];
+        DocumentService.IgnoreSiteDelegate method = new DocumentService.IgnoreSiteDelegate(this.SetIgnoreSitesInternal);
+        object[] args = new object[3];
         args[0] = context;
         args[1] = docRefIds;
         args[2] = ignoreSite;
@@ -261,19 +229,15 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void SetIgnoreSitesInternal(ushort context, System.Collections.ArrayList docRefIds, bool ignoreSite)
     {
-        CompositeCommand command;
-        object[] checkArgs;
-        System.Collections.IEnumerator enumerator;
         Document2 document;
         DocumentFolder folder;
         IdentifiedObject parent;
         DocumentFolder termFolder;
-        string description;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = docRefIds;
         ValidationException.RequireNonNull(checkArgs);
-        command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), null);
-        enumerator = docRefIds.GetEnumerator();
+        CompositeCommand command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), null);
+        System.Collections.IEnumerator enumerator = docRefIds.GetEnumerator();
         while (enumerator.MoveNext())
         {
             document = this.GetDocument(((ulong)(enumerator.Current)));
@@ -287,7 +251,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                 command.Add(new DocumentService.DocumentSignalCommand(document, new DocumentFolder.DetachDocumentCommand(termFolder, document, command.Log()), command.Log()));
             }
         }
-        description = null;
+        string description = null;
         if (ignoreSite)
         {
             description = StringDecoder.Decode("TpHrUQrNEqkytTpWn+5sAw==");
@@ -301,14 +265,11 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void RemoveDocumentsInternal(ushort context, System.Collections.ArrayList docUids, bool keepSearchResult)
     {
-        System.Collections.ArrayList changes;
-        System.Collections.IEnumerator enumerator;
-        object[] checkArgs;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = docUids;
         ValidationException.RequireNonNull(checkArgs);
-        changes = new System.Collections.ArrayList();
-        enumerator = docUids.GetEnumerator();
+        System.Collections.ArrayList changes = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = docUids.GetEnumerator();
         while (enumerator.MoveNext())
         {
             changes.Add(new DocumentService.RemoveDocumentCommand(((ulong)(enumerator.Current)), keepSearchResult));
@@ -318,10 +279,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public void RemoveDocuments(ushort context, System.Collections.ArrayList docUids, bool keepSearchResult)
     {
-        DocumentService.RemoveDocumentsDelegate method;
-        object[] args;
-        method = new DocumentService.RemoveDocumentsDelegate(this.RemoveDocumentsInternal);
-        args = new object[3];
+        DocumentService.RemoveDocumentsDelegate method = new DocumentService.RemoveDocumentsDelegate(this.RemoveDocumentsInternal);
+        object[] args = new object[3];
         args[0] = context;
         args[1] = docUids;
         args[2] = keepSearchResult;
@@ -330,10 +289,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void ApplyChangesInternal(ushort context, System.Collections.IList changes, System.Collections.IDictionary uriFiles)
     {
-        System.Collections.IList commands;
-        System.Collections.IEnumerator enumerator;
-        commands = new System.Collections.ArrayList(changes.Count);
-        enumerator = changes.GetEnumerator();
+        System.Collections.IList commands = new System.Collections.ArrayList(changes.Count);
+        System.Collections.IEnumerator enumerator = changes.GetEnumerator();
         while (enumerator.MoveNext())
         {
             commands.Add(DocumentService.DocumentChangeCommand.Create(((DocumentService.DocumentChange)(enumerator.Current)), uriFiles));
@@ -343,23 +300,18 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public void ApplyChanges(ushort context, System.Collections.IList changes)
     {
-        System.Collections.IList uris;
-        System.Collections.IDictionary uriFiles;
-        DocumentService.ApplyChangesDelegate method;
-        object[] args;
-        uris = new System.Collections.ArrayList();
+        System.Collections.IList uris = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = changes.GetEnumerator();
         while (enumerator.MoveNext())
         {
             DocumentService.DocumentChange change = ((DocumentService.DocumentChange)(enumerator.Current));
             if ((change is DocumentService.AddDocumentChange))
             {
-                DocumentService.AddDocumentChange addChange;
-                addChange = ((DocumentService.AddDocumentChange)(change));
+                DocumentService.AddDocumentChange addChange = ((DocumentService.AddDocumentChange)(change));
                 uris.Add(((DocumentService.AddDocumentChange)(addChange)).Location);
             }
         }
-        uriFiles = this.DownloadUris(uris);
+        System.Collections.IDictionary uriFiles = this.DownloadUris(uris);
         // the documents that could not be fetched are left out and reported once the rest are added
         System.Collections.ArrayList failed = new System.Collections.ArrayList();
         System.Collections.ArrayList fetched = new System.Collections.ArrayList();
@@ -374,8 +326,8 @@ public partial class DocumentService : SynchronizeInvokeBase
                 fetched.Add(change);
             }
         }
-        method = new DocumentService.ApplyChangesDelegate(this.ApplyChangesInternal);
-        args = new object[3];
+        DocumentService.ApplyChangesDelegate method = new DocumentService.ApplyChangesDelegate(this.ApplyChangesInternal);
+        object[] args = new object[3];
         args[0] = context;
         args[1] = fetched;
         args[2] = uriFiles;
@@ -391,14 +343,11 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void MoveDocumentsInternal(ushort context, System.Collections.ArrayList docUIDs, ulong targetNodeUID)
     {
-        System.Collections.ArrayList changes;
-        System.Collections.IEnumerator enumerator;
-        object[] checkArgs;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = docUIDs;
         ValidationException.RequireNonNull(checkArgs);
-        changes = new System.Collections.ArrayList();
-        enumerator = docUIDs.GetEnumerator();
+        System.Collections.ArrayList changes = new System.Collections.ArrayList();
+        System.Collections.IEnumerator enumerator = docUIDs.GetEnumerator();
         while (enumerator.MoveNext())
         {
             changes.Add(new DocumentService.MoveDocumentCommand(((ulong)(enumerator.Current)), targetNodeUID));
@@ -408,10 +357,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public void MoveDocuments(ushort context, System.Collections.ArrayList docUIDs, ulong targetNodeUID)
     {
-        DocumentService.MoveDocumentsDelegate method;
-        object[] args;
-        method = new DocumentService.MoveDocumentsDelegate(this.MoveDocumentsInternal);
-        args = new object[3];
+        DocumentService.MoveDocumentsDelegate method = new DocumentService.MoveDocumentsDelegate(this.MoveDocumentsInternal);
+        object[] args = new object[3];
         args[0] = context;
         args[1] = docUIDs;
         args[2] = targetNodeUID;
@@ -420,27 +367,22 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private ulong FindSearchResultsUidInternal(ulong resultsUid)
     {
-        DocumentFolder folder;
-        SearchQuery query;
-        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultsUid)));
-        query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultsUid)));
+        SearchQuery query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
         return query.GetTermStore().UID;
     }
     
     public ulong FindSearchResultsUid(ulong resultsUid)
     {
-        DocumentService.GetResultsUidDelegate method;
-        object[] args;
-        method = new DocumentService.GetResultsUidDelegate(this.FindSearchResultsUidInternal);
-        args = new object[1];
+        DocumentService.GetResultsUidDelegate method = new DocumentService.GetResultsUidDelegate(this.FindSearchResultsUidInternal);
+        object[] args = new object[1];
         args[0] = resultsUid;
         return ((ulong)(this.Invoke(method, args)));
     }
     
     private int CountDocumentsInternal(ulong searchUid)
     {
-        SearchQuery query;
-        query = IdentifiedObject.GetByUid(searchUid) as SearchQuery;
+        SearchQuery query = IdentifiedObject.GetByUid(searchUid) as SearchQuery;
         if ((query == null))
         {
             throw new ValidationException(StringDecoder.Decode("aDjUfG3DC3twUCkhK5weFQ=="));
@@ -450,37 +392,30 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public int CountDocuments(ulong searchUid)
     {
-        DocumentService.CountDocumentsDelegate method;
-        object[] args;
-        method = new DocumentService.CountDocumentsDelegate(this.CountDocumentsInternal);
-        args = new object[1];
+        DocumentService.CountDocumentsDelegate method = new DocumentService.CountDocumentsDelegate(this.CountDocumentsInternal);
+        object[] args = new object[1];
         args[0] = searchUid;
         return ((int)(this.Invoke(method, args)));
     }
     
     private ulong FindDocumentUidInternal(ulong uid)
     {
-        DocumentFolder folder;
-        folder = DocumentService.GetFolder(uid);
+        DocumentFolder folder = DocumentService.GetFolder(uid);
         return folder.UID;
     }
     
     public ulong FindDocumentUid(ulong uid)
     {
-        DocumentService.GetDocumentUidDelegate method;
-        object[] args;
-        method = new DocumentService.GetDocumentUidDelegate(this.FindDocumentUidInternal);
-        args = new object[1];
+        DocumentService.GetDocumentUidDelegate method = new DocumentService.GetDocumentUidDelegate(this.FindDocumentUidInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((ulong)(this.Invoke(method, args)));
     }
     
     private ulong GetContainerUidInternal(ulong uid)
     {
-        ulong containerUid;
-        IdentifiedObject entity;
-        containerUid = 0;
-        entity = IdentifiedObject.GetByUid(uid);
+        ulong containerUid = 0;
+        IdentifiedObject entity = IdentifiedObject.GetByUid(uid);
         if ((entity is SearchQuery))
         {
             containerUid = ((SearchQuery)(entity)).GetResultSet().UID;
@@ -489,10 +424,8 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             if ((entity is DocumentFolder))
             {
-                DocumentFolder folder;
-                SearchQuery query;
-                folder = ((DocumentFolder)(entity));
-                query = IdentifiedObject.GetByUid(folder.ParentUID()) as SearchQuery;
+                DocumentFolder folder = ((DocumentFolder)(entity));
+                SearchQuery query = IdentifiedObject.GetByUid(folder.ParentUID()) as SearchQuery;
                 if (((query != null) 
                             && (query.GetResultSet().UID == folder.UID)))
                 {
@@ -509,42 +442,34 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public ulong GetContainerUid(ulong uid)
     {
-        DocumentService.GetContainerUidDelegate method;
-        object[] args;
-        method = new DocumentService.GetContainerUidDelegate(this.GetContainerUidInternal);
-        args = new object[1];
+        DocumentService.GetContainerUidDelegate method = new DocumentService.GetContainerUidDelegate(this.GetContainerUidInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((ulong)(this.Invoke(method, args)));
     }
     
     private ulong FindOwnerUidInternal(ulong uid)
     {
-        DocumentFolder folder;
-        folder = DocumentService.GetFolder(uid);
+        DocumentFolder folder = DocumentService.GetFolder(uid);
         return folder.ParentUID();
     }
     
     public ulong FindOwnerUid(ulong uid)
     {
-        DocumentService.GetOwnerUidDelegate method;
-        object[] args;
-        method = new DocumentService.GetOwnerUidDelegate(this.FindOwnerUidInternal);
-        args = new object[1];
+        DocumentService.GetOwnerUidDelegate method = new DocumentService.GetOwnerUidDelegate(this.FindOwnerUidInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((ulong)(this.Invoke(method, args)));
     }
     
     private System.Collections.ArrayList GetDocumentListInternal(ulong uid)
     {
-        DocumentFolder folder;
-        System.Collections.ArrayList documents;
-        folder = DocumentService.GetFolder(uid);
-        documents = new System.Collections.ArrayList();
+        DocumentFolder folder = DocumentService.GetFolder(uid);
+        System.Collections.ArrayList documents = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
-            Document2 document;
-            document = ((Document2)(enumerator.Current));
+            Document2 document = ((Document2)(enumerator.Current));
             documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
         }
         return documents;
@@ -552,21 +477,16 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public System.Collections.ArrayList GetDocumentList(ulong uid)
     {
-        DocumentService.GetDocumentsDelegate method;
-        object[] args;
-        method = new DocumentService.GetDocumentsDelegate(this.GetDocumentListInternal);
-        args = new object[1];
+        DocumentService.GetDocumentsDelegate method = new DocumentService.GetDocumentsDelegate(this.GetDocumentListInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((System.Collections.ArrayList)(this.Invoke(method, args)));
     }
     
     private System.Collections.ArrayList FindSearchResultDocumentsInternal(ulong uid)
     {
-        IdentifiedObject entity;
-        SearchQuery query;
-        System.Collections.ArrayList documents;
-        entity = IdentifiedObject.GetByUid(uid);
-        query = null;
+        IdentifiedObject entity = IdentifiedObject.GetByUid(uid);
+        SearchQuery query = null;
         if ((entity is SearchQuery))
         {
             query = ((SearchQuery)(entity));
@@ -582,19 +502,17 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             throw new ValidationException(StringDecoder.Decode("AMfai2t35VlYoZH6xKW6FEUM/KKdX+3MCNJIRgN+gzY="));
         }
-        documents = new System.Collections.ArrayList();
+        System.Collections.ArrayList documents = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(query.GetResultSet().Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
-            ResourceDocument resource;
-            resource = ((ResourceDocument)(enumerator.Current));
+            ResourceDocument resource = ((ResourceDocument)(enumerator.Current));
             documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(resource));
         }
         enumerator = ((System.Collections.IEnumerable)(query.GetTermStore().Documents)).GetEnumerator();
         while (enumerator.MoveNext())
         {
-            Document2 document;
-            document = ((Document2)(enumerator.Current));
+            Document2 document = ((Document2)(enumerator.Current));
             if (document.IsSearchResult)
             {
                 documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
@@ -605,81 +523,66 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public System.Collections.ArrayList FindSearchResultDocuments(ulong uid)
     {
-        DocumentService.GetSearchResultsDelegate method;
-        object[] args;
-        method = new DocumentService.GetSearchResultsDelegate(this.FindSearchResultDocumentsInternal);
-        args = new object[1];
+        DocumentService.GetSearchResultsDelegate method = new DocumentService.GetSearchResultsDelegate(this.FindSearchResultDocumentsInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((System.Collections.ArrayList)(this.Invoke(method, args)));
     }
     
     private string GetDocumentTitleInternal(ulong uid)
     {
-        Document2 document;
-        document = this.GetDocument(uid);
+        Document2 document = this.GetDocument(uid);
         return document.GetTitle();
     }
     
     public string GetDocumentTitle(ulong uid)
     {
-        DocumentService.GetDocumentTitleDelegate method;
-        object[] args;
-        method = new DocumentService.GetDocumentTitleDelegate(this.GetDocumentTitleInternal);
-        args = new object[1];
+        DocumentService.GetDocumentTitleDelegate method = new DocumentService.GetDocumentTitleDelegate(this.GetDocumentTitleInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((string)(this.Invoke(method, args)));
     }
     
     private bool IsFlaggedInternal(ulong docUid)
     {
-        Document2 document;
-        document = this.GetDocument(docUid);
+        Document2 document = this.GetDocument(docUid);
         return document.FileExists();
     }
     
     public bool IsFlagged(ulong docUid)
     {
-        DocumentService.GetFlagDelegate method;
-        object[] args;
-        method = new DocumentService.GetFlagDelegate(this.IsFlaggedInternal);
-        args = new object[1];
+        DocumentService.GetFlagDelegate method = new DocumentService.GetFlagDelegate(this.IsFlaggedInternal);
+        object[] args = new object[1];
         args[0] = docUid;
         return ((bool)(this.Invoke(method, args)));
     }
     
     public bool IsVisible(ulong docUid)
     {
-        DocumentService.GetVisibilityDelegate method;
-        object[] args;
-        method = new DocumentService.GetVisibilityDelegate(this.IsVisibleInternal);
-        args = new object[1];
+        DocumentService.GetVisibilityDelegate method = new DocumentService.GetVisibilityDelegate(this.IsVisibleInternal);
+        object[] args = new object[1];
         args[0] = docUid;
         return ((bool)(this.Invoke(method, args)));
     }
     
     private bool IsVisibleInternal(ulong docUid)
     {
-        bool result;
-        Document2 document;
-        result = true;
-        document = this.GetDocument(docUid);
+        bool result = true;
+        Document2 document = this.GetDocument(docUid);
         result = document.TrySave();
         return result;
     }
     
     private System.Uri GetUriInternal(ulong uid)
     {
-        Document2 document;
-        document = this.GetDocument(uid);
+        Document2 document = this.GetDocument(uid);
         return document.GetFileLocation();
     }
     
     public System.Uri GetUri(ulong uid)
     {
-        DocumentService.GetUriDelegate method;
-        object[] args;
-        method = new DocumentService.GetUriDelegate(this.GetUriInternal);
-        args = new object[1];
+        DocumentService.GetUriDelegate method = new DocumentService.GetUriDelegate(this.GetUriInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((System.Uri)(this.Invoke(method, args)));
     }
@@ -691,24 +594,18 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public com.renbeNor.aware.domainFacade.FacadeDocument GetFacade(ulong uid)
     {
-        DocumentService.GetFacadeDocumentDelegate method;
-        object[] args;
-        method = new DocumentService.GetFacadeDocumentDelegate(this.GetFacadeInternal);
-        args = new object[1];
+        DocumentService.GetFacadeDocumentDelegate method = new DocumentService.GetFacadeDocumentDelegate(this.GetFacadeInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((com.renbeNor.aware.domainFacade.FacadeDocument)(this.Invoke(method, args)));
     }
     
     private string GetDocumentPathInternal(ulong uid)
     {
-        Document2 document;
-        DocumentFolder folder;
-        DocumentItem node;
-        System.Text.StringBuilder path;
-        document = this.GetDocument(uid);
-        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
-        node = ((DocumentItem)(IdentifiedObject.GetByUid(folder.ParentUID())));
-        path = new System.Text.StringBuilder();
+        Document2 document = this.GetDocument(uid);
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
+        DocumentItem node = ((DocumentItem)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        System.Text.StringBuilder path = new System.Text.StringBuilder();
         if ((node is GlossaryFolder))
         {
             path.Insert(0, ((IdentifiedObject)(node)).GetLabel());
@@ -731,10 +628,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     public string GetDocumentPath(ulong uid)
     {
-        DocumentService.GetPathDelegate method;
-        object[] args;
-        method = new DocumentService.GetPathDelegate(this.GetDocumentPathInternal);
-        args = new object[1];
+        DocumentService.GetPathDelegate method = new DocumentService.GetPathDelegate(this.GetDocumentPathInternal);
+        object[] args = new object[1];
         args[0] = uid;
         return ((string)(this.Invoke(method, args)));
     }
@@ -746,10 +641,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private static DocumentFolder FindFolder(ulong uid, bool required)
     {
-        IdentifiedObject entity;
-        DocumentFolder folder;
-        entity = IdentifiedObject.FindByUid(uid, required);
-        folder = null;
+        IdentifiedObject entity = IdentifiedObject.FindByUid(uid, required);
+        DocumentFolder folder = null;
         if ((entity is ResourceFolder))
         {
             folder = ((ResourceFolder)(entity)).IsNameFixed();
@@ -804,16 +697,14 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = entry.Delegate.GetInvocationList().GetEnumerator();
         while (enumerator.MoveNext())
         {
-            System.Delegate handler;
-            handler = ((System.Delegate)(enumerator.Current));
+            System.Delegate handler = ((System.Delegate)(enumerator.Current));
             this.eventInvoker.AddDelegate(document.UID, folder.UID, handler);
         }
     }
     
     private void SignalChange(EventBridge.Presentation entry, Document2 document, DocumentService.DocumentChangedEventArgs.ChangeKind type)
     {
-        object[] checkArgs;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = document;
         ValidationException.RequireNonNull(checkArgs);
         this.SignalChange(entry, document, ((FileSystemNode)(document)).ParentUID(), type);
@@ -821,20 +712,17 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void SignalChange(EventBridge.Presentation entry, Document2 document, ulong folderUid, DocumentService.DocumentChangedEventArgs.ChangeKind type)
     {
-        DocumentFolder folder;
-        com.renbeNor.aware.domainFacade.FacadeDocument facade;
-        DocumentService.DocumentChangedEventArgs args;
         if ((entry == null))
         {
             return;
         }
-        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(folderUid)));
-        facade = null;
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(folderUid)));
+        com.renbeNor.aware.domainFacade.FacadeDocument facade = null;
         if ((document != null))
         {
             facade = new com.renbeNor.aware.domainFacade.FacadeDocument(document);
         }
-        args = new DocumentService.DocumentChangedEventArgs(facade, type, folder.Count);
+        DocumentService.DocumentChangedEventArgs args = new DocumentService.DocumentChangedEventArgs(facade, type, folder.Count);
         System.Delegate handler = entry.Delegate;
         object[] handlerArgs = new object[2];
         handlerArgs[0] = entry.SenderUID;
@@ -844,8 +732,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private Document2 GetDocument(ulong uid)
     {
-        IdentifiedObject entity;
-        entity = IdentifiedObject.GetByUid(uid);
+        IdentifiedObject entity = IdentifiedObject.GetByUid(uid);
         if ((entity is Document2))
         {
         }
@@ -858,27 +745,21 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void ExecuteCommands(ushort context, System.Collections.IList changes, string commandName, string description)
     {
-        object[] checkArgs;
-        CompositeCommand command;
-        ButtonTracker termIndexes;
-        System.Collections.Hashtable groups;
-        System.Collections.IEnumerator enumerator;
         DocumentService.DocumentChangeCommand change;
         CompositeCommand group;
         TermIndex termIndex;
-        System.Collections.IDictionaryEnumerator groupEnumerator;
         CompositeCommand groupCommand;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = changes;
         ValidationException.RequireNonNull(checkArgs);
         if ((changes.Count == 0))
         {
             throw new ValidationException(StringDecoder.Decode("Xckf0HST14YRYo+EYyyG2UHPnN1Si5xEqloZGaF2eUw="));
         }
-        command = new CompositeCommand(commandName, null);
-        termIndexes = new ButtonTracker();
-        groups = new System.Collections.Hashtable();
-        enumerator = changes.GetEnumerator();
+        CompositeCommand command = new CompositeCommand(commandName, null);
+        ButtonTracker termIndexes = new ButtonTracker();
+        System.Collections.Hashtable groups = new System.Collections.Hashtable();
+        System.Collections.IEnumerator enumerator = changes.GetEnumerator();
         while (enumerator.MoveNext())
         {
             change = ((DocumentService.DocumentChangeCommand)(enumerator.Current));
@@ -903,19 +784,17 @@ public partial class DocumentService : SynchronizeInvokeBase
                 termIndexes.Add(termIndex);
             }
         }
-        groupEnumerator = groups.GetEnumerator();
+        System.Collections.IDictionaryEnumerator groupEnumerator = groups.GetEnumerator();
         while (groupEnumerator.MoveNext())
         {
-            System.Collections.DictionaryEntry entry;
-            entry = ((System.Collections.DictionaryEntry)(groupEnumerator.Current));
+            System.Collections.DictionaryEntry entry = ((System.Collections.DictionaryEntry)(groupEnumerator.Current));
             groupCommand = ((CompositeCommand)(entry.Value));
             command.Add(new DocumentService.CollectionSignalCommand(((ulong)(entry.Key)), groupCommand, groupCommand.Log()));
         }
         System.Collections.IEnumerator indexEnumerator = termIndexes.GetItems().GetEnumerator();
         while (indexEnumerator.MoveNext())
         {
-            TermIndex index;
-            index = ((TermIndex)(indexEnumerator.Current));
+            TermIndex index = ((TermIndex)(indexEnumerator.Current));
             command.Add(new TermIndex.RebalanceTermsCommand(index, command.Log()));
         }
         CommandHistory.Instance().Record(command, description, context);
@@ -940,10 +819,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private ulong GetResultSetUid(Document2 document)
     {
-        DocumentFolder folder;
-        SearchQuery query;
-        folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
-        query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
+        SearchQuery query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
         if ((query == null))
         {
             throw new ValidationException(StringDecoder.Decode("aDjUfG3DC3twUCkhK5weFaedD8oLUurgYZjeRDg4MTg={jRE300hT5aI=}"));
@@ -953,15 +830,12 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private System.Collections.IDictionary DownloadUris(System.Collections.IList uris)
     {
-        System.Collections.IDictionary files;
-        JobCoordinator coordinator;
-        object[] checkArgs;
-        checkArgs = new object[1];
+        object[] checkArgs = new object[1];
         checkArgs[0] = uris;
         ValidationException.RequireNonNull(checkArgs);
         ValidationException.RequireElementsOfType(uris, typeof(System.Uri));
-        coordinator = new JobCoordinator();
-        files = coordinator.RunJobs(0, new JobCoordinator.JobHandler(this.DownloadJob), uris);
+        JobCoordinator coordinator = new JobCoordinator();
+        System.Collections.IDictionary files = coordinator.RunJobs(0, new JobCoordinator.JobHandler(this.DownloadJob), uris);
         return files;
     }
     
@@ -969,10 +843,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     {
         if ((job is System.Uri))
         {
-            string contentType;
-            string fileName;
-            contentType = null;
-            fileName = null;
+            string contentType = null;
+            string fileName = null;
             try
             {
                 fileName = DownloadHelper.DownloadResource(((System.Uri)(job)), AwareEnvironment.TempDir, new CaseInsensitiveHashlist(), out contentType);
@@ -1079,8 +951,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public abstract UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo);
         protected DocumentChangeCommand(ulong uid)
         {
-            IdentifiedObject found;
-            found = IdentifiedObject.GetByUid(uid);
+            IdentifiedObject found = IdentifiedObject.GetByUid(uid);
             this.entity = found;
             if ((found == null))
             {
@@ -1091,26 +962,22 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             if ((change is DocumentService.AddDocumentChange))
             {
-                DocumentService.AddDocumentChange addChange;
-                addChange = ((DocumentService.AddDocumentChange)(change));
-                DocumentService.UploadedFile file;
-                file = ((DocumentService.UploadedFile)(uriFiles[addChange.Location]));
+                DocumentService.AddDocumentChange addChange = ((DocumentService.AddDocumentChange)(change));
+                DocumentService.UploadedFile file = ((DocumentService.UploadedFile)(uriFiles[addChange.Location]));
                 return new DocumentService.AddDocumentCommand(addChange.Uid, addChange.Location, addChange.Source, addChange.Rating, file.FileName, file.ContentType);
             }
             else
             {
                 if ((change is DocumentService.RemoveDocumentChange))
                 {
-                    DocumentService.RemoveDocumentChange removeChange;
-                    removeChange = ((DocumentService.RemoveDocumentChange)(change));
+                    DocumentService.RemoveDocumentChange removeChange = ((DocumentService.RemoveDocumentChange)(change));
                     return new DocumentService.RemoveDocumentCommand(removeChange.Uid, false);
                 }
                 else
                 {
                     if ((change is DocumentService.RatingChange))
                     {
-                        DocumentService.RatingChange ratingChange;
-                        ratingChange = ((DocumentService.RatingChange)(change));
+                        DocumentService.RatingChange ratingChange = ((DocumentService.RatingChange)(change));
                         return new DocumentService.RatingCommand(ratingChange.Uid, ratingChange.Rating);
                     }
                     else
@@ -1124,10 +991,8 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             get
             {
-                TermIndex result;
-                IdentifiedObject owner;
-                result = null;
-                owner = IdentifiedObject.GetByUid(this.document.ParentUID());
+                TermIndex result = null;
+                IdentifiedObject owner = IdentifiedObject.GetByUid(this.document.ParentUID());
                 if ((owner is ITermCollectionHolder))
                 {
                     result = ((ITermCollectionHolder)(owner)).TermCollection;
@@ -1182,8 +1047,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public RemoveDocumentCommand(ulong uid, bool keepSearchResult) : 
                 base(uid)
         {
-            Document2 doc;
-            doc = this.entity as Document2;
+            Document2 doc = this.entity as Document2;
             if (doc == null)
             {
                 throw new ValidationException(StringDecoder.Decode("EQQYLOnUvQSBMb5UxX0llUdD8heqHqdEWNgpTQg21GI="));
@@ -1198,30 +1062,24 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
         {
-            DocumentItem item;
-            Document2 doc;
-            ulong resultSetUid;
-            item = this.document;
-            doc = ((Document2)(this.entity));
+            DocumentItem item = this.document;
+            Document2 doc = ((Document2)(this.entity));
             if ((doc.IsSearchResult == false))
             {
                 return new DocumentItem.RemoveChildCommand(item, doc, logInfo);
             }
-            resultSetUid = DocumentService.GetInstance().GetResultSetUid(doc);
+            ulong resultSetUid = DocumentService.GetInstance().GetResultSetUid(doc);
             if ((item.UID == resultSetUid))
             {
                 return new DocumentItem.RemoveChildCommand(item, doc, logInfo);
             }
             else
             {
-                ResourceDocument resource;
-                resource = ((ResourceDocument)(doc));
+                ResourceDocument resource = ((ResourceDocument)(doc));
                 if (this.keepSearchResult)
                 {
-                    CompositeCommand command;
-                    DocumentFolder resultFolder;
-                    command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
-                    resultFolder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultSetUid)));
+                    CompositeCommand command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
+                    DocumentFolder resultFolder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultSetUid)));
                     command.Add(new DocumentFolder.DetachDocumentCommand(resultFolder, resource, command.Log()));
                     command.Add(new ResourceDocument.ResourceRatingCommand(resource, Document2.RatingLevel.Unrated, command.Log()));
                     command.Add(new Document2.IgnoreSiteField(resource, false, command.Log()));
@@ -1249,8 +1107,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                 : 
                 base(uid)
         {
-            Document2 doc;
-            doc = this.entity as Document2;
+            Document2 doc = this.entity as Document2;
             if ((doc == null))
             {
                 throw new ValidationException(StringDecoder.Decode("EQQYLOnUvQSBMb5UxX0llUdD8heqHqdEWNgpTQg21GI="));
@@ -1265,13 +1122,10 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
         {
-            Document2 doc;
-            DocumentFolder folder;
-            IdentifiedObject parent;
             CompositeCommand command;
-            doc = ((Document2)(this.entity));
-            folder = DocumentService.GetFolder(((FileSystemNode)(doc)).ParentUID());
-            parent = IdentifiedObject.GetByUid(folder.ParentUID());
+            Document2 doc = ((Document2)(this.entity));
+            DocumentFolder folder = DocumentService.GetFolder(((FileSystemNode)(doc)).ParentUID());
+            IdentifiedObject parent = IdentifiedObject.GetByUid(folder.ParentUID());
             if ((((parent is SearchQuery) 
                         && (((SearchQuery)(parent)).GetResultSet().UID == folder.UID)) == false))
             {
@@ -1353,8 +1207,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public WrappedCommand(UndoableCommand cmd, UndoableCommand.LogBlock logInfo) : 
                 base(logInfo)
         {
-            object[] checkArgs;
-            checkArgs = new object[1];
+            object[] checkArgs = new object[1];
             checkArgs[0] = cmd;
             ValidationException.RequireNonNull(checkArgs);
             this.wrappedCommand = cmd;
@@ -1391,8 +1244,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public DocumentSignalCommand(Document2 docRef, UndoableCommand cmd, UndoableCommand.LogBlock logInfo) : 
                 base(cmd, logInfo)
         {
-            object[] checkArgs;
-            checkArgs = new object[1];
+            object[] checkArgs = new object[1];
             checkArgs[0] = docRef;
             ValidationException.RequireNonNull(checkArgs);
             this.document = docRef;
@@ -1405,8 +1257,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         protected override void SignalChangeEvent(DocumentService.DocumentChangedEventArgs.ChangeKind type)
         {
-            DocumentService service;
-            service = DocumentService.GetInstance();
+            DocumentService service = DocumentService.GetInstance();
             service.SignalChange(service.eventInvoker[this.document.UID], this.document, type);
         }
         
@@ -1443,8 +1294,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         protected override void SignalChangeEvent(DocumentService.DocumentChangedEventArgs.ChangeKind type)
         {
-            DocumentService service;
-            service = DocumentService.GetInstance();
+            DocumentService service = DocumentService.GetInstance();
             service.SignalChange(service.eventInvoker[this.collectionUid], null, this.collectionUid, type);
         }
         
@@ -1472,22 +1322,19 @@ public partial class DocumentService : SynchronizeInvokeBase
         public SearchResultCommand(ResourceDocument resDocRef, UndoableCommand.LogBlock logInfo) : 
                 base(logInfo)
         {
-            ulong resultSetUid;
-            CompositeCommand changes;
-            object[] checkArgs;
-            checkArgs = new object[1];
+            object[] checkArgs = new object[1];
             checkArgs[0] = resDocRef;
             ValidationException.RequireNonNull(checkArgs);
             if ((resDocRef.IsSearchResult == false))
             {
                 throw new ValidationException(StringDecoder.Decode("G6olxBXvtxpBV4HDgnrnmUdD8heqHqdEWNgpTQg21GLXwKP5E3+AA2K2OTcCMnQGh/WeQNvv0X4R/gZO/1BiLw=="));
             }
-            resultSetUid = DocumentService.GetInstance().GetResultSetUid(resDocRef);
+            ulong resultSetUid = DocumentService.GetInstance().GetResultSetUid(resDocRef);
             if ((((FileSystemNode)(resDocRef)).ParentUID() == resultSetUid))
             {
                 throw new ValidationException(StringDecoder.Decode("YQyGfNRzXHdwLgxh0LKJt0i5XznC8p+NgVsMyEz2oo7zpea+5TZb7ya6YddaZRtT"));
             }
-            changes = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
+            CompositeCommand changes = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
             changes.Add(new ResourceDocument.SearchResultFlagField(resDocRef, false, changes.Log()));
             changes.Add(new ResourceDocument.SummaryField(resDocRef, changes.Log()));
             this.resultDocument = resDocRef;
