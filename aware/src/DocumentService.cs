@@ -45,7 +45,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         this.eventInvoker.RemoveDelegate(folder.UID, changeDelegate);
         this.eventInvoker.AddDelegate(folder.UID, folder.UID, changeDelegate);
         System.Collections.IList documents = new System.Collections.ArrayList();
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
+        System.Collections.IEnumerator enumerator = folder.Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
             Document2 document = ((Document2)(enumerator.Current));
@@ -79,7 +79,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             folder.RemoveChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         }
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
+        System.Collections.IEnumerator enumerator = folder.Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
             document = ((Document2)(enumerator.Current));
@@ -241,7 +241,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         while (enumerator.MoveNext())
         {
             document = this.GetDocument(((ulong)(enumerator.Current)));
-            folder = DocumentService.GetFolder(((FileSystemNode)(document)).ParentUID());
+            folder = DocumentService.GetFolder(document.ParentUID());
             command.Add(new Document2.IgnoreSiteField(document, ignoreSite, command.Log()));
             parent = IdentifiedObject.GetByUid(folder.ParentUID());
             if (((parent is SearchQuery) 
@@ -466,7 +466,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     {
         DocumentFolder folder = DocumentService.GetFolder(uid);
         System.Collections.ArrayList documents = new System.Collections.ArrayList();
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(folder.Documents)).GetEnumerator();
+        System.Collections.IEnumerator enumerator = folder.Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
             Document2 document = ((Document2)(enumerator.Current));
@@ -503,13 +503,13 @@ public partial class DocumentService : SynchronizeInvokeBase
             throw new ValidationException(StringDecoder.Decode("AMfai2t35VlYoZH6xKW6FEUM/KKdX+3MCNJIRgN+gzY="));
         }
         System.Collections.ArrayList documents = new System.Collections.ArrayList();
-        System.Collections.IEnumerator enumerator = ((System.Collections.IEnumerable)(query.GetResultSet().Documents)).GetEnumerator();
+        System.Collections.IEnumerator enumerator = query.GetResultSet().Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
             ResourceDocument resource = ((ResourceDocument)(enumerator.Current));
             documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(resource));
         }
-        enumerator = ((System.Collections.IEnumerable)(query.GetTermStore().Documents)).GetEnumerator();
+        enumerator = query.GetTermStore().Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
             Document2 document = ((Document2)(enumerator.Current));
@@ -603,12 +603,12 @@ public partial class DocumentService : SynchronizeInvokeBase
     private string GetDocumentPathInternal(ulong uid)
     {
         Document2 document = this.GetDocument(uid);
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(document.ParentUID())));
         DocumentItem node = ((DocumentItem)(IdentifiedObject.GetByUid(folder.ParentUID())));
         System.Text.StringBuilder path = new System.Text.StringBuilder();
         if ((node is GlossaryFolder))
         {
-            path.Insert(0, ((IdentifiedObject)(node)).GetLabel());
+            path.Insert(0, node.GetLabel());
         }
         else
         {
@@ -617,11 +617,11 @@ public partial class DocumentService : SynchronizeInvokeBase
                 if ((!(node is SearchResultsStore) 
                         && !(node is SearchGroup)))
                 {
-                    path.Insert(0, (StringDecoder.Decode("3NxxZ7AKPFE=") + ((IdentifiedObject)(node)).GetLabel()));
+                    path.Insert(0, (StringDecoder.Decode("3NxxZ7AKPFE=") + node.GetLabel()));
                 }
                 node = ((DocumentItem)(IdentifiedObject.GetByUid(node.ParentUID())));
             }
-            path.Insert(0, ((IdentifiedObject)(node)).GetLabel());
+            path.Insert(0, node.GetLabel());
         }
         return path.ToString();
     }
@@ -707,7 +707,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         object[] checkArgs = new object[1];
         checkArgs[0] = document;
         ValidationException.RequireNonNull(checkArgs);
-        this.SignalChange(entry, document, ((FileSystemNode)(document)).ParentUID(), type);
+        this.SignalChange(entry, document, document.ParentUID(), type);
     }
     
     private void SignalChange(EventBridge.Presentation entry, Document2 document, ulong folderUid, DocumentService.DocumentChangedEventArgs.ChangeKind type)
@@ -819,7 +819,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private ulong GetResultSetUid(Document2 document)
     {
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(((FileSystemNode)(document)).ParentUID())));
+        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(document.ParentUID())));
         SearchQuery query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
         if ((query == null))
         {
@@ -1052,7 +1052,7 @@ public partial class DocumentService : SynchronizeInvokeBase
             {
                 throw new ValidationException(StringDecoder.Decode("EQQYLOnUvQSBMb5UxX0llUdD8heqHqdEWNgpTQg21GI="));
             }
-            base.document = (IdentifiedObject.GetByUid(((FileSystemNode)(doc)).ParentUID()) as DocumentFolder);
+            base.document = (IdentifiedObject.GetByUid(doc.ParentUID()) as DocumentFolder);
             if ((base.document == null))
             {
                 throw new ValidationException(StringDecoder.Decode("vG5wF3GQx/QCDASoF8/aBUdD8heqHqdEWNgpTQg21GI="));
@@ -1112,7 +1112,7 @@ public partial class DocumentService : SynchronizeInvokeBase
             {
                 throw new ValidationException(StringDecoder.Decode("EQQYLOnUvQSBMb5UxX0llUdD8heqHqdEWNgpTQg21GI="));
             }
-            base.document = (IdentifiedObject.GetByUid(((FileSystemNode)(doc)).ParentUID()) as DocumentFolder);
+            base.document = (IdentifiedObject.GetByUid(doc.ParentUID()) as DocumentFolder);
             if ((base.document == null))
             {
                 throw new ValidationException(StringDecoder.Decode("vG5wF3GQx/QCDASoF8/aBUdD8heqHqdEWNgpTQg21GI="));
@@ -1124,7 +1124,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             CompositeCommand command;
             Document2 doc = ((Document2)(this.entity));
-            DocumentFolder folder = DocumentService.GetFolder(((FileSystemNode)(doc)).ParentUID());
+            DocumentFolder folder = DocumentService.GetFolder(doc.ParentUID());
             IdentifiedObject parent = IdentifiedObject.GetByUid(folder.ParentUID());
             if ((((parent is SearchQuery) 
                         && (((SearchQuery)(parent)).GetResultSet().UID == folder.UID)) == false))
@@ -1330,7 +1330,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                 throw new ValidationException(StringDecoder.Decode("G6olxBXvtxpBV4HDgnrnmUdD8heqHqdEWNgpTQg21GLXwKP5E3+AA2K2OTcCMnQGh/WeQNvv0X4R/gZO/1BiLw=="));
             }
             ulong resultSetUid = DocumentService.GetInstance().GetResultSetUid(resDocRef);
-            if ((((FileSystemNode)(resDocRef)).ParentUID() == resultSetUid))
+            if ((resDocRef.ParentUID() == resultSetUid))
             {
                 throw new ValidationException(StringDecoder.Decode("YQyGfNRzXHdwLgxh0LKJt0i5XznC8p+NgVsMyEz2oo7zpea+5TZb7ya6YddaZRtT"));
             }
