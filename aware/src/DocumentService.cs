@@ -34,12 +34,12 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.HasDocumentDelegate method = new DocumentService.HasDocumentDelegate(this.DocumentExistsInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((bool)(this.Invoke(method, args)));
+        return (bool)this.Invoke(method, args);
     }
     
     private System.Collections.IList GetDocumentsInternal(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
     {
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
+        DocumentFolder folder = (DocumentFolder)IdentifiedObject.GetByUid(uid);
         folder.RemoveChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         folder.AddChangeHandler(new DocumentFolder.ResultHandler(this.OnFolderDocumentAdded));
         this.eventInvoker.RemoveDelegate(folder.UID, changeDelegate);
@@ -48,7 +48,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = folder.Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            Document2 document = ((Document2)(enumerator.Current));
+            Document2 document = (Document2)enumerator.Current;
             document.RemoveChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
             document.AddChangedHandler(new Document2.DocumentChangedHandler(this.OnDocumentChanged));
             this.eventInvoker.RemoveDelegate(document.UID, changeDelegate);
@@ -64,7 +64,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         object[] args = new object[2];
         args[0] = uid;
         args[1] = changeDelegate;
-        return ((System.Collections.IList)(this.Invoke(method, args)));
+        return (System.Collections.IList)this.Invoke(method, args);
     }
     
     private void SubscribeToDocumentInternal(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
@@ -73,7 +73,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         object[] checkArgs = new object[1];
         checkArgs[0] = changeDelegate;
         ValidationException.RequireNonNull(checkArgs);
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(uid)));
+        DocumentFolder folder = (DocumentFolder)IdentifiedObject.GetByUid(uid);
         this.eventInvoker.RemoveDelegate(uid, changeDelegate);
         if ((this.eventInvoker[uid] == null))
         {
@@ -82,7 +82,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = folder.Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            document = ((Document2)(enumerator.Current));
+            document = (Document2)enumerator.Current;
             this.eventInvoker.RemoveDelegate(document.UID, changeDelegate);
             if ((this.eventInvoker[document.UID] == null))
             {
@@ -122,7 +122,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         IdentifiedObject entity = IdentifiedObject.GetByUid(docRefId);
         if ((entity is Document2))
         {
-            Document2 document = ((Document2)(entity));
+            Document2 document = (Document2)entity;
             result = document.IsInCollection();
         }
         return result;
@@ -133,7 +133,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.CheckDocumentDelegate method = new DocumentService.CheckDocumentDelegate(this.CheckDocumentInternal);
         object[] args = new object[1];
         args[0] = docRefId;
-        return ((bool)(this.Invoke(method, args)));
+        return (bool)this.Invoke(method, args);
     }
     
     public bool TryResolveLocation(string value, out string message)
@@ -152,7 +152,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             throw new ValidationException(StringDecoder.Decode("xJKSuavTdMXBj6jWFNB+RsLYBJGs4Boq8saetTEX7OM={jRE300hT5aI=}"));
         }
-        DocumentFolder folder = ((DocumentFolder)(entity));
+        DocumentFolder folder = (DocumentFolder)entity;
         return folder.Documents.Contains(document);
     }
     
@@ -162,7 +162,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         object[] args = new object[2];
         args[0] = docRefUid;
         args[1] = colUid;
-        return ((bool)(this.Invoke(method, args)));
+        return (bool)this.Invoke(method, args);
     }
     
     public void SetRating(ushort context, ulong docRefId, int newRating)
@@ -194,13 +194,13 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = docRefIds.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            document = IdentifiedObject.GetByUid(((ulong)(enumerator.Current))) as Document2;
+            document = IdentifiedObject.GetByUid((ulong)enumerator.Current) as Document2;
             documentArgs = new object[1];
             documentArgs[0] = document;
             ValidationException.RequireNonNull(documentArgs);
             if ((com.renbeNor.aware.domainFacade.FacadeDocument.ToFacadeDocumentRating(document.Rating) != newRating))
             {
-                changes.Add(new DocumentService.RatingCommand(((ulong)(enumerator.Current)), newRating));
+                changes.Add(new DocumentService.RatingCommand((ulong)enumerator.Current, newRating));
             }
         }
         if ((changes.Count > 0))
@@ -240,14 +240,14 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = docRefIds.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            document = this.GetDocument(((ulong)(enumerator.Current)));
+            document = this.GetDocument((ulong)enumerator.Current);
             folder = DocumentService.GetFolder(document.ParentUID());
             command.Add(new Document2.IgnoreSiteField(document, ignoreSite, command.Log()));
             parent = IdentifiedObject.GetByUid(folder.ParentUID());
             if (((parent is SearchQuery) 
-                        && (((SearchQuery)(parent)).GetResultSet().UID == folder.UID)))
+                        && (((SearchQuery)parent).GetResultSet().UID == folder.UID)))
             {
-                termFolder = ((SearchQuery)(parent)).GetTermStore();
+                termFolder = ((SearchQuery)parent).GetTermStore();
                 command.Add(new DocumentService.DocumentSignalCommand(document, new DocumentFolder.DetachDocumentCommand(termFolder, document, command.Log()), command.Log()));
             }
         }
@@ -272,7 +272,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = docUids.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            changes.Add(new DocumentService.RemoveDocumentCommand(((ulong)(enumerator.Current)), keepSearchResult));
+            changes.Add(new DocumentService.RemoveDocumentCommand((ulong)enumerator.Current, keepSearchResult));
         }
         this.ExecuteCommands(context, changes, StringDecoder.Decode("tAyz2lpjxxg50xeAatPXLA=="), StringDecoder.Decode("81GX29ChfqQ="));
     }
@@ -293,7 +293,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = changes.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            commands.Add(DocumentService.DocumentChangeCommand.Create(((DocumentService.DocumentChange)(enumerator.Current)), uriFiles));
+            commands.Add(DocumentService.DocumentChangeCommand.Create((DocumentService.DocumentChange)enumerator.Current, uriFiles));
         }
         this.ExecuteCommands(context, commands, StringDecoder.Decode("tAyz2lpjxxg50xeAatPXLA=="), StringDecoder.Decode("81GX29ChfqQ="));
     }
@@ -304,11 +304,11 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = changes.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            DocumentService.DocumentChange change = ((DocumentService.DocumentChange)(enumerator.Current));
+            DocumentService.DocumentChange change = (DocumentService.DocumentChange)enumerator.Current;
             if ((change is DocumentService.AddDocumentChange))
             {
-                DocumentService.AddDocumentChange addChange = ((DocumentService.AddDocumentChange)(change));
-                uris.Add(((DocumentService.AddDocumentChange)(addChange)).Location);
+                DocumentService.AddDocumentChange addChange = (DocumentService.AddDocumentChange)change;
+                uris.Add(addChange.Location);
             }
         }
         System.Collections.IDictionary uriFiles = this.DownloadUris(uris);
@@ -317,9 +317,9 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.ArrayList fetched = new System.Collections.ArrayList();
         foreach (DocumentService.DocumentChange change in changes)
         {
-            if ((change is DocumentService.AddDocumentChange) && (uriFiles[((DocumentService.AddDocumentChange)(change)).Location] == null))
+            if ((change is DocumentService.AddDocumentChange) && (uriFiles[((DocumentService.AddDocumentChange)change).Location] == null))
             {
-                failed.Add(((DocumentService.AddDocumentChange)(change)).Location);
+                failed.Add(((DocumentService.AddDocumentChange)change).Location);
             }
             else
             {
@@ -350,7 +350,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = docUIDs.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            changes.Add(new DocumentService.MoveDocumentCommand(((ulong)(enumerator.Current)), targetNodeUID));
+            changes.Add(new DocumentService.MoveDocumentCommand((ulong)enumerator.Current, targetNodeUID));
         }
         this.ExecuteCommands(context, changes, StringDecoder.Decode("tAyz2lpjxxg50xeAatPXLA=="), StringDecoder.Decode("81GX29ChfqQ="));
     }
@@ -367,8 +367,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private ulong FindSearchResultsUidInternal(ulong resultsUid)
     {
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultsUid)));
-        SearchQuery query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        DocumentFolder folder = (DocumentFolder)IdentifiedObject.GetByUid(resultsUid);
+        SearchQuery query = (SearchQuery)IdentifiedObject.GetByUid(folder.ParentUID());
         return query.GetTermStore().UID;
     }
     
@@ -377,7 +377,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetResultsUidDelegate method = new DocumentService.GetResultsUidDelegate(this.FindSearchResultsUidInternal);
         object[] args = new object[1];
         args[0] = resultsUid;
-        return ((ulong)(this.Invoke(method, args)));
+        return (ulong)this.Invoke(method, args);
     }
     
     private int CountDocumentsInternal(ulong searchUid)
@@ -395,7 +395,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.CountDocumentsDelegate method = new DocumentService.CountDocumentsDelegate(this.CountDocumentsInternal);
         object[] args = new object[1];
         args[0] = searchUid;
-        return ((int)(this.Invoke(method, args)));
+        return (int)this.Invoke(method, args);
     }
     
     private ulong FindDocumentUidInternal(ulong uid)
@@ -409,7 +409,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetDocumentUidDelegate method = new DocumentService.GetDocumentUidDelegate(this.FindDocumentUidInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((ulong)(this.Invoke(method, args)));
+        return (ulong)this.Invoke(method, args);
     }
     
     private ulong GetContainerUidInternal(ulong uid)
@@ -418,13 +418,13 @@ public partial class DocumentService : SynchronizeInvokeBase
         IdentifiedObject entity = IdentifiedObject.GetByUid(uid);
         if ((entity is SearchQuery))
         {
-            containerUid = ((SearchQuery)(entity)).GetResultSet().UID;
+            containerUid = ((SearchQuery)entity).GetResultSet().UID;
         }
         else
         {
             if ((entity is DocumentFolder))
             {
-                DocumentFolder folder = ((DocumentFolder)(entity));
+                DocumentFolder folder = (DocumentFolder)entity;
                 SearchQuery query = IdentifiedObject.GetByUid(folder.ParentUID()) as SearchQuery;
                 if (((query != null) 
                             && (query.GetResultSet().UID == folder.UID)))
@@ -445,7 +445,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetContainerUidDelegate method = new DocumentService.GetContainerUidDelegate(this.GetContainerUidInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((ulong)(this.Invoke(method, args)));
+        return (ulong)this.Invoke(method, args);
     }
     
     private ulong FindOwnerUidInternal(ulong uid)
@@ -459,7 +459,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetOwnerUidDelegate method = new DocumentService.GetOwnerUidDelegate(this.FindOwnerUidInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((ulong)(this.Invoke(method, args)));
+        return (ulong)this.Invoke(method, args);
     }
     
     private System.Collections.ArrayList GetDocumentListInternal(ulong uid)
@@ -469,7 +469,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = folder.Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            Document2 document = ((Document2)(enumerator.Current));
+            Document2 document = (Document2)enumerator.Current;
             documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
         }
         return documents;
@@ -480,7 +480,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetDocumentsDelegate method = new DocumentService.GetDocumentsDelegate(this.GetDocumentListInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((System.Collections.ArrayList)(this.Invoke(method, args)));
+        return (System.Collections.ArrayList)this.Invoke(method, args);
     }
     
     private System.Collections.ArrayList FindSearchResultDocumentsInternal(ulong uid)
@@ -489,13 +489,13 @@ public partial class DocumentService : SynchronizeInvokeBase
         SearchQuery query = null;
         if ((entity is SearchQuery))
         {
-            query = ((SearchQuery)(entity));
+            query = (SearchQuery)entity;
         }
         else
         {
             if ((entity is DocumentFolder))
             {
-                query = IdentifiedObject.GetByUid(((DocumentFolder)(entity)).ParentUID()) as SearchQuery;
+                query = IdentifiedObject.GetByUid(((DocumentFolder)entity).ParentUID()) as SearchQuery;
             }
         }
         if ((query == null))
@@ -506,13 +506,13 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = query.GetResultSet().Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            ResourceDocument resource = ((ResourceDocument)(enumerator.Current));
+            ResourceDocument resource = (ResourceDocument)enumerator.Current;
             documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(resource));
         }
         enumerator = query.GetTermStore().Documents.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            Document2 document = ((Document2)(enumerator.Current));
+            Document2 document = (Document2)enumerator.Current;
             if (document.IsSearchResult)
             {
                 documents.Add(new com.renbeNor.aware.domainFacade.FacadeDocument(document));
@@ -526,7 +526,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetSearchResultsDelegate method = new DocumentService.GetSearchResultsDelegate(this.FindSearchResultDocumentsInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((System.Collections.ArrayList)(this.Invoke(method, args)));
+        return (System.Collections.ArrayList)this.Invoke(method, args);
     }
     
     private string GetDocumentTitleInternal(ulong uid)
@@ -540,7 +540,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetDocumentTitleDelegate method = new DocumentService.GetDocumentTitleDelegate(this.GetDocumentTitleInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((string)(this.Invoke(method, args)));
+        return (string)this.Invoke(method, args);
     }
     
     private bool IsFlaggedInternal(ulong docUid)
@@ -554,7 +554,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetFlagDelegate method = new DocumentService.GetFlagDelegate(this.IsFlaggedInternal);
         object[] args = new object[1];
         args[0] = docUid;
-        return ((bool)(this.Invoke(method, args)));
+        return (bool)this.Invoke(method, args);
     }
     
     public bool IsVisible(ulong docUid)
@@ -562,7 +562,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetVisibilityDelegate method = new DocumentService.GetVisibilityDelegate(this.IsVisibleInternal);
         object[] args = new object[1];
         args[0] = docUid;
-        return ((bool)(this.Invoke(method, args)));
+        return (bool)this.Invoke(method, args);
     }
     
     private bool IsVisibleInternal(ulong docUid)
@@ -584,7 +584,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetUriDelegate method = new DocumentService.GetUriDelegate(this.GetUriInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((System.Uri)(this.Invoke(method, args)));
+        return (System.Uri)this.Invoke(method, args);
     }
     
     private com.renbeNor.aware.domainFacade.FacadeDocument GetFacadeInternal(ulong uid)
@@ -597,14 +597,14 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetFacadeDocumentDelegate method = new DocumentService.GetFacadeDocumentDelegate(this.GetFacadeInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((com.renbeNor.aware.domainFacade.FacadeDocument)(this.Invoke(method, args)));
+        return (com.renbeNor.aware.domainFacade.FacadeDocument)this.Invoke(method, args);
     }
     
     private string GetDocumentPathInternal(ulong uid)
     {
         Document2 document = this.GetDocument(uid);
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(document.ParentUID())));
-        DocumentItem node = ((DocumentItem)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        DocumentFolder folder = (DocumentFolder)IdentifiedObject.GetByUid(document.ParentUID());
+        DocumentItem node = (DocumentItem)IdentifiedObject.GetByUid(folder.ParentUID());
         System.Text.StringBuilder path = new System.Text.StringBuilder();
         if ((node is GlossaryFolder))
         {
@@ -619,7 +619,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                 {
                     path.Insert(0, (StringDecoder.Decode("3NxxZ7AKPFE=") + node.GetLabel()));
                 }
-                node = ((DocumentItem)(IdentifiedObject.GetByUid(node.ParentUID())));
+                node = (DocumentItem)IdentifiedObject.GetByUid(node.ParentUID());
             }
             path.Insert(0, node.GetLabel());
         }
@@ -631,7 +631,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentService.GetPathDelegate method = new DocumentService.GetPathDelegate(this.GetDocumentPathInternal);
         object[] args = new object[1];
         args[0] = uid;
-        return ((string)(this.Invoke(method, args)));
+        return (string)this.Invoke(method, args);
     }
     
     private static DocumentFolder GetFolder(ulong uid)
@@ -645,31 +645,31 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentFolder folder = null;
         if ((entity is ResourceFolder))
         {
-            folder = ((ResourceFolder)(entity)).IsNameFixed();
+            folder = ((ResourceFolder)entity).IsNameFixed();
         }
         else
         {
             if ((entity is SearchQuery))
             {
-                folder = ((SearchQuery)(entity)).GetTermStore();
+                folder = ((SearchQuery)entity).GetTermStore();
             }
             else
             {
                 if ((entity is DocumentFolder))
                 {
-                    folder = ((DocumentFolder)(entity));
+                    folder = (DocumentFolder)entity;
                 }
                 else
                 {
                     if ((entity is AnnotatedDocument))
                     {
-                        folder = ((AnnotatedDocument)(entity)).GetSearchGroup().GetChildSearch().GetTermStore();
+                        folder = ((AnnotatedDocument)entity).GetSearchGroup().GetChildSearch().GetTermStore();
                     }
                     else
                     {
                         if ((entity is GlossaryFolder))
                         {
-                            folder = ((GlossaryFolder)(entity)).GetTermIndex();
+                            folder = ((GlossaryFolder)entity).GetTermIndex();
                         }
                     }
                 }
@@ -697,7 +697,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = entry.Delegate.GetInvocationList().GetEnumerator();
         while (enumerator.MoveNext())
         {
-            System.Delegate handler = ((System.Delegate)(enumerator.Current));
+            System.Delegate handler = (System.Delegate)enumerator.Current;
             this.eventInvoker.AddDelegate(document.UID, folder.UID, handler);
         }
     }
@@ -716,7 +716,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             return;
         }
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(folderUid)));
+        DocumentFolder folder = (DocumentFolder)IdentifiedObject.GetByUid(folderUid);
         com.renbeNor.aware.domainFacade.FacadeDocument facade = null;
         if ((document != null))
         {
@@ -727,7 +727,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         object[] handlerArgs = new object[2];
         handlerArgs[0] = entry.SenderUID;
         handlerArgs[1] = args;
-        EventBridge.Invoke(((System.Delegate)(handler)), handlerArgs);
+        EventBridge.Invoke(handler, handlerArgs);
     }
     
     private Document2 GetDocument(ulong uid)
@@ -740,7 +740,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             throw new ValidationException(StringDecoder.Decode("MvhQfESiWdRhDEGGK3RFQ7QhblUNXrkMSY6TJcqaccI="));
         }
-        return ((Document2)(entity));
+        return (Document2)entity;
     }
     
     private void ExecuteCommands(ushort context, System.Collections.IList changes, string commandName, string description)
@@ -762,10 +762,10 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IEnumerator enumerator = changes.GetEnumerator();
         while (enumerator.MoveNext())
         {
-            change = ((DocumentService.DocumentChangeCommand)(enumerator.Current));
+            change = (DocumentService.DocumentChangeCommand)enumerator.Current;
             if (change.Groupable)
             {
-                group = ((CompositeCommand)(groups[change.Uid]));
+                group = (CompositeCommand)groups[change.Uid];
                 if ((group == null))
                 {
                     group = new CompositeCommand(commandName, null);
@@ -787,14 +787,14 @@ public partial class DocumentService : SynchronizeInvokeBase
         System.Collections.IDictionaryEnumerator groupEnumerator = groups.GetEnumerator();
         while (groupEnumerator.MoveNext())
         {
-            System.Collections.DictionaryEntry entry = ((System.Collections.DictionaryEntry)(groupEnumerator.Current));
-            groupCommand = ((CompositeCommand)(entry.Value));
-            command.Add(new DocumentService.CollectionSignalCommand(((ulong)(entry.Key)), groupCommand, groupCommand.Log()));
+            System.Collections.DictionaryEntry entry = (System.Collections.DictionaryEntry)groupEnumerator.Current;
+            groupCommand = (CompositeCommand)entry.Value;
+            command.Add(new DocumentService.CollectionSignalCommand((ulong)entry.Key, groupCommand, groupCommand.Log()));
         }
         System.Collections.IEnumerator indexEnumerator = termIndexes.GetItems().GetEnumerator();
         while (indexEnumerator.MoveNext())
         {
-            TermIndex index = ((TermIndex)(indexEnumerator.Current));
+            TermIndex index = (TermIndex)indexEnumerator.Current;
             command.Add(new TermIndex.RebalanceTermsCommand(index, command.Log()));
         }
         CommandHistory.Instance().Record(command, description, context);
@@ -819,8 +819,8 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private ulong GetResultSetUid(Document2 document)
     {
-        DocumentFolder folder = ((DocumentFolder)(IdentifiedObject.GetByUid(document.ParentUID())));
-        SearchQuery query = ((SearchQuery)(IdentifiedObject.GetByUid(folder.ParentUID())));
+        DocumentFolder folder = (DocumentFolder)IdentifiedObject.GetByUid(document.ParentUID());
+        SearchQuery query = (SearchQuery)IdentifiedObject.GetByUid(folder.ParentUID());
         if ((query == null))
         {
             throw new ValidationException(StringDecoder.Decode("aDjUfG3DC3twUCkhK5weFaedD8oLUurgYZjeRDg4MTg={jRE300hT5aI=}"));
@@ -847,7 +847,7 @@ public partial class DocumentService : SynchronizeInvokeBase
             string fileName = null;
             try
             {
-                fileName = DownloadHelper.DownloadResource(((System.Uri)(job)), AwareEnvironment.TempDir, new CaseInsensitiveHashlist(), out contentType);
+                fileName = DownloadHelper.DownloadResource((System.Uri)job, AwareEnvironment.TempDir, new CaseInsensitiveHashlist(), out contentType);
             }
             catch (CriticalException ex)
             {
@@ -962,22 +962,22 @@ public partial class DocumentService : SynchronizeInvokeBase
         {
             if ((change is DocumentService.AddDocumentChange))
             {
-                DocumentService.AddDocumentChange addChange = ((DocumentService.AddDocumentChange)(change));
-                DocumentService.UploadedFile file = ((DocumentService.UploadedFile)(uriFiles[addChange.Location]));
+                DocumentService.AddDocumentChange addChange = (DocumentService.AddDocumentChange)change;
+                DocumentService.UploadedFile file = (DocumentService.UploadedFile)uriFiles[addChange.Location];
                 return new DocumentService.AddDocumentCommand(addChange.Uid, addChange.Location, addChange.Source, addChange.Rating, file.FileName, file.ContentType);
             }
             else
             {
                 if ((change is DocumentService.RemoveDocumentChange))
                 {
-                    DocumentService.RemoveDocumentChange removeChange = ((DocumentService.RemoveDocumentChange)(change));
+                    DocumentService.RemoveDocumentChange removeChange = (DocumentService.RemoveDocumentChange)change;
                     return new DocumentService.RemoveDocumentCommand(removeChange.Uid, false);
                 }
                 else
                 {
                     if ((change is DocumentService.RatingChange))
                     {
-                        DocumentService.RatingChange ratingChange = ((DocumentService.RatingChange)(change));
+                        DocumentService.RatingChange ratingChange = (DocumentService.RatingChange)change;
                         return new DocumentService.RatingCommand(ratingChange.Uid, ratingChange.Rating);
                     }
                     else
@@ -995,7 +995,7 @@ public partial class DocumentService : SynchronizeInvokeBase
                 IdentifiedObject owner = IdentifiedObject.GetByUid(this.document.ParentUID());
                 if ((owner is ITermCollectionHolder))
                 {
-                    result = ((ITermCollectionHolder)(owner)).TermCollection;
+                    result = ((ITermCollectionHolder)owner).TermCollection;
                 }
                 return result;
             }
@@ -1063,7 +1063,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
         {
             DocumentItem item = this.document;
-            Document2 doc = ((Document2)(this.entity));
+            Document2 doc = (Document2)this.entity;
             if ((doc.IsSearchResult == false))
             {
                 return new DocumentItem.RemoveChildCommand(item, doc, logInfo);
@@ -1075,11 +1075,11 @@ public partial class DocumentService : SynchronizeInvokeBase
             }
             else
             {
-                ResourceDocument resource = ((ResourceDocument)(doc));
+                ResourceDocument resource = (ResourceDocument)doc;
                 if (this.keepSearchResult)
                 {
                     CompositeCommand command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), logInfo);
-                    DocumentFolder resultFolder = ((DocumentFolder)(IdentifiedObject.GetByUid(resultSetUid)));
+                    DocumentFolder resultFolder = (DocumentFolder)IdentifiedObject.GetByUid(resultSetUid);
                     command.Add(new DocumentFolder.DetachDocumentCommand(resultFolder, resource, command.Log()));
                     command.Add(new ResourceDocument.ResourceRatingCommand(resource, Document2.RatingLevel.Unrated, command.Log()));
                     command.Add(new Document2.IgnoreSiteField(resource, false, command.Log()));
@@ -1123,19 +1123,19 @@ public partial class DocumentService : SynchronizeInvokeBase
         public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
         {
             CompositeCommand command;
-            Document2 doc = ((Document2)(this.entity));
+            Document2 doc = (Document2)this.entity;
             DocumentFolder folder = DocumentService.GetFolder(doc.ParentUID());
             IdentifiedObject parent = IdentifiedObject.GetByUid(folder.ParentUID());
             if ((((parent is SearchQuery) 
-                        && (((SearchQuery)(parent)).GetResultSet().UID == folder.UID)) == false))
+                        && (((SearchQuery)parent).GetResultSet().UID == folder.UID)) == false))
             {
                 return new Document2.RatingFieldEditor(doc, this.domainRating, logInfo);
             }
             else
             {
                 command = new CompositeCommand(logInfo);
-                command.Add(new ResourceDocument.ResourceRatingCommand(((ResourceDocument)(doc)), this.domainRating, logInfo));
-                DocumentFolder termFolder = ((SearchQuery)(parent)).GetTermStore();
+                command.Add(new ResourceDocument.ResourceRatingCommand((ResourceDocument)doc, this.domainRating, logInfo));
+                DocumentFolder termFolder = ((SearchQuery)parent).GetTermStore();
                 command.Add(new DocumentFolder.DetachDocumentCommand(termFolder, doc, logInfo));
                 return new DocumentService.DocumentSignalCommand(doc, command, command.Log());
             }
@@ -1152,7 +1152,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         
         public override UndoableCommand GetCommand(UndoableCommand.LogBlock logInfo)
         {
-            return new DocumentFolder.MoveDocumentCommand(this.document, ((Document2)(this.entity)), logInfo);
+            return new DocumentFolder.MoveDocumentCommand(this.document, (Document2)this.entity, logInfo);
         }
     }
     
