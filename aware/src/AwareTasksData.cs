@@ -400,7 +400,7 @@ public class SearchResultsStore : DocumentItem
 
         try
         {
-            CreateDirectory(Path.Combine(((FileSystemNode)parent).FullPath(), StringDecoder.Decode("\u0008?)5/(9?)")));
+            CreateDirectory(Path.Combine(parent.FullPath(), StringDecoder.Decode("\u0008?)5/(9?)")));
         }
         catch (CategorizedException ex)
         {
@@ -459,7 +459,7 @@ public class SearchResultsStore : DocumentItem
             throw new ValidationException(StringDecoder.Decode(""));
         }
 
-        AnnotatedDocument parentDocument = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+        AnnotatedDocument parentDocument = Parent() as AnnotatedDocument;
         if (parentDocument == null)
         {
             throw new ValidationException(StringDecoder.Decode(""));
@@ -478,7 +478,7 @@ public class SearchResultsStore : DocumentItem
             throw new ValidationException(StringDecoder.Decode(""));
         }
 
-        AnnotatedDocument parentDocument = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+        AnnotatedDocument parentDocument = Parent() as AnnotatedDocument;
         if (parentDocument == null)
         {
             throw new ValidationException(StringDecoder.Decode(""));
@@ -509,7 +509,7 @@ public class SearchResultsStore : DocumentItem
                     throw new ValidationException(StringDecoder.Decode(""));
                 }
 
-                AnnotatedDocument parent = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+                AnnotatedDocument parent = Parent() as AnnotatedDocument;
                 if (parent == null)
                 {
                     throw new ValidationException(StringDecoder.Decode(""));
@@ -529,7 +529,7 @@ public class SearchResultsStore : DocumentItem
     /// <returns>A new <see cref="ResourceFolder"/>.</returns>
     private ResourceFolder CreateResourceFolder()
     {
-        return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetChildNames(), ((FileSystemNode)this).FullPath(), StringDecoder.Decode("\u001C56>?(")));
+        return new ResourceFolder(UID, AwareEnvironment.GetUniqueName(GetChildNames(), FullPath(), StringDecoder.Decode("\u001C56>?(")));
     }
 
     /// <summary>

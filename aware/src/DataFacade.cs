@@ -130,7 +130,7 @@ public class DataFacade
 	public void RunSearch(ushort context, ulong searchUid, string searchName)
 	{
 		SearchQuery search = Search(searchUid);
-		AnnotatedDocument project = IdentifiedObject.GetByUid(((FileSystemNode)((FileSystemNode)search).Parent()).ParentUID()) as AnnotatedDocument;
+		AnnotatedDocument project = IdentifiedObject.GetByUid(((FileSystemNode)search.Parent()).ParentUID()) as AnnotatedDocument;
 		if (project != null && project.GetSearchGroup().GetChildSearch() == search)
 		{
 			search = NewSearch(context, project, search, searchName);

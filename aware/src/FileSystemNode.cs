@@ -188,7 +188,7 @@ public abstract class FileSystemNode : IdentifiedObject, IRootSerializer {
 		protected override void InternalUndo() {
 			if(node.FullPath() != null) {
 				if(previousLocation == null) {
-					throw new CategorizedException("Cannot do the requested undo, no previous location.(" + ((IdentifiedObject)node).GetLabel());
+					throw new CategorizedException("Cannot do the requested undo, no previous location.(" + node.GetLabel());
 				} else {
 					MoveNode(previousLocation);
 				}
@@ -206,7 +206,7 @@ public abstract class FileSystemNode : IdentifiedObject, IRootSerializer {
 		
 		protected override string GetLoggingInfo() {
 			if(previousLocation == null) {
-				return "Move of (" + node.GetType().Name + (((IdentifiedObject)node).GetLabel().Equals(string.Empty) ? "" : StringDecoder.Decode("z4;7?>z") + ((IdentifiedObject)node).GetLabel()) + StringDecoder.Decode("t");
+				return "Move of (" + node.GetType().Name + (node.GetLabel().Equals(string.Empty) ? "" : StringDecoder.Decode("z4;7?>z") + node.GetLabel()) + StringDecoder.Decode("t");
 			} else {
 				return StringDecoder.Decode("\u00175,?>z") + node.GetType().Name + StringDecoder.Decode("z<(57z") + previousLocation + StringDecoder.Decode("z.5z") + this.targetLocation;
 			}
