@@ -738,7 +738,7 @@ public class ReportRunner : ISingleInstanceHost
 		try
 		{
 			FlushCache();
-            BackendService.GetInstance().AddSearch(0, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
+            BackendService.GetInstance().AddSearch(CommandHistory.DefaultContext, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
 			ulong searchUid = FindNodeUid(BackendService.ItemNode.ItemKind.Search);
 			XmlSearchConfigReader reader = new XmlSearchConfigReader(this.configFile);
 			reader.LoadSearches(searchUid);
