@@ -70,9 +70,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     private void SubscribeToDocumentInternal(ulong uid, DocumentService.DocumentChangedDelegate changeDelegate)
     {
         Document2 document;
-        object[] checkArgs = new object[1];
-        checkArgs[0] = changeDelegate;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { changeDelegate });
         DocumentFolder folder = (DocumentFolder)IdentifiedObject.GetByUid(uid);
         this.eventInvoker.RemoveDelegate(uid, changeDelegate);
         if ((this.eventInvoker[uid] == null))
@@ -187,9 +185,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         Document2 document;
         object[] documentArgs;
         string description;
-        object[] checkArgs = new object[1];
-        checkArgs[0] = docRefIds;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { docRefIds });
         System.Collections.ArrayList changes = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = docRefIds.GetEnumerator();
         while (enumerator.MoveNext())
@@ -233,9 +229,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentFolder folder;
         IdentifiedObject parent;
         DocumentFolder termFolder;
-        object[] checkArgs = new object[1];
-        checkArgs[0] = docRefIds;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { docRefIds });
         CompositeCommand command = new CompositeCommand(StringDecoder.Decode("DNDOc0CP1/kEZ+s78wpPUQ=="), null);
         System.Collections.IEnumerator enumerator = docRefIds.GetEnumerator();
         while (enumerator.MoveNext())
@@ -265,9 +259,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void RemoveDocumentsInternal(ushort context, System.Collections.ArrayList docUids, bool keepSearchResult)
     {
-        object[] checkArgs = new object[1];
-        checkArgs[0] = docUids;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { docUids });
         System.Collections.ArrayList changes = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = docUids.GetEnumerator();
         while (enumerator.MoveNext())
@@ -343,9 +335,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void MoveDocumentsInternal(ushort context, System.Collections.ArrayList docUIDs, ulong targetNodeUID)
     {
-        object[] checkArgs = new object[1];
-        checkArgs[0] = docUIDs;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { docUIDs });
         System.Collections.ArrayList changes = new System.Collections.ArrayList();
         System.Collections.IEnumerator enumerator = docUIDs.GetEnumerator();
         while (enumerator.MoveNext())
@@ -704,9 +694,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private void SignalChange(EventBridge.Presentation entry, Document2 document, DocumentService.DocumentChangedEventArgs.ChangeKind type)
     {
-        object[] checkArgs = new object[1];
-        checkArgs[0] = document;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { document });
         this.SignalChange(entry, document, document.ParentUID(), type);
     }
     
@@ -749,9 +737,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         CompositeCommand group;
         TermIndex termIndex;
         CompositeCommand groupCommand;
-        object[] checkArgs = new object[1];
-        checkArgs[0] = changes;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { changes });
         if ((changes.Count == 0))
         {
             throw new ValidationException(StringDecoder.Decode("Xckf0HST14YRYo+EYyyG2UHPnN1Si5xEqloZGaF2eUw="));
@@ -830,9 +816,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private System.Collections.IDictionary DownloadUris(System.Collections.IList uris)
     {
-        object[] checkArgs = new object[1];
-        checkArgs[0] = uris;
-        ValidationException.RequireNonNull(checkArgs);
+        ValidationException.RequireNonNull(new object[] { uris });
         ValidationException.RequireElementsOfType(uris, typeof(System.Uri));
         JobCoordinator coordinator = new JobCoordinator();
         System.Collections.IDictionary files = coordinator.RunJobs(0, new JobCoordinator.JobHandler(this.DownloadJob), uris);
@@ -1207,9 +1191,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public WrappedCommand(UndoableCommand cmd, UndoableCommand.LogBlock logInfo) : 
                 base(logInfo)
         {
-            object[] checkArgs = new object[1];
-            checkArgs[0] = cmd;
-            ValidationException.RequireNonNull(checkArgs);
+            ValidationException.RequireNonNull(new object[] { cmd });
             this.wrappedCommand = cmd;
         }
         
@@ -1244,9 +1226,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public DocumentSignalCommand(Document2 docRef, UndoableCommand cmd, UndoableCommand.LogBlock logInfo) : 
                 base(cmd, logInfo)
         {
-            object[] checkArgs = new object[1];
-            checkArgs[0] = docRef;
-            ValidationException.RequireNonNull(checkArgs);
+            ValidationException.RequireNonNull(new object[] { docRef });
             this.document = docRef;
         }
         
@@ -1322,9 +1302,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         public SearchResultCommand(ResourceDocument resDocRef, UndoableCommand.LogBlock logInfo) : 
                 base(logInfo)
         {
-            object[] checkArgs = new object[1];
-            checkArgs[0] = resDocRef;
-            ValidationException.RequireNonNull(checkArgs);
+            ValidationException.RequireNonNull(new object[] { resDocRef });
             if ((resDocRef.IsSearchResult == false))
             {
                 throw new ValidationException(StringDecoder.Decode("G6olxBXvtxpBV4HDgnrnmUdD8heqHqdEWNgpTQg21GLXwKP5E3+AA2K2OTcCMnQGh/WeQNvv0X4R/gZO/1BiLw=="));
