@@ -81,7 +81,7 @@ public partial class ExtendedTabbedView : TabbedViewBase
         System.Windows.Forms.HelpProvider helpProvider = new System.Windows.Forms.HelpProvider();
         helpProvider.HelpNamespace = AppStrings.StartupFolderPath;
         helpProvider.SetHelpNavigator(base.tabControl, System.Windows.Forms.HelpNavigator.Topic);
-        helpProvider.SetHelpKeyword(base.tabControl, AppStrings.TextValueBnj);
+        helpProvider.SetHelpKeyword(base.tabControl, AppStrings.SearchViewHelp);
         base.tabControl.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnTabControlHelpRequested);
         this.statusPanel.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.OnStatusPanelHelpRequested);
         return;
@@ -369,14 +369,14 @@ public partial class ExtendedTabbedView : TabbedViewBase
 
     private void OnTabControlHelpRequested(object sender, System.Windows.Forms.HelpEventArgs helpArgs)
     {
-        System.Windows.Forms.Help.ShowHelp(MainForm.GetMainForm(), AppStrings.StartupFolderPath, System.Windows.Forms.HelpNavigator.Topic, AppStrings.TextValueBnk);
+        System.Windows.Forms.Help.ShowHelp(MainForm.GetMainForm(), AppStrings.StartupFolderPath, System.Windows.Forms.HelpNavigator.Topic, AppStrings.SearchViewTabsHelp);
         helpArgs.Handled = true;
         return;
     }
 
     private void OnStatusPanelHelpRequested(object sender, System.Windows.Forms.HelpEventArgs helpArgs)
     {
-        System.Windows.Forms.Help.ShowHelp(MainForm.GetMainForm(), AppStrings.StartupFolderPath, System.Windows.Forms.HelpNavigator.Topic, AppStrings.TextValueBnl);
+        System.Windows.Forms.Help.ShowHelp(MainForm.GetMainForm(), AppStrings.StartupFolderPath, System.Windows.Forms.HelpNavigator.Topic, AppStrings.SearchResultsHelp);
         helpArgs.Handled = true;
         return;
     }

@@ -641,16 +641,16 @@ public partial class MainForm : Form {
   private void OnToolBarHelpRequested(Object sender, HelpEventArgs args) {
     System.Collections.Hashtable toolBarButtonHelp = new System.Collections.Hashtable();
 
-    toolBarButtonHelp[this.newSourceButton] = AppStrings.TextValueW;
+    toolBarButtonHelp[this.newSourceButton] = AppStrings.NewSourceButtonHelp;
 
-    toolBarButtonHelp[this.clearSearchHistoryButton] = AppStrings.TextValueX;
-    toolBarButtonHelp[this.helpButton] = AppStrings.TextValueUpperD;
+    toolBarButtonHelp[this.clearSearchHistoryButton] = AppStrings.ClearSearchHistoryButtonHelp;
+    toolBarButtonHelp[this.helpButton] = AppStrings.HelpButtonHelp;
 
-    toolBarButtonHelp[this.resetSearchButton] = AppStrings.TextValueY;
-    toolBarButtonHelp[this.explorerButton] = AppStrings.TextValueZ;
-    toolBarButtonHelp[this.forwardButton] = AppStrings.TextValueUpperB;
+    toolBarButtonHelp[this.resetSearchButton] = AppStrings.ResetSearchButtonHelp;
+    toolBarButtonHelp[this.explorerButton] = AppStrings.ExplorerButtonHelp;
+    toolBarButtonHelp[this.forwardButton] = AppStrings.ForwardButtonHelp;
 
-    toolBarButtonHelp[this.searchButton] = AppStrings.TextValueUpperA;
+    toolBarButtonHelp[this.searchButton] = AppStrings.SearchButtonHelp;
 
     ToolBar toolBar = (ToolBar) sender;
     Point controlCoords = toolBar.PointToClient(args.MousePos);

@@ -131,7 +131,7 @@ public class OptionsDialog : Form {
         TraceLogger.GetInstance().LogInfo(StringDecoder.Decode("1263"));
 
         System.Windows.Forms.Help.ShowHelp(Owner, AppStrings.StartupFolderPath,
-            HelpNavigator.Topic, AppStrings.TextValueF);
+            HelpNavigator.Topic, AppStrings.OptionsHelp);
 
         Close();
     }

@@ -328,7 +328,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 	/// <summary>
 	/// Return the context sensitive help string of this view
 	/// </summary>
-	protected override string GetPanelHelp() { return AppStrings.TextValueR; }
+	protected override string GetPanelHelp() { return AppStrings.QuickSearchHelp; }
 
 	/// <summary>
 	/// Overriden.
@@ -613,21 +613,21 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     }
 
 	private void OnKeywordsHelp(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.TextValueS);
+		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.KeywordsHelp);
 		hlpevent.Handled = true;
 	}
 
 	private void OnSearchNameHelp(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.TextValueT);
+		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.SearchNameHelp);
 		hlpevent.Handled = true;
 	}
 
 	private void OnAssignHelp(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.TextValueV);
+		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.AssignHelp);
 		hlpevent.Handled = true;
 	}
 	private void OnSourceHelp(object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
-		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.TextValueU);
+		System.Windows.Forms.Help.ShowHelp(this,AppStrings.StartupFolderPath,System.Windows.Forms.HelpNavigator.Topic,AppStrings.SourceHelp);
 		hlpevent.Handled = true;
 	}
 

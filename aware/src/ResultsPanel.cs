@@ -613,7 +613,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
         }
 
         private void HandleHelpRequested(object sender, HelpEventArgs e) {
-            Help.ShowHelp(owner, AppStrings.StartupFolderPath, HelpNavigator.Topic, AppStrings.TextValueK);
+            Help.ShowHelp(owner, AppStrings.StartupFolderPath, HelpNavigator.Topic, AppStrings.TreeHelp);
             e.Handled = true;
         }
 

@@ -34,7 +34,7 @@ public partial class SearchResultsPanel : DocumentGridPanel {
 	/// <summary>
 	/// Overriden
 	/// </summary>
-	protected override string GetPanelHelp() { return AppStrings.TextValueBnl; }
+	protected override string GetPanelHelp() { return AppStrings.SearchResultsHelp; }
 
 	/// <summary>
 	/// Overriden

@@ -55,7 +55,7 @@ public class TabbedView2 : TabbedViewBase
         System.Windows.Forms.HelpProvider helpProvider = new System.Windows.Forms.HelpProvider();
         helpProvider.HelpNamespace = AppStrings.StartupFolderPath;
         helpProvider.SetHelpNavigator(base.tabControl, System.Windows.Forms.HelpNavigator.Topic);
-        helpProvider.SetHelpKeyword(base.tabControl, AppStrings.TextValueP);
+        helpProvider.SetHelpKeyword(base.tabControl, AppStrings.TabbedViewHelp);
         return;
     }
 
