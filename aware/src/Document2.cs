@@ -650,7 +650,7 @@ public partial class Document2 : DocumentBase {
             return AwareEnvironment.NoExtractFile;
         }
         if ( textPath == null ) {
-            TextConverter converter = global::ConverterRegistry.GetInstance().GetConverter(converterName, GetExtension());
+            TextConverter converter = ConverterRegistry.GetInstance().GetConverter(converterName, GetExtension());
             textPath = converter.ConvertToText(FullPath());
             UpdateIndex();
         }
@@ -690,7 +690,7 @@ public partial class Document2 : DocumentBase {
         if ( converterName == null ) {
             return true;
         }
-        return global::ConverterRegistry.GetInstance().HasConverter(converterName, GetExtension());
+        return ConverterRegistry.GetInstance().HasConverter(converterName, GetExtension());
     }
 
     /// <summary>
