@@ -18,8 +18,7 @@ public partial class AnchoredQuery : ISerializable
 	/// </summary>
 	public AnchoredQuery(EngineRegistry logGroup, String query)
 	{
-		object[] tempVar = new object[] { logGroup, query };
-		ValidationException.RequireNonNull(tempVar);
+		ValidationException.RequireNonNull(new object[] { logGroup, query });
 
 		this.queryText = query.Trim();
 		ArrayList included = new ArrayList();
@@ -39,8 +38,7 @@ public partial class AnchoredQuery : ISerializable
 	/// </summary>
 	public AnchoredQuery(EngineRegistry logGroup, String queryText, IList phraseStrings, int count, IList bannedTerms, int termsUsed, IList relevantTerms, IList highIfTerms)
 	{
-		object[] tempVar = new object[] { logGroup, phraseStrings, bannedTerms, relevantTerms, highIfTerms };
-		ValidationException.RequireNonNull(tempVar);
+		ValidationException.RequireNonNull(new object[] { logGroup, phraseStrings, bannedTerms, relevantTerms, highIfTerms });
 
 		this.queryText = (queryText == null) ? "" : queryText.Trim();
 		ArrayList included = new ArrayList();
@@ -63,8 +61,7 @@ public partial class AnchoredQuery : ISerializable
 	/// </summary>
 	public static int[] GetDomainTypes(TermIndex termCollection, TermDomainType type)
 	{
-		object[] tempVar = new object[] { termCollection };
-		ValidationException.RequireNonNull(tempVar);
+		ValidationException.RequireNonNull(new object[] { termCollection });
 
 		switch (type)
 		{
@@ -342,8 +339,7 @@ public partial class AnchoredQuery : ISerializable
 
 	private static String NormalizeQuery(String str)
 	{
-		object[] tempVar = new object[] { str };
-		ValidationException.RequireNonNull(tempVar);
+		ValidationException.RequireNonNull(new object[] { str });
 		str = str.Trim();
 		if (str.Length == 0)
 		{
@@ -598,8 +594,7 @@ public partial class AnchoredQuery : ISerializable
 
 		public TermFilterCommand(AnchoredQuery anchoredQuery, String matchTerms, UndoableCommand.LogBlock logInfo) : base(logInfo)
 		{
-			object[] tempVar = new object[] { anchoredQuery, matchTerms };
-			ValidationException.RequireNonNull(tempVar);
+			ValidationException.RequireNonNull(new object[] { anchoredQuery, matchTerms });
 
 			this.anchoredQuery = anchoredQuery;
 			this.matchTerms = matchTerms;
@@ -652,8 +647,7 @@ public partial class AnchoredQuery : ISerializable
 
 		public IncludeAllCommand(AnchoredQuery anchoredQuery, UndoableCommand.LogBlock logInfo) : base(logInfo)
 		{
-			object[] tempVar = new object[] { anchoredQuery };
-			ValidationException.RequireNonNull(tempVar);
+			ValidationException.RequireNonNull(new object[] { anchoredQuery });
 
 			this.anchoredQuery = anchoredQuery;
 		}
@@ -703,8 +697,7 @@ public partial class AnchoredQuery : ISerializable
 
 		public ExcludeAllCommand(AnchoredQuery anchoredQuery, UndoableCommand.LogBlock logInfo) : base(logInfo)
 		{
-			object[] tempVar = new object[] { anchoredQuery };
-			ValidationException.RequireNonNull(tempVar);
+			ValidationException.RequireNonNull(new object[] { anchoredQuery });
 
 			this.anchoredQuery = anchoredQuery;
 		}

@@ -94,8 +94,7 @@ public class BackgroundTaskDialog : Form {
         //
         // Parameter validation.
         //
-        object[] parms = new object[]{ev};
-        ValidationException.RequireNonNull(parms);
+        ValidationException.RequireNonNull(new object[] {ev});
 
         //
         // Setup.

@@ -15,8 +15,7 @@ public class CopyConverter : TextConverter
 	{
 		string returnValue;
 
-		object[] parameters = {  sourceLocation };
-		ValidationException.RequireNonNull(parameters);
+		ValidationException.RequireNonNull(new object[] { sourceLocation });
 
 		returnValue = null;
 		try
