@@ -390,8 +390,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private ulong FindDocumentUidInternal(ulong uid)
     {
-        DocumentFolder folder = DocumentService.GetFolder(uid);
-        return folder.UID;
+        return DocumentService.GetFolder(uid).UID;
     }
     
     public ulong FindDocumentUid(ulong uid)
@@ -440,8 +439,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private ulong FindOwnerUidInternal(ulong uid)
     {
-        DocumentFolder folder = DocumentService.GetFolder(uid);
-        return folder.ParentUID();
+        return DocumentService.GetFolder(uid).ParentUID();
     }
     
     public ulong FindOwnerUid(ulong uid)
@@ -521,8 +519,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private string GetDocumentTitleInternal(ulong uid)
     {
-        Document2 document = this.GetDocument(uid);
-        return document.GetTitle();
+        return this.GetDocument(uid).GetTitle();
     }
     
     public string GetDocumentTitle(ulong uid)
@@ -535,8 +532,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private bool IsFlaggedInternal(ulong docUid)
     {
-        Document2 document = this.GetDocument(docUid);
-        return document.FileExists();
+        return this.GetDocument(docUid).FileExists();
     }
     
     public bool IsFlagged(ulong docUid)
@@ -565,8 +561,7 @@ public partial class DocumentService : SynchronizeInvokeBase
     
     private System.Uri GetUriInternal(ulong uid)
     {
-        Document2 document = this.GetDocument(uid);
-        return document.GetFileLocation();
+        return this.GetDocument(uid).GetFileLocation();
     }
     
     public System.Uri GetUri(ulong uid)
@@ -819,8 +814,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         ValidationException.RequireNonNull(new object[] { uris });
         ValidationException.RequireElementsOfType(uris, typeof(System.Uri));
         JobCoordinator coordinator = new JobCoordinator();
-        System.Collections.IDictionary files = coordinator.RunJobs(0, new JobCoordinator.JobHandler(this.DownloadJob), uris);
-        return files;
+        return coordinator.RunJobs(0, new JobCoordinator.JobHandler(this.DownloadJob), uris);
     }
     
     private object DownloadJob(object job)
