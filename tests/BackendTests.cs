@@ -47,11 +47,11 @@ namespace aware.Tests
 		public void WorkspaceIsBuiltRenamedAnnotatedSavedAndLoadedEqual()
 		{
 			BackendService backend = BackendService.GetInstance();
-			backend.cdb();
+			backend.OpenWorkspace();
 			ProjectCollection projects = ConnectionState.GetInstance().GetProfile();
 			CommandHistory.Instance().Record(new ProjectCollection.AddProjectAction(projects, null), "add project");
 			BackendService.ItemNode project = Last(backend.GetRootNode());
-			backend.c(0, project.GetUid());
+			backend.AddSearch(0, project.GetUid());
 			BackendService.ItemNode search = Last(Last(backend.GetRootNode()));
 			Assert.Equal(BackendService.ItemNode.ItemKind.Search, search.GetKind());
 
@@ -72,13 +72,13 @@ namespace aware.Tests
 			backend.SaveAnnotation(search.GetUid(), "search note");
 
 			string before = Describe(backend.GetRootNode());
-			backend.a(true);
-			backend.cdb();
+			backend.CloseWorkspace(true);
+			backend.OpenWorkspace();
 			Assert.NotSame(projects, ConnectionState.GetInstance().GetProfile());
 			Assert.Equal(before, Describe(backend.GetRootNode()));
 			AnnotatedDocument loaded = ConnectionState.GetInstance().GetProfile()[projects.Count - 1];
 			Assert.Equal("project note", loaded.Annotation);
-			Assert.Equal("search note", loaded.Parent().GetChildAt(0).Annotation);
+			Assert.Equal("search note", loaded.GetSearchGroup().GetChildAt(0).Annotation);
 		}
 
 		[Fact]
@@ -86,27 +86,27 @@ namespace aware.Tests
 		{
 			BackendService backend = BackendService.GetInstance();
 			BackendService.ItemNode project = Last(backend.GetRootNode());
-			backend.c(7, project.GetUid());
+			backend.AddSearch(7, project.GetUid());
 			BackendService.ItemNode search = Last(Last(backend.GetRootNode()));
 			string label = search.GetLabel();
 			backend.RenameItem(search.GetUid(), label + " renamed", 7);
-			Assert.True(backend.cdc(7));
-			Assert.False(backend.cde(7));
-			Assert.NotEqual(string.Empty, backend.ccy());
-			Assert.Equal(string.Empty, backend.c());
+			Assert.True(backend.CanUndo(7));
+			Assert.False(backend.CanRedo(7));
+			Assert.NotEqual(string.Empty, backend.GetUndoDescription());
+			Assert.Equal(string.Empty, backend.GetRedoDescription());
 
-			backend.a(7);
+			backend.Undo(7);
 			Assert.Equal(label, Last(Last(backend.GetRootNode())).GetLabel());
-			Assert.True(backend.cde(7));
-			Assert.NotEqual(string.Empty, backend.c());
-			backend.a(7);
-			Assert.False(backend.cdc(7));
+			Assert.True(backend.CanRedo(7));
+			Assert.NotEqual(string.Empty, backend.GetRedoDescription());
+			backend.Undo(7);
+			Assert.False(backend.CanUndo(7));
 			Assert.Equal(Describe(project), Describe(Last(backend.GetRootNode())));
 
-			backend.c(7);
-			backend.c(7);
+			backend.Redo(7);
+			backend.Redo(7);
 			Assert.Equal(label + " renamed", Last(Last(backend.GetRootNode())).GetLabel());
-			Assert.False(backend.cde(7));
+			Assert.False(backend.CanRedo(7));
 		}
 
 		[Fact]
@@ -118,9 +118,9 @@ namespace aware.Tests
 			AnnotatedDocument project = projects[projects.Count - 1];
 			DataFacade facade = DataFacade.GetInstance();
 			ulong quick = facade.GetSearchUid(project.UID);
-			facade.a(quick, "solar");
-			facade.a(quick, new ArrayList { "Web" });
-			int searches = project.Parent().Count;
+			facade.SetKeywords(quick, "solar");
+			facade.SetSources(quick, new ArrayList { "Web" });
+			int searches = project.GetSearchGroup().Count;
 
 			ArrayList progress = new ArrayList();
 			DataFacade.NodeChangedHandler watch = delegate(ulong uid)
@@ -132,18 +132,18 @@ namespace aware.Tests
 				}
 			};
 			facade.AddNodeChangedHandler(quick, watch);
-			facade.a(0, quick, "Solar search");
+			facade.RunSearch(0, quick, "Solar search");
 			facade.RemoveNodeChangedHandler(quick, watch);
 
-			Assert.Equal(searches + 1, project.Parent().Count);
-			SearchQuery search = project.Parent().GetChildAt(searches);
+			Assert.Equal(searches + 1, project.GetSearchGroup().Count);
+			SearchQuery search = project.GetSearchGroup().GetChildAt(searches);
 			Assert.Equal("Solar search", search.GetLabel());
 			Assert.Null(facade.FindRunningSearch(search.UID));
 			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
 			Assert.Equal(100, progress[progress.Count - 1]);
 
 			// run again, the search finds what its results already list
-			facade.a(0, search.UID, search.GetLabel());
+			facade.RunSearch(0, search.UID, search.GetLabel());
 			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
 		}
 
@@ -153,13 +153,13 @@ namespace aware.Tests
 			LoadEngineOverDocuments(root);
 			SearchQuery search = TermTests.NewSearch();
 			DataFacade facade = DataFacade.GetInstance();
-			facade.a(search.UID, new ArrayList { "Web" });
+			facade.SetSources(search.UID, new ArrayList { "Web" });
 			TermManager terms = TermManager.GetInstance();
 			terms.AddTerms(search.UID, new ArrayList { new TermManager.TermItem("solar panels"), new TermManager.TermItem("ocean waves") });
 			TermManager.TermItem ocean = TermTests.Term(search, "ocean waves");
 			terms.DecrementAndMatchRatings(search.UID, new ArrayList { ocean }, ocean);
 
-			facade.a(0, search.UID, search.GetLabel());
+			facade.RunSearch(0, search.UID, search.GetLabel());
 			Assert.Equal(new object[] { "solar.txt" }, Titles(search));
 		}
 

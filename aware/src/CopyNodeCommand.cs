@@ -23,12 +23,12 @@ public class CopyNodeCommand : UiAction
 		DataFacade facade = DataFacade.GetInstance();
 		ulong sourceUid = facade.GetSearchUid(NodeSelection.Uid());
 		AnnotatedDocument project = NodeSelection.Project(sourceUid);
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), project.UID);
-		SearchGroup searches = project.Parent();
+		BackendService.GetInstance().AddSearch(CommandRegistry.ActiveFlags(), project.UID);
+		SearchGroup searches = project.GetSearchGroup();
 		ulong copyUid = searches.GetChildAt(searches.Count - 1).UID;
-		facade.a(copyUid, facade.cds(sourceUid));
-		facade.a(copyUid, new DataFacade.CacheSettings(facade.cdw(sourceUid)));
-		CommandRegistry.a().UpdateAll();
+		facade.SetKeywords(copyUid, facade.GetKeywords(sourceUid));
+		facade.SetSettings(copyUid, new DataFacade.CacheSettings(facade.GetSettings(sourceUid)));
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 }

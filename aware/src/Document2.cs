@@ -50,7 +50,7 @@ public partial class Document2 : DocumentBase {
         /// <summary>
         /// The phrases found in the original document description.
         /// </summary>
-        public new IList Kind() {
+        public IList GetOriginalPhrases() {
             return originalPhrases;
         }
 
@@ -243,7 +243,7 @@ public partial class Document2 : DocumentBase {
         converterName = oldDocRef.converterName;
         markedFlag = oldDocRef.markedFlag;
 
-        if ( oldDocRef.ConverterRegistry() ) {
+        if ( oldDocRef.HasFileLength() ) {
            fileLength = oldDocRef.GetFileLength();
         }
 
@@ -367,7 +367,7 @@ public partial class Document2 : DocumentBase {
         return true;
     }
 
-    public bool ConverterRegistry() {
+    public bool HasFileLength() {
         return HasPath();
     }
 
@@ -650,7 +650,7 @@ public partial class Document2 : DocumentBase {
             return AwareEnvironment.NoExtractFile;
         }
         if ( textPath == null ) {
-            TextConverter converter = global::ConverterRegistry.GetInstance().GetConverter(converterName, GetExtension());
+            TextConverter converter = ConverterRegistry.GetInstance().GetConverter(converterName, GetExtension());
             textPath = converter.ConvertToText(FullPath());
             UpdateIndex();
         }
@@ -670,7 +670,7 @@ public partial class Document2 : DocumentBase {
     }
 
     public ulong GetFileLength() {
-        if ( ConverterRegistry() ) {
+        if ( HasFileLength() ) {
             return fileLength;
         }
         throw new ValidationException(Resources.mbrTitle);
@@ -690,7 +690,7 @@ public partial class Document2 : DocumentBase {
         if ( converterName == null ) {
             return true;
         }
-        return global::ConverterRegistry.GetInstance().HasConverter(converterName, GetExtension());
+        return ConverterRegistry.GetInstance().HasConverter(converterName, GetExtension());
     }
 
     /// <summary>

@@ -17,8 +17,6 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	/// <remarks/>
 	protected ArrayList children = null;
 	/// <remarks>The children, under the names the subclasses use.</remarks>
-	protected ArrayList qz { get { return children; } }
-	/// <remarks/>
 	protected ArrayList m_aChildren { get { return children; } }
 	/// <remarks/>
 	protected ArrayList childNodes { get { return children; } }
@@ -115,14 +113,6 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 		}
 	}
 
-
-	/// <summary>
-	/// Makes sure the object has its directory on disk before it is used.
-	/// </summary>
-	public void GetResultStore()
-	{
-		Assure();
-	}
 
 	/// <remarks/>
 	public IEnumerator GetEnumerator() { return children.GetEnumerator(); }
@@ -277,7 +267,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			{
 				// sposto prima la directory in una locazione temporanea
 				string newLocation = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("\u000E?7*"), false);
-				MoveTo2(newLocation);
+				MoveDirectory(newLocation);
 
 				modMyLocation = true;
 			}
@@ -291,7 +281,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 
 		try
 		{
-			MoveTo2(fullLocation);
+			MoveDirectory(fullLocation);
 		}
 		catch (Exception exc)
 		{
@@ -301,7 +291,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 			{
 				try
 				{ 
-					MoveTo2(oldLocation); 
+					MoveDirectory(oldLocation); 
 				}
 				catch (Exception exc2)
 				{
@@ -327,7 +317,7 @@ public abstract class DocumentItem : FileSystemNode, IEnumerable
 	/// effettua lo spostamento reale
 	/// </summary>
 	/// <remarks/>
-	private void MoveTo2(string location)
+	private void MoveDirectory(string location)
 	{
 		try
 		{

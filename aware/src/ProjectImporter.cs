@@ -188,7 +188,7 @@ public partial class ProjectImporter
             try
             {
                 //インポート中に作成した全てのオブジェクトを削除し、エラーを通知する
-                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.Parent() }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
+                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.GetTermIndex() }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
             }
             finally
             {
@@ -233,7 +233,7 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            group = (SearchGroup)IdentifiedObject.GetByUid(disp.Parent().UID);
+            group = (SearchGroup)IdentifiedObject.GetByUid(disp.GetSearchGroup().UID);
 
             //排他処理を開始
             this.Initialize();

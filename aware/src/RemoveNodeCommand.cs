@@ -22,8 +22,8 @@ public class RemoveNodeCommand : UiAction
 	protected override bool InternalPerform(Control sender)
 	{
 		AnnotatedDocument project = NodeSelection.Project(NodeSelection.Uid());
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), project.UID);
-		CommandRegistry.a().UpdateAll();
+		BackendService.GetInstance().AddSearch(CommandRegistry.ActiveFlags(), project.UID);
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 }

@@ -30,15 +30,14 @@ public class SelectedNodeOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
+		BackendService.GetInstance().ImportSearch(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
 	}
 
 	protected override string DataTypeName
 	{
 		get
 		{
-			 string text = StringDecoder.Decode("\t?;(92");
-            return text;
+			return StringDecoder.Decode("\t?;(92");
 		}
 	}
 }
@@ -58,7 +57,7 @@ public class ValidatedOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		if (!BackendService.GetInstance().a(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
+		if (!BackendService.GetInstance().ImportWorkspace(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
 		{
 			throw new CategorizedException(StringDecoder.Decode(""));
 		}
@@ -68,8 +67,7 @@ public class ValidatedOperation : ImportCommandBase
 	{
 		get
 		{
-			 string text = StringDecoder.Decode("\r5(1)*;9?");
-            return text;
+			return StringDecoder.Decode("\r5(1)*;9?");
 		}
 	}
 }
@@ -171,7 +169,7 @@ public class QuickSearchCommand : UiAction
 		}
 		if (searchUid != 0uL)
 		{
-            DataFacade.GetInstance().a(CommandRegistry.ActiveFlags(), searchUid, searchName);
+            DataFacade.GetInstance().RunSearch(CommandRegistry.ActiveFlags(), searchUid, searchName);
 		}
 	}
 }
@@ -286,21 +284,21 @@ public class ResetSearchCommand : UiAction
 
 	public override void Update()
 	{
-		Enabled(BackendService.GetInstance().cde(CommandRegistry.ActiveFlags()));
+		Enabled(BackendService.GetInstance().CanRedo(CommandRegistry.ActiveFlags()));
 		ToolTip(BuildToolTip());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags());
-		CommandRegistry.a().UpdateAll();
+		BackendService.GetInstance().Redo(CommandRegistry.ActiveFlags());
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 
 	private string BuildToolTip()
 	{
 		string text = AppStrings2.SaveLabelText;
-		string description = BackendService.GetInstance().c();
+		string description = BackendService.GetInstance().GetRedoDescription();
 		if (!string.Empty.Equals(description))
 		{
 			text = text + StringDecoder.Decode("z") + description;
@@ -404,7 +402,7 @@ public class ForwardCommand : UiAction
 	{
 		if (target == null)
 		{
-			target = CommandRegistry.a().GetPlugin(typeof(SeedSearchCommand));
+			target = CommandRegistry.GetInstance().GetPlugin(typeof(SeedSearchCommand));
 		}
 		return target;
 	}
@@ -466,7 +464,7 @@ public class SelectionEnabledCommand : UiAction
     {
         ArrayList documentIds = DocumentSelection.Ids();
         DocumentService.GetInstance().RemoveDocuments(CommandRegistry.ActiveFlags(), documentIds, false);
-        CommandRegistry.a().UpdateAll();
+        CommandRegistry.GetInstance().UpdateAll();
         return true;
     }
 }
@@ -484,21 +482,21 @@ public class ClearSearchHistoryCommand : UiAction
 
 	public override void Update()
 	{
-		Enabled(BackendService.GetInstance().cdc(CommandRegistry.ActiveFlags()));
+		Enabled(BackendService.GetInstance().CanUndo(CommandRegistry.ActiveFlags()));
         ToolTip(BuildToolTip());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		BackendService.GetInstance().a(CommandRegistry.ActiveFlags());
-		CommandRegistry.a().UpdateAll();
+		BackendService.GetInstance().Undo(CommandRegistry.ActiveFlags());
+		CommandRegistry.GetInstance().UpdateAll();
 		return true;
 	}
 
 	private string BuildToolTip()
 	{
         string text = AppStrings2.OpenLabelText;
-		string description = BackendService.GetInstance().ccy();
+		string description = BackendService.GetInstance().GetUndoDescription();
 		if (!string.Empty.Equals(description))
 		{
 			text = text + StringDecoder.Decode("z") + description;
@@ -672,7 +670,7 @@ public class ShowDocumentListCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ArrayList entries = BackendService.GetInstance().a();
+		ArrayList entries = BackendService.GetInstance().GetNotifications();
 		string text = StringDecoder.Decode("f45z7?));=?)d");
 		if (entries.Count > 0)
 		{
@@ -740,7 +738,7 @@ public class ReportRunner : ISingleInstanceHost
 		try
 		{
 			FlushCache();
-            BackendService.GetInstance().c(0, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
+            BackendService.GetInstance().AddSearch(CommandHistory.DefaultContext, FindNodeUid(BackendService.ItemNode.ItemKind.Workspace));
 			ulong searchUid = FindNodeUid(BackendService.ItemNode.ItemKind.Search);
 			XmlSearchConfigReader reader = new XmlSearchConfigReader(this.configFile);
 			reader.LoadSearches(searchUid);
@@ -863,11 +861,11 @@ public class XmlSearchConfigReader
 	{
 		public override void Begin(StringDictionary attributes, XmlSearchConfigReader config, ulong searchUid)
 		{
-			DataFacade.CacheSettings settings = new DataFacade.CacheSettings(DataFacade.GetInstance().cdw(searchUid));
-            settings.a(GetIntAttribute(attributes, StringDecoder.Decode("+/?(3?)")));
-            settings.b(GetIntAttribute(attributes, StringDecoder.Decode("(?)/6.)")));
-            settings.a((double)GetIntAttribute(attributes, StringDecoder.Decode(">?*.2(;.35")));
-			DataFacade.GetInstance().a(searchUid, settings);
+			DataFacade.CacheSettings settings = new DataFacade.CacheSettings(DataFacade.GetInstance().GetSettings(searchUid));
+            settings.SetNumQueries(GetIntAttribute(attributes, StringDecoder.Decode("+/?(3?)")));
+            settings.SetNumHits(GetIntAttribute(attributes, StringDecoder.Decode("(?)/6.)")));
+            settings.SetRatioToScore(GetIntAttribute(attributes, StringDecoder.Decode(">?*.2(;.35")));
+			DataFacade.GetInstance().SetSettings(searchUid, settings);
 		}
 
 		public override void End(XmlSearchConfigReader config, ulong searchUid)
@@ -877,7 +875,7 @@ public class XmlSearchConfigReader
 			{
 				values.Add(value.Children());
 			}
-			DataFacade.GetInstance().a(searchUid, values);
+			DataFacade.GetInstance().SetSources(searchUid, values);
 		}
 
 		public SearchElement() : base()
