@@ -422,7 +422,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] = GetFlags();
         viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] = searchNameTextBox.Text.Trim();
 		RemoveEventHandlers();
-		searchTerms.cgh ();
+		searchTerms.Release ();
         ServiceLocator.SetNavigationServiceInstance(new QuickSearchAdapter(null));
     }
     private void RestoreViewState(System.Collections.Hashtable viewSettings) {
@@ -431,7 +431,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             && (ulong) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] == GetFlags();
         searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.GetInstance().c(GetFlags());
         documentUid = DocumentService.GetInstance().FindDocumentUid(GetFlags());
-		searchTerms.a(GetFlags ());
+		searchTerms.Follow(GetFlags ());
         AddBackendHandlers();
         keywordsTextBox.Text = DataFacade.GetInstance().cds(GetFlags());
 		System.Collections.IList documents = GetQuickSearchDocuments();
@@ -706,7 +706,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		/// </summary>
 		public bool SearchingTermsExist() {
 			return 
-				IsViewReady() && view.searchTerms.a ();
+				IsViewReady() && view.searchTerms.HasTerms ();
 		}
 
 		/// <summary>

@@ -11,7 +11,7 @@ public class SearchTermsState
     /// <summary>
     /// Follows the terms of the search of the id.
     /// </summary>
-    public void a(ulong uid)
+    public void Follow(ulong uid)
     {
         searchUid = uid;
     }
@@ -19,7 +19,7 @@ public class SearchTermsState
     /// <summary>
     /// Lets the search go.
     /// </summary>
-    public void cgh()
+    public void Release()
     {
         searchUid = 0;
     }
@@ -27,7 +27,7 @@ public class SearchTermsState
     /// <summary>
     /// Whether the followed search holds terms.
     /// </summary>
-    public bool a()
+    public bool HasTerms()
     {
         return searchUid != 0 && TermManager.GetInstance().HasTerms(searchUid);
     }
