@@ -47,9 +47,9 @@ public class ClipboardTextCellRenderer : GridTextBoxCellRenderer, SortableGridCo
 	{
 		TermItem term = CurrentTerm;
 		string text = TextBoxText.Trim();
-		if (term != null && text.Length > 0 && text != term.a())
+		if (term != null && text.Length > 0 && text != term.Text)
 		{
-			TermManager.GetInstance().ReplaceTerm(ServiceLocator.GetThemeManager().GetViewUID(), term.a(), text);
+			TermManager.GetInstance().ReplaceTerm(ServiceLocator.GetThemeManager().GetViewUID(), term.Text, text);
 		}
 		return true;
 	}
@@ -63,7 +63,7 @@ public class ClipboardTextCellRenderer : GridTextBoxCellRenderer, SortableGridCo
 			StringBuilder text = new StringBuilder();
 			foreach (TermItem term in termGrid.GetSelectedItems())
 			{
-				text.Append(term.a());
+				text.Append(term.Text);
 				text.Append(Environment.NewLine);
 			}
 			if (text.Length > 0)

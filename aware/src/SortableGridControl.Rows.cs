@@ -8,7 +8,7 @@ public partial class SortableGridControl
     /// </summary>
     private void SetRowItem(int row, TermItem item)
     {
-        base[row, 1].CellValue = item.a();
+        base[row, 1].CellValue = item.Text;
         base[row, 2].CellValue = item;
         base[row, 3].CellValue = item;
         base.RowStyles[row].Tag = item;

@@ -161,8 +161,8 @@ public partial class SortableGridControl : GridControl
 
         this.removingRows = false;
 
-        bool removedCurrent = current == null || current.a() == name;
-        int newRow = removedCurrent ? row : FindRow(current.a());
+        bool removedCurrent = current == null || current.Text == name;
+        int newRow = removedCurrent ? row : FindRow(current.Text);
 
         SelectRow(newRow, true, removedCurrent);
         base.EndUpdate();
@@ -796,7 +796,7 @@ public partial class SortableGridControl : GridControl
 
         foreach (TermItem item in selectedItems)
         {
-            row = FindRow(item.a());
+            row = FindRow(item.Text);
 
             if (row != -1)
             {
@@ -806,7 +806,7 @@ public partial class SortableGridControl : GridControl
 
         if (currentItem != null)
         {
-            SelectRow(FindRow(currentItem.a()), false, false);
+            SelectRow(FindRow(currentItem.Text), false, false);
         }
         ApplyFilter();
     }
@@ -817,7 +817,7 @@ public partial class SortableGridControl : GridControl
         {
             TermItem item = (TermItem) base.RowStyles[row].Tag;
 
-            if (name.Equals(item.a()))
+            if (name.Equals(item.Text))
             {
                 return row;
             }
@@ -1120,7 +1120,7 @@ public partial class SortableGridControl : GridControl
                     return true;
                 }
 
-                return (!(range.Top == FindRow(current.a())));
+                return (!(range.Top == FindRow(current.Text)));
 
             default:
                 return true;
@@ -1165,11 +1165,11 @@ public partial class SortableGridControl : GridControl
                 TermItem xItem = (TermItem) xValue;
                 TermItem yItem = (TermItem) yValue;
 
-                int cmp = -(xItem.b().CompareTo(yItem.b()));
+                int cmp = -(xItem.Rating.CompareTo(yItem.Rating));
 
                 if (cmp == 0)
                 {
-                    cmp = xItem.a().CompareTo(yItem.a());
+                    cmp = xItem.Text.CompareTo(yItem.Text);
                 }
 
                 return cmp;
@@ -1212,7 +1212,7 @@ public partial class SortableGridControl : GridControl
 
                 if (cmp == 0)
                 {
-                    cmp = xItem.a().CompareTo(yItem.a());
+                    cmp = xItem.Text.CompareTo(yItem.Text);
                 }
 
                 return cmp;

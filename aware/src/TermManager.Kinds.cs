@@ -15,14 +15,6 @@ public partial class TermManager
 	public partial class TermItem
 	{
 		private TermKind kind;
-
-		/// <summary>The term's text, by which the term lists find and sort it.</summary>
-		public string a()
-		{	return _text; }
-
-		/// <summary>The term's rating, by which the term lists sort its level column.</summary>
-		public int b()
-		{	return _rating; }
 	}
 
 	public partial class TermChangeEventArgs
