@@ -41,12 +41,6 @@ public partial class ScoredPhrase
 		return FormatLevel(level);
 	}
 
-	/// <summary>The text of the phrase.</summary>
-	public string e()
-	{
-		return Text();
-	}
-
 	/// <summary>The mean weight of the phrase in the documents for it, kept within (0, 1).</summary>
 	private double PositiveOpinionScore
 	{

@@ -160,7 +160,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 			ArrayList retVal = new ArrayList(list.Count);
 			foreach(ScoredPhrase currentPhrase in list)
 			{
-				retVal.Add(currentPhrase.e());
+				retVal.Add(currentPhrase.Text());
 			}
 
 			return retVal;
