@@ -9,7 +9,7 @@ using System.Windows.Forms;
 /// </summary>
 public partial class SettingsForm : Form
 {
-    public enum mr
+    public enum StepState
     {
         Running,
         Done,
@@ -18,18 +18,18 @@ public partial class SettingsForm : Form
 
     public partial struct StringOption
     {
-        public string a;
-        public SettingsForm.mr bvz;
+        public string Text;
+        public SettingsForm.StepState State;
 
-        public StringOption(string str, SettingsForm.mr checkEnum)
+        public StringOption(string text, SettingsForm.StepState state)
         {
-            this.a = str;
-            bvz = checkEnum;
+            this.Text = text;
+            State = state;
         }
 
         public override string ToString()
         {
-            return bvz == SettingsForm.mr.Running ? a + " ..." : a + " - " + bvz;
+            return State == SettingsForm.StepState.Running ? Text + " ..." : Text + " - " + State;
         }
     }
 
@@ -110,14 +110,14 @@ public partial class SettingsForm : Form
             || status == SearchManager.StatusEventArgs.EngineStatus.UpdateCheckFailed
             || status == SearchManager.StatusEventArgs.EngineStatus.UpdateFailed;
 
-        if (last >= 0 && ((StringOption)stepList.Items[last]).bvz == mr.Running)
+        if (last >= 0 && ((StringOption)stepList.Items[last]).State == StepState.Running)
         {
-            stepList.Items[last] = new StringOption(((StringOption)stepList.Items[last]).a, failed ? mr.Failed : mr.Done);
+            stepList.Items[last] = new StringOption(((StringOption)stepList.Items[last]).Text, failed ? StepState.Failed : StepState.Done);
         }
 
         if (!failed && status != SearchManager.StatusEventArgs.EngineStatus.Idle)
         {
-            stepList.Items.Add(new StringOption(status.ToString(), mr.Running));
+            stepList.Items.Add(new StringOption(status.ToString(), StepState.Running));
         }
     }
 }
