@@ -33,7 +33,7 @@ public partial class TermIndex : IdentifiedObject {
     // the existing term, the kind of the added one; then the flag and the kind the term gets.
     // An automatic addition never takes over a term of the user. A user addition fixes the rating
     // of the term, and a term with a fixed rating is not flagged (as SetRatingCommand keeps it).
-    private static readonly object [] abi={
+    private static readonly object [] mergeRules={
       false, WordPair.PairKind.Automatic, WordPair.PairKind.Automatic, false, WordPair.PairKind.Automatic,
       true,  WordPair.PairKind.Automatic, WordPair.PairKind.Automatic, true,  WordPair.PairKind.Automatic,
       false, WordPair.PairKind.Automatic, WordPair.PairKind.User,      false, WordPair.PairKind.User,
@@ -42,12 +42,12 @@ public partial class TermIndex : IdentifiedObject {
       true,  WordPair.PairKind.User,      WordPair.PairKind.User,      false, WordPair.PairKind.User
     };
 
-    private TermIndex abj;
-    private WordPair abk;
+    private TermIndex termCollection;
+    private WordPair addedTerm;
     // the term already in the index, its state before and after the addition
-    private WordPair c;
-    private WordPair d;
-    private WordPair b;
+    private WordPair existing;
+    private WordPair previousState;
+    private WordPair mergedState;
 
     /// <summary>
     /// Whether adding the term would be taken: a new term always is, an existing one when a rule allows it.
@@ -60,15 +60,15 @@ public partial class TermIndex : IdentifiedObject {
     /// <summary>
     /// The state the existing term takes when the new one is added to it.
     /// </summary>
-    private WordPair a(WordPair c, WordPair abk) {
-      int i=FindRuleIndex(c, abk.GetKind());
+    private WordPair MergedState(WordPair existing, WordPair added) {
+      int i=FindRuleIndex(existing, added.GetKind());
       if(-1 == i) throw new ValidationException("TERM_NOT_VALID");
 
-      WordPair result=new WordPair(c);
-      result.SetFlagged( (bool)abi[i+3] );
-      result.j( (WordPair.PairKind)abi[i+4] );
-      if(abk.HasRank()) {
-        result.SetRank( abk.GetRank() );
+      WordPair result=new WordPair(existing);
+      result.SetFlagged( (bool)mergeRules[i+3] );
+      result.SetKind( (WordPair.PairKind)mergeRules[i+4] );
+      if(added.HasRank()) {
+        result.SetRank( added.GetRank() );
       }
       return result;
     }
@@ -82,22 +82,22 @@ public partial class TermIndex : IdentifiedObject {
         if(lockedLevel < receiver.MinLevel || lockedLevel > receiver.MaxLevel ) throw new ValidationException("IllegalLockLevel");
       }
 
-      abj=receiver;
-      abk=new WordPair(newTerm);
-      abk.j(source);
-      abk.SetRank( lockedLevel );
+      termCollection=receiver;
+      addedTerm=new WordPair(newTerm);
+      addedTerm.SetKind(source);
+      addedTerm.SetRank( lockedLevel );
     }
 
     protected override void InternalExecute() {
       try {
-        this.c=abj.ResolveTerm(abk);
-        if(this.c!=null) {
-          this.d=new WordPair(this.c);
-          this.b=this.a(this.c, abk);
-          ApplyTerm(this.b);
+        this.existing=termCollection.ResolveTerm(addedTerm);
+        if(this.existing!=null) {
+          this.previousState=new WordPair(this.existing);
+          this.mergedState=this.MergedState(this.existing, addedTerm);
+          ApplyTerm(this.mergedState);
         }
         else {
-          bool valid=abj.TryAddTerm(abk);
+          bool valid=termCollection.TryAddTerm(addedTerm);
           if(!valid) throw new ValidationException("TERM_NOT_VALID");
         }
       }
@@ -111,11 +111,11 @@ public partial class TermIndex : IdentifiedObject {
 
     protected override void InternalUndo() {
       try {
-        if(this.c != null) {
-          ApplyTerm(this.d);
+        if(this.existing != null) {
+          ApplyTerm(this.previousState);
         }
         else {
-          abj.RemoveTerm(abk);
+          termCollection.RemoveTerm(addedTerm);
         }
       }
       catch (Exception ex) {
@@ -128,11 +128,11 @@ public partial class TermIndex : IdentifiedObject {
 
     protected override void InternalRedo() {
       try {
-        if(this.c != null) {
-          ApplyTerm(this.b);
+        if(this.existing != null) {
+          ApplyTerm(this.mergedState);
         }
         else {
-          abj.TryAddTerm(abk);
+          termCollection.TryAddTerm(addedTerm);
         }
       }
       catch (Exception ex) {
@@ -144,14 +144,14 @@ public partial class TermIndex : IdentifiedObject {
     }
 
     protected override string GetLoggingInfo() {
-      return string.Format(StringDecoder.Decode(""), abk.GetSecondaryText());
+      return string.Format(StringDecoder.Decode(""), addedTerm.GetSecondaryText());
     }
 
     private static int FindRuleIndex(WordPair term, WordPair.PairKind kind) {
-      for(int i=0; i<abi.Length; i+=5) {
-        if(term.GetFlagged().Equals( abi[i+0] )
-          && term.GetKind().Equals( abi[i+1] )
-          && kind.Equals( abi[i+2] )
+      for(int i=0; i<mergeRules.Length; i+=5) {
+        if(term.GetFlagged().Equals( mergeRules[i+0] )
+          && term.GetKind().Equals( mergeRules[i+1] )
+          && kind.Equals( mergeRules[i+2] )
         ) {
           return i;
         }
@@ -166,24 +166,24 @@ public partial class TermIndex : IdentifiedObject {
       object [] objs={term};
       ValidationException.RequireNonNull( objs );
 
-      if( !this.c.GetFlagged().Equals( term.GetFlagged() )
-        || !this.c.GetKind().Equals( term.GetKind() )
-        || !this.c.GetRank().Equals( term.GetRank() )
+      if( !this.existing.GetFlagged().Equals( term.GetFlagged() )
+        || !this.existing.GetKind().Equals( term.GetKind() )
+        || !this.existing.GetRank().Equals( term.GetRank() )
       ) {
-        index=abj.ScoreLevel( this.c );
-        rating=abj.EffectiveRating(this.c, index);
-        oldState=new WordPair(this.c);
+        index=termCollection.ScoreLevel( this.existing );
+        rating=termCollection.EffectiveRating(this.existing, index);
+        oldState=new WordPair(this.existing);
         try {
-          this.c.SetFlagged( term.GetFlagged() );
-          this.c.j( term.GetKind() );
-          this.c.SetRank( term.GetRank() );
+          this.existing.SetFlagged( term.GetFlagged() );
+          this.existing.SetKind( term.GetKind() );
+          this.existing.SetRank( term.GetRank() );
 
-          abj.FireTermChangedEvent( TermChangedEventArgs.TermChangeKind.TERM_CHANGED, this.c, index, abj.EffectiveRating(this.c, index), oldState, index, rating );
+          termCollection.FireTermChangedEvent( TermChangedEventArgs.TermChangeKind.TERM_CHANGED, this.existing, index, termCollection.EffectiveRating(this.existing, index), oldState, index, rating );
         }
         catch(Exception ex) {
-          this.c.SetFlagged( oldState.GetFlagged() );
-          this.c.j( oldState.GetKind() );
-          this.c.SetRank( oldState.GetRank() );
+          this.existing.SetFlagged( oldState.GetFlagged() );
+          this.existing.SetKind( oldState.GetKind() );
+          this.existing.SetRank( oldState.GetRank() );
           throw ex;
         }
       }

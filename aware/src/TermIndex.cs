@@ -1036,7 +1036,7 @@ public partial class  TermIndex: IdentifiedObject {
 				throw new ValidationException("The term to replace is not in the index.");
 			}
 			replacementTerm = new WordPair(newTermString);
-			replacementTerm.j(originalTerm.GetKind());
+			replacementTerm.SetKind(originalTerm.GetKind());
 			replacementTerm.SetFlagged(originalTerm.GetFlagged());
 			replacementTerm.SetRank(originalTerm.GetRank());
 			pendingTerm = receiver.ResolveTerm(replacementTerm);

@@ -77,7 +77,7 @@ public class WordPair : SearchTerm
 	}
 
 	/// <summary>Sets who made the term.</summary>
-	public void j(PairKind source)
+	public void SetKind(PairKind source)
 	{
 		kind = source;
 	}
