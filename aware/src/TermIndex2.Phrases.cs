@@ -5,14 +5,14 @@ public partial class TermIndex2
 {
 	/// <summary>A document came into or left the collection.  The command
 	/// that moved it rebalances the terms.</summary>
-	private void a(DocumentFolder sender, DocumentFolder.FolderChangedEventArgs args)
+	private void OnFolderChanged(DocumentFolder sender, DocumentFolder.FolderChangedEventArgs args)
 	{
-		this.a(args.Document, (int)args.Kind, args.Index);
+		this.FollowDocument(args.Document, (int)args.Kind, args.Index);
 	}
 
 	/// <summary>A reloaded document brings other phrases: they are to be
 	/// scored anew.</summary>
-	private void b(Document2 sender, Document2.DocumentEventArgs args)
+	private void OnDocumentChanged(Document2 sender, Document2.DocumentEventArgs args)
 	{
 		if(args.Kind() == EventKind.ContentLoaded)
 		{
@@ -24,14 +24,14 @@ public partial class TermIndex2
 	/// a phrase counts for the documents marked as Positive and against
 	/// the others, with its weight in the document relative to the
 	/// document's heaviest phrase.</summary>
-	private void i()
+	private void ScorePhrases()
 	{
 		m_phrases = new Hashtable();
 		m_numPos = 0;
 		m_numNeg = 0;
-		foreach(Document2 rule in this.Documents)
+		foreach(Document2 document in this.Documents)
 		{
-			if(rule.Rating == Document2.RatingLevel.Positive)
+			if(document.Rating == Document2.RatingLevel.Positive)
 			{
 				m_numPos++;
 			}
@@ -40,7 +40,7 @@ public partial class TermIndex2
 				m_numNeg++;
 			}
 
-			IList phrases = rule.DocPhrases;
+			IList phrases = document.DocPhrases;
 			if(phrases == null || phrases.Count == 0)
 			{
 				continue;
@@ -56,7 +56,7 @@ public partial class TermIndex2
 					p = ScoredPhrase.FromWords(phrase.WordIds(), this);
 					m_phrases[text] = p;
 				}
-				p.AddPhraseScore(rule, phrase.Score / heaviest);
+				p.AddPhraseScore(document, phrase.Score / heaviest);
 			}
 		}
 		m_indexUpToDate = true;
@@ -65,22 +65,22 @@ public partial class TermIndex2
 	/// <summary>Follows the changes of a document that was added to the
 	/// collection (kind DocAdded) or stops following one that was removed;
 	/// either way the phrase scores are due to be computed anew.</summary>
-	/// <param name="rule">the document</param>
-	/// <param name="p1">the DocumentFolder.FolderChangedEventArgs.ChangeKind</param>
-	/// <param name="rindex">where the document is, or was, in the collection</param>
-	private void a(Document2 rule, int p1, int rindex)
+	/// <param name="document">the document</param>
+	/// <param name="changeKind">the DocumentFolder.FolderChangedEventArgs.ChangeKind</param>
+	/// <param name="index">where the document is, or was, in the collection</param>
+	private void FollowDocument(Document2 document, int changeKind, int index)
 	{
-		object[] objs = {rule};
+		object[] objs = {document};
 		ValidationException.RequireNonNull(objs);
-		if(p1 == (int)DocumentFolder.FolderChangedEventArgs.ChangeKind.DocAdded)
+		if(changeKind == (int)DocumentFolder.FolderChangedEventArgs.ChangeKind.DocAdded)
 		{
-			rule.AddChangedHandler(
-				new Document2.DocumentChangedHandler(this.b));
+			document.AddChangedHandler(
+				new Document2.DocumentChangedHandler(this.OnDocumentChanged));
 		}
 		else
 		{
-			rule.RemoveChangedHandler(
-				new Document2.DocumentChangedHandler(this.b));
+			document.RemoveChangedHandler(
+				new Document2.DocumentChangedHandler(this.OnDocumentChanged));
 		}
 		m_indexUpToDate = false;
 	}

@@ -10,7 +10,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
     {
         m_termCollection = new TermIndex(this);
         this.AddChangeHandler(
-			new DocumentFolder.ResultHandler(this.a));
+			new DocumentFolder.ResultHandler(this.OnFolderChanged));
     }
 
     protected TermIndex2(SerializationInfo info, StreamingContext context) : base (info, context)
@@ -48,11 +48,11 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 	{
 		base.OnDeserialization(sender);
 		this.AddChangeHandler(
-			new DocumentFolder.ResultHandler(this.a));
-		foreach(Document2 rule in this.Documents)
+			new DocumentFolder.ResultHandler(this.OnFolderChanged));
+		foreach(Document2 document in this.Documents)
 		{
-			rule.AddChangedHandler(
-				new Document2.DocumentChangedHandler(this.b));
+			document.AddChangedHandler(
+				new Document2.DocumentChangedHandler(this.OnDocumentChanged));
 		}
 		
         Version v = AwareEnvironment.LoadedVersion;
@@ -63,7 +63,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
         }
 		else
 		{
-			this.i();
+			this.ScorePhrases();
 		}
 
 	}
@@ -73,7 +73,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 	{
 		if(!m_indexUpToDate)
 		{
-			this.i();
+			this.ScorePhrases();
 		}
 		return m_phrases;
 	}
@@ -107,17 +107,17 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 			typeof(Document2));
 
 			
-			foreach(Document2 rule in newChildren)
+			foreach(Document2 document in newChildren)
 			{
 				//Insert it w/ index info
-				int rindex = qz.IndexOf(rule);
-				if (rindex < 0)
+				int index = qz.IndexOf(document);
+				if (index < 0)
 				{
 					throw new 
 						ValidationException(
 						StringDecoder.Decode("\u000E(#34=z.5z<3(?z.2?z?,?4.z<5(z;z>59z(?<z3.?7z.2;.z>5?)z45.z?\"3).z34z.23)z\u000E?(7?>\u001E59/7?4.\u0019566?9.354t"));
 				}
-				this.a(rule, 1, rindex);
+				this.FollowDocument(document, (int)DocumentFolder.FolderChangedEventArgs.ChangeKind.DocAdded, index);
 			}
 
 			UndoableCommand newEverything;
@@ -174,7 +174,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 		{
 			if(!m_indexUpToDate)
 			{
-				this.i();
+				this.ScorePhrases();
 			}
 			return m_numPos;
 		}
@@ -187,7 +187,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
 		{
 			if(!m_indexUpToDate)
 			{
-				this.i();
+				this.ScorePhrases();
 			}
 			return m_numNeg;
 		}
