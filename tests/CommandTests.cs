@@ -338,12 +338,12 @@ namespace aware.Tests
 
 			UiAction undo = Command(typeof(ClearSearchHistoryCommand));
 			Assert.True(undo.Enabled());
-			Assert.Contains("delete " + label, undo.b());
+			Assert.Contains("delete " + label, undo.ToolTip());
 			Perform(typeof(ClearSearchHistoryCommand));
 			Assert.True(project.GetResultStore().GetResourceFolders().Contains(folder));
 			UiAction redo = Command(typeof(ResetSearchCommand));
 			Assert.True(redo.Enabled());
-			Assert.Contains("delete " + label, redo.b());
+			Assert.Contains("delete " + label, redo.ToolTip());
 
 			AnnotatedDocument first = ConnectionState.GetInstance().GetProfile()[0];
 			int searches = first.Parent().Count;

@@ -322,7 +322,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		panelToolTip.SetToolTip(keywordsTextBox, StringDecoder.Decode(""));
 		panelToolTip.SetToolTip(searchNameTextBox, StringDecoder.Decode(""));
 		panelToolTip.SetToolTip(sourceComboBox, StringDecoder.Decode(""));
-		panelToolTip.SetToolTip(quickSearchButton, CommandRegistry.ActiveFlags().GetPlugin(typeof(QuickSearchCommand)).b());
+		panelToolTip.SetToolTip(quickSearchButton, CommandRegistry.ActiveFlags().GetPlugin(typeof(QuickSearchCommand)).ToolTip());
 	}
 
 	/// <summary>

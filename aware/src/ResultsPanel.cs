@@ -567,7 +567,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
         private void HandleBeforeLabelEdit(object sender, NodeLabelEditEventArgs e) {
             RenameNodeCommand command = (RenameNodeCommand)CommandRegistry.GetInstance().GetPlugin(typeof(RenameNodeCommand));
             command.Update();
-            if (!command.IsKeywordSearchReady()) {
+            if (!command.IsEnabled()) {
                 e.CancelEdit = true;
             }
         }

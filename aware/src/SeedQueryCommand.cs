@@ -16,7 +16,7 @@ public abstract class SeedQueryCommand : UiAction
 	/// <summary>
 	/// Whether the search of the selected node has keywords or rated terms to search with.
 	/// </summary>
-	public new bool IsKeywordSearchReady()
+	public bool IsKeywordSearchReady()
 	{
 		ulong searchUid = SearchUid();
 		if (searchUid == 0)

@@ -43,7 +43,7 @@ public class ToolBarButtonBinder : ControlBinder
 		}
 
 		button.Text = action.MenuText;
-		button.ToolTipText = action.b();
+		button.ToolTipText = action.ToolTip();
 		button.Enabled = action.Enabled();
 		base.InstanceAdded(instance, action);
 	}

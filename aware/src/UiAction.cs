@@ -78,7 +78,7 @@ public abstract class UiAction
 	/// <summary>
 	/// Whether the action is enabled, as its last update left it.
 	/// </summary>
-	public virtual bool IsKeywordSearchReady()
+	public virtual bool IsEnabled()
 	{
 		return enabled;
 	}
@@ -208,7 +208,7 @@ public abstract class UiAction
 	/// <summary>
 	/// The tool tip of the action.
 	/// </summary>
-	public string b()
+	public string ToolTip()
 	{
 		return toolTip;
 	}
@@ -295,7 +295,7 @@ public abstract class UiAction
 
 		protected override void OnClear()
 		{
-			IEnumerator enumerator = ((IEnumerable)base.List).GetEnumerator();
+			IEnumerator enumerator = base.List.GetEnumerator();
 			CommandRegistry registry = CommandRegistry.Instance;
 
 			while (enumerator.MoveNext())
