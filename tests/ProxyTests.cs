@@ -166,7 +166,7 @@ namespace aware.Tests
 		public void EachProxyChoiceIsKeptAcrossARestartAndAnnounced()
 		{
 			int changes = 0;
-			Connections.b counter = delegate { changes++; };
+			Connections.ProxyServerChangedHandler counter = delegate { changes++; };
 			Connections.Instance.ProxyServerChanged += counter;
 			try
 			{

@@ -1305,7 +1305,7 @@ public partial class MainForm : Form {
   private ExtendedTabbedView extendedTabbedView;
   private System.Windows.Forms.Cursor savedCursor;
   private OptionsDialog optionsDialog;
-  private com.renbeNor.aware.connectivity.Connections.b proxyServerChangedHandler;
+  private com.renbeNor.aware.connectivity.Connections.ProxyServerChangedHandler proxyServerChangedHandler;
 
   private static bool staticsInitialized;
   private static ushort nextId;

@@ -25,7 +25,7 @@ namespace com.renbeNor.aware.connectivity
 		/// <summary>
 		/// Handles a change of the proxy choice.
 		/// </summary>
-		public delegate void b();
+		public delegate void ProxyServerChangedHandler();
 
 		private const string SETTINGS_FILE = "Connections.xml";
 		private const string TYPE = "type";
@@ -39,7 +39,7 @@ namespace com.renbeNor.aware.connectivity
 		private object proxyServerInfo;
 		private PacProxy pacProxy;
 
-		public event b ProxyServerChanged;
+		public event ProxyServerChangedHandler ProxyServerChanged;
 
 		/// <summary>
 		/// Takes up the kept choice; until a choice is made, web requests keep the system's proxy.
@@ -138,7 +138,7 @@ namespace com.renbeNor.aware.connectivity
 				document.AppendChild(kept);
 				document.Save(SettingsFile);
 			}
-			b handler = ProxyServerChanged;
+			ProxyServerChangedHandler handler = ProxyServerChanged;
 			if (handler != null)
 			{
 				handler();
