@@ -16,7 +16,7 @@ public partial class SearchResultsPanel : DocumentGridPanel {
 	/// <param name="size">Initial panel view size</param>
 	public SearchResultsPanel(System.Drawing.Size size) : base(size) {
 		resultDocuments = new System.Collections.ArrayList();
-		documentChangedHandler = new DocumentService.DocumentChangedDelegate (a);
+		documentChangedHandler = new DocumentService.DocumentChangedDelegate (OnResultsChanged);
 	}
 
     private bool resultsInitialized = false;
@@ -27,7 +27,7 @@ public partial class SearchResultsPanel : DocumentGridPanel {
 	/// </summary>
 	/// <param name="uid">The results' collection</param>
 	/// <param name="args">What changed</param>
-	private void a(ulong uid, DocumentService.DocumentChangedEventArgs args) {
+	private void OnResultsChanged(ulong uid, DocumentService.DocumentChangedEventArgs args) {
 		OnCollectionChanged(uid, args);
 	}
 
@@ -72,18 +72,18 @@ public partial class SearchResultsPanel : DocumentGridPanel {
 	/// Overriden
 	/// </summary>
 	protected override System.Collections.IList SyncDocumentFacadeEventHandlers() {
-		System.Collections.IList z = base.SyncDocumentFacadeEventHandlers();
+		System.Collections.IList documents = base.SyncDocumentFacadeEventHandlers();
 		//Remember the result folder uid
 		DocumentService service = DocumentService.GetInstance();
 		resultsUid = service.FindSearchResultsUid(GetFlags());
 		//Add own event handlers and mark result documents
-		System.Collections.IList z2 = service.GetDocuments(resultsUid, documentChangedHandler);
-		foreach(com.renbeNor.aware.domainFacade.FacadeDocument t in z2) {
-			if(t.IsSearchResult) {
-				z.Add(t);
+		System.Collections.IList results = service.GetDocuments(resultsUid, documentChangedHandler);
+		foreach(com.renbeNor.aware.domainFacade.FacadeDocument result in results) {
+			if(result.IsSearchResult) {
+				documents.Add(result);
 			}
 		}
-		return z;
+		return documents;
 	}
     
     /// <summary>
