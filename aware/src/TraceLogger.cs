@@ -14,7 +14,7 @@ public class TraceLogger
 	private TraceSwitch trace_debug=new TraceSwitch(StringDecoder.Decode("\u00165=\t-3.92"), "");
 	private FileStream log=null;
 	private static string log_file_name=StringDecoder.Decode(";-;(?t65=");
-	private static TraceLogger obj=null;
+	private static TraceLogger instance=null;
 	private static TraceLevel DEFAULT_TRACE_LEVEL=TraceLevel.Warning;
 	private static string create_obj_err=null;
 	private static bool valid=false;
@@ -69,7 +69,7 @@ public class TraceLogger
 	/// Releases the file log for this instance of the application.
 	/// </summary>
 	[MethodImpl(MethodImplOptions.Synchronized)] 
-	public void Close2()
+	public void Close()
 	{
 		if(null!=log)
 		{
@@ -77,7 +77,7 @@ public class TraceLogger
 			log=null;
 		}
 		valid=false;
-		obj=null;
+		instance=null;
 	}
 
 	/// <summary>
@@ -87,17 +87,17 @@ public class TraceLogger
 	[MethodImpl(MethodImplOptions.Synchronized)] 
 	public static TraceLogger GetInstance()
 	{
-		if(null==obj)
+		if(null==instance)
 		{
-			obj=new TraceLogger();
+			instance=new TraceLogger();
 			if(null!=create_obj_err)
 			{
-				string ex=create_obj_err;
+				string message=create_obj_err;
 				create_obj_err=null;
-				throw new CategorizedException(ex);
+				throw new CategorizedException(message);
 			}
 		}
-		return obj;
+		return instance;
 	}
 
 	/// <summary>
