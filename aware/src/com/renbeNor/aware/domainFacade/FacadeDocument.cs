@@ -32,8 +32,8 @@ namespace com.renbeNor.aware.domainFacade
 		private bool isSearchResult = false;
 		private ulong uid = 0;
 		private ulong size = 0;
-		private bool hasSizeFile = false;
-		private bool aggregate = true;
+		private bool hasFileSize = false;
+		private bool convertible = true;
 		private bool ignoreSite=false;
 
 		/// <summary>
@@ -52,9 +52,9 @@ namespace com.renbeNor.aware.domainFacade
 			uid = docRef.UID;
 			documentRating = ToFacadeDocumentRating(docRef.Rating);			
 			dateTime = docRef.GetCreatedTime();
-			aggregate = docRef.IsConvertible();
-			hasSizeFile = docRef.ConverterRegistry();
-			if(hasSizeFile)
+			convertible = docRef.IsConvertible();
+			hasFileSize = docRef.ConverterRegistry();
+			if(hasFileSize)
 				size = docRef.GetFileLength();
 			isSearchResult = docRef.IsSearchResult;			
 			title = ( docRef.GetTitle() == null ) ? StringDecoder.Decode("") : docRef.GetTitle();
@@ -166,7 +166,7 @@ namespace com.renbeNor.aware.domainFacade
 		{
 			get
 			{
-				return (this.documentRating == 4);
+				return (this.documentRating == DocumentRatingConsts.IGNORED_RATING);
 			}
 
 			set
@@ -341,7 +341,7 @@ namespace com.renbeNor.aware.domainFacade
 		{
 			get
 			{
-				return new DocumentSourceInfo( SourceLocation, hasSizeFile, size );
+				return new DocumentSourceInfo( SourceLocation, hasFileSize, size );
 			}
 		}
 		public DocumentIconInfo IconInfo
@@ -359,14 +359,14 @@ namespace com.renbeNor.aware.domainFacade
 					extension = StringDecoder.Decode("t2.76");				
 				}
 
-				return new DocumentIconInfo( extension, aggregate );				
+				return new DocumentIconInfo( extension, convertible );				
 			}
 		}
 		public bool LocalCopyActive
 		{
 			get
 			{
-				return ( !string.IsNullOrEmpty( FilePath ) ) || (documentRating==3||documentRating==2);
+				return ( !string.IsNullOrEmpty( FilePath ) ) || (documentRating==DocumentRatingConsts.NEGATIVE_RATING||documentRating==DocumentRatingConsts.POSITIVE_RATING);
 			}
 		}
 		public double Score
