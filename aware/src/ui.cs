@@ -68,16 +68,16 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 		DocumentGrid resultsGridView = (DocumentGrid)base.Grid;
 		GridStyleInfo gridStyleInfo = resultsGridView[base.CurrentCell.RowIndex, base.CurrentCell.ColIndex];
 		int rating = ((FacadeDocument.DocumentRatingInfo)gridStyleInfo.CellValue).Rating;
-		int num = ImageCache.GetInstance().Ids.IndexOf(rating);
-		if (num < 0)
+		int index = ImageCache.GetInstance().Ids.IndexOf(rating);
+		if (index < 0)
 		{
-			num = ImageCache.GetInstance().Ids.IndexOf(2);
+			index = ImageCache.GetInstance().Ids.IndexOf(DocumentRatingConsts.POSITIVE_RATING);
 		}
-		if (num < 0)
+		if (index < 0)
 		{
 			throw new ValidationException(StringDecoder.Decode(""));
 		}
-		this.rateBox.SelectedIndex = num;
+		this.rateBox.SelectedIndex = index;
 	}
 	public override void DropDownContainerShowedDropDown(object sender, EventArgs args)
 	{
@@ -122,32 +122,30 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 				int rating = ((FacadeDocument.DocumentRatingInfo)style.CellValue).Rating;
 				g.SetClip(clientRectangle);
 				Image image = ImageCache.GetInstance().GetImage(rating);
-				bool flag = image != null;
-				if (flag)
+				if (image != null)
 				{
 					int x = rectangle.X + (rectangle.Width - image.Width) / 2;
 					g.DrawImage(image, new Rectangle(x, rectangle.Y, image.Width, image.Height));
 				}
 				else
 				{
-					bool flag2 = this.OnQueryShowButtons(rowIndex, colIndex, style);
-					if (flag2)
+					if (this.OnQueryShowButtons(rowIndex, colIndex, style))
 					{
-						image = ImageCache.GetInstance().GetImage(2);
-						int x2 = rectangle.X + (rectangle.Width - image.Width) / 2;
-						g.DrawImage(image, new Rectangle(x2, rectangle.Y, image.Width, image.Height));
+						image = ImageCache.GetInstance().GetImage(DocumentRatingConsts.POSITIVE_RATING);
+						int buttonX = rectangle.X + (rectangle.Width - image.Width) / 2;
+						g.DrawImage(image, new Rectangle(buttonX, rectangle.Y, image.Width, image.Height));
 					}
 					else
 					{
-						int num = ImageCache.GetInstance().TotalWidth;
-						int num2 = rectangle.X + (rectangle.Width - num) / 2;
-						Rectangle rectangle2 = new Rectangle(num2, rectangle.Y, num, ImageCache.GetInstance().MaxHeight);
-						int num3 = 0;
+						int totalWidth = ImageCache.GetInstance().TotalWidth;
+						int left = rectangle.X + (rectangle.Width - totalWidth) / 2;
+						Rectangle strip = new Rectangle(left, rectangle.Y, totalWidth, ImageCache.GetInstance().MaxHeight);
+						int offset = 0;
 						foreach (int code in ImageCache.GetInstance().Ids)
 						{
 							Image imageByCode = ImageCache.GetInstance().GetImage(code);
-							g.DrawImage(imageByCode, new Point(rectangle2.X + num3, rectangle2.Y));
-							num3 += imageByCode.Width;
+							g.DrawImage(imageByCode, new Point(strip.X + offset, strip.Y));
+							offset += imageByCode.Width;
 						}
 					}
 				}
@@ -165,8 +163,7 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 	{
 		Rectangle result = base.OnLayout(rowIndex, colIndex, style, innerBounds, buttonsBounds);
 		result.Height = ((RatingCellModelBase)base.Model).PreferredCellHeight;
-		bool flag = !base.CurrentCell.HasCurrentCellAt(rowIndex, colIndex);
-		if (flag)
+		if (!base.CurrentCell.HasCurrentCellAt(rowIndex, colIndex))
 		{
 			int width = result.Width;
 			Size buttonBarSize = base.Model.ButtonBarSize;
@@ -180,55 +177,51 @@ public class RatingDropDownRenderer : GridDropDownCellRenderer, IDropDownCellHos
 		bool isNavigating = !args.Handled && this.IsDroppedDown && Control.ModifierKeys == Keys.None;
 		if (isNavigating)
 		{
-			int num = this.rateBox.SelectedIndex;
+			int index = this.rateBox.SelectedIndex;
 			switch (args.KeyCode)
 			{
 			case Keys.Down:
-				num++;
+				index++;
 				args.Handled = true;
 				break;
 			case Keys.Up:
-				num--;
+				index--;
 				args.Handled = true;
 				break;
 			case Keys.Return:
 				this.commitValue();
 				return;
 			}
-			bool flag = num != this.rateBox.SelectedIndex;
-			if (flag)
+			if (index != this.rateBox.SelectedIndex)
 			{
-				bool flag2 = num >= this.rateBox.Items.Count;
-				if (flag2)
+				if (index >= this.rateBox.Items.Count)
 				{
-					num = this.rateBox.Items.Count - 1;
+					index = this.rateBox.Items.Count - 1;
 				}
 				else
 				{
-					bool flag3 = num < 0;
-					if (flag3)
+					if (index < 0)
 					{
-						num = 0;
+						index = 0;
 					}
 				}
-				this.rateBox.SetSelected(num, true);
+				this.rateBox.SetSelected(index, true);
 			}
 		}
 	}
 	private void commitValue()
 	{
-		int num = ImageCache.GetInstance().FindKey((Image)this.rateBox.SelectedItem);
+		int rating = ImageCache.GetInstance().FindKey((Image)this.rateBox.SelectedItem);
 		RatingCommand actionBase = null;
-		if (num == 3)
+		if (rating == DocumentRatingConsts.NEGATIVE_RATING)
 		{
 			actionBase = (RatingCommand)CommandRegistry.ActiveFlags().GetPlugin(typeof(ThreeStarRatingCommand));
 		}
-		else if (num == 2)
+		else if (rating == DocumentRatingConsts.POSITIVE_RATING)
 		{
 			actionBase = (RatingCommand)CommandRegistry.ActiveFlags().GetPlugin(typeof(TwoStarRatingCommand));
 		}
-		bool flag = actionBase != null;
-		if (flag)
+		if (actionBase != null)
 		{
 			actionBase.Perform(base.Grid);
 		}
@@ -408,8 +401,7 @@ public class DocumentGrid2 : DocumentGrid
 		object[] args = new object[1];
 		args[0] = gridSettings;
 		ValidationException.RequireNonNull(args);
-		bool flag = gridSettings.ContainsKey(StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001956"));
-		if (flag)
+		if (gridSettings.ContainsKey(StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001956")))
 		{
 			this.sortColumn = (string)gridSettings[StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001956")];
 		}
@@ -417,8 +409,7 @@ public class DocumentGrid2 : DocumentGrid
 		{
 			this.sortColumn = ID_ABSTRACT_KEY;
 		}
-		bool flag2 = gridSettings.ContainsKey(StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001E3(?9.354"));
-		if (flag2)
+		if (gridSettings.ContainsKey(StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001E3(?9.354")))
 		{
 			this.sortDirection = (ListSortDirection)gridSettings[StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001E3(?9.354")];
 		}
@@ -431,11 +422,10 @@ public class DocumentGrid2 : DocumentGrid
 	{
 		try
 		{
-			Point pt = new Point(args.X, args.Y);
-			int num;
-			int num2;
-			bool flag = !base.PointToRowCol(pt, out num, out num2);
-			if (flag)
+			Point point = new Point(args.X, args.Y);
+			int row;
+			int col;
+			if (!base.PointToRowCol(point, out row, out col))
 			{
 				this.ContextMenu = null;
 			}
@@ -463,22 +453,21 @@ public class DocumentGrid2 : DocumentGrid
 	}
 	private void addHiliteTagsToAbstract(FacadeDocument document)
 	{
-		ArrayList arrayList = new ArrayList();
-		bool flag = document != null && document.MatchTerms != null && !document.MatchTerms.Equals(string.Empty);
-		if (flag)
+		ArrayList terms = new ArrayList();
+		if (document != null && document.MatchTerms != null && !document.MatchTerms.Equals(string.Empty))
 		{
-			string text = document.MatchTerms;
-			ArrayList arrayList2 = new ArrayList(text.Split(new char[]
+			string matchTerms = document.MatchTerms;
+			ArrayList parts = new ArrayList(matchTerms.Split(new char[]
 			{
 				','
 			}));
-			for (int i = 0; i < arrayList2.Count; i++)
+			for (int i = 0; i < parts.Count; i++)
 			{
-				arrayList2[i] = ((string)arrayList2[i]).Trim();
+				parts[i] = ((string)parts[i]).Trim();
 			}
-			arrayList.AddRange(arrayList2);
+			terms.AddRange(parts);
 		}
-		document.Abstract = this.addHiliteTagsToAbstract(document.Abstract, arrayList);
+		document.Abstract = this.addHiliteTagsToAbstract(document.Abstract, terms);
 	}
 	private string addHiliteTagsToAbstract(string richText, IList terms)
 	{
@@ -499,9 +488,8 @@ public class DocumentGrid2 : DocumentGrid
 	}
 	private string getHiliteableText(string richText)
 	{
-		bool flag = RichTextPaint.IsValidRtf(richText);
 		string result;
-		if (flag)
+		if (RichTextPaint.IsValidRtf(richText))
 		{
 			result = richText;
 		}
@@ -594,7 +582,7 @@ public class SourceCellModel : GridCellStyles.StaticCell
             style.Text = getTooltipText(style);
         }
 
-        return base.OnQueryPrefferedClientSize((Graphics)g, rowIndex, colIndex, style, bounds);
+        return base.OnQueryPrefferedClientSize(g, rowIndex, colIndex, style, bounds);
     }
 
     private string getTooltipText(GridStyleInfo style)
