@@ -8,7 +8,7 @@ using System.IO;
 /// integer values.</summary>
 public class WordIndex
 {
-    private static object m_LockDummy2 = new object();
+    private static object m_instanceLock = new object();
     private static WordIndex m_AtomCollection;
 
     private static Regex WS = new Regex(StringDecoder.Decode("\u0006)q"), 
@@ -80,22 +80,22 @@ public class WordIndex
 		}
 	}
 
-	public int CompareIds(int[] p1, int[] p2)
+	public int CompareIds(int[] first, int[] second)
 	{
-		int loopSize = p1.Length < p2.Length ?
-			p1.Length : p2.Length;
+		int loopSize = first.Length < second.Length ?
+			first.Length : second.Length;
 		for(int i = 0; i < loopSize; i++)
 		{
-			string phrase1 = this.GetWord(p1[i]);
-			string phrase2 = this.GetWord(p2[i]);
+			string firstWord = this.GetWord(first[i]);
+			string secondWord = this.GetWord(second[i]);
 
-			int comp = phrase1.CompareTo(phrase2);
+			int comp = firstWord.CompareTo(secondWord);
 			if(comp != 0)
 			{
 				return comp;
 			}
 		}
-		return p1.Length.CompareTo(p2.Length);
+		return first.Length.CompareTo(second.Length);
 	}
 
 	public bool IsWildcard(int i)
@@ -104,12 +104,12 @@ public class WordIndex
 	}
 
 
-	public bool IsStopWord(int a)
+	public bool IsStopWord(int id)
 	{
 		bool isNoise;
         lock (m_lock)
         {
-            isNoise = IsWildcard(a) || m_isNoise[a];
+            isNoise = IsWildcard(id) || m_isNoise[id];
         }
         return isNoise;
 	}
@@ -228,7 +228,7 @@ public class WordIndex
 
     public static WordIndex GetInstance()
     {
-        lock (m_LockDummy2)
+        lock (m_instanceLock)
         {
             if (m_AtomCollection == null)
             {
