@@ -16,21 +16,20 @@ public abstract class WordSequence: SearchTerm
         public int Compare(object one, object two)
         {
             // An argument that is not a WordSequence becomes null here.
-            WordSequence ev = one as WordSequence;
-            WordSequence id = two as WordSequence;
-            double if_distance;
+            WordSequence first = one as WordSequence;
+            WordSequence second = two as WordSequence;
+            double distance;
             
-            object[] in_array = new object[]{ev, id};
-            ValidationException.RequireNonNull(in_array);
+            ValidationException.RequireNonNull(new object[]{first, second});
             
             // Second minus first puts the higher score first. A NaN score makes the difference
             // nonzero, and CompareTo still orders it.
-            if_distance = id.Score - ev.Score;
-            if(if_distance != 0)
-                return id.Score.CompareTo(ev.Score);
+            distance = second.Score - first.Score;
+            if(distance != 0)
+                return second.Score.CompareTo(first.Score);
 
             // Equal scores fall back to the base term comparison.
-            return ev.CompareTo(id);
+            return first.CompareTo(second);
         }
     }
 
