@@ -150,13 +150,13 @@ public partial class SearchGroup : DocumentItem
 		// list is built. However, it would be difficult to return a read 
 		// only view, because an aggregation of two private variables
 		// into one array is needed.     
-		System.Collections.ArrayList children1 =
+		System.Collections.ArrayList children =
 			new System.Collections.ArrayList();
 
-		children1.AddRange(qz);
+		children.AddRange(qz);
 		if (loadSearchGroup != null)
-			children1.Add(loadSearchGroup);
-		return children1;
+			children.Add(loadSearchGroup);
+		return children;
 	}
 
 	/// <summary>
@@ -235,11 +235,11 @@ public partial class SearchGroup : DocumentItem
 		// firing any events.
 		if (changedHandler != null)
 		{
-			foreach (SearchQuery search1 in newChildren)
+			foreach (SearchQuery search in newChildren)
 			{
-				int SearchIndex = qz.IndexOf(search1);
+				int index = qz.IndexOf(search);
 
-				if (SearchIndex < 0)
+				if (index < 0)
 				{
 					throw new ValidationException(ABStrings.ABEX162);
 				}
@@ -251,7 +251,7 @@ public partial class SearchGroup : DocumentItem
 				}
 
 				changedHandler(parentFile,
-					new SearchChangedEventArgs(SearchChangedEventArgs.SearchAction.SEARCH_ADDED, search1, SearchIndex, false));
+					new SearchChangedEventArgs(SearchChangedEventArgs.SearchAction.SEARCH_ADDED, search, index, false));
 			}
 		}
 	}
