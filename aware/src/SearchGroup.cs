@@ -54,11 +54,9 @@ public partial class SearchGroup : DocumentItem
 	/// </param>
 	protected SearchGroup(SerializationInfo info, StreamingContext context) : base(info, context)
 	{
-		System.Object rawLoadGroup = info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005+/391\t?;(92"), typeof(SearchQuery));
-		loadSearchGroup = (SearchQuery)rawLoadGroup;
+		loadSearchGroup = (SearchQuery)info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005+/391\t?;(92"), typeof(SearchQuery));
 
-		System.Object rawStructure = info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005>?<;/6.\t?..34=)"), typeof(SearchSettings));
-		settings = (SearchSettings)rawStructure;
+		settings = (SearchSettings)info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005>?<;/6.\t?..34=)"), typeof(SearchSettings));
 	}
 
 	#endregion
@@ -119,10 +117,7 @@ public partial class SearchGroup : DocumentItem
 	public override bool Contains(FileSystemNode child)
 	{
 
-		System.Object[] args = new System.Object[1];
-		args [0] = child;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { child });
 
 		if (!(child is SearchQuery))
 		{
@@ -219,10 +214,7 @@ public partial class SearchGroup : DocumentItem
 	protected override void FireImportedChildrenAddedEvents(IList newChildren)
 	{
 		// No null values are permitted in the list
-		System.Object[] args = new System.Object[1];
-		args [0] = newChildren;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { newChildren });
 
 		ValidationException.RequireElementsOfType(newChildren, typeof (SearchQuery));
 
@@ -325,10 +317,7 @@ public partial class SearchGroup : DocumentItem
 	/// </param>
 	private void InsertSearchAt(AnnotatedDocument AwareHandler, SearchQuery search, int index, bool QuickSearch)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = search;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { search });
 
 		if (index == -1)
 			throw new ValidationException(ABStrings.ABEX142 + index); 
@@ -383,10 +372,7 @@ public partial class SearchGroup : DocumentItem
 	///	</exception>
 	private int RemoveSearch(AnnotatedDocument AwareHandler, SearchQuery search, bool QuickSearch)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = search;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { search });
 
 		// List.IndexOf is expected to return -1 if the object isn't found,
 		// otherwise IndexOf should return 0 <= index < length.
@@ -686,10 +672,7 @@ public partial class SearchGroup : DocumentItem
 		public SearchNodeCommand(SearchGroup receiver, UndoableCommand.LogBlock logInfo)
 			: base(logInfo)
 		{
-			System.Object[] args = new System.Object[1];
-			args [0] = receiver;
-
-			ValidationException.RequireNonNull(args);
+			ValidationException.RequireNonNull(new object[] { receiver });
 
 			m_basicRoot = receiver;
 			m_parentFile = ((FileSystemNode)receiver).Parent() as AnnotatedDocument;

@@ -35,10 +35,7 @@ public class SearchSettings : ISerializable
 	/// </param>
 	public SearchSettings(ArrayList sources, int numHits, int numQueries, double ratioToScore, bool addQueryTermsAsUser)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = sources;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { sources });
 
 		searchPath = new ArrayList();
 
@@ -214,10 +211,7 @@ public class SearchSettings : ISerializable
 	///	</exception>
 	public void SetSources(ArrayList sources)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = sources;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { sources });
 
 		// Allow a clear array list...
 		if (sources.Count == 0)

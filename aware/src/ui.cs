@@ -382,25 +382,19 @@ public class DocumentGrid2 : DocumentGrid
 	}
 	public override void UpdateDocument(FacadeDocument document)
 	{
-		object[] args = new object[1];
-		args[0] = document;
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { document });
 		this.addHiliteTagsToAbstract(document);
 		base.UpdateDocument(document);
 	}
 	public override void SaveGridSettings(Hashtable gridSettings)
 	{
-		object[] args = new object[1];
-		args[0] = gridSettings;
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { gridSettings });
 		gridSettings[StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001956")] = this.sortColumn;
 		gridSettings[StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001E3(?9.354")] = this.sortDirection;
 	}
 	protected override void LoadGridSettings(Hashtable gridSettings)
 	{
-		object[] args = new object[1];
-		args[0] = gridSettings;
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { gridSettings });
 		if (gridSettings.ContainsKey(StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001956")))
 		{
 			this.sortColumn = (string)gridSettings[StringDecoder.Decode("\t?;(92\u001E59/7?4.\u001D(3>\u0005)5(.\u001956")];
