@@ -7,7 +7,7 @@ public class SearchEngineList : MarshalByRefObject
 
 	public SearchEngineList(com.renbeNor.aware.ifSearchEng.ISearchEngine[] engines)
 	{
-		ValidationException.RequireNonNull((object[]) engines);
+		ValidationException.RequireNonNull(engines);
 
 		for(int i=0;i<engines.Length;i++)
 		{

@@ -27,7 +27,7 @@ public partial class SearchGroup : DocumentItem
 		isNameFixed = false;
 		try
 		{
-			CreateDirectory(System.IO.Path.Combine(((FileSystemNode)parent).FullPath(), StringDecoder.Decode("\t?;(92?)")));
+			CreateDirectory(System.IO.Path.Combine(parent.FullPath(), StringDecoder.Decode("\t?;(92?)")));
 		}
 		catch (CategorizedException ex)
 		{
@@ -171,7 +171,7 @@ public partial class SearchGroup : DocumentItem
 			throw new ValidationException(ABStrings.ABEX154);
 		}
 
-		AnnotatedDocument parentFile = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+		AnnotatedDocument parentFile = Parent() as AnnotatedDocument;
 
 		if (parentFile == null)
 			throw new ValidationException(ABStrings.ABEX156);
@@ -196,7 +196,7 @@ public partial class SearchGroup : DocumentItem
 			throw new ValidationException(ABStrings.ABEX154);
 		}
 
-		AnnotatedDocument parentFile = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+		AnnotatedDocument parentFile = Parent() as AnnotatedDocument;
 
 		if (parentFile == null)
 			throw new ValidationException(ABStrings.ABEX156);
@@ -236,7 +236,7 @@ public partial class SearchGroup : DocumentItem
 					throw new ValidationException(ABStrings.ABEX162);
 				}
 
-				AnnotatedDocument parentFile = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+				AnnotatedDocument parentFile = Parent() as AnnotatedDocument;
 				if (parentFile == null)
 				{
 					throw new ValidationException(ABStrings.ABEX156);
@@ -264,7 +264,7 @@ public partial class SearchGroup : DocumentItem
 	private SearchQuery CreateChild(System.String path)
 	{
 		SearchQuery child = new SearchQuery(this.UID,
-			AwareEnvironment.GetUniqueName(GetChildNames(), ((FileSystemNode)this).FullPath(), path),
+			AwareEnvironment.GetUniqueName(GetChildNames(), FullPath(), path),
 			this.GetSearchSettings());
 
 		return child;
@@ -380,7 +380,7 @@ public partial class SearchGroup : DocumentItem
 
 		if (indexOfRemoval == -1)
 		{
-			throw new ValidationException(ABStrings.ABEX142 + ((IdentifiedObject)search).GetLabel() + ABStrings.ABEX163);
+			throw new ValidationException(ABStrings.ABEX142 + search.GetLabel() + ABStrings.ABEX163);
 		}
 		else
 		{
@@ -558,7 +558,7 @@ public partial class SearchGroup : DocumentItem
 		protected override void InternalExecute()
 		{
 			m_newSearch = m_basicRoot.CreateSearch(m_parentFile);
-			m_logInfo = ((IdentifiedObject)m_newSearch).GetLabel();
+			m_logInfo = m_newSearch.GetLabel();
 			m_index = m_basicRoot.qz.IndexOf(m_newSearch);
 		}
 
@@ -675,7 +675,7 @@ public partial class SearchGroup : DocumentItem
 			ValidationException.RequireNonNull(new object[] { receiver });
 
 			m_basicRoot = receiver;
-			m_parentFile = ((FileSystemNode)receiver).Parent() as AnnotatedDocument;
+			m_parentFile = receiver.Parent() as AnnotatedDocument;
 
 			if (m_parentFile == null)
 				throw new ValidationException(ABStrings.ABEX141);
@@ -694,7 +694,7 @@ public partial class SearchGroup : DocumentItem
 		/// </returns>
 		protected override System.String GetLoggingInfo()
 		{
-			return System.String.Format(ABStrings.ABEX160, ((IdentifiedObject)m_parentFile).GetLabel());
+			return System.String.Format(ABStrings.ABEX160, m_parentFile.GetLabel());
 		}
 
 		/// <summary>
@@ -738,9 +738,9 @@ public partial class SearchGroup : DocumentItem
 			System.String oldName = m_basicRoot.GetChildSearch().GetQueryText();
 
 			if (oldName != System.String.Empty)
-				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), true, ((UndoableCommand)m_commands).Log()));
+				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), true, m_commands.Log()));
 			else
-				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), false, ((UndoableCommand)m_commands).Log()));
+				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), false, m_commands.Log()));
 		}
 
 		// ...............................................

@@ -71,7 +71,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			this.ReleaseUid();
 			if(termStore != null)
 			{
-				((DocumentItem)termStore).ReleaseUid();
+				termStore.ReleaseUid();
 			}
 			throw new CategorizedException(
 				ExceptionStrings.ObjectInitFailedExceptionMsg, e);
@@ -426,7 +426,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			searchSettings = value;
 			if(message != null)
 			{
-				message = StringDecoder.Decode("") + ((IdentifiedObject)this).GetLabel() +
+				message = StringDecoder.Decode("") + GetLabel() +
 					StringDecoder.Decode("`z") + message;
 				TraceLogger.GetInstance().LogInfo(message);
 			}
@@ -858,7 +858,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 
 		protected override string GetLoggingInfo()
 		{
-			return StringDecoder.Decode("") + ((IdentifiedObject)search).GetLabel() +
+			return StringDecoder.Decode("") + search.GetLabel() +
 				StringDecoder.Decode("t");
 		}
 
@@ -881,7 +881,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 
 		private void NotifyParent()
 		{
-			FileSystemNode parent = ((FileSystemNode)search).Parent() as FileSystemNode;
+			FileSystemNode parent = search.Parent() as FileSystemNode;
 			if(parent == null)
 			{
 				throw new ValidationException(StringDecoder.Decode(""));

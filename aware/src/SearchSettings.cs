@@ -79,7 +79,7 @@ public class SearchSettings : ISerializable
 	/// <summary>
 	///		Default constructor using the default source and limits.
 	/// </summary>
-	public SearchSettings() : this(new System.Collections.ArrayList((System.Collections.ICollection)
+	public SearchSettings() : this(new System.Collections.ArrayList(
 		new object[] {SearchManager.Instance.DefaultStreamName}), 10, 10, 2, true)
 	{
 	}

@@ -855,7 +855,7 @@ public partial class SortableGridControl : GridControl
     private void StartEditing()
     {
         // required to get KeyDown events
-        ((GridControlBase)this).Focus();
+        Focus();
 
         if (!base.CurrentCell.HasCurrentCell)
         {

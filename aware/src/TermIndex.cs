@@ -46,7 +46,7 @@ public partial class  TermIndex: IdentifiedObject {
 			this.documents = (TermIndex2)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>59\u0019566?9.354"),typeof(TermIndex2));
 		}
 		else{
-			object id = (object)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>59\t3=)"),typeof(object));
+			object id = info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>59\t3=)"),typeof(object));
 			KeyedValueStore.Instance.Add(this, KeyedValueStore.PrimaryToken, id);
 		}
 	}

@@ -23,7 +23,7 @@ public abstract class TermRatingCommandBase : UiAction
 	protected override bool InternalPerform(Control sender)
 	{
 		ITermView view = ServiceLocator.GetThemeManager();
-		ChangeRatings(view.GetViewUID(), (IList)view.SelectedTerms, view.FocusedTerm);
+		ChangeRatings(view.GetViewUID(), view.SelectedTerms, view.FocusedTerm);
 		return true;
 	}
 

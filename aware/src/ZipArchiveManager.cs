@@ -14,7 +14,7 @@ public class ZipArchiveManager
 	private byte[]						buffer		= null;
 	private Crc32						crc			= null;
 
-	public ZipArchiveManager(): this((short) 4096)
+	public ZipArchiveManager(): this(4096)
 	{
 	}
 
