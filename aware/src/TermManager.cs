@@ -92,10 +92,10 @@ public partial class TermManager : SynchronizeInvokeBase
 	#region Public methods
 	public IList ListenForTerms(ulong uid, TermChangeHandler changeDelegate)
 	{	return (IList)Invoke(
-			new TermsListInvoker(GetTermsForPostAdd),
+			new TermsListInvoker(ListenForTermsHelper),
 			new object[] { uid, changeDelegate });
 	}
-	private IList GetTermsForPostAdd(ulong uid, TermChangeHandler changeDelegate)
+	private IList ListenForTermsHelper(ulong uid, TermChangeHandler changeDelegate)
 	{	ValidationException.RequireNonNull(changeDelegate);
 
 		TermIndex terms = TermManager.GetTermCollection(uid);
@@ -148,7 +148,7 @@ public partial class TermManager : SynchronizeInvokeBase
 		return results;
 	}
 	public void SetTermRating(ulong uid, System.Collections.IList termsList, int rating)
-	{	Invoke(new RatingCalculator(Invoke), new object[] { new Command(uid, termsList, rating) });
+	{	Invoke(new RatingCalculator(Invoke), new object[] { new SetRatingStrategy(uid, termsList, rating) });
 	}
 	public void ResetTermRatings(ulong uid, System.Collections.IList termsList)
 	{	Invoke(new RatingCalculator(Invoke), new object[] { new ResetRatingStrategy(uid, termsList) });
@@ -189,18 +189,18 @@ public partial class TermManager : SynchronizeInvokeBase
 	{	Invoke(new RatingCalculator(Invoke), new object[] { new RemoveTermsStrategy(uid, termsList) });
 	}
 	public System.Collections.ArrayList ImportTerms(ulong uid, string fileName)
-	{	return (System.Collections.ArrayList)Invoke(new ImportTermsInvoker(LoadHelper),
+	{	return (System.Collections.ArrayList)Invoke(new ImportTermsInvoker(ImportTermsHelper),
 			new object[] { uid, fileName });
 	}
-	private System.Collections.ArrayList LoadHelper(ulong uid, string fileName)
+	private System.Collections.ArrayList ImportTermsHelper(ulong uid, string fileName)
 	{	ValidationException.RequireNonNull(fileName);
 
 		throw new CategorizedException(Resources.ImportNotSupported);
 	}
 	public void ExportTerms(ulong uid, string fileName)
-	{	Invoke(new ExportTermsInvoker(WriteHelper), new object[] { uid, fileName });
+	{	Invoke(new ExportTermsInvoker(ExportTermsHelper), new object[] { uid, fileName });
 	}
-	private void WriteHelper(ulong uid, string fileName)
+	private void ExportTermsHelper(ulong uid, string fileName)
 	{	ValidationException.RequireNonNull(fileName);
 
 		throw new CategorizedException(Resources.ExportNotSupported);
@@ -213,8 +213,8 @@ public partial class TermManager : SynchronizeInvokeBase
 		return terms.TermCount > 0;
 	}
 	public void ReplaceTerm(ulong uid, string oldString, string newString)
-	{	Invoke(new TermManager.ReplaceTermInvoker(Update), new object[] { uid, oldString, newString }); }
-	private void Update(ulong uid, string termString, string newTermString)
+	{	Invoke(new TermManager.ReplaceTermInvoker(ReplaceTermHelper), new object[] { uid, oldString, newString }); }
+	private void ReplaceTermHelper(ulong uid, string termString, string newTermString)
 	{	ValidationException.RequireNonNull(termString, newTermString);
 
 		WordPair oldTerm = new WordPair(termString);
@@ -252,8 +252,7 @@ public partial class TermManager : SynchronizeInvokeBase
 		if (entry == null)
 		{	throw new ValidationException(Resources.ModuleStateBad); }
 
-		Delegate del;
-		del = entry.Delegate;
+		Delegate del = entry.Delegate;
 		object[] inputs = new object[2];
 		inputs[0] = entry.SenderUID;
 		inputs[1] = args;
@@ -406,14 +405,14 @@ public partial class TermManager : SynchronizeInvokeBase
 		}
 		#endregion
 	}
-	private class Command : TermStrategy
+	private class SetRatingStrategy : TermStrategy
 	{
 		#region Construction
-		public Command(ulong uid, IList termsList, int rating) : base(uid, termsList)
+		public SetRatingStrategy(ulong uid, IList termsList, int rating) : base(uid, termsList)
 		{	if (rating == -1)
 			{	throw new ValidationException(Resources.BadChangeRatingCommand); }
 			_rating = rating; }
-		protected Command(ulong uid, IList termsList)
+		protected SetRatingStrategy(ulong uid, IList termsList)
 			: this(uid, termsList, int.MinValue)
 		{}
 		#endregion
@@ -429,10 +428,10 @@ public partial class TermManager : SynchronizeInvokeBase
 				command.Add(new TermIndex.DisableTermCommand(terms, termText, loggingInfo)); }
 			if (terms.GetTermRating(termText) != Rating)
 			{	command.Add(new TermIndex.SetRatingCommand(terms, termText, Rating, loggingInfo));
-				SearchQuery aware = (IdentifiedObject.GetByUid(UID) as SearchQuery);
-				if (aware != null)
+				SearchQuery search = (IdentifiedObject.GetByUid(UID) as SearchQuery);
+				if (search != null)
 				{	command.Add(new Item.SetLevelCommand(
-							aware.GetLogGroup().FindItem(termText),
+							search.GetLogGroup().FindItem(termText),
 							Rating,
 							terms.MaxLevel,
 							loggingInfo)); } }
@@ -460,7 +459,7 @@ public partial class TermManager : SynchronizeInvokeBase
 		#endregion
 		private int _rating;
 	}
-	private class ResetRatingStrategy : Command
+	private class ResetRatingStrategy : SetRatingStrategy
 	{
 		public ResetRatingStrategy(ulong uid, IList termsList) : base(uid, termsList)
 		{ }
@@ -483,7 +482,7 @@ public partial class TermManager : SynchronizeInvokeBase
 			}
 		}
 	}
-	private class IncrementRatingStrategy : Command
+	private class IncrementRatingStrategy : SetRatingStrategy
 	{
 		#region Attributes
 		private TermItem _source;
@@ -511,7 +510,7 @@ public partial class TermManager : SynchronizeInvokeBase
 		#endregion
 	}
 
-	private class DecrementRatingStrategy : Command
+	private class DecrementRatingStrategy : SetRatingStrategy
 	{
 		private TermItem _source;
 
