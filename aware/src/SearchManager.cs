@@ -15,7 +15,7 @@ public partial class SearchManager
     #region Fields
 
     // This manager is a singleton.  This is the single instance of this manager.
-    private static SearchManager SoleEngine = null;
+    private static SearchManager instance = null;
     private static object creationSyncRoot = new object();
 
     /* These objects are used for synchronization purposes.  Threads calling methods or properties will
@@ -82,12 +82,12 @@ public partial class SearchManager
             lock (creationSyncRoot)
             {
                 failure = null;
-                if (SoleEngine == null)
+                if (instance == null)
                 {
-                    SoleEngine = new SearchManager();
+                    instance = new SearchManager();
                     try
                     {
-                        SoleEngine.loadedConfig = new ConfigStore(AwareEnvironment.UpdateDir);
+                        instance.loadedConfig = new ConfigStore(AwareEnvironment.UpdateDir);
                     }
                     catch (Exception e)
                     {
@@ -102,15 +102,15 @@ public partial class SearchManager
                                 AwareEnvironment.UpdateDir,
                                 StringDecoder.Decode(".")));
                         }
-                        SoleEngine.loadedConfig = null;
+                        instance.loadedConfig = null;
                     }
-                    SoleEngine.reloadStreams();
+                    instance.reloadStreams();
                 }
                 if (failure != null)
                 {
                     throw failure;
                 }
-                return SoleEngine;
+                return instance;
             }
         }
     }
