@@ -140,14 +140,14 @@ public class UriListDialog : Form
 	/// <summary>
 	/// 指定されたUri群を、ファイルの場合はローカルパス、それ以外はUri表記でリストに表示する。
 	/// </summary>
-	public void SetUris(ArrayList dir)
+	public void SetUris(ArrayList uris)
 	{
 		this.uriListBox.Items.Clear();
-		if(dir != null)
+		if(uris != null)
 		{
-			string[] pathsOrUrls = new string[dir.Count];
+			string[] pathsOrUrls = new string[uris.Count];
 			int childIndex	= 0;
-			foreach(Uri uri in dir)
+			foreach(Uri uri in uris)
 			{
 				pathsOrUrls[childIndex] =  uri.IsFile ? uri.LocalPath : uri.AbsoluteUri;
 				++childIndex;

@@ -32,14 +32,14 @@ public class UriPlaylistView : RatingListViewBase
 
 	//--------------------------------
 
-	public void AddUri(Uri uRI, int num)
+	public void AddUri(Uri uri, int rating)
 	{
 		System.EventArgs args;
 
-		ValidationException.RequireNonNull(new object[]{uRI});
+		ValidationException.RequireNonNull(new object[]{uri});
 
-		RatingListViewItem item = new RatingListViewItem(num, this.GetDisplayText(uRI));
-		item.Tag = uRI;
+		RatingListViewItem item = new RatingListViewItem(rating, this.GetDisplayText(uri));
+		item.Tag = uri;
 
 		BeginUpdate();
 		Scrollable = false;
@@ -47,7 +47,7 @@ public class UriPlaylistView : RatingListViewBase
 		Scrollable = true;
 		EndUpdate();
 
-		this.SelectUri(uRI);
+		this.SelectUri(uri);
 
 		if(uriChanged != null)
 		{
@@ -56,16 +56,16 @@ public class UriPlaylistView : RatingListViewBase
 		}
 	}
 	//--------------------------------
-	public void RemoveUri(Uri uRI)
+	public void RemoveUri(Uri uri)
 	{
 		System.EventArgs args;
 
-    ValidationException.RequireNonNull(new object[]{uRI});
+    ValidationException.RequireNonNull(new object[]{uri});
 
-		ListViewItem item = this.FindItem(uRI);
+		ListViewItem item = this.FindItem(uri);
 		if(item == null)
 		{
-			throw new ValidationException("" + this.GetDisplayText(uRI));
+			throw new ValidationException("" + this.GetDisplayText(uri));
 		}
 
 		BeginUpdate();
@@ -88,9 +88,9 @@ public class UriPlaylistView : RatingListViewBase
 	}
   
   //--------------------------------
-  public void SelectUri(Uri uRI)
+  public void SelectUri(Uri uri)
   {
-    ListViewItem item = this.FindItem(uRI);
+    ListViewItem item = this.FindItem(uri);
 		if(item == null)
 		{
 			throw new ValidationException("");
@@ -251,12 +251,12 @@ public class UriPlaylistView : RatingListViewBase
 #region Private Method
 
 	//--------------------------------
-	private ListViewItem FindItem(Uri uRI)
+	private ListViewItem FindItem(Uri uri)
 	{
     ListViewItem tracked = null;
 		foreach(ListViewItem item in Items)
 		{
-			if(((Uri)item.Tag).Equals(uRI))
+			if(((Uri)item.Tag).Equals(uri))
 			{
 				tracked = item;
 				break;
