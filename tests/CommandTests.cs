@@ -23,13 +23,13 @@ namespace aware.Tests
 		public CommandTests()
 		{
 			Directory.CreateDirectory(root);
-			ServiceLocator.SetDataContextInstance(tree);
+			ServiceLocator.SetTreeViewSelectionInstance(tree);
 		}
 
 		public void Dispose()
 		{
 			CommandRegistry.GetInstance().DisposeAll();
-			foreach (string field in new string[] { "mAWAREApplicationHelper", "mActionHelper", "mObjectDeterminationHelper" })
+			foreach (string field in new string[] { "mTreeViewSelection", "mSelectedDocumentView", "mTermView" })
 			{
 				typeof(ServiceLocator).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			}
@@ -455,7 +455,7 @@ namespace aware.Tests
 			Assert.False(Command(typeof(SelectionEnabledCommand)).Enabled());
 			Assert.False(Command(typeof(TwoStarRatingCommand)).Enabled());
 
-			ServiceLocator.SetSessionManagerInstance(new Documents(first, second));
+			ServiceLocator.SetSelectedDocumentViewInstance(new Documents(first, second));
 			Assert.True(Command(typeof(EnableOnSelectionCommand)).Enabled());
 			Assert.False(Command(typeof(DocumentPropertiesCommand)).Enabled());
 			Perform(typeof(TwoStarRatingCommand));
@@ -468,7 +468,7 @@ namespace aware.Tests
 			Perform(typeof(ClearSearchHistoryCommand));
 			Assert.Equal(2, DocumentService.GetInstance().GetDocumentList(search.UID).Count);
 
-			ServiceLocator.SetSessionManagerInstance(new Documents(first));
+			ServiceLocator.SetSelectedDocumentViewInstance(new Documents(first));
 			Assert.True(Command(typeof(DocumentPropertiesCommand)).Enabled());
 			Assert.True(Command(typeof(OpenDocumentCommand)).Enabled());
 			Assert.True(Command(typeof(OpenOriginalDocumentCommand)).Enabled());
@@ -482,7 +482,7 @@ namespace aware.Tests
 			System.IO.File.WriteAllText(path, "apple orchard");
 			DocumentService.GetInstance().ApplyChanges(0, new ArrayList(new object[] {
 				new DocumentService.AddDocumentChange(search.UID, new Uri(path), DocumentRatingConsts.UNRATED_RATING, "test") }));
-			ServiceLocator.SetSessionManagerInstance(new Documents(((FacadeDocument)DocumentService.GetInstance().GetDocumentList(search.UID)[0]).UID));
+			ServiceLocator.SetSelectedDocumentViewInstance(new Documents(((FacadeDocument)DocumentService.GetInstance().GetDocumentList(search.UID)[0]).UID));
 			// Mono here starts no desktop program for a file: the warning it then gives must not be the one for a missing file.
 			try
 			{
@@ -501,7 +501,7 @@ namespace aware.Tests
 			SearchQuery search = TermTests.NewSearch();
 			TermTests.AddText(search.UID, "apple orchard", DocumentRatingConsts.POSITIVE_RATING);
 			ulong document = ((FacadeDocument)DocumentService.GetInstance().GetDocumentList(search.UID)[0]).UID;
-			ServiceLocator.SetSessionManagerInstance(new Documents(document));
+			ServiceLocator.SetSelectedDocumentViewInstance(new Documents(document));
 			ArrayList shown = new ArrayList();
 			Perform(typeof(DocumentPropertiesCommand), Read(typeof(DocumentDetailsForm), shown));
 			Assert.True(shown.Contains(DocumentService.GetInstance().GetDocumentTitle(document)));
@@ -517,13 +517,13 @@ namespace aware.Tests
 			TermManager.TermItem wind = TermTests.Term(search, "wind turbine");
 			Assert.False(Command(typeof(DecrementRatingsCommand)).Enabled());
 
-			ServiceLocator.SetThemeManagerInstance(new Terms(search.UID, solar));
+			ServiceLocator.SetTermViewInstance(new Terms(search.UID, solar));
 			Assert.True(Command(typeof(EditTermCommand)).Enabled());
 			Perform(typeof(DecrementRatingsCommand));
 			Assert.True(TermTests.Term(search, "solar panel").Rating < solar.Rating);
 
 			int lowered = search.TermCollection.GetLevel("solar panel");
-			ServiceLocator.SetThemeManagerInstance(new Terms(search.UID, TermTests.Term(search, "solar panel"), wind));
+			ServiceLocator.SetTermViewInstance(new Terms(search.UID, TermTests.Term(search, "solar panel"), wind));
 			Assert.False(Command(typeof(EditTermCommand)).Enabled());
 			Perform(typeof(RemoveTermsCommand));
 			Assert.NotEqual(lowered, search.TermCollection.GetLevel("solar panel"));

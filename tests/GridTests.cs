@@ -129,15 +129,15 @@ namespace aware.Tests
 		/// <summary>Runs a test with the grid's selection as the document view of the commands.</summary>
 		private static void WithSelectionOf(DocumentGrid grid, Action test)
 		{
-			ISelectedDocumentView before = ServiceLocator.HasSessionManager() ? ServiceLocator.GetSessionManager() : null;
-			ServiceLocator.SetSessionManagerInstance(new GridSelection(grid));
+			ISelectedDocumentView before = ServiceLocator.HasSelectedDocumentView() ? ServiceLocator.GetSelectedDocumentView() : null;
+			ServiceLocator.SetSelectedDocumentViewInstance(new GridSelection(grid));
 			try
 			{
 				test();
 			}
 			finally
 			{
-				ServiceLocator.SetSessionManagerInstance(before ?? TestPanel.NoView());
+				ServiceLocator.SetSelectedDocumentViewInstance(before ?? TestPanel.NoView());
 			}
 		}
 
@@ -559,15 +559,15 @@ namespace aware.Tests
 
 		private static void WithTermsOf(SearchQuery search, Action test)
 		{
-			ITermView before = ServiceLocator.HasThemeManager() ? ServiceLocator.GetThemeManager() : null;
-			ServiceLocator.SetThemeManagerInstance(new SearchTerms(search.UID));
+			ITermView before = ServiceLocator.HasTermView() ? ServiceLocator.GetTermView() : null;
+			ServiceLocator.SetTermViewInstance(new SearchTerms(search.UID));
 			try
 			{
 				test();
 			}
 			finally
 			{
-				ServiceLocator.SetThemeManagerInstance(before ?? new SearchTerms(0));
+				ServiceLocator.SetTermViewInstance(before ?? new SearchTerms(0));
 			}
 		}
 

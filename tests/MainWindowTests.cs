@@ -43,7 +43,7 @@ namespace aware.Tests
 			window = new Window();
 			window.Show();
 			Application.DoEvents();
-			return ServiceLocator.GetDataContext().SelectedNode;
+			return ServiceLocator.GetTreeViewSelection().SelectedNode;
 		}
 
 		[Fact]

@@ -25,7 +25,7 @@ namespace aware.Tests
 			Form.Controls.Add(panel);
 			Form.Show();
 			Selection = (ITreeViewSelection)Field(panel, "controller");
-			ServiceLocator.SetDataContextInstance(Selection);
+			ServiceLocator.SetTreeViewSelectionInstance(Selection);
 			Tree = (TreeView)Field(panel, "treeView");
 			Selection.RestoreDisplayState(null);
 			Pump();
@@ -175,12 +175,12 @@ namespace aware.Tests
 				Assert.True(selection.IsDocumentContainerSelected());
 
 				window.Show(new TabbedView2(), project.UID);
-				Assert.Equal(DataFacade.GetInstance().GetSearchUid(project.UID), ServiceLocator.GetNavigationService().QuickSearchUid);
+				Assert.Equal(DataFacade.GetInstance().GetSearchUid(project.UID), ServiceLocator.GetQuickSearchSource().QuickSearchUid);
 				ExtendedTabbedView searchView = new ExtendedTabbedView();
 				window.Show(searchView, search.UID);
 				Assert.Equal(search.UID, searchView.Uid);
 				Assert.StartsWith("0 documents", ((StatusPanel)TreeWindow.Field(searchView, "statusPanel")).Status);
-				Assert.True(ServiceLocator.GetLocalizationManager().IsViewReady());
+				Assert.True(ServiceLocator.GetKeywordSource().IsViewReady());
 			}
 		}
 
@@ -241,7 +241,7 @@ namespace aware.Tests
 			{
 				terms.CreateControl();
 				terms.UpdateView(search.UID, new Hashtable());
-				Assert.Same(terms, ServiceLocator.GetThemeManager());
+				Assert.Same(terms, ServiceLocator.GetTermView());
 				Assert.Equal(search.UID, terms.GetViewUID());
 				Assert.Equal(1, terms.TermCount);
 

@@ -49,7 +49,7 @@ public class ClipboardTextCellRenderer : GridTextBoxCellRenderer, SortableGridCo
 		string text = TextBoxText.Trim();
 		if (term != null && text.Length > 0 && text != term.Text)
 		{
-			TermManager.GetInstance().ReplaceTerm(ServiceLocator.GetThemeManager().GetViewUID(), term.Text, text);
+			TermManager.GetInstance().ReplaceTerm(ServiceLocator.GetTermView().GetViewUID(), term.Text, text);
 		}
 		return true;
 	}

@@ -28,8 +28,8 @@ public partial class DocumentGridPanel : HelpAwarePanel
     {
         // If we're being created, then we need a default view state
         // for the document panes...
-        if (!ServiceLocator.HasSessionManager())
-            ServiceLocator.SetSessionManagerInstance(CreateDocumentViewState(null));
+        if (!ServiceLocator.HasSelectedDocumentView())
+            ServiceLocator.SetSelectedDocumentViewInstance(CreateDocumentViewState(null));
 
         documentChangedHandler = new DocumentService.DocumentChangedDelegate(OnCollectionChanged);
     }
@@ -52,7 +52,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
             documentGrid.SaveGridSettings(viewSettings);
             RemoveFacadeEventHandlers();
             DetachSelection();
-            ServiceLocator.SetSessionManagerInstance(CreateDocumentViewState(null));
+            ServiceLocator.SetSelectedDocumentViewInstance(CreateDocumentViewState(null));
             SetFlags(documentId);
             documentGrid.VScroll = false;
             documentGrid.HScroll = false;
@@ -69,7 +69,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
         IList docs = SyncDocumentFacadeEventHandlers();
         ReinitializeView(viewSettings, docs);
         AttachSelection();
-        ServiceLocator.SetSessionManagerInstance(CreateDocumentViewState(documentGrid));
+        ServiceLocator.SetSelectedDocumentViewInstance(CreateDocumentViewState(documentGrid));
     }
 
     /// <summary>

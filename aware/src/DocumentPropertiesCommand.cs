@@ -26,7 +26,7 @@ public class DocumentPropertiesCommand : UiAction
 		DocumentDetailsForm form = new DocumentDetailsForm();
 		try
 		{
-			form.ShowDocument(document, ServiceLocator.GetSessionManager().IsSelectedDocumentResult());
+			form.ShowDocument(document, ServiceLocator.GetSelectedDocumentView().IsSelectedDocumentResult());
 			form.ShowDialog(sender == null ? null : sender.FindForm());
 		}
 		finally

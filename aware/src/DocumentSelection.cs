@@ -15,10 +15,10 @@ public class DocumentSelection
 	/// </summary>
 	public static ArrayList Ids()
 	{
-		if (!ServiceLocator.HasSessionManager() || !ServiceLocator.GetSessionManager().IsViewReady())
+		if (!ServiceLocator.HasSelectedDocumentView() || !ServiceLocator.GetSelectedDocumentView().IsViewReady())
 		{
 			return new ArrayList();
 		}
-		return ServiceLocator.GetSessionManager().GetSelectedDocumentIds();
+		return ServiceLocator.GetSelectedDocumentView().GetSelectedDocumentIds();
 	}
 }

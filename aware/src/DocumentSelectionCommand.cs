@@ -24,7 +24,7 @@ public class DocumentSelectionCommand : UiAction
 	protected override bool InternalPerform(Control sender)
 	{
 		ulong uid = NodeSelection.Uid();
-		string name = ServiceLocator.GetDataContext().SelectedNodeName;
+		string name = ServiceLocator.GetTreeViewSelection().SelectedNodeName;
 		Form owner = sender == null ? null : sender.FindForm();
 		string text;
 		TextPromptDialog prompt = new TextPromptDialog("Find the documents of " + name + " that contain:", "Find in documents");

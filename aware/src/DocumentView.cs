@@ -44,7 +44,7 @@ public class DocumentView : ViewBase
 	public override void ReinitializeView(ulong uid)
 	{
 		currentUid = uid;
-		titleLabel.Text = ServiceLocator.GetDataContext().SelectedNodeName;
+		titleLabel.Text = ServiceLocator.GetTreeViewSelection().SelectedNodeName;
 	}
 
 	public override void SaveViewSettings()

@@ -15,11 +15,11 @@ public class EditTermCommand : UiAction
 
 	public override void Update()
 	{
-		Enabled(TermRatingCommandBase.AreTermsSelected() && ServiceLocator.GetThemeManager().FocusedTerm != null && !ServiceLocator.GetThemeManager().AreAnyNonFocusTermsSelected);
+		Enabled(TermRatingCommandBase.AreTermsSelected() && ServiceLocator.GetTermView().FocusedTerm != null && !ServiceLocator.GetTermView().AreAnyNonFocusTermsSelected);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		return ServiceLocator.GetThemeManager().FocusedTerm != null;
+		return ServiceLocator.GetTermView().FocusedTerm != null;
 	}
 }

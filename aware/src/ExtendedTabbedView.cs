@@ -163,7 +163,7 @@ public partial class ExtendedTabbedView : TabbedViewBase
         this.termEditor.UpdateView(0, base.currentState);
         this.documentGrid.SwitchDocument(0, base.currentState);
         this.detailPanel.SetFlags(0);
-        this.SetTitle(ServiceLocator.GetDataContext().SelectedNodeName);
+        this.SetTitle(ServiceLocator.GetTreeViewSelection().SelectedNodeName);
         if (this.tabControl.SelectedTab != this.resultsTab)
         {
             if (this.tabControl.SelectedTab != this.termsTab)

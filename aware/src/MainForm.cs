@@ -224,9 +224,9 @@ public partial class MainForm : Form {
 
     this.LoadState();
 
-    ServiceLocator.GetDataContext().AddAfterSelectionHandler(new TreeViewEventHandler(this.OnAfterSelect));
+    ServiceLocator.GetTreeViewSelection().AddAfterSelectionHandler(new TreeViewEventHandler(this.OnAfterSelect));
 
-    this.OnAfterSelect(null, new TreeViewEventArgs(ServiceLocator.GetDataContext().SelectedNode));
+    this.OnAfterSelect(null, new TreeViewEventArgs(ServiceLocator.GetTreeViewSelection().SelectedNode));
 
     if (backend == null) {
       throw new ValidationException(StringDecoder.Decode("1/0pK+E2gK65/NVrOL8zWbQ9Y1mP27t1Lh1e+gxlAn8UoblPg2KgRlKLiCmgTEwTZzkNsCplWWwCyM9nbQ5h52G2ufVPt/nEklmfAZhGIr+t5Pgq1zUfUdmxHll9HFovAbyDTWuLNr7b5+wiT7QmL+A=="));
@@ -344,7 +344,7 @@ public partial class MainForm : Form {
         serializer.Serialize(configurationFile, false);
       }
 
-      System.Collections.ArrayList displayState = ServiceLocator.GetDataContext().GetDisplayState();
+      System.Collections.ArrayList displayState = ServiceLocator.GetTreeViewSelection().GetDisplayState();
       serializer.Serialize(configurationFile, displayState);
 
       ViewBase viewFrame = this.GetCurrentView();
@@ -424,7 +424,7 @@ public partial class MainForm : Form {
         TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==2") + ex3.Message);
       }
     } finally {
-      ServiceLocator.GetDataContext().RestoreDisplayState(displayState);
+      ServiceLocator.GetTreeViewSelection().RestoreDisplayState(displayState);
     }
   }
 
@@ -772,8 +772,8 @@ public partial class MainForm : Form {
 
     ulong target;
 
-    if (rating.PageDestination == BrowserRating.Destination.CURRENT && ServiceLocator.GetDataContext().IsDocumentContainerSelected()) {
-      target = ServiceLocator.GetDataContext().SelectedNodeId;
+    if (rating.PageDestination == BrowserRating.Destination.CURRENT && ServiceLocator.GetTreeViewSelection().IsDocumentContainerSelected()) {
+      target = ServiceLocator.GetTreeViewSelection().SelectedNodeId;
     } else if (rating.PageDestination == BrowserRating.Destination.FILE_LATER) {
       target = ConnectionState.GetInstance().GetConnectionSettings().UID;
     } else {

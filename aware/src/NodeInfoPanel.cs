@@ -72,8 +72,8 @@ public class NodeInfoPanel : HelpAwarePanel
             }
             base.SetFlags(nodeId);
             SubscribeToChanges();
-            nodeImage = ServiceLocator.GetDataContext().SelectedNodeImage;
-            nodeName = ServiceLocator.GetDataContext().SelectedNodeName;
+            nodeImage = ServiceLocator.GetTreeViewSelection().SelectedNodeImage;
+            nodeName = ServiceLocator.GetTreeViewSelection().SelectedNodeName;
         }
 
         iconBox.Image = nodeImage;

@@ -16,11 +16,11 @@ public class NodeSelection
 	/// </summary>
 	public static bool Exists()
 	{
-		if (!ServiceLocator.HasDataContext())
+		if (!ServiceLocator.HasTreeViewSelection())
 		{
 			return false;
 		}
-		TreeNode node = ServiceLocator.GetDataContext().SelectedNode;
+		TreeNode node = ServiceLocator.GetTreeViewSelection().SelectedNode;
 		return node != null && node.Tag is ResultsPanel.NodeKey;
 	}
 
@@ -73,7 +73,7 @@ public class NodeSelection
 	/// </summary>
 	public static bool IsSearchRunning()
 	{
-		return ServiceLocator.HasDataContext() && ServiceLocator.GetDataContext().IsAnySearchRunning;
+		return ServiceLocator.HasTreeViewSelection() && ServiceLocator.GetTreeViewSelection().IsAnySearchRunning;
 	}
 
 	/// <summary>
@@ -104,6 +104,6 @@ public class NodeSelection
 		{
 			throw new ValidationException("No item of the workspace is selected.");
 		}
-		return (ResultsPanel.NodeKey)ServiceLocator.GetDataContext().SelectedNode.Tag;
+		return (ResultsPanel.NodeKey)ServiceLocator.GetTreeViewSelection().SelectedNode.Tag;
 	}
 }

@@ -18,13 +18,13 @@ public class PlaceholderCommand : UiAction
 	{
 		bool selected = DocumentSelection.Ids().Count > 0;
 		Enabled(selected);
-		Checked = selected && ServiceLocator.GetSessionManager().IsSelectedDocumentIgnored();
+		Checked = selected && ServiceLocator.GetSelectedDocumentView().IsSelectedDocumentIgnored();
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
 		ArrayList documentIds = DocumentSelection.Ids();
-		bool ignore = !ServiceLocator.GetSessionManager().IsSelectedDocumentIgnored();
+		bool ignore = !ServiceLocator.GetSelectedDocumentView().IsSelectedDocumentIgnored();
 		DocumentService.GetInstance().SetIgnoreSites(CommandRegistry.ActiveFlags(), documentIds, ignore);
 		CommandRegistry.a().UpdateAll();
 		return true;

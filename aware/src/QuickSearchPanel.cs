@@ -27,8 +27,8 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		searchTerms = new SearchTermsState();
 
 		/*Install the QueryPanelPanel delegate*/
-		if(!ServiceLocator.HasNavigationService()) {
-			ServiceLocator.SetNavigationServiceInstance(new QuickSearchAdapter(null));
+		if(!ServiceLocator.HasQuickSearchSource()) {
+			ServiceLocator.SetQuickSearchSourceInstance(new QuickSearchAdapter(null));
 		}
 		InstallEventHandlers();
 		InstallHelpHandlers();
@@ -423,7 +423,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] = searchNameTextBox.Text.Trim();
 		RemoveEventHandlers();
 		searchTerms.Release ();
-        ServiceLocator.SetNavigationServiceInstance(new QuickSearchAdapter(null));
+        ServiceLocator.SetQuickSearchSourceInstance(new QuickSearchAdapter(null));
     }
     private void RestoreViewState(System.Collections.Hashtable viewSettings) {
         bool hasStoredName = viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")) 
@@ -438,7 +438,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		documentCountLabel.Text = documents.Count.ToString ();
 		AdjustCountLabel();
         SelectCurrentSource();
-		ServiceLocator.SetNavigationServiceInstance(new QuickSearchAdapter(this));
+		ServiceLocator.SetQuickSearchSourceInstance(new QuickSearchAdapter(this));
     }
 
     private void SelectCurrentSource() {

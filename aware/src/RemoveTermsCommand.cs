@@ -21,7 +21,7 @@ public class RemoveTermsCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ITermView view = ServiceLocator.GetThemeManager();
+		ITermView view = ServiceLocator.GetTermView();
 		TermManager.GetInstance().ResetTermRatings(view.GetViewUID(), (IList)view.SelectedTerms);
 		return true;
 	}

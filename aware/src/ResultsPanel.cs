@@ -48,15 +48,15 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
         InitializeTree();
         CreateContextMenus();
         controller = new TreeController(this);
-        if (!ServiceLocator.HasDataContext() || !TreeController.IsAttached(ServiceLocator.GetDataContext())) {
-            ServiceLocator.SetDataContextInstance(controller);
+        if (!ServiceLocator.HasTreeViewSelection() || !TreeController.IsAttached(ServiceLocator.GetTreeViewSelection())) {
+            ServiceLocator.SetTreeViewSelectionInstance(controller);
         }
     }
 
     protected override void Dispose(bool disposing) {
         if (disposing) {
-            if ((object)ServiceLocator.GetDataContext() == controller) {
-                ServiceLocator.SetDataContextInstance(new TreeController(null));
+            if ((object)ServiceLocator.GetTreeViewSelection() == controller) {
+                ServiceLocator.SetTreeViewSelectionInstance(new TreeController(null));
             }
             controller.Detach();
             controller = null;
@@ -357,7 +357,7 @@ public partial class ResultsPanel : System.Windows.Forms.UserControl {
             get {
                 bool searching = false;
                 if (owner != null) {
-                    ulong id = ServiceLocator.GetNavigationService().QuickSearchUid;
+                    ulong id = ServiceLocator.GetQuickSearchSource().QuickSearchUid;
                     if (id == 0ul) {
                         id = SelectedNodeId;
                     }

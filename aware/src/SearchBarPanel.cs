@@ -17,9 +17,9 @@ public class SearchBarPanel : HelpAwarePanel, IKeywordSource
 
     public SearchBarPanel()
     {
-        if (!ServiceLocator.HasLocalizationManager())
+        if (!ServiceLocator.HasKeywordSource())
         {
-            ServiceLocator.SetLocalizationManagerInstance(this);
+            ServiceLocator.SetKeywordSourceInstance(this);
         }
     }
 
@@ -30,9 +30,9 @@ public class SearchBarPanel : HelpAwarePanel, IKeywordSource
     {
         if (active)
         {
-            searchUid = ServiceLocator.GetDataContext().SelectedNodeId;
+            searchUid = ServiceLocator.GetTreeViewSelection().SelectedNodeId;
             keywordsTextBox.Text = DataFacade.GetInstance().cds(searchUid);
-            ServiceLocator.SetLocalizationManagerInstance(this);
+            ServiceLocator.SetKeywordSourceInstance(this);
         }
         else
         {
@@ -162,7 +162,7 @@ public class SearchBarPanel : HelpAwarePanel, IKeywordSource
     {
         public override void Update()
         {
-            Enabled(IsKeywordSearchReady() && !ServiceLocator.GetDataContext().IsSearching);
+            Enabled(IsKeywordSearchReady() && !ServiceLocator.GetTreeViewSelection().IsSearching);
         }
     }
 }

@@ -93,13 +93,13 @@ public abstract class SeedQueryCommand : UiAction
 		{
 			return string.Empty;
 		}
-		if (ServiceLocator.HasLocalizationManager() && ServiceLocator.GetLocalizationManager().IsViewReady())
+		if (ServiceLocator.HasKeywordSource() && ServiceLocator.GetKeywordSource().IsViewReady())
 		{
-			keywords = ServiceLocator.GetLocalizationManager().Keywords;
+			keywords = ServiceLocator.GetKeywordSource().Keywords;
 		}
-		else if (ServiceLocator.HasNavigationService())
+		else if (ServiceLocator.HasQuickSearchSource())
 		{
-			IQuickSearchSource quickSearch = ServiceLocator.GetNavigationService();
+			IQuickSearchSource quickSearch = ServiceLocator.GetQuickSearchSource();
 			if (quickSearch.IsViewReady() && quickSearch.QuickSearchUid != 0 && quickSearch.QuickSearchUid == SearchUid())
 			{
 				keywords = quickSearch.Keywords;

@@ -20,7 +20,7 @@ public class SelectNodeCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		TreeNode node = ServiceLocator.GetDataContext().SelectedNode;
+		TreeNode node = ServiceLocator.GetTreeViewSelection().SelectedNode;
 		TreeView tree = node.TreeView;
 		node.Expand();
 		if (tree != null)

@@ -1,78 +1,78 @@
 public class ServiceLocator {
 	public ServiceLocator() { }
 
-	static private ITermView mObjectDeterminationHelper = null;
-	static public ITermView GetThemeManager() {
-		if (mObjectDeterminationHelper == null) {
+	static private ITermView mTermView = null;
+	static public ITermView GetTermView() {
+		if (mTermView == null) {
 			throw new ValidationException(StringDecoder.Decode(""));
 		}
-		return mObjectDeterminationHelper;
+		return mTermView;
 	}
-	static public void SetThemeManagerInstance(ITermView value) {
+	static public void SetTermViewInstance(ITermView value) {
 		ValidationException.RequireNonNull(new object[] { value });
-		mObjectDeterminationHelper = value;
+		mTermView = value;
 	}
-	static public bool HasThemeManager() {
-		return (mObjectDeterminationHelper != null);
+	static public bool HasTermView() {
+		return (mTermView != null);
 	}
 
-	static private IKeywordSource mServiceConfigurationHelper = null;
-	static public IKeywordSource GetLocalizationManager() {
-		if (mServiceConfigurationHelper == null) {
+	static private IKeywordSource mKeywordSource = null;
+	static public IKeywordSource GetKeywordSource() {
+		if (mKeywordSource == null) {
 			throw new ValidationException(StringDecoder.Decode(""));
 		}
-		return mServiceConfigurationHelper;
+		return mKeywordSource;
 	}
-	static public void SetLocalizationManagerInstance(IKeywordSource value) {
+	static public void SetKeywordSourceInstance(IKeywordSource value) {
 		ValidationException.RequireNonNull(new object[] { value });
-		mServiceConfigurationHelper = value;
+		mKeywordSource = value;
 	}
-	static public bool HasLocalizationManager() {
-		return (mServiceConfigurationHelper != null);
+	static public bool HasKeywordSource() {
+		return (mKeywordSource != null);
 	}
 
-	static private ITreeViewSelection mAWAREApplicationHelper = null;
-	static public ITreeViewSelection GetDataContext() {
-		if (mAWAREApplicationHelper == null) {
+	static private ITreeViewSelection mTreeViewSelection = null;
+	static public ITreeViewSelection GetTreeViewSelection() {
+		if (mTreeViewSelection == null) {
 			throw new ValidationException(StringDecoder.Decode(""));
 		}
-		return mAWAREApplicationHelper;
+		return mTreeViewSelection;
 	}
-	static public void SetDataContextInstance(ITreeViewSelection value) {
+	static public void SetTreeViewSelectionInstance(ITreeViewSelection value) {
 		ValidationException.RequireNonNull(new object[] { value });
-		mAWAREApplicationHelper = value;
+		mTreeViewSelection = value;
 	}
-	static public bool HasDataContext() {
-		return (mAWAREApplicationHelper != null);
+	static public bool HasTreeViewSelection() {
+		return (mTreeViewSelection != null);
 	}
 
-	static private ISelectedDocumentView mActionHelper = null;
-	static public ISelectedDocumentView GetSessionManager() {
-		if (mActionHelper == null) {
+	static private ISelectedDocumentView mSelectedDocumentView = null;
+	static public ISelectedDocumentView GetSelectedDocumentView() {
+		if (mSelectedDocumentView == null) {
 			throw new ValidationException(StringDecoder.Decode(""));
 		}
-		return mActionHelper;
+		return mSelectedDocumentView;
 	}
-	static public void SetSessionManagerInstance(ISelectedDocumentView value) {
+	static public void SetSelectedDocumentViewInstance(ISelectedDocumentView value) {
 		ValidationException.RequireNonNull(new object[] { value });
-		mActionHelper = value;
+		mSelectedDocumentView = value;
 	}
-	static public bool HasSessionManager() {
-		return (mActionHelper != null);
+	static public bool HasSelectedDocumentView() {
+		return (mSelectedDocumentView != null);
 	}
 
-	static private IQuickSearchSource mClientHelper = null;
-	static public IQuickSearchSource GetNavigationService() {
-		if (mClientHelper == null) {
+	static private IQuickSearchSource mQuickSearchSource = null;
+	static public IQuickSearchSource GetQuickSearchSource() {
+		if (mQuickSearchSource == null) {
 			throw new ValidationException(StringDecoder.Decode(""));
 		}
-		return mClientHelper;
+		return mQuickSearchSource;
 	}
-	static public void SetNavigationServiceInstance(IQuickSearchSource value) {
+	static public void SetQuickSearchSourceInstance(IQuickSearchSource value) {
 		ValidationException.RequireNonNull(new object[] { value });
-		mClientHelper = value;
+		mQuickSearchSource = value;
 	}
-	static public bool HasNavigationService() {
-		return (mClientHelper != null);
+	static public bool HasQuickSearchSource() {
+		return (mQuickSearchSource != null);
 	}
 }

@@ -88,7 +88,7 @@ public class TabbedView2 : TabbedViewBase
     {
         this.searchPanel.SwitchDocument(0, base.currentState);
         this.detailPanel.SetFlags(0);
-        this.SetTitle(ServiceLocator.GetDataContext().SelectedNodeName);
+        this.SetTitle(ServiceLocator.GetTreeViewSelection().SelectedNodeName);
         if (this.tabControl.SelectedTab != this.searchTab)
         {
             if (this.tabControl.SelectedTab == this.detailTab)

@@ -47,7 +47,7 @@ public abstract class TabbedViewBase : ViewBase
 	{
 		currentUid = uid;
 		currentState = GetViewState();
-		SetTitle(ServiceLocator.GetDataContext().SelectedNodeName);
+		SetTitle(ServiceLocator.GetTreeViewSelection().SelectedNodeName);
 	}
 
 	public virtual void SuspendDrawing()
@@ -64,7 +64,7 @@ public abstract class TabbedViewBase : ViewBase
 	public void SetTitle(string title)
 	{
 		titleLabel.Text = title;
-		titleImage.Image = ServiceLocator.GetDataContext().SelectedNodeImage;
+		titleImage.Image = ServiceLocator.GetTreeViewSelection().SelectedNodeImage;
 	}
 
 	/// <summary>

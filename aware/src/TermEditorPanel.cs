@@ -19,9 +19,9 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
     public TermEditorPanel(Size size) : base(size)
     {
         termChangeHandler = new TermManager.TermChangeHandler(OnTermsChanged);
-        if (!ServiceLocator.HasThemeManager())
+        if (!ServiceLocator.HasTermView())
         {
-            ServiceLocator.SetThemeManagerInstance(this);
+            ServiceLocator.SetTermViewInstance(this);
         }
     }
 
@@ -61,7 +61,7 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
         }
         termGrid.LoadItems(TermManager.GetInstance().ListenForTerms(uid, termChangeHandler), state);
         termGrid.SubscribeEvents();
-        ServiceLocator.SetThemeManagerInstance(this);
+        ServiceLocator.SetTermViewInstance(this);
     }
 
     #region ITermView

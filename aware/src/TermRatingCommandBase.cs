@@ -17,12 +17,12 @@ public abstract class TermRatingCommandBase : UiAction
 
 	public override void Update()
 	{
-		Enabled(TermRatingCommandBase.AreTermsSelected() && ServiceLocator.GetThemeManager().FocusedTerm != null);
+		Enabled(TermRatingCommandBase.AreTermsSelected() && ServiceLocator.GetTermView().FocusedTerm != null);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ITermView view = ServiceLocator.GetThemeManager();
+		ITermView view = ServiceLocator.GetTermView();
 		ChangeRatings(view.GetViewUID(), view.SelectedTerms, view.FocusedTerm);
 		return true;
 	}
@@ -32,11 +32,11 @@ public abstract class TermRatingCommandBase : UiAction
 	/// </summary>
 	public static bool AreTermsSelected()
 	{
-		if (!ServiceLocator.HasThemeManager())
+		if (!ServiceLocator.HasTermView())
 		{
 			return false;
 		}
-		ITermView view = ServiceLocator.GetThemeManager();
+		ITermView view = ServiceLocator.GetTermView();
 		return view.IsViewReady() && !view.IsTermEdited && !view.IsNewTermEdited && view.AreAnyTermsSelected;
 	}
 }

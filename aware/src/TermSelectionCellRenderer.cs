@@ -83,7 +83,7 @@ public class TermSelectionCellRenderer : GridCellRendererBase, SortableGridContr
 		{
 			terms = new ArrayList(new object[] { term });
 		}
-		ulong uid = ServiceLocator.GetThemeManager().GetViewUID();
+		ulong uid = ServiceLocator.GetTermView().GetViewUID();
 		if (term.IsCustomTerm())
 		{
 			TermManager.GetInstance().RemoveExistingTerms(uid, terms);

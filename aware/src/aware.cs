@@ -24,7 +24,7 @@ public class SelectedNodeOperation : ImportCommandBase
 
 	protected override bool InternalPerform(Control sender)
 	{
-		this.selectedNodeId = ServiceLocator.GetDataContext().SelectedNodeId;
+		this.selectedNodeId = ServiceLocator.GetTreeViewSelection().SelectedNodeId;
 		return base.InternalPerform(sender);
 	}
 
@@ -53,7 +53,7 @@ public class ValidatedOperation : ImportCommandBase
 
 	public override void Update()
 	{
-        Enabled(!ServiceLocator.GetDataContext().IsAnySearchRunning);
+        Enabled(!ServiceLocator.GetTreeViewSelection().IsAnySearchRunning);
 	}
 
 	protected override void ProcessOperation()
@@ -98,7 +98,7 @@ public class ShowDialogCommand : UiAction
 
 	public override void Update()
 	{
-        Enabled(!ServiceLocator.GetDataContext().IsAnySearchRunning);
+        Enabled(!ServiceLocator.GetTreeViewSelection().IsAnySearchRunning);
 	}
 
 	protected override bool InternalPerform(Control sender)
@@ -144,15 +144,15 @@ public class QuickSearchCommand : UiAction
 
 	public override void Update()
 	{
-		IQuickSearchSource source = ServiceLocator.GetNavigationService();
-		Enabled((source.Keywords.Trim().Length > 0 || source.SearchingTermsExist()) && !ServiceLocator.GetDataContext().IsSearching && source.QuickSearchUid != 0uL);
+		IQuickSearchSource source = ServiceLocator.GetQuickSearchSource();
+		Enabled((source.Keywords.Trim().Length > 0 || source.SearchingTermsExist()) && !ServiceLocator.GetTreeViewSelection().IsSearching && source.QuickSearchUid != 0uL);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
 		AsyncInvoker invoker = new AsyncInvoker(sender);
 		AsyncInvoker.AsyncAction action = new AsyncInvoker.AsyncAction(this.RunQuickSearch);
-        IQuickSearchSource source = ServiceLocator.GetNavigationService();
+        IQuickSearchSource source = ServiceLocator.GetQuickSearchSource();
         invoker.InvokeAsync(action, new object[] { source.QuickSearchUid, source.QuickSearchName });
 		return true;
 	}
@@ -318,12 +318,12 @@ public class RenameNodeCommand : UiAction
 
 	public override void Update()
 	{
-        Enabled(ServiceLocator.GetDataContext().TreeViewContainsFocus && ServiceLocator.GetDataContext().IsEditableNodeSelected());
+        Enabled(ServiceLocator.GetTreeViewSelection().TreeViewContainsFocus && ServiceLocator.GetTreeViewSelection().IsEditableNodeSelected());
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
-		TreeNode node = ServiceLocator.GetDataContext().SelectedNode;
+		TreeNode node = ServiceLocator.GetTreeViewSelection().SelectedNode;
 		if (!node.IsEditing)
 		{
 			node.BeginEdit();
@@ -341,12 +341,12 @@ public class RemoveSelectedTermsCommand : UiAction
 
 	public override void Update()
 	{
-		if (!ServiceLocator.HasThemeManager())
+		if (!ServiceLocator.HasTermView())
 		{
 			Enabled(false);
 			return;
 		}
-		ITermView view = ServiceLocator.GetThemeManager();
+		ITermView view = ServiceLocator.GetTermView();
 		if (view.IsTermEdited)
 		{
 			Enabled(false);
@@ -366,7 +366,7 @@ public class RemoveSelectedTermsCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ITermView view = ServiceLocator.GetThemeManager();
+		ITermView view = ServiceLocator.GetTermView();
 		TermManager.GetInstance().RemoveExistingTerms(view.GetViewUID(), (IList)view.SelectedTerms);
 		return true;
 	}
@@ -419,7 +419,7 @@ public class SeedSearchCommand : SeedQueryCommand
 
 	public override void Update()
 	{
-        Enabled(IsKeywordSearchReady() && !ServiceLocator.GetDataContext().IsSearching);
+        Enabled(IsKeywordSearchReady() && !ServiceLocator.GetTreeViewSelection().IsSearching);
 	}
 
 	protected override bool UseSeedQuery()
@@ -440,7 +440,7 @@ public class EnableOnSelectionCommand : UiAction
 	public override void Update()
 	{
 		bool documentsSelected = DocumentSelection.Ids().Count > 0;
-		bool termsSelectable = ServiceLocator.HasThemeManager() && ServiceLocator.GetThemeManager().AreAnyTermsVisible && !ServiceLocator.GetThemeManager().IsTermEdited && !ServiceLocator.GetThemeManager().IsNewTermEdited;
+		bool termsSelectable = ServiceLocator.HasTermView() && ServiceLocator.GetTermView().AreAnyTermsVisible && !ServiceLocator.GetTermView().IsTermEdited && !ServiceLocator.GetTermView().IsNewTermEdited;
 		Enabled(documentsSelected || termsSelectable);
 	}
 
@@ -542,7 +542,7 @@ public class OpenDocumentCommand : UiAction
 
 	protected override bool InternalPerform(Control sender)
 	{
-		ISelectedDocumentView view = ServiceLocator.GetSessionManager();
+		ISelectedDocumentView view = ServiceLocator.GetSelectedDocumentView();
 		DocumentService documents = DocumentService.GetInstance();
 		ArrayList documentIds = view.GetSelectedDocumentIds();
 		ulong documentId = (ulong)documentIds[0];
@@ -570,7 +570,7 @@ public class OpenDocumentCommand : UiAction
 	{
 		bool launched = false;
 		com.renbeNor.aware.presentation.toolbar.ViewerLaunch launch = new com.renbeNor.aware.presentation.toolbar.ViewerLaunch(new Uri(path));
-		ArrayList documentIds = ServiceLocator.GetSessionManager().GetSelectedDocumentIds();
+		ArrayList documentIds = ServiceLocator.GetSelectedDocumentView().GetSelectedDocumentIds();
 		launch.UID = (ulong)documentIds[0];
 		OpenDocumentCommand.launchQueue.Enqueue(launch);
 		try
@@ -699,13 +699,13 @@ public class OpenOriginalDocumentCommand : OpenDocumentCommand
 
 	public override void Update()
 	{
-		Enabled(DocumentSelection.Ids().Count == 1 && ServiceLocator.GetSessionManager().GetSelectedDocumentOriginalUri() != null);
+		Enabled(DocumentSelection.Ids().Count == 1 && ServiceLocator.GetSelectedDocumentView().GetSelectedDocumentOriginalUri() != null);
 	}
 
 	protected override bool InternalPerform(Control sender)
 	{
 		bool launched = false;
-		Uri originalUri = ServiceLocator.GetSessionManager().GetSelectedDocumentOriginalUri();
+		Uri originalUri = ServiceLocator.GetSelectedDocumentView().GetSelectedDocumentOriginalUri();
 		if (originalUri.IsFile)
 		{
 			launched = ToolTip(originalUri.LocalPath);
