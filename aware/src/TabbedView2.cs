@@ -11,7 +11,6 @@ public class TabbedView2 : TabbedViewBase
     public TabbedView2()
     {
         this.assignDocumentsHandler = new UiAction.ActionHandler(this.ShowSearchTab);
-        return;
     }
 
     public override void ReinitializeView(ulong uid)
@@ -19,26 +18,22 @@ public class TabbedView2 : TabbedViewBase
         base.ReinitializeView(uid);
         this.tabControl.SelectedTab = null;
         this.tabControl.SelectedTab = this.searchTab;
-        return;
     }
 
     public override void SuspendDrawing()
     {
         this.detailPanel.SuspendLayouts();
-        return;
     }
 
     public override void ResumeDrawing()
     {
         this.detailPanel.ResumeLayouts();
-        return;
     }
 
     public override void SaveViewSettings()
     {
         this.searchPanel.SwitchDocument(0, base.currentState);
         this.detailPanel.SetFlags(0);
-        return;
     }
 
     protected override void InitializeControls()
@@ -47,7 +42,6 @@ public class TabbedView2 : TabbedViewBase
         this.InitializeLayout();
         FormStyler.ApplyFlatStyle(this);
         base.tabControl.SelectedIndexChanged += new System.EventHandler(this.OnSelectedTabChanged);
-        return;
     }
 
     protected override void InitializeHelp()
@@ -56,7 +50,6 @@ public class TabbedView2 : TabbedViewBase
         helpProvider.HelpNamespace = AppStrings.StartupFolderPath;
         helpProvider.SetHelpNavigator(base.tabControl, System.Windows.Forms.HelpNavigator.Topic);
         helpProvider.SetHelpKeyword(base.tabControl, AppStrings.TextValueP);
-        return;
     }
 
     protected override void OnParentChanged(System.EventArgs args)
@@ -66,22 +59,18 @@ public class TabbedView2 : TabbedViewBase
         {
             this.searchPanel.SwitchDocument(0, base.currentState);
         }
-
-        return;
     }
 
     protected override void AddActionEventHandlers()
     {
         base.AddActionEventHandlers();
         CommandRegistry.ActiveFlags().GetPlugin(typeof(AssignDocumentsCommand)).AddBeforePerform(this.assignDocumentsHandler);
-        return;
     }
 
     protected override void RemoveActionEventHandlers()
     {
         base.RemoveActionEventHandlers();
         CommandRegistry.ActiveFlags().GetPlugin(typeof(AssignDocumentsCommand)).RemoveBeforePerform(this.assignDocumentsHandler);
-        return;
     }
 
     private void OnSelectedTabChanged(object sender, System.EventArgs e)
@@ -102,7 +91,6 @@ public class TabbedView2 : TabbedViewBase
         }
 
         CommandRegistry.ActiveFlags().UpdateAll();
-        return;
     }
 
     private void CreateSearchPanel(System.Drawing.Size size)
@@ -115,7 +103,6 @@ public class TabbedView2 : TabbedViewBase
         this.searchTab.SuspendLayout();
         this.searchTab.Controls.Add(this.searchPanel);
         this.searchTab.ResumeLayout(false);
-        return;
     }
 
     private void CreateDetailPanel(System.Drawing.Size size)
@@ -128,7 +115,6 @@ public class TabbedView2 : TabbedViewBase
         this.detailTab.SuspendLayout();
         this.detailTab.Controls.Add(this.detailPanel);
         this.detailTab.ResumeLayout(false);
-        return;
     }
 
     public ulong Uid
@@ -172,13 +158,11 @@ public class TabbedView2 : TabbedViewBase
         this.Name = StringDecoder.Decode("\n(50?9.\u000C3?-");
         this.tabControl.ResumeLayout(false);
         this.ResumeLayout(false);
-        return;
     }
 
     private void ShowSearchTab()
     {
         this.tabControl.SelectedTab = this.searchTab;
-        return;
     }
 
     protected override void OnNameChanged(ulong sender, BackendService.DocumentChangedArgs args)
@@ -188,7 +172,5 @@ public class TabbedView2 : TabbedViewBase
             this.SetTitle(args.GetNewName());
             CommandRegistry.ActiveFlags().UpdateAll();
         }
-
-        return;
     }
 }
