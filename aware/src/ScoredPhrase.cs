@@ -13,7 +13,7 @@ public partial class ScoredPhrase : WordSequence
 	private double negativeOpinionScore;
 	private System.Collections.Hashtable negativeOpinionCandidates;
 	private System.Collections.Hashtable positiveOpinionCandidates;
-	private TermIndex2 owningSentence;
+	private TermIndex2 owner;
 	private double weight;
 
 	/// <summary>An instance of this class represents, phrases that are not scored
@@ -31,7 +31,7 @@ public partial class ScoredPhrase : WordSequence
 		weight = 0.0;
 
 		ValidationException.RequireNonNull(owner);
-		owningSentence = owner;
+		this.owner = owner;
 
 		positiveOpinionCandidates = new System.Collections.Hashtable();
 		negativeOpinionCandidates = new System.Collections.Hashtable();
@@ -65,7 +65,7 @@ public partial class ScoredPhrase : WordSequence
 			positiveOpinionScore = info.GetDouble(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005*5)\t95(?"));
 			negativeOpinionScore = info.GetDouble(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u00054?=\t95(?"));
 			inferencedPhraseType = ParseLevel(info.GetString(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005.#*?")));
-			owningSentence = (TermIndex2)info.GetValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005>59\u0019566?9.354"), typeof(TermIndex2));
+			owner = (TermIndex2)info.GetValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005>59\u0019566?9.354"), typeof(TermIndex2));
 
 		}
 	}
@@ -118,7 +118,7 @@ public partial class ScoredPhrase : WordSequence
 		base.GetObjectData(info, context);
 
 		info.AddValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005.#*?"), InferencedPhraseTypeToString(inferencedPhraseType));
-		info.AddValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005>59\u0019566?9.354"), owningSentence);
+		info.AddValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005>59\u0019566?9.354"), owner);
 		info.AddValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005*5)\t95(?"), positiveOpinionScore);
 		info.AddValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u00054?=\t95(?"), negativeOpinionScore);
 		info.AddValue(StringDecoder.Decode("\u001B==(?=;.?\n2(;)?\u0005*5)3.3,?\u001E59)\u000E5\t95(?)"), positiveOpinionCandidates);
