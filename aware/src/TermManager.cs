@@ -303,7 +303,7 @@ public partial class TermManager : SynchronizeInvokeBase
 
 			_uid = uid;
 			_terms = termsList;
-			_editor = null; }
+			_collection = null; }
 		#endregion
 		#region Abstract methods
 		protected abstract bool IsOperable(TermIndex terms, string termText);
@@ -344,17 +344,17 @@ public partial class TermManager : SynchronizeInvokeBase
 		protected TermIndex Terms
 		{	[System.Runtime.CompilerServices.SpecialName]
 			get
-			{	if (_editor == null)
-				{	_editor = GetTermCollection(UID);
-					if (_editor == null)
+			{	if (_collection == null)
+				{	_collection = GetTermCollection(UID);
+					if (_collection == null)
 					{	throw new ValidationException(Resources.ModuleStateBad); } }
-				return _editor; }
+				return _collection; }
 		}
 		#endregion
 		#region Data members
 		private ulong _uid;
 		private IList _terms;
-		private TermIndex _editor;
+		private TermIndex _collection;
 		#endregion
 	}
 	private class AddTermsStrategy : TermStrategy
