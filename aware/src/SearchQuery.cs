@@ -373,7 +373,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		return queryString;
 	}
 
-	public IList GetResults()
+	public IList GetQueryHistory()
 	{
 		return ArrayList.ReadOnly(internalQueryHistory);
 	}
