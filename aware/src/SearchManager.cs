@@ -118,17 +118,17 @@ public partial class SearchManager
     /// <summary>
     /// Returns the display names of the engines of a stream.
     /// </summary>
-    /// <param name="searchString">stream name</param>
+    /// <param name="streamName">stream name</param>
     /// <returns>the display names of the engines in the stream, null if there is no such stream.</returns>
-    public System.Collections.IList GetGroupMembers(string searchString)
+    public System.Collections.IList GetGroupMembers(string streamName)
     {
-        ValidationException.RequireNonNull(new object[] { searchString });
+        ValidationException.RequireNonNull(new object[] { streamName });
         System.Collections.IList returnList;
         lock (dataSyncRoot)
         {
             returnList = null;
             System.Collections.IList indexList =
-                (System.Collections.IList) streamsToShelfRoomEngineNames[searchString];
+                (System.Collections.IList) streamsToShelfRoomEngineNames[streamName];
             if (indexList != null)
             {
                 returnList = new System.Collections.ArrayList();
@@ -144,29 +144,29 @@ public partial class SearchManager
     /// <summary>
     /// Resolves stream names and engine names to the names of the engines they stand for.
     /// </summary>
-    /// <param name="searchStrings">arrayList of stream or engine names</param>
+    /// <param name="names">arrayList of stream or engine names</param>
     /// <returns>the engine names without duplicates.</returns>
-    public System.Collections.ArrayList ResolveNames(System.Collections.ArrayList searchStrings)
+    public System.Collections.ArrayList ResolveNames(System.Collections.ArrayList names)
     {
-        ValidationException.RequireNonNull(new object[] { searchStrings });
-        ValidationException.RequireElementsOfType(searchStrings, typeof(string));
+        ValidationException.RequireNonNull(new object[] { names });
+        ValidationException.RequireElementsOfType(names, typeof(string));
 
         System.Collections.ArrayList returnVal = new System.Collections.ArrayList();
         lock (dataSyncRoot)
         {
-            if ((searchEngines != null) && (searchStrings.Count > 0))
+            if ((searchEngines != null) && (names.Count > 0))
             {
                 // temp list may hold duplicates
                 System.Collections.ArrayList tempHolder = new System.Collections.ArrayList();
-                foreach (string searchString in searchStrings)
+                foreach (string name in names)
                 {
-                    if (ContainsGroup(searchString))
+                    if (ContainsGroup(name))
                     {
-                        tempHolder.AddRange((System.Collections.ArrayList)streamsToShelfRoomEngineNames[searchString]);
+                        tempHolder.AddRange((System.Collections.ArrayList)streamsToShelfRoomEngineNames[name]);
                     }
-                    else if (enginesToDisplayNames.ContainsKey(searchString))
+                    else if (enginesToDisplayNames.ContainsKey(name))
                     {
-                        tempHolder.Add(searchString);
+                        tempHolder.Add(name);
                     }
                 }
 
