@@ -16,7 +16,7 @@ public partial class ScoredPhrase
 	/// A document marked as Positive counts for the phrase, any other against it.</summary>
 	public virtual void AddPhraseScore(Document2 docRef, double score)
 	{
-		VerifyAndAddScoreToCorrectTitleRef(docRef, score);
+		VerifyScore(docRef, score);
 		RemoveScore(docRef);
 		if (docRef.Rating == Document2.RatingLevel.Positive)
 		{

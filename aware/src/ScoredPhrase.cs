@@ -187,11 +187,11 @@ public partial class ScoredPhrase : WordSequence
 		}
 	}
 
-	private void VerifyAndAddScoreToCorrectTitleRef
-		(Document2 titleRef, double score)
+	private void VerifyScore
+		(Document2 docRef, double score)
 	{
 		if (score <= 0.0) throw new ValidationException("Should be greater than zero");
-		ValidationException.RequireNonNull(titleRef);
+		ValidationException.RequireNonNull(docRef);
 	}
 	
 	public ScoreLevel Level
