@@ -64,13 +64,13 @@ namespace com.renbeNor.aware.domainFacade
 			if ( summary.Trim().Equals( string.Empty ) )
 				summary = StringDecoder.Decode("");
 			keyTerms = ToStringHits( docRef.GetKeyTerms() );
-			ResourceDocument datumRef = docRef as ResourceDocument;
-			if ( datumRef != null )
+			ResourceDocument resourceRef = docRef as ResourceDocument;
+			if ( resourceRef != null )
 			{
-				matchTerms = ( datumRef.GetSummary2() == null ) ? StringDecoder.Decode("") : datumRef.GetSummary2();
-				rank = datumRef.GetRank();
-				queryString = datumRef.GetItemsText();
-				score = datumRef.GetRank();
+				matchTerms = ( resourceRef.GetSummary2() == null ) ? StringDecoder.Decode("") : resourceRef.GetSummary2();
+				rank = resourceRef.GetRank();
+				queryString = resourceRef.GetItemsText();
+				score = resourceRef.GetRank();
 			}
 			else
 			{
@@ -419,9 +419,9 @@ namespace com.renbeNor.aware.domainFacade
 			{					 
 				if( obj == null || ! ( obj is DocumentTitleInfo ) )
 					throw new ValidationException( StringDecoder.Decode("") );
-				DocumentTitleInfo nestRef = (DocumentTitleInfo) obj;				 
+				DocumentTitleInfo other = (DocumentTitleInfo) obj;				 
 				// string comparison
-				return Title.CompareTo( nestRef.Title );
+				return Title.CompareTo( other.Title );
 			}
 		}		
 		public struct DocumentRatingInfo : IComparable
@@ -437,10 +437,10 @@ namespace com.renbeNor.aware.domainFacade
 			{					 
 				if( obj == null || ! ( obj is DocumentRatingInfo ) )
 					throw new ValidationException( StringDecoder.Decode("") );
-				DocumentRatingInfo nestRef = (DocumentRatingInfo) obj;				 	
-				if( Rating < nestRef.Rating )
+				DocumentRatingInfo other = (DocumentRatingInfo) obj;				 	
+				if( Rating < other.Rating )
 					return -1;
-				if( Rating > nestRef.Rating )
+				if( Rating > other.Rating )
 					return +1;
 				return 0;
 			}
