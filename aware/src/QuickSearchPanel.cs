@@ -27,8 +27,8 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		searchTerms = new SearchTermsState();
 
 		/*Install the QueryPanelPanel delegate*/
-		if(!ServiceLocator.HasNavigationService()) {
-			ServiceLocator.SetNavigationServiceInstance(new QuickSearchAdapter(null));
+		if(!ServiceLocator.HasQuickSearchSource()) {
+			ServiceLocator.SetQuickSearchSourceInstance(new QuickSearchAdapter(null));
 		}
 		InstallEventHandlers();
 		InstallHelpHandlers();
@@ -322,7 +322,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		panelToolTip.SetToolTip(keywordsTextBox, StringDecoder.Decode(""));
 		panelToolTip.SetToolTip(searchNameTextBox, StringDecoder.Decode(""));
 		panelToolTip.SetToolTip(sourceComboBox, StringDecoder.Decode(""));
-		panelToolTip.SetToolTip(quickSearchButton, CommandRegistry.ActiveFlags().GetPlugin(typeof(QuickSearchCommand)).b());
+		panelToolTip.SetToolTip(quickSearchButton, CommandRegistry.ActiveFlags().GetPlugin(typeof(QuickSearchCommand)).ToolTip());
 	}
 
 	/// <summary>
@@ -422,8 +422,8 @@ public partial class QuickSearchPanel : HelpAwarePanel {
         viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] = GetFlags();
         viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] = searchNameTextBox.Text.Trim();
 		RemoveEventHandlers();
-		searchTerms.cgh ();
-        ServiceLocator.SetNavigationServiceInstance(new QuickSearchAdapter(null));
+		searchTerms.Release ();
+        ServiceLocator.SetQuickSearchSourceInstance(new QuickSearchAdapter(null));
     }
     private void RestoreViewState(System.Collections.Hashtable viewSettings) {
         bool hasStoredName = viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")) 
@@ -431,14 +431,14 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             && (ulong) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] == GetFlags();
         searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.GetInstance().GetSearchName(GetFlags());
         documentUid = DocumentService.GetInstance().FindDocumentUid(GetFlags());
-		searchTerms.a(GetFlags ());
+		searchTerms.Follow(GetFlags ());
         AddBackendHandlers();
         keywordsTextBox.Text = DataFacade.GetInstance().GetKeywords(GetFlags());
 		System.Collections.IList documents = GetQuickSearchDocuments();
 		documentCountLabel.Text = documents.Count.ToString ();
 		AdjustCountLabel();
         SelectCurrentSource();
-		ServiceLocator.SetNavigationServiceInstance(new QuickSearchAdapter(this));
+		ServiceLocator.SetQuickSearchSourceInstance(new QuickSearchAdapter(this));
     }
 
     private void SelectCurrentSource() {
@@ -706,7 +706,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		/// </summary>
 		public bool SearchingTermsExist() {
 			return 
-				IsViewReady() && view.searchTerms.a ();
+				IsViewReady() && view.searchTerms.HasTerms ();
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ public partial class SearchGroup : DocumentItem
 		isNameFixed = false;
 		try
 		{
-			CreateDirectory(System.IO.Path.Combine(((FileSystemNode)parent).FullPath(), StringDecoder.Decode("\t?;(92?)")));
+			CreateDirectory(System.IO.Path.Combine(parent.FullPath(), StringDecoder.Decode("\t?;(92?)")));
 		}
 		catch (CategorizedException ex)
 		{
@@ -54,11 +54,9 @@ public partial class SearchGroup : DocumentItem
 	/// </param>
 	protected SearchGroup(SerializationInfo info, StreamingContext context) : base(info, context)
 	{
-		System.Object rawLoadGroup = info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005+/391\t?;(92"), typeof(SearchQuery));
-		loadSearchGroup = (SearchQuery)rawLoadGroup;
+		loadSearchGroup = (SearchQuery)info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005+/391\t?;(92"), typeof(SearchQuery));
 
-		System.Object rawStructure = info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005>?<;/6.\t?..34=)"), typeof(SearchSettings));
-		settings = (SearchSettings)rawStructure;
+		settings = (SearchSettings)info.GetValue(StringDecoder.Decode("\t?;(92?)\u0005>?<;/6.\t?..34=)"), typeof(SearchSettings));
 	}
 
 	#endregion
@@ -119,10 +117,7 @@ public partial class SearchGroup : DocumentItem
 	public override bool Contains(FileSystemNode child)
 	{
 
-		System.Object[] args = new System.Object[1];
-		args [0] = child;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { child });
 
 		if (!(child is SearchQuery))
 		{
@@ -150,13 +145,13 @@ public partial class SearchGroup : DocumentItem
 		// list is built. However, it would be difficult to return a read 
 		// only view, because an aggregation of two private variables
 		// into one array is needed.     
-		System.Collections.ArrayList children1 =
+		System.Collections.ArrayList children =
 			new System.Collections.ArrayList();
 
-		children1.AddRange(children);
+		children.AddRange(this.children);
 		if (loadSearchGroup != null)
-			children1.Add(loadSearchGroup);
-		return children1;
+			children.Add(loadSearchGroup);
+		return children;
 	}
 
 	/// <summary>
@@ -176,7 +171,7 @@ public partial class SearchGroup : DocumentItem
 			throw new ValidationException(ABStrings.ABEX154);
 		}
 
-		AnnotatedDocument parentFile = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+		AnnotatedDocument parentFile = Parent() as AnnotatedDocument;
 
 		if (parentFile == null)
 			throw new ValidationException(ABStrings.ABEX156);
@@ -201,7 +196,7 @@ public partial class SearchGroup : DocumentItem
 			throw new ValidationException(ABStrings.ABEX154);
 		}
 
-		AnnotatedDocument parentFile = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+		AnnotatedDocument parentFile = Parent() as AnnotatedDocument;
 
 		if (parentFile == null)
 			throw new ValidationException(ABStrings.ABEX156);
@@ -219,10 +214,7 @@ public partial class SearchGroup : DocumentItem
 	protected override void FireImportedChildrenAddedEvents(IList newChildren)
 	{
 		// No null values are permitted in the list
-		System.Object[] args = new System.Object[1];
-		args [0] = newChildren;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { newChildren });
 
 		ValidationException.RequireElementsOfType(newChildren, typeof (SearchQuery));
 
@@ -235,23 +227,23 @@ public partial class SearchGroup : DocumentItem
 		// firing any events.
 		if (changedHandler != null)
 		{
-			foreach (SearchQuery search1 in newChildren)
+			foreach (SearchQuery search in newChildren)
 			{
-				int SearchIndex = children.IndexOf(search1);
+				int index = children.IndexOf(search);
 
-				if (SearchIndex < 0)
+				if (index < 0)
 				{
 					throw new ValidationException(ABStrings.ABEX162);
 				}
 
-				AnnotatedDocument parentFile = ((FileSystemNode)this).Parent() as AnnotatedDocument;
+				AnnotatedDocument parentFile = Parent() as AnnotatedDocument;
 				if (parentFile == null)
 				{
 					throw new ValidationException(ABStrings.ABEX156);
 				}
 
 				changedHandler(parentFile,
-					new SearchChangedEventArgs(SearchChangedEventArgs.SearchAction.SEARCH_ADDED, search1, SearchIndex, false));
+					new SearchChangedEventArgs(SearchChangedEventArgs.SearchAction.SEARCH_ADDED, search, index, false));
 			}
 		}
 	}
@@ -272,7 +264,7 @@ public partial class SearchGroup : DocumentItem
 	private SearchQuery CreateChild(System.String path)
 	{
 		SearchQuery child = new SearchQuery(this.UID,
-			AwareEnvironment.GetUniqueName(GetChildNames(), ((FileSystemNode)this).FullPath(), path),
+			AwareEnvironment.GetUniqueName(GetChildNames(), FullPath(), path),
 			this.GetSearchSettings());
 
 		return child;
@@ -325,10 +317,7 @@ public partial class SearchGroup : DocumentItem
 	/// </param>
 	private void InsertSearchAt(AnnotatedDocument AwareHandler, SearchQuery search, int index, bool QuickSearch)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = search;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { search });
 
 		if (index == -1)
 			throw new ValidationException(ABStrings.ABEX142 + index); 
@@ -383,10 +372,7 @@ public partial class SearchGroup : DocumentItem
 	///	</exception>
 	private int RemoveSearch(AnnotatedDocument AwareHandler, SearchQuery search, bool QuickSearch)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = search;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { search });
 
 		// List.IndexOf is expected to return -1 if the object isn't found,
 		// otherwise IndexOf should return 0 <= index < length.
@@ -394,7 +380,7 @@ public partial class SearchGroup : DocumentItem
 
 		if (indexOfRemoval == -1)
 		{
-			throw new ValidationException(ABStrings.ABEX142 + ((IdentifiedObject)search).GetLabel() + ABStrings.ABEX163);
+			throw new ValidationException(ABStrings.ABEX142 + search.GetLabel() + ABStrings.ABEX163);
 		}
 		else
 		{
@@ -572,7 +558,7 @@ public partial class SearchGroup : DocumentItem
 		protected override void InternalExecute()
 		{
 			m_newSearch = m_basicRoot.CreateSearch(m_parentFile);
-			m_logInfo = ((IdentifiedObject)m_newSearch).GetLabel();
+			m_logInfo = m_newSearch.GetLabel();
 			m_index = m_basicRoot.children.IndexOf(m_newSearch);
 		}
 
@@ -686,13 +672,10 @@ public partial class SearchGroup : DocumentItem
 		public SearchNodeCommand(SearchGroup receiver, UndoableCommand.LogBlock logInfo)
 			: base(logInfo)
 		{
-			System.Object[] args = new System.Object[1];
-			args [0] = receiver;
-
-			ValidationException.RequireNonNull(args);
+			ValidationException.RequireNonNull(new object[] { receiver });
 
 			m_basicRoot = receiver;
-			m_parentFile = ((FileSystemNode)receiver).Parent() as AnnotatedDocument;
+			m_parentFile = receiver.Parent() as AnnotatedDocument;
 
 			if (m_parentFile == null)
 				throw new ValidationException(ABStrings.ABEX141);
@@ -711,7 +694,7 @@ public partial class SearchGroup : DocumentItem
 		/// </returns>
 		protected override System.String GetLoggingInfo()
 		{
-			return System.String.Format(ABStrings.ABEX160, ((IdentifiedObject)m_parentFile).GetLabel());
+			return System.String.Format(ABStrings.ABEX160, m_parentFile.GetLabel());
 		}
 
 		/// <summary>
@@ -755,9 +738,9 @@ public partial class SearchGroup : DocumentItem
 			System.String oldName = m_basicRoot.GetChildSearch().GetQueryText();
 
 			if (oldName != System.String.Empty)
-				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), true, ((UndoableCommand)m_commands).Log()));
+				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), true, m_commands.Log()));
 			else
-				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), false, ((UndoableCommand)m_commands).Log()));
+				m_commands.Add(new SearchQuery.SearchCommand(m_basicRoot.GetChildSearch(), false, m_commands.Log()));
 		}
 
 		// ...............................................

@@ -35,10 +35,7 @@ public class SearchSettings : ISerializable
 	/// </param>
 	public SearchSettings(ArrayList sources, int numHits, int numQueries, double ratioToScore, bool addQueryTermsAsUser)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = sources;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { sources });
 
 		searchPath = new ArrayList();
 
@@ -82,7 +79,7 @@ public class SearchSettings : ISerializable
 	/// <summary>
 	///		Default constructor using the default source and limits.
 	/// </summary>
-	public SearchSettings() : this(new System.Collections.ArrayList((System.Collections.ICollection)
+	public SearchSettings() : this(new System.Collections.ArrayList(
 		new object[] {SearchManager.Instance.DefaultStreamName}), 10, 10, 2, true)
 	{
 	}
@@ -214,10 +211,7 @@ public class SearchSettings : ISerializable
 	///	</exception>
 	public void SetSources(ArrayList sources)
 	{
-		System.Object[] args = new System.Object[1];
-		args [0] = sources;
-
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { sources });
 
 		// Allow a clear array list...
 		if (sources.Count == 0)

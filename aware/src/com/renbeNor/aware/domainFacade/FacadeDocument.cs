@@ -32,8 +32,8 @@ namespace com.renbeNor.aware.domainFacade
 		private bool isSearchResult = false;
 		private ulong uid = 0;
 		private ulong size = 0;
-		private bool hasSizeFile = false;
-		private bool aggregate = true;
+		private bool hasFileSize = false;
+		private bool convertible = true;
 		private bool ignoreSite=false;
 
 		/// <summary>
@@ -52,9 +52,9 @@ namespace com.renbeNor.aware.domainFacade
 			uid = docRef.UID;
 			documentRating = ToFacadeDocumentRating(docRef.Rating);			
 			dateTime = docRef.GetCreatedTime();
-			aggregate = docRef.IsConvertible();
-			hasSizeFile = docRef.HasFileLength();
-			if(hasSizeFile)
+			convertible = docRef.IsConvertible();
+			hasFileSize = docRef.HasFileLength();
+			if(hasFileSize)
 				size = docRef.GetFileLength();
 			isSearchResult = docRef.IsSearchResult;			
 			title = ( docRef.GetTitle() == null ) ? StringDecoder.Decode("") : docRef.GetTitle();
@@ -64,13 +64,13 @@ namespace com.renbeNor.aware.domainFacade
 			if ( summary.Trim().Equals( string.Empty ) )
 				summary = StringDecoder.Decode("");
 			keyTerms = ToStringHits( docRef.GetKeyTerms() );
-			ResourceDocument datumRef = docRef as ResourceDocument;
-			if ( datumRef != null )
+			ResourceDocument resourceRef = docRef as ResourceDocument;
+			if ( resourceRef != null )
 			{
-				matchTerms = ( datumRef.GetSummary2() == null ) ? StringDecoder.Decode("") : datumRef.GetSummary2();
-				rank = datumRef.GetRank();
-				queryString = datumRef.GetItemsText();
-				score = datumRef.GetRank();
+				matchTerms = ( resourceRef.GetSummary2() == null ) ? StringDecoder.Decode("") : resourceRef.GetSummary2();
+				rank = resourceRef.GetRank();
+				queryString = resourceRef.GetItemsText();
+				score = resourceRef.GetRank();
 			}
 			else
 			{
@@ -166,7 +166,7 @@ namespace com.renbeNor.aware.domainFacade
 		{
 			get
 			{
-				return (this.documentRating == 4);
+				return (this.documentRating == DocumentRatingConsts.IGNORED_RATING);
 			}
 
 			set
@@ -341,7 +341,7 @@ namespace com.renbeNor.aware.domainFacade
 		{
 			get
 			{
-				return new DocumentSourceInfo( SourceLocation, hasSizeFile, size );
+				return new DocumentSourceInfo( SourceLocation, hasFileSize, size );
 			}
 		}
 		public DocumentIconInfo IconInfo
@@ -359,14 +359,14 @@ namespace com.renbeNor.aware.domainFacade
 					extension = StringDecoder.Decode("t2.76");				
 				}
 
-				return new DocumentIconInfo( extension, aggregate );				
+				return new DocumentIconInfo( extension, convertible );				
 			}
 		}
 		public bool LocalCopyActive
 		{
 			get
 			{
-				return ( !string.IsNullOrEmpty( FilePath ) ) || (documentRating==3||documentRating==2);
+				return ( !string.IsNullOrEmpty( FilePath ) ) || (documentRating==DocumentRatingConsts.NEGATIVE_RATING||documentRating==DocumentRatingConsts.POSITIVE_RATING);
 			}
 		}
 		public double Score
@@ -419,9 +419,9 @@ namespace com.renbeNor.aware.domainFacade
 			{					 
 				if( obj == null || ! ( obj is DocumentTitleInfo ) )
 					throw new ValidationException( StringDecoder.Decode("") );
-				DocumentTitleInfo nestRef = (DocumentTitleInfo) obj;				 
+				DocumentTitleInfo other = (DocumentTitleInfo) obj;				 
 				// string comparison
-				return Title.CompareTo( nestRef.Title );
+				return Title.CompareTo( other.Title );
 			}
 		}		
 		public struct DocumentRatingInfo : IComparable
@@ -437,10 +437,10 @@ namespace com.renbeNor.aware.domainFacade
 			{					 
 				if( obj == null || ! ( obj is DocumentRatingInfo ) )
 					throw new ValidationException( StringDecoder.Decode("") );
-				DocumentRatingInfo nestRef = (DocumentRatingInfo) obj;				 	
-				if( Rating < nestRef.Rating )
+				DocumentRatingInfo other = (DocumentRatingInfo) obj;				 	
+				if( Rating < other.Rating )
 					return -1;
-				if( Rating > nestRef.Rating )
+				if( Rating > other.Rating )
 					return +1;
 				return 0;
 			}

@@ -16,7 +16,7 @@ public partial class ScoredPhrase
 	/// A document marked as Positive counts for the phrase, any other against it.</summary>
 	public virtual void AddPhraseScore(Document2 docRef, double score)
 	{
-		VerifyAndAddScoreToCorrectTitleRef(docRef, score);
+		VerifyScore(docRef, score);
 		RemoveScore(docRef);
 		if (docRef.Rating == Document2.RatingLevel.Positive)
 		{
@@ -39,12 +39,6 @@ public partial class ScoredPhrase
 	private static string InferencedPhraseTypeToString(ScoreLevel level)
 	{
 		return FormatLevel(level);
-	}
-
-	/// <summary>The text of the phrase.</summary>
-	public string e()
-	{
-		return Text();
 	}
 
 	/// <summary>The mean weight of the phrase in the documents for it, kept within (0, 1).</summary>
