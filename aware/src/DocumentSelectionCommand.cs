@@ -54,7 +54,7 @@ public class DocumentSelectionCommand : UiAction
 		MessageDialog dialog = new MessageDialog(list.ToString(), "Find in documents");
 		try
 		{
-			dialog.b(found.Count + " of " + ids.Count + " documents of " + name + " contain \"" + text + "\"");
+			dialog.SetHeading(found.Count + " of " + ids.Count + " documents of " + name + " contain \"" + text + "\"");
 			dialog.ShowDialog(owner);
 		}
 		finally

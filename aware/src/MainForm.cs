@@ -94,7 +94,7 @@ public partial class MainForm : Form {
           com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged -= this.proxyServerChangedHandler;
         }
 
-        CacheService.Instance.RemoveErrorHandler(new CacheService.ErrorHandler(this.a));
+        CacheService.Instance.RemoveErrorHandler(new CacheService.ErrorHandler(this.ApplySearchUpdates));
         backend.b(new BackendService.A(this.AddNotificationPanel));
 
         this.ReplaceStateFile(ref configurationFileName);
@@ -299,8 +299,8 @@ public partial class MainForm : Form {
 
   private static void ShowConfigurationError(ValidationException dataModelMethodException) {
     configurationFailed = true;
-    messageDialog.b(StringDecoder.Decode(""));
-    messageDialog.a(StringDecoder.Decode("\u001B4z/4(?95,?(;86?z34.?(4;6z?((5(z599/((?>tzz\u000E2?z;**639;.354z-366z.2?(?<5(?z8?z.?(734;.?>tzz\u00035/z7/).z(?).;(.z\u001B-;(?z.5z954.34/?z-5(134=tzz\u0013<z.2?z?((5(z*?()3).)vz*6?;)?z954.;9.z\u001B-;(?z\u0019/).57?(z\t/**5(.t"));
+    messageDialog.SetHeading(StringDecoder.Decode(""));
+    messageDialog.SetMessage(StringDecoder.Decode("\u001B4z/4(?95,?(;86?z34.?(4;6z?((5(z599/((?>tzz\u000E2?z;**639;.354z-366z.2?(?<5(?z8?z.?(734;.?>tzz\u00035/z7/).z(?).;(.z\u001B-;(?z.5z954.34/?z-5(134=tzz\u0013<z.2?z?((5(z*?()3).)vz*6?;)?z954.;9.z\u001B-;(?z\u0019/).57?(z\t/**5(.t"));
 
     messageDialog.TopMost = true;
     messageDialog.ShowDialog();
@@ -315,8 +315,8 @@ public partial class MainForm : Form {
 
       dialog.Perform(MainForm.messageDialog);
     } else {
-      messageDialog.b(application.Category);
-      messageDialog.a(application.Message);
+      messageDialog.SetHeading(application.Category);
+      messageDialog.SetMessage(application.Message);
 
       messageDialog.TopMost = true;
 
@@ -449,7 +449,7 @@ public partial class MainForm : Form {
 
     com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged += proxyServerChangedHandler;
 
-    CacheService.Instance.AddErrorHandler(new CacheService.ErrorHandler(this.a));
+    CacheService.Instance.AddErrorHandler(new CacheService.ErrorHandler(this.ApplySearchUpdates));
     backend.a(new BackendService.A(this.AddNotificationPanel));
   }
 
@@ -672,7 +672,7 @@ public partial class MainForm : Form {
   /// <summary>
   /// Shows the view of the node's kind in the right pane, for that node.
   /// </summary>
-  private void a(TreeNode node) {
+  private void ShowView(TreeNode node) {
     ViewBase view = null;
     ulong uid = 0;
 
@@ -721,7 +721,7 @@ public partial class MainForm : Form {
   /// <summary>
   /// Applies the search configuration updates that were found.
   /// </summary>
-  private void a(SearchManager.ErrorEventArgs args) {
+  private void ApplySearchUpdates(SearchManager.ErrorEventArgs args) {
     args.Callback();
   }
 
@@ -795,7 +795,7 @@ public partial class MainForm : Form {
   }
 
   private void OnAfterSelect(Object sender, TreeViewEventArgs args) {
-    this.a(args.Node);
+    this.ShowView(args.Node);
 
     this.ResetStatusBar();
     CommandRegistry.ActiveFlags().UpdateAll();
@@ -1342,7 +1342,7 @@ public partial class MainForm : Form {
 
         MainForm.ActivateWindow(windowHandle);
       } catch (Exception) {
-        MainForm.messageDialog.b(StringDecoder.Decode("\u001B-;(?z\r;(434="));
+        MainForm.messageDialog.SetHeading(StringDecoder.Decode("\u001B-;(?z\r;(434="));
         MainForm.messageDialog.Text = StringDecoder.Decode("fra3O3CfJDlutrhmj6f5QqlhAHXMDNU3");
         MainForm.messageDialog.ShowDialog();
       }

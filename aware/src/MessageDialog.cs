@@ -14,14 +14,14 @@ public class MessageDialog : Form
 	public MessageDialog(string text, string caption)
 	{
 		InitializeComponent();
-		a(text);
+		SetMessage(text);
 		Text = caption;
 	}
 
 	/// <summary>
 	/// Sets the message.
 	/// </summary>
-	public void a(string text)
+	public void SetMessage(string text)
 	{
 		messageBox.Text = text;
 	}
@@ -29,7 +29,7 @@ public class MessageDialog : Form
 	/// <summary>
 	/// Sets the heading above the message.
 	/// </summary>
-	public void b(string heading)
+	public void SetHeading(string heading)
 	{
 		headingLabel.Text = heading;
 	}
