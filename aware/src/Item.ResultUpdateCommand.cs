@@ -6,8 +6,8 @@ public partial class Item : IComparable, ISerializable
 {
   public partial class ResultUpdateCommand : UndoableCommand
   {
-    private UndoableCommand xt;
-    private string a;
+    private UndoableCommand tallyCommand;
+    private string itemName;
 
     /// <summary>
     /// Moves the rating of a result of the item into its primary (side 0) or secondary tally.
@@ -17,18 +17,18 @@ public partial class Item : IComparable, ISerializable
     {
       object [] objs={item};
       ValidationException.RequireNonNull(objs);
-      this.a=item.ToString();
+      this.itemName=item.ToString();
       SlidingSumWindow tally=( 0 == side ) ? item.primaryTally : item.secondaryTally;
       int oldValue=TallyValue( oldRating );
       int newValue=TallyValue( newRating );
       if ( oldValue == newValue )
-        xt=null;
+        tallyCommand=null;
       else if ( 0 == oldValue )
-        xt=new SlidingSumWindow.WindowFillCommand( tally, 1, newValue, logInfo );
+        tallyCommand=new SlidingSumWindow.WindowFillCommand( tally, 1, newValue, logInfo );
       else if ( 0 == newValue )
-        xt=new SlidingSumWindow.WindowShiftCommand( tally, logInfo );
+        tallyCommand=new SlidingSumWindow.WindowShiftCommand( tally, logInfo );
       else
-        xt=new SlidingSumWindow.WindowSwapCommand( tally, logInfo );
+        tallyCommand=new SlidingSumWindow.WindowSwapCommand( tally, logInfo );
     }
 
     private static int TallyValue( Document2.RatingLevel rating )
@@ -47,25 +47,25 @@ public partial class Item : IComparable, ISerializable
 
     protected override void InternalExecute()
     {
-      if ( null != xt )
-        xt.Execute();
+      if ( null != tallyCommand )
+        tallyCommand.Execute();
     }
 
     protected override void InternalUndo()
     {
-      if ( null != xt )
-        xt.Undo();
+      if ( null != tallyCommand )
+        tallyCommand.Undo();
     }
 
     protected override void InternalRedo()
     {
-      if ( null != xt )
-        xt.Redo();
+      if ( null != tallyCommand )
+        tallyCommand.Redo();
     }
 
     protected override string GetLoggingInfo()
     {
-      return StringDecoder.Decode("") + this.a + StringDecoder.Decode("}t");
+      return StringDecoder.Decode("") + this.itemName + StringDecoder.Decode("}t");
     }
   }
 }

@@ -52,11 +52,11 @@ public partial class QueryMatcher
 			ValidationException.RequireNonNull(args);
 			m_source = item.GetPrimaryIds();
 			m_currentIndex = 0;
-			a(item, capacity);
+			AddAtom(item, capacity);
 		}
 
 		/// <summary>Adds a term with the same words to this cursor.</summary>
-		public void a(WordPair item, int capacity)
+		public void AddAtom(WordPair item, int capacity)
 		{
 			if(m_allAtoms == null)
 			{

@@ -42,7 +42,7 @@ public partial class QueryMatcher
 		{
 			if(current.Matches(locations))
 			{
-				current.a(item, 2);
+				current.AddAtom(item, 2);
 				return;
 			}
 		}

@@ -462,13 +462,13 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     }
     
     private System.Collections.IList GetQuickSearchDocuments() {
-        return DocumentService.GetInstance().GetDocuments(documentUid, new DocumentService.DocumentChangedDelegate(a));
+        return DocumentService.GetInstance().GetDocuments(documentUid, new DocumentService.DocumentChangedDelegate(ShowDocumentCount));
     }
     
     /// <summary>
     /// Shows the number of documents of the quick search when they change.
     /// </summary>
-    private void a(ulong uid, DocumentService.DocumentChangedEventArgs args) {
+    private void ShowDocumentCount(ulong uid, DocumentService.DocumentChangedEventArgs args) {
         if (args.ChangeType != DocumentService.DocumentChangedEventArgs.ChangeKind.DocumentChangeBegin
             && args.ChangeType != DocumentService.DocumentChangedEventArgs.ChangeKind.CollectionChangeBegin) {
             documentCountLabel.Text = args.Count.ToString();
@@ -482,7 +482,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     
     private void RemoveEventHandlers() {
         BackendService.GetInstance().RemoveChangeCallback(new BackendService.ChangeCallback(OnQuickSearchChanged));
-        DocumentService.GetInstance().SubscribeToDocument(documentUid, new DocumentService.DocumentChangedDelegate(a));
+        DocumentService.GetInstance().SubscribeToDocument(documentUid, new DocumentService.DocumentChangedDelegate(ShowDocumentCount));
     }
 
 	private void AdjustCountLabel() {

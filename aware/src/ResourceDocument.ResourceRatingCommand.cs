@@ -4,7 +4,7 @@ using System;
 public partial class ResourceDocument : Document2 {
   public partial class ResourceRatingCommand : Document2.RatingFieldEditor {
     public ResourceRatingCommand(ResourceDocument resDocRef, Document2.RatingLevel newRating, UndoableCommand.LogBlock logInfo) : base(resDocRef, newRating, logInfo) {
-      akk=new CompositeCommand( logInfo );
+      queryRatings=new CompositeCommand( logInfo );
     }
 
     private ResourceDocument GetResourceDocument() {

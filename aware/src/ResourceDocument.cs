@@ -68,24 +68,24 @@ public partial class ResourceDocument : Document2 {
   }
 
   public partial class ResourceRatingCommand {
-    private CompositeCommand akk;
+    private CompositeCommand queryRatings;
 
     protected override void InternalExecute() {
       foreach(AnchoredQuery query in GetResourceDocument().queries) {
-        akk.Add(new AnchoredQuery.RatingChangeCommand(query, GetResourceDocument().Rating, (RatingLevel)newValue, akk.Log()));
+        queryRatings.Add(new AnchoredQuery.RatingChangeCommand(query, GetResourceDocument().Rating, (RatingLevel)newValue, queryRatings.Log()));
       }
       base.InternalExecute();
-      akk.Execute();
+      queryRatings.Execute();
     }
 
     protected override void InternalUndo() {
       base.InternalUndo();
-      akk.Undo();
+      queryRatings.Undo();
     }
 
     protected override void InternalRedo() {
       base.InternalRedo();
-      akk.Redo();
+      queryRatings.Redo();
     }
   }
 
