@@ -222,7 +222,7 @@ public partial class Document2 : DocumentBase {
         }
         markedFlag = info.GetBoolean(StringDecoder.Decode("\u001E59/7?4.\u0008?<?(?49?\u00053=45(?\t3.?"));
         System.Version version = AwareEnvironment.LoadedVersion;
-        if ( version >= new System.Version(Resources.miaApplyStyleForText) ) {
+        if ( version >= new System.Version(Resources.signatureSavedSince) ) {
             signature = (PhraseExtractor)info.GetValue(StringDecoder.Decode("\u001E59/7?4.\u0008?<?(?49?\u0005>59\t3="), typeof(PhraseExtractor));
         }
     }
@@ -272,7 +272,7 @@ public partial class Document2 : DocumentBase {
     public override void OnDeserialization(Object sender) {
         base.OnDeserialization(sender);
         System.Version version = AwareEnvironment.LoadedVersion;
-        if ( version < new System.Version(Resources.miaMixupFalls) ) {
+        if ( version < new System.Version(Resources.legacySignatureBefore) ) {
             KeyedValueStore store = KeyedValueStore.Instance;
             if ( store.Contains(this, KeyedValueStore.SeparatorToken) ) {
                 signature = (PhraseExtractor)store.Get(this, KeyedValueStore.SeparatorToken);
@@ -673,7 +673,7 @@ public partial class Document2 : DocumentBase {
         if ( ConverterRegistry() ) {
             return fileLength;
         }
-        throw new ValidationException(Resources.mbrTitle);
+        throw new ValidationException(Resources.noFileOnDisk);
     }
 
     public string GetExtension() {
@@ -758,7 +758,7 @@ public partial class Document2 : DocumentBase {
     private DocumentFolder GetParent() {
         DocumentFolder collection = Parent() as DocumentFolder;
         if ( collection == null ) {
-            throw new ValidationException(Resources.mrbName);
+            throw new ValidationException(Resources.notInFolder);
         }
         return collection;
     }
@@ -846,6 +846,6 @@ public partial class Document2 : DocumentBase {
     private bool markedFlag = false;
 
     private static readonly string DefaultTitleError = StringDecoder.Decode("\u001454?");
-    private static readonly string EmptyTitleError = Resources.XL;
-    private static readonly string TooLongTitleError = string.Concat(Resources.XM, 512, StringDecoder.Decode("z92;(;9.?()"));
+    private static readonly string EmptyTitleError = Resources.EmptyTitle;
+    private static readonly string TooLongTitleError = string.Concat(Resources.TitleTooLong, 512, StringDecoder.Decode("z92;(;9.?()"));
 }

@@ -25,12 +25,12 @@ namespace AWARE
 
 		// documents
 		internal static string noText = "No text available.";
-		internal static string miaApplyStyleForText = "1.2.0";
-		internal static string miaMixupFalls = "1.2.0";
-		internal static string mbrTitle = "The document has no file on disk.";
-		internal static string mrbName = "The document is not in a folder.";
-		internal static string XL { get { return "A document title cannot be empty."; } }
-		internal static string XM { get { return "A document title cannot be longer than "; } }
+		internal static string signatureSavedSince = "1.2.0";
+		internal static string legacySignatureBefore = "1.2.0";
+		internal static string noFileOnDisk = "The document has no file on disk.";
+		internal static string notInFolder = "The document is not in a folder.";
+		internal static string EmptyTitle { get { return "A document title cannot be empty."; } }
+		internal static string TitleTooLong { get { return "A document title cannot be longer than "; } }
 
 		// folders
 		internal static string ResourceFolderErrorCreate { get { return "The folder could not be created."; } }
