@@ -45,7 +45,7 @@ namespace aware.Tests
 			}
 			else if (node is ResourceFolder)
 			{
-				documents = ((ResourceFolder)node).IsNameFixed();
+				documents = ((ResourceFolder)node).GetDocumentFolder();
 			}
 			if (documents != null)
 			{
@@ -76,7 +76,7 @@ namespace aware.Tests
 		private static void ExportHolding(ResourceFolder folder, object item, string archive)
 		{
 			FieldInfo keyTerms = typeof(Document2).GetField("keyTerms", BindingFlags.Instance | BindingFlags.NonPublic);
-			Document2 document = (Document2)folder.IsNameFixed().Documents[0];
+			Document2 document = (Document2)folder.GetDocumentFolder().Documents[0];
 			object terms = keyTerms.GetValue(document);
 			keyTerms.SetValue(document, new ArrayList { item });
 			try

@@ -29,11 +29,11 @@ namespace aware.Tests
 
 			DocumentService service = DocumentService.GetInstance();
 			service.ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(first.UID, new Uri(source), DocumentRatingConsts.UNRATED_RATING, "test") });
-			Document2 doc = (Document2)first.IsNameFixed().Documents[0];
+			Document2 doc = (Document2)first.GetDocumentFolder().Documents[0];
 			Assert.True(File.Exists(doc.FullPath()));
 
 			service.MoveDocuments(0, new ArrayList { doc.UID }, second.UID);
-			Assert.Equal(second.IsNameFixed().UID, doc.ParentUID());
+			Assert.Equal(second.GetDocumentFolder().UID, doc.ParentUID());
 			service.RenameDocument(0, doc.UID, "renamed");
 			service.SetRating(0, doc.UID, DocumentRatingConsts.POSITIVE_RATING);
 			Assert.Equal("renamed", doc.GetTitle());
@@ -45,17 +45,17 @@ namespace aware.Tests
 			history.Undo(0);
 			Assert.NotEqual("renamed", doc.GetTitle());
 			history.Undo(0);
-			Assert.Equal(first.IsNameFixed().UID, doc.ParentUID());
-			Assert.True(first.IsNameFixed().Documents.Contains(doc));
+			Assert.Equal(first.GetDocumentFolder().UID, doc.ParentUID());
+			Assert.True(first.GetDocumentFolder().Documents.Contains(doc));
 			history.Undo(0);
-			Assert.Empty(first.IsNameFixed().Documents);
-			Assert.False(File.Exists(Path.Combine(first.IsNameFixed().FullPath(), Path.GetFileName(source))));
+			Assert.Empty(first.GetDocumentFolder().Documents);
+			Assert.False(File.Exists(Path.Combine(first.GetDocumentFolder().FullPath(), Path.GetFileName(source))));
 
 			history.Redo(0);
 			history.Redo(0);
 			history.Redo(0);
 			history.Redo(0);
-			Assert.True(second.IsNameFixed().Documents.Contains(doc));
+			Assert.True(second.GetDocumentFolder().Documents.Contains(doc));
 			Assert.Equal("renamed", doc.GetTitle());
 			Assert.Equal(Document2.RatingLevel.Positive, doc.Rating);
 			Assert.True(File.Exists(doc.FullPath()));
@@ -85,8 +85,8 @@ namespace aware.Tests
 				AwareEnvironment.LoadedVersion = null;
 			}
 
-			Document2 original = (Document2)folder.IsNameFixed().Documents[0];
-			Document2 read = (Document2)copy.IsNameFixed().Documents[0];
+			Document2 original = (Document2)folder.GetDocumentFolder().Documents[0];
+			Document2 read = (Document2)copy.GetDocumentFolder().Documents[0];
 			Assert.Equal(folder.GetLabel(), copy.GetLabel());
 			Assert.Equal(folder.FullPath(), copy.FullPath());
 			Assert.Equal(original.GetTitle(), read.GetTitle());

@@ -80,10 +80,10 @@ namespace aware.Tests
 				string source = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
 				File.WriteAllText(source, titles[i]);
 				service.ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(folder.UID, new Uri(source), ratings[i], "test") });
-				Document2 document = (Document2)folder.IsNameFixed().Documents[i];
+				Document2 document = (Document2)folder.GetDocumentFolder().Documents[i];
 				service.RenameDocument(0, document.UID, titles[i]);
 			}
-			return service.GetDocuments(folder.IsNameFixed().UID, delegate(ulong uid, DocumentService.DocumentChangedEventArgs args) { });
+			return service.GetDocuments(folder.GetDocumentFolder().UID, delegate(ulong uid, DocumentService.DocumentChangedEventArgs args) { });
 		}
 
 		private static IList ThreeDocuments()
@@ -460,8 +460,8 @@ namespace aware.Tests
 		{
 			ResourceFolder folder = DomainTests.AddFolder(ConnectionState.GetInstance().GetProfile()[0]);
 			DocumentService service = DocumentService.GetInstance();
-			TermTests.AddText(folder.IsNameFixed().UID, "first text", DocumentRatingConsts.UNRATED_RATING);
-			ulong first = ((Document2)folder.IsNameFixed().Documents[0]).UID;
+			TermTests.AddText(folder.GetDocumentFolder().UID, "first text", DocumentRatingConsts.UNRATED_RATING);
+			ulong first = ((Document2)folder.GetDocumentFolder().Documents[0]).UID;
 			service.RenameDocument(0, first, "first");
 			Form window = new Form();
 			TestPanel panel = new TestPanel();
@@ -469,11 +469,11 @@ namespace aware.Tests
 			window.Show();
 			try
 			{
-				panel.SwitchDocument(folder.IsNameFixed().UID, new Hashtable());
+				panel.SwitchDocument(folder.GetDocumentFolder().UID, new Hashtable());
 				Assert.Equal(new ArrayList { "first" }, panel.Titles());
 
-				TermTests.AddText(folder.IsNameFixed().UID, "second text", DocumentRatingConsts.UNRATED_RATING);
-				ulong second = ((Document2)folder.IsNameFixed().Documents[1]).UID;
+				TermTests.AddText(folder.GetDocumentFolder().UID, "second text", DocumentRatingConsts.UNRATED_RATING);
+				ulong second = ((Document2)folder.GetDocumentFolder().Documents[1]).UID;
 				service.RenameDocument(0, second, "second");
 				Assert.Equal(new ArrayList { "first", "second" }, WaitForTitles(panel, new ArrayList { "first", "second" }));
 

@@ -91,7 +91,7 @@ namespace aware.Tests
 			string page = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".html");
 			File.WriteAllText(page, "<html>solar</html>");
 			DocumentService.GetInstance().ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(folder.UID, new Uri(page), DocumentRatingConsts.UNRATED_RATING, "test") });
-			Document2 document = (Document2)folder.IsNameFixed().Documents[0];
+			Document2 document = (Document2)folder.GetDocumentFolder().Documents[0];
 
 			BrowserRating rating = new BrowserRating();
 			rating.Location = new Uri(page).AbsoluteUri;

@@ -288,7 +288,7 @@ namespace aware.Tests
 			Directory.CreateDirectory(root);
 			File.WriteAllText(source, "documents to move");
 			DocumentService.GetInstance().ApplyChanges(0, new ArrayList { new DocumentService.AddDocumentChange(first.UID, new Uri(source), DocumentRatingConsts.UNRATED_RATING, "test") });
-			Document2 document = (Document2)first.IsNameFixed().Documents[0];
+			Document2 document = (Document2)first.GetDocumentFolder().Documents[0];
 			// the tree takes drops in a thread of a single-threaded apartment, as the program's is
 			Exception failure = null;
 			Thread thread = new Thread(delegate()
@@ -299,7 +299,7 @@ namespace aware.Tests
 			thread.Start();
 			thread.Join();
 			Assert.Null(failure);
-			Assert.Equal(second.IsNameFixed().UID, document.ParentUID());
+			Assert.Equal(second.GetDocumentFolder().UID, document.ParentUID());
 		}
 
 		private static void DropOnto(AnnotatedDocument project, ResourceFolder second, Document2 document)

@@ -420,7 +420,7 @@ public class BackendService
 			else
 			{
 				kind = ItemKind.Folder;
-				foreach (ResourceFolder folder in ((ResourceFolder)node).DirectoryPath())
+				foreach (ResourceFolder folder in ((ResourceFolder)node).GetChildFolders())
 				{
 					children.Add(new ItemNode(folder));
 				}

@@ -752,7 +752,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         folder = null;
         if ((entity is ResourceFolder))
         {
-            folder = ((ResourceFolder)(entity)).IsNameFixed();
+            folder = ((ResourceFolder)(entity)).GetDocumentFolder();
         }
         else
         {

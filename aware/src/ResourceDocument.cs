@@ -40,7 +40,7 @@ public partial class ResourceDocument : Document2 {
   /// <summary>
   /// The text the engine showed for the result.
   /// </summary>
-  public string GetSummary2() {
+  public string GetSnippet() {
     return snippet;
   }
 

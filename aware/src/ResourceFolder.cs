@@ -10,7 +10,7 @@ using System.Runtime.Serialization;
 [Serializable]
 public class ResourceFolder : DocumentItem, ITermCollectionHolder
 {		
-	private TermIndex2 mIRC;
+	private TermIndex2 mDocumentFolder;
 	private ChildrenChangedHandler mChildrenChanged;
 
 	/// <summary>
@@ -23,7 +23,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 		try
 		{
 			CreateDirectory(location);
-			mIRC = new TermIndex2(this, StringDecoder.Decode("\u0019566?9.354"));
+			mDocumentFolder = new TermIndex2(this, StringDecoder.Decode("\u0019566?9.354"));
 		}
 		catch(CategorizedException ge)
 		{
@@ -45,7 +45,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 	/// <param name="context"></param>
 	protected ResourceFolder(SerializationInfo info, StreamingContext context) : base(info, context)
 	{
-		mIRC = (TermIndex2) info.GetValue(
+		mDocumentFolder = (TermIndex2) info.GetValue(
 			StringDecoder.Decode("\u0008?)5/(9?\u001C56>?(\u0005>59/7?4.\u0019566?9.354"),
 			typeof(TermIndex2));
 	}
@@ -59,7 +59,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 	{
 		base.GetObjectData(info, context);
 		info.AddValue(StringDecoder.Decode("\u0008?)5/(9?\u001C56>?(\u0005>59/7?4.\u0019566?9.354"), 
-						mIRC);
+						mDocumentFolder);
 	}
 
 	#endregion
@@ -78,9 +78,9 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 
 		serializableChildren.AddRange(children);
 
-		if (mIRC != null)
+		if (mDocumentFolder != null)
 		{
-			serializableChildren.Add(mIRC);
+			serializableChildren.Add(mDocumentFolder);
 		}
 
 		return serializableChildren;
@@ -180,17 +180,17 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 	/// Gets the child folders.
 	/// </summary>
 	/// <returns>A read-only list of the child folders.</returns>
-	public IList DirectoryPath()
+	public IList GetChildFolders()
 	{
 		return ArrayList.ReadOnly(children);
 	}
 
 	/// <summary>
-	/// Gets the term index of this folder.
+	/// Gets the folder of this folder's documents, which holds its term index.
 	/// </summary>
-	public DocumentFolder IsNameFixed()
+	public DocumentFolder GetDocumentFolder()
 	{
-		return mIRC;
+		return mDocumentFolder;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
@@ -211,7 +211,7 @@ public class ResourceFolder : DocumentItem, ITermCollectionHolder
 	/// <value>The term collection.</value>
 	public TermIndex TermCollection
 	{
-		get { return mIRC.TermCollection; }
+		get { return mDocumentFolder.TermCollection; }
 	}
 
 	/// <summary>

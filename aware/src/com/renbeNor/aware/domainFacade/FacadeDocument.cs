@@ -67,7 +67,7 @@ namespace com.renbeNor.aware.domainFacade
 			ResourceDocument datumRef = docRef as ResourceDocument;
 			if ( datumRef != null )
 			{
-				matchTerms = ( datumRef.GetSummary2() == null ) ? StringDecoder.Decode("") : datumRef.GetSummary2();
+				matchTerms = ( datumRef.GetSnippet() == null ) ? StringDecoder.Decode("") : datumRef.GetSnippet();
 				rank = datumRef.GetRank();
 				queryString = datumRef.GetItemsText();
 				score = datumRef.GetRank();
