@@ -4,7 +4,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Imports an archive that the user chooses. The subclass does the import in ProcessOperation,
 /// which runs away from the window while a wait dialog shows; the chosen archive is
-/// IsKeywordSearchReady(). By default the archive goes into the selected project.
+/// ArchivePath(). By default the archive goes into the selected project.
 /// </summary>
 public abstract class ImportCommandBase : UiAction
 {
@@ -44,7 +44,7 @@ public abstract class ImportCommandBase : UiAction
 	/// <summary>
 	/// The archive being imported.
 	/// </summary>
-	public new object IsKeywordSearchReady()
+	public object ArchivePath()
 	{
 		return this.archivePath;
 	}

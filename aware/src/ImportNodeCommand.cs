@@ -44,7 +44,7 @@ public class ImportNodeCommand : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		string path = (string)IsKeywordSearchReady();
+		string path = (string)ArchivePath();
 		IdentifiedObject node = IdentifiedObject.GetByUid(this.nodeUid);
 		if (node is SearchQuery)
 		{

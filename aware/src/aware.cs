@@ -30,7 +30,7 @@ public class SelectedNodeOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
+		BackendService.GetInstance().c(CommandRegistry.ActiveFlags(), this.selectedNodeId, ArchivePath());
 	}
 
 	protected override string DataTypeName
@@ -58,7 +58,7 @@ public class ValidatedOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		if (!BackendService.GetInstance().a(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
+		if (!BackendService.GetInstance().a(CommandRegistry.ActiveFlags(), ArchivePath()))
 		{
 			throw new CategorizedException(StringDecoder.Decode(""));
 		}
