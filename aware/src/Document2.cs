@@ -274,8 +274,8 @@ public partial class Document2 : DocumentBase {
         System.Version version = AwareEnvironment.LoadedVersion;
         if ( version < new System.Version(Resources.legacySignatureBefore) ) {
             KeyedValueStore store = KeyedValueStore.Instance;
-            if ( store.Contains(this, KeyedValueStore.SeparatorToken) ) {
-                signature = (PhraseExtractor)store.Get(this, KeyedValueStore.SeparatorToken);
+            if ( store.Contains(this, KeyedValueStore.PhrasesToken) ) {
+                signature = (PhraseExtractor)store.Get(this, KeyedValueStore.PhrasesToken);
                 return;
             }
             signature = new PhraseExtractor(GetText());

@@ -20,14 +20,14 @@ public class IndexRange : ISerializable
 	/// levels from the first to the middle one, the others over those from the middle to the last.
 	/// Each half leans to the middle level when it has no terms.
 	/// </summary>
-	/// <param name="disabledTerms">the terms by their scores</param>
-	public IndexRange(System.Collections.SortedList disabledTerms)
+	/// <param name="scoredTerms">the terms by their scores</param>
+	public IndexRange(System.Collections.SortedList scoredTerms)
 	{
-		ValidationException.RequireNonNull(disabledTerms);
+		ValidationException.RequireNonNull(scoredTerms);
 
 		System.Collections.SortedList negative = new System.Collections.SortedList(new TermIndex.TermScore.TermScoreComparer());
 		System.Collections.SortedList positive = new System.Collections.SortedList(new TermIndex.TermScore.TermScoreComparer());
-		foreach (System.Collections.DictionaryEntry entry in disabledTerms)
+		foreach (System.Collections.DictionaryEntry entry in scoredTerms)
 		{
 			if (IsTop((TermIndex.TermScore) entry.Key))
 			{

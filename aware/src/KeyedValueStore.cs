@@ -21,19 +21,19 @@ public class KeyedValueStore
 	}
 
 	/// <summary>The id of the document collection of a term index.</summary>
-	public static object PrimaryToken
+	public static object DocumentFolderIdToken
 	{
 		get { return "primary"; }
 	}
 
 	/// <summary>The document collection that owns a term index.</summary>
-	public static object SecondaryToken
+	public static object DocumentFolderToken
 	{
 		get { return "secondary"; }
 	}
 
 	/// <summary>The phrases of a document.</summary>
-	public static object SeparatorToken
+	public static object PhrasesToken
 	{
 		get { return "separator"; }
 	}

@@ -27,7 +27,7 @@ public class LegacyPhraseMap : ISerializable, IDeserializationCallback
 		{
 			Document2 key = (Document2) opinionDistArray[index];
 			KeyedValueStore.Instance.Add(opinionDistArray[index],
-			                             KeyedValueStore.SeparatorToken,
+			                             KeyedValueStore.PhrasesToken,
 			                             opinionDistArray[++index]);
 		}
 

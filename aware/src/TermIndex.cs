@@ -47,7 +47,7 @@ public partial class  TermIndex: IdentifiedObject {
 		}
 		else{
 			object id = (object)info.GetValue(StringDecoder.Decode("\u000E?(7\u0019566?9.354\u0005>59\t3=)"),typeof(object));
-			KeyedValueStore.Instance.Add(this, KeyedValueStore.PrimaryToken, id);
+			KeyedValueStore.Instance.Add(this, KeyedValueStore.DocumentFolderIdToken, id);
 		}
 	}
 	/// <summary>
@@ -71,7 +71,7 @@ public partial class  TermIndex: IdentifiedObject {
 		}
 		Version dataVersion = AwareEnvironment.LoadedVersion;
 		if (dataVersion < new Version(Constants.END_BATCH_FILE_VERSION)){
-			this.documents = (TermIndex2)KeyedValueStore.Instance.Get(this, KeyedValueStore.SecondaryToken);
+			this.documents = (TermIndex2)KeyedValueStore.Instance.Get(this, KeyedValueStore.DocumentFolderToken);
 		}
 	}
 

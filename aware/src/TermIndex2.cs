@@ -25,7 +25,7 @@ public partial class TermIndex2 : DocumentFolder, ITermCollectionHolder, ISerial
         Version v = AwareEnvironment.LoadedVersion;
         if (v < (new Version(Constants.END_BATCH_FILE_VERSION)))
         {
-            KeyedValueStore.Instance.Add(m_termCollection, KeyedValueStore.SecondaryToken, this);
+            KeyedValueStore.Instance.Add(m_termCollection, KeyedValueStore.DocumentFolderToken, this);
         }
 
 
