@@ -62,7 +62,7 @@ public class OptionsDialog : Form {
         this.okButton.Size = new System.Drawing.Size(70, 24);
         this.okButton.TabIndex = 0;
         this.okButton.Text = StringDecoder.Decode("\u0003?)");
-        this.okButton.Click += new System.EventHandler(this.OkDlg);
+        this.okButton.Click += new System.EventHandler(this.OnOkClick);
 
         //
         // Cancel
@@ -72,7 +72,7 @@ public class OptionsDialog : Form {
         this.cancelButton.Size = new System.Drawing.Size(70, 24);
         this.cancelButton.TabIndex = 1;
         this.cancelButton.Text = StringDecoder.Decode("\u00145");
-        this.cancelButton.Click += new System.EventHandler(this.DChanged);
+        this.cancelButton.Click += new System.EventHandler(this.OnCancelClick);
 
         //
         // checkBox
@@ -126,7 +126,7 @@ public class OptionsDialog : Form {
     /// <summary>
     /// Event handler to fire when OK is pressed.
     /// </summary>
-    private void OkDlg(object ev, EventArgs id)
+    private void OnOkClick(object sender, EventArgs e)
     {
         TraceLogger.GetInstance().LogInfo(StringDecoder.Decode("1263"));
 
@@ -139,7 +139,7 @@ public class OptionsDialog : Form {
     /// <summary>
     /// Event handler to fire when Cancel is pressed.
     /// </summary>
-    private void DChanged(object ev, EventArgs id)
+    private void OnCancelClick(object sender, EventArgs e)
     {
         Close();
     }
