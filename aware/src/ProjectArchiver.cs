@@ -80,7 +80,7 @@ public partial class ProjectArchiver
     /// <summary>
     /// エクスポート対象として登録されたファイル
     /// </summary>
-    private CaseInsensitiveHashlist fileManager = null;
+    private CaseInsensitiveHashlist trackedFiles = null;
 
     /// <summary>
     /// ファイル圧縮解凍用クラス
@@ -104,7 +104,7 @@ public partial class ProjectArchiver
         if (!staticConstructorCalled)
         {
             //staticコンストラクタを呼び出す
-            this.StaticContract();
+            this.InitializeStatics();
         }
     }
 
@@ -117,84 +117,84 @@ public partial class ProjectArchiver
     /// <summary>
     /// プロジェクトデータ、ボタンデータをファイルにエクスポートする
     /// </summary>
-    /// <param name="disp">画面精度・キーボードのオブジェクト</param>
+    /// <param name="state">画面精度・キーボードのオブジェクト</param>
     /// <param name="filePath">出力ファイルのパスとファイル名</param>
-    public void Export(ConnectionState disp, string filePath)
+    public void Export(ConnectionState state, string filePath)
     {
         //引数のnullチェック
         object[] paramObjects = new object[2];
-        paramObjects[0] = disp;
+        paramObjects[0] = state;
         paramObjects[1] = filePath;
         ValidationException.RequireNonNull(paramObjects);
 
-        disp.GetConnectionSettings().GetResultStore();
-        ((DocumentItem)disp.GetProfile()).GetResultStore();
+        state.GetConnectionSettings().GetResultStore();
+        ((DocumentItem)state.GetProfile()).GetResultStore();
 
         //出力対象の情報を設定
-        ExportTarget arrayIndex = ExportTarget.Full;//エクスポート対象の種類
+        ExportTarget target = ExportTarget.Full;//エクスポート対象の種類
         string dirName = StringDecoder.Decode("-5(1)*;9?");//ディレクトリ名
         string outputPath = filePath;//出力ファイルのパス
         string targetDir = AwareEnvironment.UserDir;//エクスポート対象のディレクトリのパス
         paramObjects = new object[2];
-        paramObjects[0] = disp.GetConnectionSettings();
-        paramObjects[1] = disp.GetProfile();
+        paramObjects[0] = state.GetConnectionSettings();
+        paramObjects[1] = state.GetProfile();
 
         //エクスポートメソッドを呼び出す       
-        this.ExportCore(arrayIndex, dirName, outputPath, targetDir, paramObjects);
+        this.ExportCore(target, dirName, outputPath, targetDir, paramObjects);
     }
 
     /// <summary>
     /// プロジェクトデータ、ボタンデータをファイルにエクスポートする
     /// </summary>
-    /// <param name="layout">画面精度オブジェクト</param>
+    /// <param name="search">画面精度オブジェクト</param>
     /// <param name="filePath">出力ファイルのパスとファイル名</param>
-    public void ExportSection(SearchQuery layout, string filePath)
+    public void ExportSection(SearchQuery search, string filePath)
     {
         //引数のnullチェック
         object[] paramObjects = new object[2];
-        paramObjects[0] = layout;
+        paramObjects[0] = search;
         paramObjects[1] = filePath;
         ValidationException.RequireNonNull(paramObjects);
 
-        ((DocumentItem)layout).GetResultStore();
+        ((DocumentItem)search).GetResultStore();
 
         //出力対象の情報を設定
-        ExportTarget arrayIndex = ExportTarget.Section;//エクスポート対象の種類
+        ExportTarget target = ExportTarget.Section;//エクスポート対象の種類
         string dirName = StringDecoder.Decode(")?;(92");//ディレクトリ名
         string outputPath = filePath;//出力ファイルのパス
-        string targetDir = ((FileSystemNode)layout).FullPath();//エクスポート対象のディレクトリのパス
+        string targetDir = ((FileSystemNode)search).FullPath();//エクスポート対象のディレクトリのパス
         paramObjects = new object[1];
-        paramObjects[0] = layout;
+        paramObjects[0] = search;
 
         //エクスポートメソッドを呼び出す       
-        this.ExportCore(arrayIndex, dirName, outputPath, targetDir, paramObjects);
+        this.ExportCore(target, dirName, outputPath, targetDir, paramObjects);
     }
 
     /// <summary>
     /// プロジェクトデータ、ボタンデータをファイルにエクスポートする
     /// </summary>
-    /// <param name="keyboard">キーボードオブジェクト</param>
+    /// <param name="folder">キーボードオブジェクト</param>
     /// <param name="filePath">出力ファイルのパスとファイル名</param>
-    public void ExportPage(ResourceFolder keyboard, string filePath)
+    public void ExportPage(ResourceFolder folder, string filePath)
     {
         //引数のnullチェック
         object[] paramObjects = new object[2];
-        paramObjects[0] = keyboard;
+        paramObjects[0] = folder;
         paramObjects[1] = filePath;
         ValidationException.RequireNonNull(paramObjects);
 
-        ((DocumentItem)keyboard).GetResultStore();
+        ((DocumentItem)folder).GetResultStore();
 
         //出力対象の情報を設定
-        ExportTarget arrayIndex = ExportTarget.Page;//エクスポート対象の種類
+        ExportTarget target = ExportTarget.Page;//エクスポート対象の種類
         string dirName = StringDecoder.Decode("<56>?(");//ディレクトリ名
         string outputPath = filePath;//出力ファイルのパス
-        string targetDir = ((FileSystemNode)keyboard).FullPath();//エクスポート対象のディレクトリのパス
+        string targetDir = ((FileSystemNode)folder).FullPath();//エクスポート対象のディレクトリのパス
         paramObjects = new object[1];
-        paramObjects[0] = keyboard;
+        paramObjects[0] = folder;
 
         //エクスポートメソッドを呼び出す       
-        this.ExportCore(arrayIndex, dirName, outputPath, targetDir, paramObjects);
+        this.ExportCore(target, dirName, outputPath, targetDir, paramObjects);
     }
 
     /// <summary>
@@ -203,9 +203,9 @@ public partial class ProjectArchiver
     /// <param name="path">ファイルのパス</param>
     public void AddFile(string path)
     {
-        if (this.exporting && path != null && !this.fileManager.Contains(path))
+        if (this.exporting && path != null && !this.trackedFiles.Contains(path))
         {
-            this.fileManager.Add(path);
+            this.trackedFiles.Add(path);
         }
     }
 
@@ -217,7 +217,7 @@ public partial class ProjectArchiver
     /// staticコンストラクタ
     /// ※staticコンストラクタが初期化されていないクラス以外からは呼ばないこと
     /// </summary>
-    private void StaticContract()
+    private void InitializeStatics()
     {
         ProjectArchiver.PROJECT_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(">;.;\u001834\u001F"), true);
         ProjectArchiver.BUTTON_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("?\".(\u001834\u001F"), true);
@@ -229,19 +229,19 @@ public partial class ProjectArchiver
     /// <summary>
     /// プロジェクトデータ、ボタンデータをファイルにエクスポートする
     /// </summary>
-    /// <param name="arrayIndex">エクスポート対象の種類</param>
+    /// <param name="target">エクスポート対象の種類</param>
     /// <param name="dirName">出力対象のディレクトリ名</param>
     /// <param name="filePath">出力ファイルのパス</param>
     /// <param name="targetDir">出力対象のパス</param>
     /// <param name="paramObjects">配列に格納された引数</param>
     private void ExportCore(
-        ExportTarget arrayIndex,
+        ExportTarget target,
         string dirName,
         string filePath,
         string targetDir,
         params object[] paramObjects)
     {
-        bool exportIsCanceled = false;//出力ファイルの作成を開始した場合はtrue
+        bool outputStarted = false;//出力ファイルの作成を開始した場合はtrue
         bool exportStarted = false;//排他処理を開始したか
 
         try
@@ -250,7 +250,7 @@ public partial class ProjectArchiver
             DateTime startTime = DateTime.Now;
 
             //排他処理開始
-            this.StaticConstructor();
+            this.Initialize();
             exportStarted = true;
 
             //シリアライズを行うオブジェクトを生成
@@ -263,14 +263,14 @@ public partial class ProjectArchiver
                 this.zipper.SerializeToEntry(zout, StringDecoder.Decode(";-;(?z,?()354"), this.tempFile, formatter,
                     new object[] { Assembly.GetExecutingAssembly().GetName().Version });
                 this.zipper.SerializeToEntry(zout, StringDecoder.Decode("5eb63bbbe01eeed093cb22bb8f5acdc3"), this.tempFile, formatter,
-                    new object[] { this.FormatTarget(arrayIndex) });
+                    new object[] { this.FormatTarget(target) });
                 this.zipper.SerializeToEntry(zout, StringDecoder.Decode("580?9.)"), this.tempFile, formatter, paramObjects);
 
                 //登録されたファイルをzip圧縮する
                 this.WriteTrackedFiles(ProjectArchiver.BUTTON_FILE_NAME);
                 using (ZipOutputStream dOut = this.zipper.CreateArchive(filePath))
                 {
-                    exportIsCanceled = true;
+                    outputStarted = true;
                     string[] fileNames = null;
                     string[] dirNames = null;
                     this.zipper.AddDirectory(targetDir, AwareEnvironment.UserDir, dOut, out fileNames, out dirNames);
@@ -295,7 +295,7 @@ public partial class ProjectArchiver
         catch (Exception e)
         {
             //作成途中の出力ファイルを消去する
-            if (exportIsCanceled)
+            if (outputStarted)
             {
                 try { File.Delete(filePath); }
                 catch (Exception) { }
@@ -330,7 +330,7 @@ public partial class ProjectArchiver
     /// <summary>
     /// 初期化
     /// </summary>
-    private void StaticConstructor()
+    private void Initialize()
     {
         if (this.exporting)
         {
@@ -342,7 +342,7 @@ public partial class ProjectArchiver
 
         this.zipper = new ZipArchiveManager();
         this.tempFile = File.Create(ProjectArchiver.TEMP_FILE_NAME);
-        this.fileManager = new CaseInsensitiveHashlist();
+        this.trackedFiles = new CaseInsensitiveHashlist();
         this.exporting = true;
     }
 
@@ -354,7 +354,7 @@ public partial class ProjectArchiver
         try
         {
             this.exporting = false;
-            this.fileManager = null;
+            this.trackedFiles = null;
             this.zipper = null;
         }
         finally
@@ -379,9 +379,9 @@ public partial class ProjectArchiver
         ValidationException.RequireNonNull(paramObjects);
 
         //ファイル名配列
-        string[] nameArray = new string[this.fileManager.Count];
+        string[] nameArray = new string[this.trackedFiles.Count];
         int nameArrayIndex = 0;
-        foreach (string path in this.fileManager.Keys)
+        foreach (string path in this.trackedFiles.Keys)
         {
             nameArray[nameArrayIndex++] = Path.GetFileName(path);
         }
@@ -396,7 +396,7 @@ public partial class ProjectArchiver
 
                 //全てのファイルをzip形式で出力
                 nameArrayIndex = 0;
-                foreach (string path in this.fileManager.Keys)
+                foreach (string path in this.trackedFiles.Keys)
                 {
                     this.zipper.AddFile(path, nameArray[nameArrayIndex++], zout);
                 }
