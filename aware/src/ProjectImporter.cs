@@ -103,7 +103,7 @@ public partial class ProjectImporter
         if (!ProjectImporter.staticConstructorCalled)
         {
             //staticコンストラクタを呼び出す
-            this.StaticContract();
+            this.InitializeStatics();
         }
     }
 
@@ -117,24 +117,24 @@ public partial class ProjectImporter
     /// プロジェクトをインポートする
     /// ※画面精度及びキーボードをインポートする
     /// </summary>
-    /// <param name="disp">親となる画面精度及びキーボードオブジェクト</param>
+    /// <param name="state">親となる画面精度及びキーボードオブジェクト</param>
     /// <param name="filePath">インポートしたプロジェクトファイルのパスとファイル名</param>
-    /// <param name="layoutResults">インポートした画面精度の子オブジェクト（失敗時はnull）</param>
-    /// <param name="keyboardResults">インポートしたキーボードの子オブジェクト（失敗時はnull）</param>
+    /// <param name="libraryResults">インポートした画面精度の子オブジェクト（失敗時はnull）</param>
+    /// <param name="projectResults">インポートしたキーボードの子オブジェクト（失敗時はnull）</param>
     public void Import(
-        ConnectionState disp,
+        ConnectionState state,
         string filePath,
-        out ArrayList layoutResults,
-        out ArrayList keyboardResults)
+        out ArrayList libraryResults,
+        out ArrayList projectResults)
     {
         //引数のnullチェック
-        object[] paramObjects = { disp, filePath };
+        object[] paramObjects = { state, filePath };
         ValidationException.RequireNonNull(paramObjects);
 
-        keyboardResults = null;//結果を初期化
-        layoutResults = null;//結果を初期化
-        GlossaryFolder layoutFolder = null;
-        ProjectCollection keyboardFolder = null;
+        projectResults = null;//結果を初期化
+        libraryResults = null;//結果を初期化
+        GlossaryFolder library = null;
+        ProjectCollection projects = null;
         string targetName = StringDecoder.Decode("-5(1)*;9?");//対象名
         bool importStarted = false;//排他処理を開始したか
         try
@@ -143,8 +143,8 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            layoutFolder = (GlossaryFolder)IdentifiedObject.GetByUid(disp.GetConnectionSettings().UID);
-            keyboardFolder = (ProjectCollection)IdentifiedObject.GetByUid(disp.GetProfile().UID);
+            library = (GlossaryFolder)IdentifiedObject.GetByUid(state.GetConnectionSettings().UID);
+            projects = (ProjectCollection)IdentifiedObject.GetByUid(state.GetProfile().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -156,20 +156,20 @@ public partial class ProjectImporter
             object[] result = this.ExtractArchive(filePath, ProjectArchiver.ExportTarget.Full, targetName, out resultFileNames, out resultButtonFileNames);
 
             //画面精度とキーボードの子ノードの情報を取得
-            GlossaryFolder fullLayoutProp = (GlossaryFolder)result[0];
-            ProjectCollection keyboardProp = (ProjectCollection)result[1];
+            GlossaryFolder importedLibrary = (GlossaryFolder)result[0];
+            ProjectCollection importedProjects = (ProjectCollection)result[1];
 
             //zipファイルを開いて、画面精度及びキーボードのインポート処理を呼び出す
             ZipFile zFile = new ZipFile(filePath);
             try
             {
                 Hashtable buttonSrcAndDest = new Hashtable();
-                layoutResults = layoutFolder.MergeImportedObject(fullLayoutProp,
+                libraryResults = library.MergeImportedObject(importedLibrary,
                     zFile,
                     buttonSrcAndDest,
                     (string[])resultFileNames.Clone(),
                     resultButtonFileNames);
-                keyboardResults = keyboardFolder.MergeImportedObject(keyboardProp,
+                projectResults = projects.MergeImportedObject(importedProjects,
                     zFile,
                     buttonSrcAndDest,
                     resultFileNames,
@@ -188,13 +188,13 @@ public partial class ProjectImporter
             try
             {
                 //インポート中に作成した全てのオブジェクトを削除し、エラーを通知する
-                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.Parent() }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
+                this.HandleError(e, new DocumentItem[] { projects, library.Parent() }, new ArrayList[] { projectResults, libraryResults }, filePath, targetName);
             }
             finally
             {
                 //結果を初期化
-                layoutResults = null;
-                keyboardResults = null;
+                libraryResults = null;
+                projectResults = null;
             }
         }
         finally
@@ -213,13 +213,13 @@ public partial class ProjectImporter
     /// 　の編集を行う場合は、全ての画面精度オブジェクトのインポート処理
     /// 　が全て終了してから呼び出すこと。
     /// </summary>
-    /// <param name="disp">親となる画面精度オブジェクト</param>
+    /// <param name="project">親となる画面精度オブジェクト</param>
     /// <param name="filePath">インポートしたプロジェクトファイルのパスとファイル名</param>
     /// <param name="section">インポートしたオブジェクト（失敗時はnull）</param>
-    public void ImportSection(AnnotatedDocument disp, string filePath, out SearchQuery section)
+    public void ImportSection(AnnotatedDocument project, string filePath, out SearchQuery section)
     {
         //引数のnullチェック
-        object[] paramObjects = { disp, filePath };
+        object[] paramObjects = { project, filePath };
         ValidationException.RequireNonNull(paramObjects);
 
         section = null;//結果を初期化
@@ -233,7 +233,7 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            group = (SearchGroup)IdentifiedObject.GetByUid(disp.Parent().UID);
+            group = (SearchGroup)IdentifiedObject.GetByUid(project.Parent().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -289,13 +289,13 @@ public partial class ProjectImporter
     /// 　編集を行う場合は、全ての画面精度オブジェクトのインポート処理が
     /// 　全て終了してから呼び出すこと。
     /// </summary>
-    /// <param name="disp">親となる画面精度オブジェクト</param>
+    /// <param name="project">親となる画面精度オブジェクト</param>
     /// <param name="filePath">インポートしたプロジェクトファイルのパスとファイル名</param>
     /// <param name="page">インポートしたオブジェクト（失敗時はnull）</param>
-    public void ImportPage(AnnotatedDocument disp, string filePath, out ResourceFolder page)
+    public void ImportPage(AnnotatedDocument project, string filePath, out ResourceFolder page)
     {
         //引数のnullチェック
-        object[] paramObjects = { disp, filePath };
+        object[] paramObjects = { project, filePath };
         ValidationException.RequireNonNull(paramObjects);
 
         page = null;//結果を初期化
@@ -309,7 +309,7 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            store = (SearchResultsStore)IdentifiedObject.GetByUid(disp.GetResultStore().UID);
+            store = (SearchResultsStore)IdentifiedObject.GetByUid(project.GetResultStore().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -385,7 +385,7 @@ public partial class ProjectImporter
     /// staticコンストラクタ
     /// ※staticコンストラクタが初期化されていないクラス以外からは呼ばないこと
     /// </summary>
-    private void StaticContract()
+    private void InitializeStatics()
     {
         PROJECT_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(">;.;\u001834\u0013"), true);
         BUTTON_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("?\".(\u001834\u0013"), true);
@@ -451,9 +451,9 @@ public partial class ProjectImporter
         object[] paramObjects = { pFile, projectPath, buttonPath };
         ValidationException.RequireNonNull(paramObjects);
 
-        bool buttonFileExported = false;//ディレクトリエントリが存在したか
-        bool targetFileExported = false;//プロジェクトファイルを展開したか
-        bool thirdFileExported = false;//ボタンファイルを展開したか
+        bool directoryEntryFound = false;//ディレクトリエントリが存在したか
+        bool projectFileExtracted = false;//プロジェクトファイルを展開したか
+        bool buttonFileExtracted = false;//ボタンファイルを展開したか
 
         ZipFile zFile = new ZipFile(pFile);
         try
@@ -464,19 +464,19 @@ public partial class ProjectImporter
                 if (name == StringDecoder.Decode(";-;(?\u0005)#).?7u"))
                 {
                     //ディレクトリエントリの場合
-                    buttonFileExported = true;
+                    directoryEntryFound = true;
                 }
                 else if (name == StringDecoder.Decode(";-;(?\u0005)#).?7u>;.;t834"))
                 {
                     //プロジェクトファイルの場合
                     this.zipper.ExtractFile(projectPath, entry, zFile.GetInputStream(entry));
-                    targetFileExported = true;
+                    projectFileExtracted = true;
                 }
                 else if (name == StringDecoder.Decode(";-;(?\u0005)#).?7u?\".(t834"))
                 {
                     //ボタンファイルの場合
                     this.zipper.ExtractFile(buttonPath, entry, zFile.GetInputStream(entry));
-                    thirdFileExported = true;
+                    buttonFileExtracted = true;
                 }
             }
         }
@@ -498,7 +498,7 @@ public partial class ProjectImporter
         }
 
         //必要なエントリが揃っていない場合は、エラー
-        if (!buttonFileExported || !targetFileExported || !thirdFileExported)
+        if (!directoryEntryFound || !projectFileExtracted || !buttonFileExtracted)
         {
             throw new MessageException(
                 "" +
@@ -703,9 +703,9 @@ public partial class ProjectImporter
     /// </summary>
     /// <param name="e">エクセプション</param>
     /// <param name="fileName">エラーの対象のパス</param>
-    /// <param name="methodName">対象名</param>
+    /// <param name="targetName">対象名</param>
     /// <returns>エラーメッセージ</returns>
-    private string BuildErrorMessage(Exception e, string fileName, string methodName)
+    private string BuildErrorMessage(Exception e, string fileName, string targetName)
     {
         string result = null;
         if (e.Message.IndexOf(fileName) >= 0)
