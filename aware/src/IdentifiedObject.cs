@@ -55,7 +55,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 			InitializeUidMap();
 		}
 
-		IdentifiedObject retval = (IdentifiedObject)uidmap.Get((System.Object)unid);
+		IdentifiedObject retval = (IdentifiedObject)uidmap.Get(unid);
 
 		if (retval == null)
 		{
@@ -72,7 +72,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 	public virtual void OnDeserialization(Object sender) 
 	{
 		// the object read last is the one its id stands for, also when a workspace is read again
-		uidmap.Insert((System.Object)uid, this);
+		uidmap.Insert(uid, this);
 		if (uid >= currUID)
 		{
 			currUID = uid + 1;
@@ -98,9 +98,9 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 		if (uidmap.IsKey(this.uid))
 		{
-			throw new ValidationException("Two UID objects were instantiated with the same value. " + (System.Object)uid);
+			throw new ValidationException("Two UID objects were instantiated with the same value. " + uid);
 		}
-		uidmap.Insert((System.Object)uid, this);
+		uidmap.Insert(uid, this);
 	}
 
 	/// <summary>
@@ -113,8 +113,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 	protected void SetLabel(String uIDString)
 	{
-		object[] tempVar = new object[] { uIDString };
-		ValidationException.RequireNonNull(tempVar);
+		ValidationException.RequireNonNull(new object[] { uIDString });
 		this.uidString = uIDString.Trim();
 	}
 
@@ -170,8 +169,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 		
 		public FieldEditCommand(IdentifiedObject receiver, Object newValue, UndoableCommand.LogBlock logInfo) : base(logInfo)
 		{
-			object[] tempVar = new object[] { receiver };
-			ValidationException.RequireNonNull(tempVar);
+			ValidationException.RequireNonNull(new object[] { receiver });
 			this.target = receiver;
 			this.newValue = newValue;
 			this.oldValue = FieldValue;

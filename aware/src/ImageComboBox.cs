@@ -29,8 +29,7 @@ public class ImageComboBox : ComboBox {
     /// that will be shown in this combo box.</param>
     public ImageComboBox(SortedList imageMap)
     {
-        object[] parms = new object[]{imageMap};
-        ValidationException.RequireNonNull(parms);
+        ValidationException.RequireNonNull(new object[]{imageMap});
 
         foreach (object key in imageMap.Keys)
         {

@@ -15,8 +15,7 @@ public partial class Item : IComparable, ISerializable
     public ResultUpdateCommand( Item item, int side, Document2.RatingLevel oldRating, Document2.RatingLevel newRating, UndoableCommand.LogBlock logInfo )
     : base( logInfo )
     {
-      object [] objs={item};
-      ValidationException.RequireNonNull(objs);
+      ValidationException.RequireNonNull(new object[] { item });
       this.itemName=item.ToString();
       SlidingSumWindow tally=( 0 == side ) ? item.primaryTally : item.secondaryTally;
       int oldValue=TallyValue( oldRating );

@@ -87,8 +87,7 @@ public partial class MainForm : Form {
         backend.a(!configurationFailed);
 
         CacheService.Instance.Close();
-        CommandRegistry dialogManager = CommandRegistry.ActiveFlags();
-        dialogManager.DisposeAll();
+        CommandRegistry.ActiveFlags().DisposeAll();
 
         if (proxyServerChangedHandler != null) {
           com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged -= this.proxyServerChangedHandler;
@@ -164,12 +163,9 @@ public partial class MainForm : Form {
 
   public static void ShowError(Exception ex) {
     if (ex is CategorizedException) {
-      CategorizedException categorizedException = (CategorizedException) ex;
-
-      MainForm.ShowCategorizedError((IWin32Window) null, categorizedException);
+      MainForm.ShowCategorizedError(null, (CategorizedException) ex);
     } else if (ex is ValidationException) {
-      ValidationException validationException = (ValidationException) ex;
-      MainForm.ShowConfigurationError(validationException);
+      MainForm.ShowConfigurationError((ValidationException) ex);
     } else {
       ValidationException appConfigurationException = new ValidationException(StringDecoder.Decode("1/0pK+E2gK65/TzspgAxJ6u8/Ac4Pb7l7GPT9aVhmGDE6vUcVzxEMPAUnAHymIQkxm1VlNhHbk+tuoSxFEKReDuwFA0k2+mx29lFbkupYKGnuWZHSMGrGpUHE3w2Kg=="), ex);
       MainForm.ShowConfigurationError(appConfigurationException);
@@ -278,9 +274,7 @@ public partial class MainForm : Form {
   }
 
   protected virtual ResultsPanel CreateOverviewTree() {
-    ResultsPanel newOverview = new ResultsPanel();
-
-    return newOverview;
+    return new ResultsPanel();
   }
 
   private void CheckNotificationPanel() {
@@ -1169,9 +1163,7 @@ public partial class MainForm : Form {
     this.overviewTree.Location = new System.Drawing.Point(0, 28);
     this.overviewTree.Name = StringDecoder.Decode("\u0005.(??\u000C3?-");
 
-    int position = this.GetInitialTreeWidth();
-
-    this.overviewTree.Size = new System.Drawing.Size(position, 470);
+    this.overviewTree.Size = new System.Drawing.Size(this.GetInitialTreeWidth(), 470);
     this.overviewTree.TabIndex = 8;
 
     this.splitter.Location = new System.Drawing.Point(overviewTree.Right, 28);

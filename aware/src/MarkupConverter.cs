@@ -32,8 +32,7 @@ public class MarkupConverter : TextConverter
 	{
 		string returnValue;
 
-		object[] parameters = {  sourceLocation };
-		ValidationException.RequireNonNull(parameters);
+		ValidationException.RequireNonNull(new object[] { sourceLocation });
 
 		returnValue = null;
 		System.IO.StreamWriter writeFile = null;

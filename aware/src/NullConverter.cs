@@ -9,8 +9,7 @@ public sealed class NullConverter : TextConverter
 
 	public override string ConvertToText(string sourceLocation)
 	{
-		object[] parameters = {  sourceLocation };
-		ValidationException.RequireNonNull(parameters);
+		ValidationException.RequireNonNull(new object[] { sourceLocation });
 
 		return AwareEnvironment.NoExtractFile;
 	}

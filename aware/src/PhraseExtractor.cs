@@ -299,7 +299,7 @@ public class PhraseExtractor : ISerializable
 
 					if (overlap > 1)
 					{
-						WeightedPhrase phrase = new WeightedPhrase(GetWordArray(index, overlap), (ushort)2);
+						WeightedPhrase phrase = new WeightedPhrase(GetWordArray(index, overlap), 2);
 						if (!found.Contains(phrase))
 						{
 							phrase.SetFrequency((ushort)(phrase.GetFrequency() + LCPFrequency(index, overlap)));

@@ -25,8 +25,7 @@ public abstract class ProcessConverter : TextConverter
 		string returnValue = null;
 		string mtTempDocPath = null;
 
-		object[] parameters = {sourceLocation};
-		ValidationException.RequireNonNull(parameters);
+		ValidationException.RequireNonNull(new object[] { sourceLocation });
 
 		try
 		{

@@ -21,8 +21,7 @@ public partial class ProjectImporter
     /// <returns>The objects that were archived.</returns>
     private object[] ExtractArchive(string filePath, ProjectArchiver.ExportTarget target, string targetName, out string[] resultFileNames, out string[] resultButtonFileNames)
     {
-        object[] paramObjects = { filePath, targetName };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { filePath, targetName });
 
         this.ExtractHeaderFiles(filePath, ProjectImporter.PROJECT_FILE_NAME, ProjectImporter.BUTTON_FILE_NAME);
 

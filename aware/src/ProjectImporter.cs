@@ -128,8 +128,7 @@ public partial class ProjectImporter
         out ArrayList projectResults)
     {
         //引数のnullチェック
-        object[] paramObjects = { state, filePath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { state, filePath });
 
         projectResults = null;//結果を初期化
         libraryResults = null;//結果を初期化
@@ -219,8 +218,7 @@ public partial class ProjectImporter
     public void ImportSection(AnnotatedDocument project, string filePath, out SearchQuery section)
     {
         //引数のnullチェック
-        object[] paramObjects = { project, filePath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { project, filePath });
 
         section = null;//結果を初期化
         SearchGroup group = null;
@@ -295,8 +293,7 @@ public partial class ProjectImporter
     public void ImportPage(AnnotatedDocument project, string filePath, out ResourceFolder page)
     {
         //引数のnullチェック
-        object[] paramObjects = { project, filePath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { project, filePath });
 
         page = null;//結果を初期化
         SearchResultsStore store = null;
@@ -448,8 +445,7 @@ public partial class ProjectImporter
     private void ExtractHeaderFiles(string pFile, string projectPath, string buttonPath)
     {
         //引数のnullチェック
-        object[] paramObjects = { pFile, projectPath, buttonPath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { pFile, projectPath, buttonPath });
 
         bool directoryEntryFound = false;//ディレクトリエントリが存在したか
         bool projectFileExtracted = false;//プロジェクトファイルを展開したか

@@ -9,8 +9,7 @@ public partial class QueryMatcher
 	/// that start at one word</param>
 	public QueryMatcher(ICollection keys, int capacity)
 	{
-		object[] args = {keys};
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { keys });
 		m_pool = new Hashtable();
 		foreach(WordPair item in keys)
 		{
@@ -30,8 +29,7 @@ public partial class QueryMatcher
 	/// only the longest are kept.</summary>
 	public ArrayList Match(string phrase)
 	{
-		object[] args = {phrase};
-		ValidationException.RequireNonNull(args);
+		ValidationException.RequireNonNull(new object[] { phrase });
 		string[] words = SearchTerm.SplitAndNormalize(phrase, false);
 		if(words.Length == 0)
 		{
@@ -48,8 +46,7 @@ public partial class QueryMatcher
 		/// with these words</param>
 		public PathCursor(WordPair item, int capacity)
 		{
-			object[] args = {item};
-			ValidationException.RequireNonNull(args);
+			ValidationException.RequireNonNull(new object[] { item });
 			m_source = item.GetPrimaryIds();
 			m_currentIndex = 0;
 			AddAtom(item, capacity);

@@ -299,8 +299,7 @@ public partial class QueryMatcher
 
 		public PathCursor(QueryMatcher.PathCursor original)
 		{
-			object[] args = {original};
-            ValidationException.RequireNonNull(args);
+			ValidationException.RequireNonNull(new object[] { original });
 			m_source = original.m_source;
 			m_allAtoms = original.m_allAtoms;
 			m_currentIndex = 0;
@@ -358,8 +357,7 @@ public partial class QueryMatcher
 
 		public bool Matches(int[] locations)
 		{
-			object[] args = {locations};
-			ValidationException.RequireNonNull(args);
+			ValidationException.RequireNonNull(new object[] { locations });
 			int count = locations.Length;
 			bool matches = count == m_source.Length;
 			if(matches)

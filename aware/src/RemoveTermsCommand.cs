@@ -22,7 +22,7 @@ public class RemoveTermsCommand : UiAction
 	protected override bool InternalPerform(Control sender)
 	{
 		ITermView view = ServiceLocator.GetThemeManager();
-		TermManager.GetInstance().ResetTermRatings(view.GetViewUID(), (IList)view.SelectedTerms);
+		TermManager.GetInstance().ResetTermRatings(view.GetViewUID(), view.SelectedTerms);
 		return true;
 	}
 }

@@ -17,8 +17,7 @@ public class TextAnalyzer : Analyzer
 
 	public override TokenStream TokenStream(string fieldName, TextReader reader)
 	{
-		TokenStream stream = new TextTokenizer(reader);
-		return stream;
+		return new TextTokenizer(reader);
 	}
 }
 
