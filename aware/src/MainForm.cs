@@ -1168,9 +1168,9 @@ public partial class MainForm : Form {
 
     this.splitter.Location = new System.Drawing.Point(overviewTree.Right, 28);
     this.splitter.Name = StringDecoder.Decode("\u0005)*63..?(");
-    this.splitter.Size = new System.Drawing.Size(3, 470);
-    this.splitter.MinSize = 25;
-    this.splitter.MinExtra = 25;
+    this.splitter.Size = new System.Drawing.Size(SplitterWidth, 470);
+    this.splitter.MinSize = MinimumPaneSize;
+    this.splitter.MinExtra = MinimumPaneSize;
     this.splitter.TabIndex = 9;
     this.splitter.TabStop = false;
 
@@ -1187,7 +1187,7 @@ public partial class MainForm : Form {
     // 
     // MainForm
     // 
-    this.ClientSize = new System.Drawing.Size(830, 520);
+    this.ClientSize = new System.Drawing.Size(DefaultClientWidth, 520);
     this.AutoScaleBaseSize = Form.GetAutoScaleSize(this.Font).ToSize();
 
     this.Controls.Add(this.viewPanel);
