@@ -100,8 +100,8 @@ public partial class MainForm : Form {
       } finally {
         try {
           if (configurationFileName != null) File.Delete(configurationFileName);
-        } catch (Exception ex4) {
-          TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("DLfTuDbLhNoMZNwz()jSaLq2m0p3HJL6Lr5NT1XRpz6V1lygCBzVCb9XaWAkxfHet7cDf/rIk0nFI7LLG29LcUr9eGbcLGQPt2rvN20EIMuSlEdb6wjVO43AUdKNIhhDuJF6Zgj6+1uUrFA==") + ex4.Message);
+        } catch (Exception deleteException) {
+          TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("DLfTuDbLhNoMZNwz()jSaLq2m0p3HJL6Lr5NT1XRpz6V1lygCBzVCb9XaWAkxfHet7cDf/rIk0nFI7LLG29LcUr9eGbcLGQPt2rvN20EIMuSlEdb6wjVO43AUdKNIhhDuJF6Zgj6+1uUrFA==") + deleteException.Message);
         }
       }
     }
@@ -140,8 +140,8 @@ public partial class MainForm : Form {
     } catch (Exception exception) {
       try {
         MainForm.ShowError(exception);
-      } catch (Exception exception2) {
-        MessageBox.Show(StringDecoder.Decode("aVTOoCBeRMng4Y90SEn/GPMj05XoaAznMIhGc1vqmtocvrcE/l/p/FNYnZvMcebMh226BTJoccC6/0gkqmFCGg==") + exception2.Message, StringDecoder.Decode("\u001B-;(?z\u001C;36/(?"));
+      } catch (Exception showException) {
+        MessageBox.Show(StringDecoder.Decode("aVTOoCBeRMng4Y90SEn/GPMj05XoaAznMIhGc1vqmtocvrcE/l/p/FNYnZvMcebMh226BTJoccC6/0gkqmFCGg==") + showException.Message, StringDecoder.Decode("\u001B-;(?z\u001C;36/(?"));
       }
     } finally {
       try {
@@ -176,7 +176,7 @@ public partial class MainForm : Form {
     this.StatusBarMessage = StringDecoder.Decode("\u0008?;>#");
   }
 
-  public bool InvokeWithWaitCursor(DomainObjectPredicate domainObjectDeletionMethod, ulong domainObjectUID, String callbackString) {
+  public bool InvokeWithWaitCursor(DomainObjectPredicate predicate, ulong domainObjectUID, String callbackString) {
     bool queryResult = false;
 
     this.StatusBarMessage = callbackString;
@@ -185,7 +185,7 @@ public partial class MainForm : Form {
     Cursor.Current = Cursors.WaitCursor;
 
     try {
-      queryResult = domainObjectDeletionMethod(domainObjectUID);
+      queryResult = predicate(domainObjectUID);
     } finally {
       this.RestoreCursor();
       this.ResetStatusBar();
@@ -194,14 +194,14 @@ public partial class MainForm : Form {
     return queryResult;
   }
 
-  public void InvokeListWithWaitCursor(RatingHandler domainObjectLowClassifierMethod, ushort context, System.Collections.ArrayList uids, int rating, String callbackString) {
+  public void InvokeListWithWaitCursor(RatingHandler ratingHandler, ushort context, System.Collections.ArrayList uids, int rating, String callbackString) {
     this.StatusBarMessage = callbackString;
     savedCursor = Cursor.Current;
 
     Cursor.Current = Cursors.WaitCursor;
 
     try {
-      domainObjectLowClassifierMethod(context, uids, rating);
+      ratingHandler(context, uids, rating);
     } finally {
       this.RestoreCursor();
       this.ResetStatusBar();
@@ -291,7 +291,7 @@ public partial class MainForm : Form {
     staticsInitialized = true;
   }
 
-  private static void ShowConfigurationError(ValidationException dataModelMethodException) {
+  private static void ShowConfigurationError(ValidationException exception) {
     configurationFailed = true;
     messageDialog.SetHeading(StringDecoder.Decode(""));
     messageDialog.SetMessage(StringDecoder.Decode("\u001B4z/4(?95,?(;86?z34.?(4;6z?((5(z599/((?>tzz\u000E2?z;**639;.354z-366z.2?(?<5(?z8?z.?(734;.?>tzz\u00035/z7/).z(?).;(.z\u001B-;(?z.5z954.34/?z-5(134=tzz\u0013<z.2?z?((5(z*?()3).)vz*6?;)?z954.;9.z\u001B-;(?z\u0019/).57?(z\t/**5(.t"));
@@ -301,16 +301,16 @@ public partial class MainForm : Form {
     Application.Exit();
   }
 
-  private static void ShowCategorizedError(IWin32Window owner, CategorizedException application) {
-    TraceLogger.GetInstance().LogWarning(application.Message);
+  private static void ShowCategorizedError(IWin32Window owner, CategorizedException exception) {
+    TraceLogger.GetInstance().LogWarning(exception.Message);
     
-    if (application.IsBecauseFeatureDisabled) {
+    if (exception.IsBecauseFeatureDisabled) {
       UiAction dialog = CommandRegistry.ActiveFlags().GetPlugin(typeof(PurchaseLicenseCommand));
 
       dialog.Perform(MainForm.messageDialog);
     } else {
-      messageDialog.SetHeading(application.Category);
-      messageDialog.SetMessage(application.Message);
+      messageDialog.SetHeading(exception.Category);
+      messageDialog.SetMessage(exception.Message);
 
       messageDialog.TopMost = true;
 
@@ -361,8 +361,8 @@ public partial class MainForm : Form {
 
           File.Delete(configurationFileName);
         }
-      } catch (Exception ex3) {
-        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==") + ex3.Message);
+      } catch (Exception deleteException) {
+        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==") + deleteException.Message);
       }
 
       configurationFileName = null;
@@ -379,8 +379,8 @@ public partial class MainForm : Form {
         File.Move(configurationFileName, stateFilePath);
         configurationFileName = null;
       }
-    } catch (Exception ex4) {
-      TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("EXCn114G6+YE2vYln7VYE1ZikVfBLwISahFnBlqZfNuXE6O8azAmDJdboETBlITWjC/OOge8uuzzb/hLs6Vu5dRU9R5+Fac87vKQuoS8raI=") + ex4.Message);
+    } catch (Exception ex) {
+      TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("EXCn114G6+YE2vYln7VYE1ZikVfBLwISahFnBlqZfNuXE6O8azAmDJdboETBlITWjC/OOge8uuzzb/hLs6Vu5dRU9R5+Fac87vKQuoS8raI=") + ex.Message);
     }
   }
 
@@ -414,8 +414,8 @@ public partial class MainForm : Form {
         }
 
         File.Delete(stateFilePath);
-      } catch (Exception ex3) {
-        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==2") + ex3.Message);
+      } catch (Exception deleteException) {
+        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==2") + deleteException.Message);
       }
     } finally {
       ServiceLocator.GetDataContext().RestoreDisplayState(displayState);
