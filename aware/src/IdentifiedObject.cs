@@ -13,7 +13,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 {
 	public IdentifiedObject()
 	{
-		if (!UIDCostumized) {
+		if (!uidMapInitialized) {
 			InitializeUidMap();
 		}
 		this.AssignUid();
@@ -25,7 +25,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 		System.Runtime.Serialization.StreamingContext context)
 	{
 		this.uidString = "";
-		if (!UIDCostumized)
+		if (!uidMapInitialized)
 		{
 			InitializeUidMap();
 		}
@@ -50,7 +50,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 	public static IdentifiedObject FindByUid(ulong unid, bool requireObject)
 	{
-		if (!UIDCostumized)
+		if (!uidMapInitialized)
 		{
 			InitializeUidMap();
 		}
@@ -121,7 +121,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 	private static void InitializeUidMap()
 	{
 		uidmap = new NodeMap();
-		UIDCostumized = true;
+		uidMapInitialized = true;
 	}
 
 
@@ -142,7 +142,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 	private static NodeMap uidmap;
 	private static ulong currUID = 1;
-	private static bool UIDCostumized = false;
+	private static bool uidMapInitialized = false;
 	private ulong uid;
 	private String uidString = "";
 

@@ -115,15 +115,15 @@ public class ImageCache {
     /// <summary>
     /// Gets the identification integer of an image.
     /// </summary>
-    /// <param name="ev">The image to acquire the identifier of.</param>
+    /// <param name="image">The image to acquire the identifier of.</param>
     /// <returns>The image identifier, or 0 if the identifier
     /// was not found.</returns>
-    public int FindKey(Image ev)
+    public int FindKey(Image image)
     {
         int ret = 0;
         foreach (DictionaryEntry de in images)
         {
-            if (de.Value == ev)
+            if (de.Value == image)
             {
                 ret = (int)de.Key;
                 break;
@@ -136,18 +136,18 @@ public class ImageCache {
     /// <summary>
     /// Gets an image from its identification integer.
     /// </summary>
-    /// <param name="ev">The identifier of the image.</param>
+    /// <param name="id">The identifier of the image.</param>
     /// <returns>The image with passed id, or null if there is none.</returns>
-    public Image GetImage(int ev)
+    public Image GetImage(int id)
     {
         //
         // Make sure that the image map contains such an entry.
         //
-        if (!images.Contains(ev))
+        if (!images.Contains(id))
         {
             return null;
         }
-        return (Image)images[ev];
+        return (Image)images[id];
     }
 
     /// <summary>

@@ -1,9 +1,9 @@
 public class PluralSuffixProvider
 {
-    public static string GetPluralSuffix(int i)
+    public static string GetPluralSuffix(int count)
     {
-        if(i<0) throw new ValidationException("Format error!");
-        if(1==i) return "";
+        if(count<0) throw new ValidationException("Format error!");
+        if(1==count) return "";
         return StringDecoder.Decode(")");
     }
     

@@ -249,14 +249,14 @@ public class ProxySettingsControl
     /// <summary>
     /// Enable corresponding text field according to proxy server setting.
     /// </summary>
-    /// <param name="index">The selected proxy server type</param>
-    private void EnableTextBoxes(ProxyServerTypes index)
+    /// <param name="type">The selected proxy server type</param>
+    private void EnableTextBoxes(ProxyServerTypes type)
     {
         m_serverAddressInputBox.Enabled = false;
         m_serverPortInputBox.Enabled = false;
         m_pacFileInputBox.Enabled = false;
 
-        switch(index)
+        switch(type)
         {
             case ProxyServerTypes.CONNECTION_TYPE_MANUAL_HTTP:
                 m_serverAddressInputBox.Enabled = true;

@@ -36,7 +36,7 @@ public partial class ResultsPanel : UserControl
             images[BackendService.ItemNode.ItemKind.Project] = 1;
             images[BackendService.ItemNode.ItemKind.Folder] = 2;
             images[BackendService.ItemNode.ItemKind.Search] = 4;
-            StateMap = images;
+            ImageIndexByKind = images;
             initialized = true;
         }
     }
@@ -113,7 +113,7 @@ public partial class ResultsPanel : UserControl
         {
             TreeNode node = new TreeNode(item.GetLabel());
             node.Tag = new NodeKey(item.GetUid(), item.GetKind());
-            owner.SetSearchIcon(node, (int)StateMap[item.GetKind()]);
+            owner.SetSearchIcon(node, (int)ImageIndexByKind[item.GetKind()]);
             SetNodeForId(item.GetUid(), node);
             if (item.GetKind() == BackendService.ItemNode.ItemKind.Search)
             {

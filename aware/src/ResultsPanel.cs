@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 public partial class ResultsPanel : System.Windows.Forms.UserControl {
-    private static IDictionary StateMap;
+    private static IDictionary ImageIndexByKind;
     private TreeController controller;
     private TreeView treeView;
     private ImageList iconList;
