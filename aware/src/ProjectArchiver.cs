@@ -466,41 +466,41 @@ public partial class ProjectArchiver
     /// エクセプションからエラーメッセージを生成する
     /// </summary>
     /// <param name="e">エクセプション</param>
-    /// <param name="syncPath">エクスポトのパス</param>
-    /// <param name="compDirName">エクスポトするコンポーネント</param>
+    /// <param name="filePath">エクスポトのパス</param>
+    /// <param name="dirName">エクスポトするコンポーネント</param>
     /// <returns>エラーメッセージ</returns>
-    private string BuildErrorMessage(Exception e, string syncPath, string compDirName)
+    private string BuildErrorMessage(Exception e, string filePath, string dirName)
     {
         string msg = null;
 
-        if (e.Message.IndexOf(syncPath) >= 0)
+        if (e.Message.IndexOf(filePath) >= 0)
         {
             if (e is UnauthorizedAccessException || e is System.Security.SecurityException)
             {
-                msg = StringDecoder.Decode("c31115f31ec4b972f33c0da5067838ef") + syncPath + StringDecoder.Decode("9d9265d144f559841ec38e1309852c95");
+                msg = StringDecoder.Decode("c31115f31ec4b972f33c0da5067838ef") + filePath + StringDecoder.Decode("9d9265d144f559841ec38e1309852c95");
             }
             else if (e is PathTooLongException)
             {
-                msg = StringDecoder.Decode("1f7e4b2f99d0dc93d430c53ba4d611e5") + syncPath + StringDecoder.Decode("9d9265d144f559841ec38e1309852c95");
+                msg = StringDecoder.Decode("1f7e4b2f99d0dc93d430c53ba4d611e5") + filePath + StringDecoder.Decode("9d9265d144f559841ec38e1309852c95");
             }
             else if (e is System.IO.DirectoryNotFoundException)
             {
-                msg = StringDecoder.Decode("9d10cbbe90702487f6da6e849a30e9c6") + syncPath + StringDecoder.Decode("25f6fe72ac3158b7430673cc3eb44263");
+                msg = StringDecoder.Decode("9d10cbbe90702487f6da6e849a30e9c6") + filePath + StringDecoder.Decode("25f6fe72ac3158b7430673cc3eb44263");
             }
             else if (e.GetType().Equals(typeof(IOException)))
             {
-                msg = StringDecoder.Decode("d88ab075b124c4603b5e69e4996abb4f") + syncPath + StringDecoder.Decode("efab662060b7027da0401ccb24071f45");
+                msg = StringDecoder.Decode("d88ab075b124c4603b5e69e4996abb4f") + filePath + StringDecoder.Decode("efab662060b7027da0401ccb24071f45");
             }
         }
         else
         {
-            if (e is PathTooLongException && syncPath.Length >= 248)
+            if (e is PathTooLongException && filePath.Length >= 248)
             {
-                msg = StringDecoder.Decode("c90a6c06f337f2fe0c17af6c5a8b24f2") + syncPath + StringDecoder.Decode("9d9265d144f559841ec38e1309852c95");
+                msg = StringDecoder.Decode("c90a6c06f337f2fe0c17af6c5a8b24f2") + filePath + StringDecoder.Decode("9d9265d144f559841ec38e1309852c95");
             }
             else if (e.GetType().Equals(typeof(IOException)) && e.Message.IndexOf(StringDecoder.Decode("b15f0cb064ec745fc71f925e77fac4a4")) >= 0)
             {
-                msg = StringDecoder.Decode("3a1fe35b7a752d7d55e7fe56dc58cedb") + compDirName + StringDecoder.Decode("t");
+                msg = StringDecoder.Decode("3a1fe35b7a752d7d55e7fe56dc58cedb") + dirName + StringDecoder.Decode("t");
             }
         }
         return msg;

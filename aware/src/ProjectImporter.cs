@@ -243,14 +243,14 @@ public partial class ProjectImporter
             object[] result = this.ExtractArchive(filePath, ProjectArchiver.ExportTarget.Section, targetName, out resultFileNames, out resultButtonFileNames);
 
             //画面精度の子ノードの情報を取得
-            SearchQuery fProp = (SearchQuery)result[0];
+            SearchQuery imported = (SearchQuery)result[0];
 
             //zipファイルを開いて、インポート処理を呼び出す
             ZipFile zFile = new ZipFile(filePath);
             try
             {
                 ArrayList list = new ArrayList();
-                list.Add(fProp);
+                list.Add(imported);
                 importedList = group.MergeImportedChildren(list, zFile, null,
                     resultFileNames, resultButtonFileNames);
                 section = (SearchQuery)importedList[0];
@@ -318,14 +318,14 @@ public partial class ProjectImporter
             object[] result = this.ExtractArchive(filePath, ProjectArchiver.ExportTarget.Page, targetName, out resultFileNames, out resultButtonFileNames);
 
             //キーボードの子ノードの情報を取得
-            ResourceFolder fProp = (ResourceFolder)result[0];
+            ResourceFolder imported = (ResourceFolder)result[0];
 
             //zipファイルを開いて、インポート処理を呼び出す
             ZipFile zFile = new ZipFile(filePath);
             try
             {
                 ArrayList list = new ArrayList();
-                list.Add(fProp);
+                list.Add(imported);
                 importedList = store.MergeImportedChildren(list, zFile, null,
                     resultFileNames, resultButtonFileNames);
                 page = (ResourceFolder)importedList[0];
@@ -359,19 +359,19 @@ public partial class ProjectImporter
     /// <summary>
     /// ボタンファイルのソースファイルから、インポート後のファイル名を取得する
     /// </summary>
-    /// <param name="bFile">インポート前のボタンファイルのパスとファイル名</param>
+    /// <param name="path">インポート前のボタンファイルのパスとファイル名</param>
     /// <returns>インポート後のボタンファイル名</returns>
-    public string ResolvePath(string bFile)
+    public string ResolvePath(string path)
     {
-        if (this.importing && bFile != null)
+        if (this.importing && path != null)
         {
             //インポートを行っていて、
             //ボタンファイルのソースファイルがnull以外の場合は、
             //インポート後のファイル名を取得
-            string key = Path.GetFileName(bFile);
+            string key = Path.GetFileName(path);
             return (string)this.buttonFileNameMappings[key];
         }
-        return bFile;
+        return path;
     }
 
     #endregion
@@ -439,19 +439,19 @@ public partial class ProjectImporter
     /// <summary>
     /// zipファイルからデータファイルを解凍する
     /// </summary>
-    /// <param name="pFile">インポートするzipファイルのパスとファイル名</param>
+    /// <param name="archivePath">インポートするzipファイルのパスとファイル名</param>
     /// <param name="projectPath">プロジェクトファイルの展開先</param>
     /// <param name="buttonPath">ボタンファイルの展開先</param>
-    private void ExtractHeaderFiles(string pFile, string projectPath, string buttonPath)
+    private void ExtractHeaderFiles(string archivePath, string projectPath, string buttonPath)
     {
         //引数のnullチェック
-        ValidationException.RequireNonNull(new object[] { pFile, projectPath, buttonPath });
+        ValidationException.RequireNonNull(new object[] { archivePath, projectPath, buttonPath });
 
         bool directoryEntryFound = false;//ディレクトリエントリが存在したか
         bool projectFileExtracted = false;//プロジェクトファイルを展開したか
         bool buttonFileExtracted = false;//ボタンファイルを展開したか
 
-        ZipFile zFile = new ZipFile(pFile);
+        ZipFile zFile = new ZipFile(archivePath);
         try
         {
             foreach (ZipEntry entry in zFile)
@@ -484,7 +484,7 @@ public partial class ProjectImporter
             }
             throw new MessageException(
                 "pF[^t@C(" +
-                pFile +
+                archivePath +
                 ")s");
 
         }
@@ -498,7 +498,7 @@ public partial class ProjectImporter
         {
             throw new MessageException(
                 "" +
-                pFile +
+                archivePath +
                 "S4601Goݩ");
         }
     }
@@ -509,9 +509,9 @@ public partial class ProjectImporter
     /// <param name="archivePath">解凍するボタンファイルのパスとファイル名</param>
     private void ExtractButtonFiles(string archivePath)
     {
-        using (ZipInputStream entryAry = new ZipInputStream(File.OpenRead(archivePath)))
+        using (ZipInputStream input = new ZipInputStream(File.OpenRead(archivePath)))
         {
-            ZipEntry entry = entryAry.GetNextEntry();//１つめのエントリを取得
+            ZipEntry entry = input.GetNextEntry();//１つめのエントリを取得
             //１つ目のエントリは必ずファイル名一覧
             if (entry.Name != StringDecoder.Decode("7cf3bea036fb0327448c8c59b69135ef"))
             {
@@ -519,12 +519,12 @@ public partial class ProjectImporter
                     "p[h`Ԏ̈1ڂ̃t@Cug^fVv̊gqłB");
             }
             string[] listOfButtonFileNames = null;
-            object[] result = this.zipper.DeserializeObjects(entryAry, entry, this.tempFile,
+            object[] result = this.zipper.DeserializeObjects(input, entry, this.tempFile,
                 new BinaryFormatter() { Binder = new ArchiveTypeBinder() });
             listOfButtonFileNames = (string[])result[0];
 
             //エントリストリームを解放
-            entryAry.CloseEntry();
+            input.CloseEntry();
 
             string markerPath = AwareEnvironment.NoExtractFile;
             string pushedButtonFileName = Path.GetFileName(markerPath);
@@ -534,7 +534,7 @@ public partial class ProjectImporter
             foreach (string oldFileName in listOfButtonFileNames)
             {
                 //エントリを取得
-                entry = entryAry.GetNextEntry();
+                entry = input.GetNextEntry();
 
                 //エントリが取得できなかったか、ファイル名が一致しなかった場合
                 //エラー
@@ -554,7 +554,7 @@ public partial class ProjectImporter
                 {
                     //新しいファイル名でファイルを展開
                     newFileName = TextConverter.CreateFileName();
-                    this.zipper.ExtractFile(newFileName, entry, entryAry);
+                    this.zipper.ExtractFile(newFileName, entry, input);
                     File.SetAttributes(newFileName, FileAttributes.ReadOnly);
                 }
                 newButtonFileNames.Add(oldFileName, newFileName);
@@ -568,16 +568,16 @@ public partial class ProjectImporter
     /// <summary>
     /// 一時ディレクトリ名で始まるファイル名から、その部分を取り除く
     /// </summary>
-    /// <param name="bList">変換するファイル名の配列</param>
+    /// <param name="names">変換するファイル名の配列</param>
     /// <returns>変換後のファイル名の配列</returns>
-    private string[] StripTempPrefix(string[] bList)
+    private string[] StripTempPrefix(string[] names)
     {
         string s = Path.GetFileName(AwareEnvironment.UserDir);
         int length = s.Length + 1;
-        string[] resultNames = new string[bList.Length];
-        for (int i = 0; i < bList.Length; i++)
+        string[] resultNames = new string[names.Length];
+        for (int i = 0; i < names.Length; i++)
         {
-            string name = bList[i];
+            string name = names[i];
             if (!name.StartsWith(s))
             {
                 throw new ValidationException(
