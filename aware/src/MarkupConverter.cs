@@ -43,8 +43,8 @@ public class MarkupConverter : TextConverter
 			returnValue = TextConverter.CreateFileName();
 			writeFile = new System.IO.StreamWriter(returnValue);
 
-			((System.IO.TextWriter)writeFile).Write(outputString);
-			(writeFile).Close();
+			writeFile.Write(outputString);
+			writeFile.Close();
 			System.IO.File.SetAttributes(returnValue, System.IO.FileAttributes.ReadOnly);
 		}
 		catch(System.Exception generalException)
@@ -56,7 +56,7 @@ public class MarkupConverter : TextConverter
 				{
 					if(writeFile != null)
 					{
-						(writeFile).Close();
+						writeFile.Close();
 					}
 					System.IO.File.Delete(returnValue); 
 				}
@@ -84,13 +84,13 @@ public class MarkupConverter : TextConverter
 		try
 		{
 			inputReader = new System.IO.StreamReader(source, System.Text.Encoding.Default);
-			readData = (inputReader).ReadToEnd();
+			readData = inputReader.ReadToEnd();
 		}
 		finally
 		{
 			if(inputReader!=null)
 			{
-				(inputReader).Close();
+				inputReader.Close();
 			}
 		}
 
@@ -112,13 +112,13 @@ public class MarkupConverter : TextConverter
 		try
 		{
 			writer = new System.IO.StreamWriter(dest, false, System.Text.Encoding.Default);
-			(writer).Write(readData);
+			writer.Write(readData);
 		}
 		finally
 		{
 			if(writer!=null)
 			{
-				(writer).Close();
+				writer.Close();
 			}
 		}
 	}
@@ -141,8 +141,8 @@ public class MarkupConverter : TextConverter
 	private string StripMarkup(string source)
 	{
 		System.IO.StreamReader open = System.IO.File.OpenText(source);
-		string returnValue = (open).ReadToEnd();
-		(open).Close();
+		string returnValue = open.ReadToEnd();
+		open.Close();
 
 		returnValue = Replace(cleanupPattern1, returnValue, StringDecoder.Decode("z"));
 		returnValue = Replace(cleanupPattern2, returnValue, StringDecoder.Decode("z"));

@@ -114,7 +114,7 @@ public abstract class ProcessConverter : TextConverter
 				System.IO.File.Delete(mtTempDocPath);
 			}
 
-			if(process is null==false && process.HasExited == false)
+			if(process != null && process.HasExited == false)
 			{
 				this.KillProcess(process);
 			}
@@ -164,7 +164,7 @@ public abstract class ProcessConverter : TextConverter
 			writeFile = System.IO.File.CreateText(mtTempDocPath);
 
 			bool whitespace = false;
-			for (int i = (readFile).Read(); i >= 0; i = (readFile).Read())
+			for (int i = readFile.Read(); i >= 0; i = readFile.Read())
 			{
 				if(whitespace == false)
 				{
@@ -175,32 +175,32 @@ public abstract class ProcessConverter : TextConverter
 					}
 					else
 					{
-						(writeFile).Write((char)i);
+						writeFile.Write((char)i);
 					}
 				}
 				else
 				{
 					if(this.IsWhitespace(i)==false)
 					{
-						(writeFile).Write((char)i);
+						writeFile.Write((char)i);
 						whitespace = false;
 					}
 				}
 			}
 
-			(readFile).Close();
-			(writeFile).Close();
+			readFile.Close();
+			writeFile.Close();
 			return mtTempDocPath;
 		}
 		catch(System.Exception generalException)
 		{
 			if(readFile!=null)
 			{
-				(readFile).Close();
+				readFile.Close();
 			}
 			if(writeFile!=null)
 			{
-				(writeFile).Close();
+				writeFile.Close();
 			}
 			if((mtTempDocPath != null) && (System.IO.File.Exists(mtTempDocPath) == true))
 			{
@@ -222,17 +222,17 @@ public abstract class ProcessConverter : TextConverter
 
 	private void ReadOutput() 
 	{
-		applicationOutput = (outputReader).ReadToEnd();
+		applicationOutput = outputReader.ReadToEnd();
 	}
 
 	private void KillProcess(System.Diagnostics.Process process) 
 	{
 		TraceLogger.GetInstance().LogMessage(StringDecoder.Decode(""));
 
-		(process).Kill();
-		(process).WaitForExit(60000);
+		process.Kill();
+		process.WaitForExit(60000);
 
-		if((process).HasExited == false)
+		if(process.HasExited == false)
 		{
 			TraceLogger.GetInstance().LogMessage(StringDecoder.Decode(""));
 		}
@@ -241,9 +241,9 @@ public abstract class ProcessConverter : TextConverter
 	private void StopThread(System.Threading.Thread thread) 
 	{
 		TraceLogger.GetInstance().LogMessage(StringDecoder.Decode(""));
-		(thread).Join(60000);
+		thread.Join(60000);
 
-		if((thread).IsAlive == true)
+		if(thread.IsAlive == true)
 		{
 			TraceLogger.GetInstance().LogMessage(StringDecoder.Decode(""));
 		}

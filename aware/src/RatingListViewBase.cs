@@ -245,15 +245,13 @@ public abstract class RatingListViewBase : ColumnFillListView
 			return;
 		}
 
-		RatingListViewItem item = null;
-		item = (RatingListViewItem)Items[index];
+		RatingListViewItem item = (RatingListViewItem)Items[index];
 		if(item == null)
 		{
 			throw new ValidationException("" + index);
 		}
 
-		ListViewItem.ListViewSubItem subItem = null;
-		subItem = item.SubItems[subindex];
+		ListViewItem.ListViewSubItem subItem = item.SubItems[subindex];
 		if(subItem == null)
 		{
 			throw new ValidationException("" + subindex);
