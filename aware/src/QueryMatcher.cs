@@ -53,26 +53,26 @@ public partial class QueryMatcher
 
 
 	
-	private ArrayList RemoveSmallerOverlappingPhrases(int [] t)
+	private ArrayList RemoveSmallerOverlappingPhrases(int [] wordIds)
 	{
 		ArrayList results =
 			new ArrayList();
-		if(t == null || t.Length == 0 || m_pool.Count == 0)
+		if(wordIds == null || wordIds.Length == 0 || m_pool.Count == 0)
 		{
 			return results;
 		}
 		Queue alteredQ = new Queue();
 		//hashtable key is a cursor, the value is a list of cursors
-		Hashtable part2 = new Hashtable();
-		//loop t and construct the Q
-		foreach(int currentIndex in t)
+		Hashtable overlaps = new Hashtable();
+		//loop wordIds and construct the Q
+		foreach(int currentIndex in wordIds)
 		{
 			AddQueue(currentIndex, ref alteredQ);		
 			//check q
 			QueryMatcher.PathCursor matched = 
 				MatchingElement(currentIndex,
 						ref alteredQ,
-						ref part2,
+						ref overlaps,
 						ref results);
 
 
@@ -92,7 +92,7 @@ public partial class QueryMatcher
 					{
 						Compare(matched,
 								test,
-								ref part2);
+								ref overlaps);
 						matching=false;
 					}
 				}
@@ -100,13 +100,13 @@ public partial class QueryMatcher
 				{
 					// we did not find anything behind us.
 					AddList(results, 
-						part2Resolve(ref part2, matched, true));
+						ResolveOverlaps(ref overlaps, matched, true));
 				}
 			} 
 		}
-		if(part2.Count > 0)
+		if(overlaps.Count > 0)
 		{
-			foreach(ArrayList remaining in part2.Values)
+			foreach(ArrayList remaining in overlaps.Values)
 			{
 				foreach(QueryMatcher.PathCursor element in remaining)
 				{
@@ -140,7 +140,7 @@ public partial class QueryMatcher
 	}
 
 	private QueryMatcher.PathCursor MatchingElement(int matchingIndex, 
-		ref Queue q, ref Hashtable part2, ref ArrayList results
+		ref Queue q, ref Hashtable overlaps, ref ArrayList results
 		)
 	{
 		QueryMatcher.PathCursor retval = null;
@@ -159,7 +159,7 @@ public partial class QueryMatcher
 				else 
 				{
 					//first check for matches, all else will be
-					// added to the part2 collection.
+					// added to the overlaps collection.
 					if(retval == null) 
 					{
 						retval = element;
@@ -167,7 +167,7 @@ public partial class QueryMatcher
 					else 
 					{
 						AddList(results,
-							part2Resolve(ref part2, element, false));
+							ResolveOverlaps(ref overlaps, element, false));
 						element.Reset();
 					}
 				}
@@ -175,7 +175,7 @@ public partial class QueryMatcher
 			else 
 			{
 				AddList(results,
-					part2Resolve(ref part2, element, false));
+					ResolveOverlaps(ref overlaps, element, false));
 				element.Reset();
 			}
 		}
@@ -185,24 +185,24 @@ public partial class QueryMatcher
 
 	private void Compare(QueryMatcher.PathCursor matched,
 		QueryMatcher.PathCursor nextElement,
-		ref Hashtable part2)
+		ref Hashtable overlaps)
 	{
 		ArrayList previous = null;
-		if(part2.ContainsKey(matched))
+		if(overlaps.ContainsKey(matched))
 		{
 			previous = 
 				(ArrayList)
-				part2[matched];
-			part2.Remove(matched);
+				overlaps[matched];
+			overlaps.Remove(matched);
 			foreach(QueryMatcher.PathCursor currentElement in previous)
 			{
 				currentElement.Reset();
 			}
 		}
 
-		if(part2.ContainsKey(nextElement))
+		if(overlaps.ContainsKey(nextElement))
 		{
-			ArrayList iList = (ArrayList)part2[nextElement];
+			ArrayList iList = (ArrayList)overlaps[nextElement];
 			if(previous != null)
 			{
 				foreach(QueryMatcher.PathCursor e in previous)
@@ -217,7 +217,7 @@ public partial class QueryMatcher
 			ArrayList nList =
 				new ArrayList();
 			nList.Add(matched);
-			part2.Add(nextElement, nList);
+			overlaps.Add(nextElement, nList);
 		}
 	}
 
@@ -239,38 +239,38 @@ public partial class QueryMatcher
 	}
 
 	/// <summary>This method removes the entry of the cursor from
-	/// part2, resets the cursors it held and returns the atoms
+	/// overlaps, resets the cursors it held and returns the atoms
 	/// that are no longer held anywhere else.
 	/// </summary>
-	/// <param name="part2"></param>
+	/// <param name="overlaps"></param>
 	/// <param name="element"></param>
-	/// <param name="p2HasItem"></param>
+	/// <param name="elementMatched"></param>
 	/// <returns></returns>
-	private static ArrayList part2Resolve(
-		ref Hashtable part2, 
+	private static ArrayList ResolveOverlaps(
+		ref Hashtable overlaps, 
 		QueryMatcher.PathCursor element,
-		bool p2HasItem)
+		bool elementMatched)
 	{
 		ArrayList cruftAtoms = new ArrayList();
-		if(p2HasItem)
+		if(elementMatched)
 		{
 			cruftAtoms.AddRange(element.AllAtoms());
 		}
 
-		if(part2.Contains(element))
+		if(overlaps.Contains(element))
 		{
 			ArrayList elementList =
-				(ArrayList)part2[element];
-			part2.Remove(element);
+				(ArrayList)overlaps[element];
+			overlaps.Remove(element);
 			foreach(QueryMatcher.PathCursor subEntry in
 				elementList)
 			{
 				subEntry.Reset();
-				if(!p2HasItem)
+				if(!elementMatched)
 				{
 					bool hasNoMore = true;
 					foreach(ArrayList tempValueOfHash in
-						part2.Values)
+						overlaps.Values)
 					{
 						if(tempValueOfHash.Contains(subEntry))
 						{
