@@ -1310,25 +1310,25 @@ public partial class MainForm : Form {
       IntPtr windowHandle = IntPtr.Zero;
 
       try {
-        Process[] m_processesWithApplicationModuleName = System.Diagnostics.Process.GetProcessesByName(StringDecoder.Decode(";-;(?"));
-        Process m_currentProcess = System.Diagnostics.Process.GetCurrentProcess();
+        Process[] processes = System.Diagnostics.Process.GetProcessesByName(StringDecoder.Decode(";-;(?"));
+        Process currentProcess = System.Diagnostics.Process.GetCurrentProcess();
 
-        Boolean m_alreadyRunningProcess = false;
+        Boolean alreadyRunning = false;
 
-        foreach (Process processList in m_processesWithApplicationModuleName) {
-          if ((processList.Id != 0) && (processList.Id != m_currentProcess.Id)) {
-            ProcessModule processMainModule = processList.MainModule;
+        foreach (Process process in processes) {
+          if ((process.Id != 0) && (process.Id != currentProcess.Id)) {
+            ProcessModule processMainModule = process.MainModule;
 
             String processMainModuleName = processMainModule.ModuleName;
 
             if (processMainModuleName.Equals(StringDecoder.Decode("2gv8SRor03LdMXpr"))) {
-              m_alreadyRunningProcess = true;
-              windowHandle = processList.MainWindowHandle;
+              alreadyRunning = true;
+              windowHandle = process.MainWindowHandle;
             }
           }
         }
 
-        if (m_alreadyRunningProcess == false) {
+        if (alreadyRunning == false) {
           throw new CategorizedException();
         }
 
