@@ -553,9 +553,9 @@ public partial class MainForm : Form {
 
     Type dialogType = typeof(ShowDocumentListCommand);
     dialogManager.Execute(dialogType, new object[] {this.showDocumentListMenuItem});
-    UiAction keyBindingContext = dialogManager.GetPlugin(dialogType);
+    UiAction showDocumentList = dialogManager.GetPlugin(dialogType);
 
-    keyBindingContext.AddAfterPerform(new UiAction.ActionHandler2(this.RemoveNotificationPanel));
+    showDocumentList.AddAfterPerform(new UiAction.ActionHandler2(this.RemoveNotificationPanel));
 
     dialogManager.Execute(typeof(LicenseActivateCommand), new object[] {this.licenseActivateMenuItem});
     dialogManager.Execute(typeof(PurchaseLicenseCommand), new object[] {this.purchaseLicenseMenuItem});

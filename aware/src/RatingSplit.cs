@@ -184,8 +184,8 @@ public class RatingSplit :  ISerializable
 		int count = 0;
 		for (int k = index; right ? k < scores.Count : k >= 0; k = right ? k + 1 : k - 1)
 		{
-			TermIndex.TermScore probability = (TermIndex.TermScore) scores.GetKey(k);
-			if (probability.Score != score) break;
+			TermIndex.TermScore termScore = (TermIndex.TermScore) scores.GetKey(k);
+			if (termScore.Score != score) break;
 			count++;
 		}
 		return count;
