@@ -630,7 +630,7 @@ public partial class DocumentService : SynchronizeInvokeBase
         DocumentFolder folder = null;
         if ((entity is ResourceFolder))
         {
-            folder = ((ResourceFolder)entity).IsNameFixed();
+            folder = ((ResourceFolder)entity).GetDocumentFolder();
         }
         else
         {

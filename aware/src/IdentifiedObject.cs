@@ -13,7 +13,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 {
 	public IdentifiedObject()
 	{
-		if (!UIDCostumized) {
+		if (!uidMapInitialized) {
 			InitializeUidMap();
 		}
 		this.AssignUid();
@@ -25,7 +25,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 		System.Runtime.Serialization.StreamingContext context)
 	{
 		this.uidString = "";
-		if (!UIDCostumized)
+		if (!uidMapInitialized)
 		{
 			InitializeUidMap();
 		}
@@ -50,12 +50,12 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 	public static IdentifiedObject FindByUid(ulong unid, bool requireObject)
 	{
-		if (!UIDCostumized)
+		if (!uidMapInitialized)
 		{
 			InitializeUidMap();
 		}
 
-		IdentifiedObject retval = (IdentifiedObject)uidmap.Get((System.Object)unid);
+		IdentifiedObject retval = (IdentifiedObject)uidmap.Get(unid);
 
 		if (retval == null)
 		{
@@ -72,7 +72,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 	public virtual void OnDeserialization(Object sender) 
 	{
 		// the object read last is the one its id stands for, also when a workspace is read again
-		uidmap.Insert((System.Object)uid, this);
+		uidmap.Insert(uid, this);
 		if (uid >= currUID)
 		{
 			currUID = uid + 1;
@@ -98,9 +98,9 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 		if (uidmap.IsKey(this.uid))
 		{
-			throw new ValidationException("Two UID objects were instantiated with the same value. " + (System.Object)uid);
+			throw new ValidationException("Two UID objects were instantiated with the same value. " + uid);
 		}
-		uidmap.Insert((System.Object)uid, this);
+		uidmap.Insert(uid, this);
 	}
 
 	/// <summary>
@@ -113,8 +113,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 	protected void SetLabel(String uIDString)
 	{
-		object[] tempVar = new object[] { uIDString };
-		ValidationException.RequireNonNull(tempVar);
+		ValidationException.RequireNonNull(new object[] { uIDString });
 		this.uidString = uIDString.Trim();
 	}
 
@@ -122,7 +121,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 	private static void InitializeUidMap()
 	{
 		uidmap = new NodeMap();
-		UIDCostumized = true;
+		uidMapInitialized = true;
 	}
 
 
@@ -143,7 +142,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 
 	private static NodeMap uidmap;
 	private static ulong currUID = 1;
-	private static bool UIDCostumized = false;
+	private static bool uidMapInitialized = false;
 	private ulong uid;
 	private String uidString = "";
 
@@ -170,8 +169,7 @@ public abstract class IdentifiedObject : ISerializable, IDeserializationCallback
 		
 		public FieldEditCommand(IdentifiedObject receiver, Object newValue, UndoableCommand.LogBlock logInfo) : base(logInfo)
 		{
-			object[] tempVar = new object[] { receiver };
-			ValidationException.RequireNonNull(tempVar);
+			ValidationException.RequireNonNull(new object[] { receiver });
 			this.target = receiver;
 			this.newValue = newValue;
 			this.oldValue = FieldValue;

@@ -87,22 +87,21 @@ public partial class MainForm : Form {
         backend.CloseWorkspace(!configurationFailed);
 
         CacheService.Instance.Close();
-        CommandRegistry dialogManager = CommandRegistry.ActiveFlags();
-        dialogManager.DisposeAll();
+        CommandRegistry.ActiveFlags().DisposeAll();
 
         if (proxyServerChangedHandler != null) {
           com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged -= this.proxyServerChangedHandler;
         }
 
-        CacheService.Instance.RemoveErrorHandler(new CacheService.ErrorHandler(this.a));
+        CacheService.Instance.RemoveErrorHandler(new CacheService.ErrorHandler(this.ApplySearchUpdates));
         backend.RemoveNotificationHandler(new BackendService.NotificationHandler(this.AddNotificationPanel));
 
         this.ReplaceStateFile(ref configurationFileName);
       } finally {
         try {
           if (configurationFileName != null) File.Delete(configurationFileName);
-        } catch (Exception ex4) {
-          TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("DLfTuDbLhNoMZNwz()jSaLq2m0p3HJL6Lr5NT1XRpz6V1lygCBzVCb9XaWAkxfHet7cDf/rIk0nFI7LLG29LcUr9eGbcLGQPt2rvN20EIMuSlEdb6wjVO43AUdKNIhhDuJF6Zgj6+1uUrFA==") + ex4.Message);
+        } catch (Exception deleteException) {
+          TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("DLfTuDbLhNoMZNwz()jSaLq2m0p3HJL6Lr5NT1XRpz6V1lygCBzVCb9XaWAkxfHet7cDf/rIk0nFI7LLG29LcUr9eGbcLGQPt2rvN20EIMuSlEdb6wjVO43AUdKNIhhDuJF6Zgj6+1uUrFA==") + deleteException.Message);
         }
       }
     }
@@ -141,8 +140,8 @@ public partial class MainForm : Form {
     } catch (Exception exception) {
       try {
         MainForm.ShowError(exception);
-      } catch (Exception exception2) {
-        MessageBox.Show(StringDecoder.Decode("aVTOoCBeRMng4Y90SEn/GPMj05XoaAznMIhGc1vqmtocvrcE/l/p/FNYnZvMcebMh226BTJoccC6/0gkqmFCGg==") + exception2.Message, StringDecoder.Decode("\u001B-;(?z\u001C;36/(?"));
+      } catch (Exception showException) {
+        MessageBox.Show(StringDecoder.Decode("aVTOoCBeRMng4Y90SEn/GPMj05XoaAznMIhGc1vqmtocvrcE/l/p/FNYnZvMcebMh226BTJoccC6/0gkqmFCGg==") + showException.Message, StringDecoder.Decode("\u001B-;(?z\u001C;36/(?"));
       }
     } finally {
       try {
@@ -164,12 +163,9 @@ public partial class MainForm : Form {
 
   public static void ShowError(Exception ex) {
     if (ex is CategorizedException) {
-      CategorizedException categorizedException = (CategorizedException) ex;
-
-      MainForm.ShowCategorizedError((IWin32Window) null, categorizedException);
+      MainForm.ShowCategorizedError(null, (CategorizedException) ex);
     } else if (ex is ValidationException) {
-      ValidationException validationException = (ValidationException) ex;
-      MainForm.ShowConfigurationError(validationException);
+      MainForm.ShowConfigurationError((ValidationException) ex);
     } else {
       ValidationException appConfigurationException = new ValidationException(StringDecoder.Decode("1/0pK+E2gK65/TzspgAxJ6u8/Ac4Pb7l7GPT9aVhmGDE6vUcVzxEMPAUnAHymIQkxm1VlNhHbk+tuoSxFEKReDuwFA0k2+mx29lFbkupYKGnuWZHSMGrGpUHE3w2Kg=="), ex);
       MainForm.ShowConfigurationError(appConfigurationException);
@@ -180,7 +176,7 @@ public partial class MainForm : Form {
     this.StatusBarMessage = StringDecoder.Decode("\u0008?;>#");
   }
 
-  public bool InvokeWithWaitCursor(DomainObjectPredicate domainObjectDeletionMethod, ulong domainObjectUID, String callbackString) {
+  public bool InvokeWithWaitCursor(DomainObjectPredicate predicate, ulong domainObjectUID, String callbackString) {
     bool queryResult = false;
 
     this.StatusBarMessage = callbackString;
@@ -189,7 +185,7 @@ public partial class MainForm : Form {
     Cursor.Current = Cursors.WaitCursor;
 
     try {
-      queryResult = domainObjectDeletionMethod(domainObjectUID);
+      queryResult = predicate(domainObjectUID);
     } finally {
       this.RestoreCursor();
       this.ResetStatusBar();
@@ -198,14 +194,14 @@ public partial class MainForm : Form {
     return queryResult;
   }
 
-  public void InvokeListWithWaitCursor(RatingHandler domainObjectLowClassifierMethod, ushort context, System.Collections.ArrayList uids, int rating, String callbackString) {
+  public void InvokeListWithWaitCursor(RatingHandler ratingHandler, ushort context, System.Collections.ArrayList uids, int rating, String callbackString) {
     this.StatusBarMessage = callbackString;
     savedCursor = Cursor.Current;
 
     Cursor.Current = Cursors.WaitCursor;
 
     try {
-      domainObjectLowClassifierMethod(context, uids, rating);
+      ratingHandler(context, uids, rating);
     } finally {
       this.RestoreCursor();
       this.ResetStatusBar();
@@ -278,9 +274,7 @@ public partial class MainForm : Form {
   }
 
   protected virtual ResultsPanel CreateOverviewTree() {
-    ResultsPanel newOverview = new ResultsPanel();
-
-    return newOverview;
+    return new ResultsPanel();
   }
 
   private void CheckNotificationPanel() {
@@ -297,26 +291,26 @@ public partial class MainForm : Form {
     staticsInitialized = true;
   }
 
-  private static void ShowConfigurationError(ValidationException dataModelMethodException) {
+  private static void ShowConfigurationError(ValidationException exception) {
     configurationFailed = true;
-    messageDialog.b(StringDecoder.Decode(""));
-    messageDialog.a(StringDecoder.Decode("\u001B4z/4(?95,?(;86?z34.?(4;6z?((5(z599/((?>tzz\u000E2?z;**639;.354z-366z.2?(?<5(?z8?z.?(734;.?>tzz\u00035/z7/).z(?).;(.z\u001B-;(?z.5z954.34/?z-5(134=tzz\u0013<z.2?z?((5(z*?()3).)vz*6?;)?z954.;9.z\u001B-;(?z\u0019/).57?(z\t/**5(.t"));
+    messageDialog.SetHeading(StringDecoder.Decode(""));
+    messageDialog.SetMessage(StringDecoder.Decode("\u001B4z/4(?95,?(;86?z34.?(4;6z?((5(z599/((?>tzz\u000E2?z;**639;.354z-366z.2?(?<5(?z8?z.?(734;.?>tzz\u00035/z7/).z(?).;(.z\u001B-;(?z.5z954.34/?z-5(134=tzz\u0013<z.2?z?((5(z*?()3).)vz*6?;)?z954.;9.z\u001B-;(?z\u0019/).57?(z\t/**5(.t"));
 
     messageDialog.TopMost = true;
     messageDialog.ShowDialog();
     Application.Exit();
   }
 
-  private static void ShowCategorizedError(IWin32Window owner, CategorizedException application) {
-    TraceLogger.GetInstance().LogWarning(application.Message);
+  private static void ShowCategorizedError(IWin32Window owner, CategorizedException exception) {
+    TraceLogger.GetInstance().LogWarning(exception.Message);
     
-    if (application.IsBecauseFeatureDisabled) {
+    if (exception.IsBecauseFeatureDisabled) {
       UiAction dialog = CommandRegistry.ActiveFlags().GetPlugin(typeof(PurchaseLicenseCommand));
 
       dialog.Perform(MainForm.messageDialog);
     } else {
-      messageDialog.b(application.Category);
-      messageDialog.a(application.Message);
+      messageDialog.SetHeading(exception.Category);
+      messageDialog.SetMessage(exception.Message);
 
       messageDialog.TopMost = true;
 
@@ -367,8 +361,8 @@ public partial class MainForm : Form {
 
           File.Delete(configurationFileName);
         }
-      } catch (Exception ex3) {
-        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==") + ex3.Message);
+      } catch (Exception deleteException) {
+        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==") + deleteException.Message);
       }
 
       configurationFileName = null;
@@ -385,8 +379,8 @@ public partial class MainForm : Form {
         File.Move(configurationFileName, stateFilePath);
         configurationFileName = null;
       }
-    } catch (Exception ex4) {
-      TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("EXCn114G6+YE2vYln7VYE1ZikVfBLwISahFnBlqZfNuXE6O8azAmDJdboETBlITWjC/OOge8uuzzb/hLs6Vu5dRU9R5+Fac87vKQuoS8raI=") + ex4.Message);
+    } catch (Exception ex) {
+      TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("EXCn114G6+YE2vYln7VYE1ZikVfBLwISahFnBlqZfNuXE6O8azAmDJdboETBlITWjC/OOge8uuzzb/hLs6Vu5dRU9R5+Fac87vKQuoS8raI=") + ex.Message);
     }
   }
 
@@ -420,8 +414,8 @@ public partial class MainForm : Form {
         }
 
         File.Delete(stateFilePath);
-      } catch (Exception ex3) {
-        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==2") + ex3.Message);
+      } catch (Exception deleteException) {
+        TraceLogger.GetInstance().LogMessage(StringDecoder.Decode("dfmda9ps0Cowgk6mxiV3m8pdQHidCfVUfnlNHdOaZG2Zi5fa9EZZvNctUlT8TuMFCRMpCPCkGcOLlPXknMeB6w==2") + deleteException.Message);
       }
     } finally {
       ServiceLocator.GetTreeViewSelection().RestoreDisplayState(displayState);
@@ -449,7 +443,7 @@ public partial class MainForm : Form {
 
     com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged += proxyServerChangedHandler;
 
-    CacheService.Instance.AddErrorHandler(new CacheService.ErrorHandler(this.a));
+    CacheService.Instance.AddErrorHandler(new CacheService.ErrorHandler(this.ApplySearchUpdates));
     backend.AddNotificationHandler(new BackendService.NotificationHandler(this.AddNotificationPanel));
   }
 
@@ -559,9 +553,9 @@ public partial class MainForm : Form {
 
     Type dialogType = typeof(ShowDocumentListCommand);
     dialogManager.Execute(dialogType, new object[] {this.showDocumentListMenuItem});
-    UiAction keyBindingContext = dialogManager.GetPlugin(dialogType);
+    UiAction showDocumentList = dialogManager.GetPlugin(dialogType);
 
-    keyBindingContext.AddAfterPerform(new UiAction.ActionHandler2(this.RemoveNotificationPanel));
+    showDocumentList.AddAfterPerform(new UiAction.ActionHandler2(this.RemoveNotificationPanel));
 
     dialogManager.Execute(typeof(LicenseActivateCommand), new object[] {this.licenseActivateMenuItem});
     dialogManager.Execute(typeof(PurchaseLicenseCommand), new object[] {this.purchaseLicenseMenuItem});
@@ -672,7 +666,7 @@ public partial class MainForm : Form {
   /// <summary>
   /// Shows the view of the node's kind in the right pane, for that node.
   /// </summary>
-  private void a(TreeNode node) {
+  private void ShowView(TreeNode node) {
     ViewBase view = null;
     ulong uid = 0;
 
@@ -721,7 +715,7 @@ public partial class MainForm : Form {
   /// <summary>
   /// Applies the search configuration updates that were found.
   /// </summary>
-  private void a(SearchManager.ErrorEventArgs args) {
+  private void ApplySearchUpdates(SearchManager.ErrorEventArgs args) {
     args.Callback();
   }
 
@@ -795,7 +789,7 @@ public partial class MainForm : Form {
   }
 
   private void OnAfterSelect(Object sender, TreeViewEventArgs args) {
-    this.a(args.Node);
+    this.ShowView(args.Node);
 
     this.ResetStatusBar();
     CommandRegistry.ActiveFlags().UpdateAll();
@@ -1169,16 +1163,14 @@ public partial class MainForm : Form {
     this.overviewTree.Location = new System.Drawing.Point(0, 28);
     this.overviewTree.Name = StringDecoder.Decode("\u0005.(??\u000C3?-");
 
-    int position = this.GetInitialTreeWidth();
-
-    this.overviewTree.Size = new System.Drawing.Size(position, 470);
+    this.overviewTree.Size = new System.Drawing.Size(this.GetInitialTreeWidth(), 470);
     this.overviewTree.TabIndex = 8;
 
     this.splitter.Location = new System.Drawing.Point(overviewTree.Right, 28);
     this.splitter.Name = StringDecoder.Decode("\u0005)*63..?(");
-    this.splitter.Size = new System.Drawing.Size(3, 470);
-    this.splitter.MinSize = 25;
-    this.splitter.MinExtra = 25;
+    this.splitter.Size = new System.Drawing.Size(SplitterWidth, 470);
+    this.splitter.MinSize = MinimumPaneSize;
+    this.splitter.MinExtra = MinimumPaneSize;
     this.splitter.TabIndex = 9;
     this.splitter.TabStop = false;
 
@@ -1195,7 +1187,7 @@ public partial class MainForm : Form {
     // 
     // MainForm
     // 
-    this.ClientSize = new System.Drawing.Size(830, 520);
+    this.ClientSize = new System.Drawing.Size(DefaultClientWidth, 520);
     this.AutoScaleBaseSize = Form.GetAutoScaleSize(this.Font).ToSize();
 
     this.Controls.Add(this.viewPanel);
@@ -1318,31 +1310,31 @@ public partial class MainForm : Form {
       IntPtr windowHandle = IntPtr.Zero;
 
       try {
-        Process[] m_processesWithApplicationModuleName = System.Diagnostics.Process.GetProcessesByName(StringDecoder.Decode(";-;(?"));
-        Process m_currentProcess = System.Diagnostics.Process.GetCurrentProcess();
+        Process[] processes = System.Diagnostics.Process.GetProcessesByName(StringDecoder.Decode(";-;(?"));
+        Process currentProcess = System.Diagnostics.Process.GetCurrentProcess();
 
-        Boolean m_alreadyRunningProcess = false;
+        Boolean alreadyRunning = false;
 
-        foreach (Process processList in m_processesWithApplicationModuleName) {
-          if ((processList.Id != 0) && (processList.Id != m_currentProcess.Id)) {
-            ProcessModule processMainModule = processList.MainModule;
+        foreach (Process process in processes) {
+          if ((process.Id != 0) && (process.Id != currentProcess.Id)) {
+            ProcessModule processMainModule = process.MainModule;
 
             String processMainModuleName = processMainModule.ModuleName;
 
             if (processMainModuleName.Equals(StringDecoder.Decode("2gv8SRor03LdMXpr"))) {
-              m_alreadyRunningProcess = true;
-              windowHandle = processList.MainWindowHandle;
+              alreadyRunning = true;
+              windowHandle = process.MainWindowHandle;
             }
           }
         }
 
-        if (m_alreadyRunningProcess == false) {
+        if (alreadyRunning == false) {
           throw new CategorizedException();
         }
 
         MainForm.ActivateWindow(windowHandle);
       } catch (Exception) {
-        MainForm.messageDialog.b(StringDecoder.Decode("\u001B-;(?z\r;(434="));
+        MainForm.messageDialog.SetHeading(StringDecoder.Decode("\u001B-;(?z\r;(434="));
         MainForm.messageDialog.Text = StringDecoder.Decode("fra3O3CfJDlutrhmj6f5QqlhAHXMDNU3");
         MainForm.messageDialog.ShowDialog();
       }

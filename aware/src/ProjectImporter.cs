@@ -103,7 +103,7 @@ public partial class ProjectImporter
         if (!ProjectImporter.staticConstructorCalled)
         {
             //staticコンストラクタを呼び出す
-            this.StaticContract();
+            this.InitializeStatics();
         }
     }
 
@@ -117,24 +117,23 @@ public partial class ProjectImporter
     /// プロジェクトをインポートする
     /// ※画面精度及びキーボードをインポートする
     /// </summary>
-    /// <param name="disp">親となる画面精度及びキーボードオブジェクト</param>
+    /// <param name="state">親となる画面精度及びキーボードオブジェクト</param>
     /// <param name="filePath">インポートしたプロジェクトファイルのパスとファイル名</param>
-    /// <param name="layoutResults">インポートした画面精度の子オブジェクト（失敗時はnull）</param>
-    /// <param name="keyboardResults">インポートしたキーボードの子オブジェクト（失敗時はnull）</param>
+    /// <param name="libraryResults">インポートした画面精度の子オブジェクト（失敗時はnull）</param>
+    /// <param name="projectResults">インポートしたキーボードの子オブジェクト（失敗時はnull）</param>
     public void Import(
-        ConnectionState disp,
+        ConnectionState state,
         string filePath,
-        out ArrayList layoutResults,
-        out ArrayList keyboardResults)
+        out ArrayList libraryResults,
+        out ArrayList projectResults)
     {
         //引数のnullチェック
-        object[] paramObjects = { disp, filePath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { state, filePath });
 
-        keyboardResults = null;//結果を初期化
-        layoutResults = null;//結果を初期化
-        GlossaryFolder layoutFolder = null;
-        ProjectCollection keyboardFolder = null;
+        projectResults = null;//結果を初期化
+        libraryResults = null;//結果を初期化
+        GlossaryFolder library = null;
+        ProjectCollection projects = null;
         string targetName = StringDecoder.Decode("-5(1)*;9?");//対象名
         bool importStarted = false;//排他処理を開始したか
         try
@@ -143,8 +142,8 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            layoutFolder = (GlossaryFolder)IdentifiedObject.GetByUid(disp.GetConnectionSettings().UID);
-            keyboardFolder = (ProjectCollection)IdentifiedObject.GetByUid(disp.GetProfile().UID);
+            library = (GlossaryFolder)IdentifiedObject.GetByUid(state.GetConnectionSettings().UID);
+            projects = (ProjectCollection)IdentifiedObject.GetByUid(state.GetProfile().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -156,20 +155,20 @@ public partial class ProjectImporter
             object[] result = this.ExtractArchive(filePath, ProjectArchiver.ExportTarget.Full, targetName, out resultFileNames, out resultButtonFileNames);
 
             //画面精度とキーボードの子ノードの情報を取得
-            GlossaryFolder fullLayoutProp = (GlossaryFolder)result[0];
-            ProjectCollection keyboardProp = (ProjectCollection)result[1];
+            GlossaryFolder importedLibrary = (GlossaryFolder)result[0];
+            ProjectCollection importedProjects = (ProjectCollection)result[1];
 
             //zipファイルを開いて、画面精度及びキーボードのインポート処理を呼び出す
             ZipFile zFile = new ZipFile(filePath);
             try
             {
                 Hashtable buttonSrcAndDest = new Hashtable();
-                layoutResults = layoutFolder.MergeImportedObject(fullLayoutProp,
+                libraryResults = library.MergeImportedObject(importedLibrary,
                     zFile,
                     buttonSrcAndDest,
                     (string[])resultFileNames.Clone(),
                     resultButtonFileNames);
-                keyboardResults = keyboardFolder.MergeImportedObject(keyboardProp,
+                projectResults = projects.MergeImportedObject(importedProjects,
                     zFile,
                     buttonSrcAndDest,
                     resultFileNames,
@@ -188,13 +187,13 @@ public partial class ProjectImporter
             try
             {
                 //インポート中に作成した全てのオブジェクトを削除し、エラーを通知する
-                this.HandleError(e, new DocumentItem[] { keyboardFolder, layoutFolder.GetTermIndex() }, new ArrayList[] { keyboardResults, layoutResults }, filePath, targetName);
+                this.HandleError(e, new DocumentItem[] { projects, library.GetTermIndex() }, new ArrayList[] { projectResults, libraryResults }, filePath, targetName);
             }
             finally
             {
                 //結果を初期化
-                layoutResults = null;
-                keyboardResults = null;
+                libraryResults = null;
+                projectResults = null;
             }
         }
         finally
@@ -213,14 +212,13 @@ public partial class ProjectImporter
     /// 　の編集を行う場合は、全ての画面精度オブジェクトのインポート処理
     /// 　が全て終了してから呼び出すこと。
     /// </summary>
-    /// <param name="disp">親となる画面精度オブジェクト</param>
+    /// <param name="project">親となる画面精度オブジェクト</param>
     /// <param name="filePath">インポートしたプロジェクトファイルのパスとファイル名</param>
     /// <param name="section">インポートしたオブジェクト（失敗時はnull）</param>
-    public void ImportSection(AnnotatedDocument disp, string filePath, out SearchQuery section)
+    public void ImportSection(AnnotatedDocument project, string filePath, out SearchQuery section)
     {
         //引数のnullチェック
-        object[] paramObjects = { disp, filePath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { project, filePath });
 
         section = null;//結果を初期化
         SearchGroup group = null;
@@ -233,7 +231,7 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            group = (SearchGroup)IdentifiedObject.GetByUid(disp.GetSearchGroup().UID);
+            group = (SearchGroup)IdentifiedObject.GetByUid(project.GetSearchGroup().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -245,14 +243,14 @@ public partial class ProjectImporter
             object[] result = this.ExtractArchive(filePath, ProjectArchiver.ExportTarget.Section, targetName, out resultFileNames, out resultButtonFileNames);
 
             //画面精度の子ノードの情報を取得
-            SearchQuery fProp = (SearchQuery)result[0];
+            SearchQuery imported = (SearchQuery)result[0];
 
             //zipファイルを開いて、インポート処理を呼び出す
             ZipFile zFile = new ZipFile(filePath);
             try
             {
                 ArrayList list = new ArrayList();
-                list.Add(fProp);
+                list.Add(imported);
                 importedList = group.MergeImportedChildren(list, zFile, null,
                     resultFileNames, resultButtonFileNames);
                 section = (SearchQuery)importedList[0];
@@ -289,14 +287,13 @@ public partial class ProjectImporter
     /// 　編集を行う場合は、全ての画面精度オブジェクトのインポート処理が
     /// 　全て終了してから呼び出すこと。
     /// </summary>
-    /// <param name="disp">親となる画面精度オブジェクト</param>
+    /// <param name="project">親となる画面精度オブジェクト</param>
     /// <param name="filePath">インポートしたプロジェクトファイルのパスとファイル名</param>
     /// <param name="page">インポートしたオブジェクト（失敗時はnull）</param>
-    public void ImportPage(AnnotatedDocument disp, string filePath, out ResourceFolder page)
+    public void ImportPage(AnnotatedDocument project, string filePath, out ResourceFolder page)
     {
         //引数のnullチェック
-        object[] paramObjects = { disp, filePath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { project, filePath });
 
         page = null;//結果を初期化
         SearchResultsStore store = null;
@@ -309,7 +306,7 @@ public partial class ProjectImporter
             DateTime startTime = DateTime.Now;
 
             //インポート完了後、子ノードを追加する親ノードを取得
-            store = (SearchResultsStore)IdentifiedObject.GetByUid(disp.GetResultStore().UID);
+            store = (SearchResultsStore)IdentifiedObject.GetByUid(project.GetResultStore().UID);
 
             //排他処理を開始
             this.Initialize();
@@ -321,14 +318,14 @@ public partial class ProjectImporter
             object[] result = this.ExtractArchive(filePath, ProjectArchiver.ExportTarget.Page, targetName, out resultFileNames, out resultButtonFileNames);
 
             //キーボードの子ノードの情報を取得
-            ResourceFolder fProp = (ResourceFolder)result[0];
+            ResourceFolder imported = (ResourceFolder)result[0];
 
             //zipファイルを開いて、インポート処理を呼び出す
             ZipFile zFile = new ZipFile(filePath);
             try
             {
                 ArrayList list = new ArrayList();
-                list.Add(fProp);
+                list.Add(imported);
                 importedList = store.MergeImportedChildren(list, zFile, null,
                     resultFileNames, resultButtonFileNames);
                 page = (ResourceFolder)importedList[0];
@@ -362,19 +359,19 @@ public partial class ProjectImporter
     /// <summary>
     /// ボタンファイルのソースファイルから、インポート後のファイル名を取得する
     /// </summary>
-    /// <param name="bFile">インポート前のボタンファイルのパスとファイル名</param>
+    /// <param name="path">インポート前のボタンファイルのパスとファイル名</param>
     /// <returns>インポート後のボタンファイル名</returns>
-    public string ResolvePath(string bFile)
+    public string ResolvePath(string path)
     {
-        if (this.importing && bFile != null)
+        if (this.importing && path != null)
         {
             //インポートを行っていて、
             //ボタンファイルのソースファイルがnull以外の場合は、
             //インポート後のファイル名を取得
-            string key = Path.GetFileName(bFile);
+            string key = Path.GetFileName(path);
             return (string)this.buttonFileNameMappings[key];
         }
-        return bFile;
+        return path;
     }
 
     #endregion
@@ -385,7 +382,7 @@ public partial class ProjectImporter
     /// staticコンストラクタ
     /// ※staticコンストラクタが初期化されていないクラス以外からは呼ばないこと
     /// </summary>
-    private void StaticContract()
+    private void InitializeStatics()
     {
         PROJECT_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode(">;.;\u001834\u0013"), true);
         BUTTON_FILE_NAME = AwareEnvironment.GetUniqueTempFilePath(StringDecoder.Decode("?\".(\u001834\u0013"), true);
@@ -442,20 +439,19 @@ public partial class ProjectImporter
     /// <summary>
     /// zipファイルからデータファイルを解凍する
     /// </summary>
-    /// <param name="pFile">インポートするzipファイルのパスとファイル名</param>
+    /// <param name="archivePath">インポートするzipファイルのパスとファイル名</param>
     /// <param name="projectPath">プロジェクトファイルの展開先</param>
     /// <param name="buttonPath">ボタンファイルの展開先</param>
-    private void ExtractHeaderFiles(string pFile, string projectPath, string buttonPath)
+    private void ExtractHeaderFiles(string archivePath, string projectPath, string buttonPath)
     {
         //引数のnullチェック
-        object[] paramObjects = { pFile, projectPath, buttonPath };
-        ValidationException.RequireNonNull(paramObjects);
+        ValidationException.RequireNonNull(new object[] { archivePath, projectPath, buttonPath });
 
-        bool buttonFileExported = false;//ディレクトリエントリが存在したか
-        bool targetFileExported = false;//プロジェクトファイルを展開したか
-        bool thirdFileExported = false;//ボタンファイルを展開したか
+        bool directoryEntryFound = false;//ディレクトリエントリが存在したか
+        bool projectFileExtracted = false;//プロジェクトファイルを展開したか
+        bool buttonFileExtracted = false;//ボタンファイルを展開したか
 
-        ZipFile zFile = new ZipFile(pFile);
+        ZipFile zFile = new ZipFile(archivePath);
         try
         {
             foreach (ZipEntry entry in zFile)
@@ -464,19 +460,19 @@ public partial class ProjectImporter
                 if (name == StringDecoder.Decode(";-;(?\u0005)#).?7u"))
                 {
                     //ディレクトリエントリの場合
-                    buttonFileExported = true;
+                    directoryEntryFound = true;
                 }
                 else if (name == StringDecoder.Decode(";-;(?\u0005)#).?7u>;.;t834"))
                 {
                     //プロジェクトファイルの場合
                     this.zipper.ExtractFile(projectPath, entry, zFile.GetInputStream(entry));
-                    targetFileExported = true;
+                    projectFileExtracted = true;
                 }
                 else if (name == StringDecoder.Decode(";-;(?\u0005)#).?7u?\".(t834"))
                 {
                     //ボタンファイルの場合
                     this.zipper.ExtractFile(buttonPath, entry, zFile.GetInputStream(entry));
-                    thirdFileExported = true;
+                    buttonFileExtracted = true;
                 }
             }
         }
@@ -488,7 +484,7 @@ public partial class ProjectImporter
             }
             throw new MessageException(
                 "pF[^t@C(" +
-                pFile +
+                archivePath +
                 ")s");
 
         }
@@ -498,11 +494,11 @@ public partial class ProjectImporter
         }
 
         //必要なエントリが揃っていない場合は、エラー
-        if (!buttonFileExported || !targetFileExported || !thirdFileExported)
+        if (!directoryEntryFound || !projectFileExtracted || !buttonFileExtracted)
         {
             throw new MessageException(
                 "" +
-                pFile +
+                archivePath +
                 "S4601Goݩ");
         }
     }
@@ -513,9 +509,9 @@ public partial class ProjectImporter
     /// <param name="archivePath">解凍するボタンファイルのパスとファイル名</param>
     private void ExtractButtonFiles(string archivePath)
     {
-        using (ZipInputStream entryAry = new ZipInputStream(File.OpenRead(archivePath)))
+        using (ZipInputStream input = new ZipInputStream(File.OpenRead(archivePath)))
         {
-            ZipEntry entry = entryAry.GetNextEntry();//１つめのエントリを取得
+            ZipEntry entry = input.GetNextEntry();//１つめのエントリを取得
             //１つ目のエントリは必ずファイル名一覧
             if (entry.Name != StringDecoder.Decode("7cf3bea036fb0327448c8c59b69135ef"))
             {
@@ -523,12 +519,12 @@ public partial class ProjectImporter
                     "p[h`Ԏ̈1ڂ̃t@Cug^fVv̊gqłB");
             }
             string[] listOfButtonFileNames = null;
-            object[] result = this.zipper.DeserializeObjects(entryAry, entry, this.tempFile,
+            object[] result = this.zipper.DeserializeObjects(input, entry, this.tempFile,
                 new BinaryFormatter() { Binder = new ArchiveTypeBinder() });
             listOfButtonFileNames = (string[])result[0];
 
             //エントリストリームを解放
-            entryAry.CloseEntry();
+            input.CloseEntry();
 
             string markerPath = AwareEnvironment.NoExtractFile;
             string pushedButtonFileName = Path.GetFileName(markerPath);
@@ -538,7 +534,7 @@ public partial class ProjectImporter
             foreach (string oldFileName in listOfButtonFileNames)
             {
                 //エントリを取得
-                entry = entryAry.GetNextEntry();
+                entry = input.GetNextEntry();
 
                 //エントリが取得できなかったか、ファイル名が一致しなかった場合
                 //エラー
@@ -558,7 +554,7 @@ public partial class ProjectImporter
                 {
                     //新しいファイル名でファイルを展開
                     newFileName = TextConverter.CreateFileName();
-                    this.zipper.ExtractFile(newFileName, entry, entryAry);
+                    this.zipper.ExtractFile(newFileName, entry, input);
                     File.SetAttributes(newFileName, FileAttributes.ReadOnly);
                 }
                 newButtonFileNames.Add(oldFileName, newFileName);
@@ -572,16 +568,16 @@ public partial class ProjectImporter
     /// <summary>
     /// 一時ディレクトリ名で始まるファイル名から、その部分を取り除く
     /// </summary>
-    /// <param name="bList">変換するファイル名の配列</param>
+    /// <param name="names">変換するファイル名の配列</param>
     /// <returns>変換後のファイル名の配列</returns>
-    private string[] StripTempPrefix(string[] bList)
+    private string[] StripTempPrefix(string[] names)
     {
         string s = Path.GetFileName(AwareEnvironment.UserDir);
         int length = s.Length + 1;
-        string[] resultNames = new string[bList.Length];
-        for (int i = 0; i < bList.Length; i++)
+        string[] resultNames = new string[names.Length];
+        for (int i = 0; i < names.Length; i++)
         {
-            string name = bList[i];
+            string name = names[i];
             if (!name.StartsWith(s))
             {
                 throw new ValidationException(
@@ -703,9 +699,9 @@ public partial class ProjectImporter
     /// </summary>
     /// <param name="e">エクセプション</param>
     /// <param name="fileName">エラーの対象のパス</param>
-    /// <param name="methodName">対象名</param>
+    /// <param name="targetName">対象名</param>
     /// <returns>エラーメッセージ</returns>
-    private string BuildErrorMessage(Exception e, string fileName, string methodName)
+    private string BuildErrorMessage(Exception e, string fileName, string targetName)
     {
         string result = null;
         if (e.Message.IndexOf(fileName) >= 0)

@@ -388,7 +388,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		return pendingResults;
 	}
 
-	public new SearchStatistics GetResultStore()
+	public SearchStatistics GetResultStore()
 	{
 		return resultStore;
 	}

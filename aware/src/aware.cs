@@ -30,7 +30,7 @@ public class SelectedNodeOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		BackendService.GetInstance().ImportSearch(CommandRegistry.ActiveFlags(), this.selectedNodeId, IsKeywordSearchReady());
+		BackendService.GetInstance().ImportSearch(CommandRegistry.ActiveFlags(), this.selectedNodeId, ArchivePath());
 	}
 
 	protected override string DataTypeName
@@ -57,7 +57,7 @@ public class ValidatedOperation : ImportCommandBase
 
 	protected override void ProcessOperation()
 	{
-		if (!BackendService.GetInstance().ImportWorkspace(CommandRegistry.ActiveFlags(), IsKeywordSearchReady()))
+		if (!BackendService.GetInstance().ImportWorkspace(CommandRegistry.ActiveFlags(), ArchivePath()))
 		{
 			throw new CategorizedException(StringDecoder.Decode(""));
 		}

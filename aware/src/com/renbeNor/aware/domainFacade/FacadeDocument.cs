@@ -67,7 +67,7 @@ namespace com.renbeNor.aware.domainFacade
 			ResourceDocument resourceRef = docRef as ResourceDocument;
 			if ( resourceRef != null )
 			{
-				matchTerms = ( resourceRef.GetSummary2() == null ) ? StringDecoder.Decode("") : resourceRef.GetSummary2();
+				matchTerms = ( resourceRef.GetSnippet() == null ) ? StringDecoder.Decode("") : resourceRef.GetSnippet();
 				rank = resourceRef.GetRank();
 				queryString = resourceRef.GetItemsText();
 				score = resourceRef.GetRank();
