@@ -48,9 +48,9 @@ namespace aware.Tests
 			Directory.CreateDirectory(delta);
 			UpdateServer.WriteConfiguration(Path.Combine(delta, "SearchSources.xml"), Guid.NewGuid().ToString("N"), "News");
 			bool offered = false;
-			SearchManager.ErrorCallback handler = delegate(SearchManager.ErrorEventArgs args) { offered = true; args.Callback(); };
-			manager.AddErrorHandler(handler);
-			try { manager.Refresh(); } finally { manager.RemoveErrorHandler(handler); }
+			SearchManager.UpdateCallback handler = delegate(SearchManager.UpdateEventArgs args) { offered = true; args.Callback(); };
+			manager.AddUpdateHandler(handler);
+			try { manager.Refresh(); } finally { manager.RemoveUpdateHandler(handler); }
 			Assert.True(offered);
 			Assert.True(manager.ContainsGroup("News"));
 			Assert.False(manager.ContainsGroup("Web"));
@@ -63,9 +63,9 @@ namespace aware.Tests
 		{
 			SearchManager manager = SearchManager.Instance;
 			version = PublishEngine(root, "Web");
-			SearchManager.ErrorCallback apply = delegate(SearchManager.ErrorEventArgs args) { args.Callback(); };
-			manager.AddErrorHandler(apply);
-			try { manager.Refresh(); } finally { manager.RemoveErrorHandler(apply); }
+			SearchManager.UpdateCallback apply = delegate(SearchManager.UpdateEventArgs args) { args.Callback(); };
+			manager.AddUpdateHandler(apply);
+			try { manager.Refresh(); } finally { manager.RemoveUpdateHandler(apply); }
 			return manager;
 		}
 

@@ -8,7 +8,7 @@ using System.Collections;
 public class CacheService
 {
 	public delegate void FlushHandler();
-	public delegate void ErrorHandler(SearchManager.ErrorEventArgs args);
+	public delegate void UpdateHandler(SearchManager.UpdateEventArgs args);
 
 	private static CacheService instance = null;
 	private static object syncRoot = new object();
@@ -115,19 +115,19 @@ public class CacheService
 	/// <summary>
 	/// Registers the handler asked to apply the updates that were found.
 	/// </summary>
-	public void AddErrorHandler(ErrorHandler handler)
+	public void AddUpdateHandler(UpdateHandler handler)
 	{
-		SearchManager.Instance.AddErrorHandler(Callback(handler));
+		SearchManager.Instance.AddUpdateHandler(Callback(handler));
 	}
 
-	public void RemoveErrorHandler(ErrorHandler handler)
+	public void RemoveUpdateHandler(UpdateHandler handler)
 	{
-		SearchManager.Instance.RemoveErrorHandler(Callback(handler));
+		SearchManager.Instance.RemoveUpdateHandler(Callback(handler));
 	}
 
-	private static SearchManager.ErrorCallback Callback(ErrorHandler handler)
+	private static SearchManager.UpdateCallback Callback(UpdateHandler handler)
 	{
-		return (SearchManager.ErrorCallback)Delegate.CreateDelegate(typeof(SearchManager.ErrorCallback), handler.Target, handler.Method);
+		return (SearchManager.UpdateCallback)Delegate.CreateDelegate(typeof(SearchManager.UpdateCallback), handler.Target, handler.Method);
 	}
 
 	private void OnCompleted()

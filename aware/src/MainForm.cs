@@ -93,7 +93,7 @@ public partial class MainForm : Form {
           com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged -= this.proxyServerChangedHandler;
         }
 
-        CacheService.Instance.RemoveErrorHandler(new CacheService.ErrorHandler(this.ApplySearchUpdates));
+        CacheService.Instance.RemoveUpdateHandler(new CacheService.UpdateHandler(this.ApplySearchUpdates));
         backend.RemoveNotificationHandler(new BackendService.NotificationHandler(this.AddNotificationPanel));
 
         this.ReplaceStateFile(ref configurationFileName);
@@ -443,7 +443,7 @@ public partial class MainForm : Form {
 
     com.renbeNor.aware.connectivity.Connections.Instance.ProxyServerChanged += proxyServerChangedHandler;
 
-    CacheService.Instance.AddErrorHandler(new CacheService.ErrorHandler(this.ApplySearchUpdates));
+    CacheService.Instance.AddUpdateHandler(new CacheService.UpdateHandler(this.ApplySearchUpdates));
     backend.AddNotificationHandler(new BackendService.NotificationHandler(this.AddNotificationPanel));
   }
 
@@ -715,7 +715,7 @@ public partial class MainForm : Form {
   /// <summary>
   /// Applies the search configuration updates that were found.
   /// </summary>
-  private void ApplySearchUpdates(SearchManager.ErrorEventArgs args) {
+  private void ApplySearchUpdates(SearchManager.UpdateEventArgs args) {
     args.Callback();
   }
 

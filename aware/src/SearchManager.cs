@@ -53,7 +53,7 @@ public partial class SearchManager
 
     private CompletedCallback completedHandler;
     protected StatusCallback statusHandler;
-    protected ErrorCallback errorHandler;
+    protected UpdateCallback updateHandler;
 
     #endregion //Fields
 
@@ -216,7 +216,7 @@ public partial class SearchManager
                 {
                     if (updatesAvailable)
                     {
-                        raiseError();
+                        raiseUpdatesAvailable();
                     }
                 }
                 else
@@ -377,23 +377,23 @@ public partial class SearchManager
     /// <summary>
     /// Registers the handler that is asked to perform available updates.  Only one may be registered.
     /// </summary>
-    public void AddErrorHandler(ErrorCallback callback)
+    public void AddUpdateHandler(UpdateCallback callback)
     {
-        if (errorHandler != null && errorHandler.GetInvocationList().Length > 0)
+        if (updateHandler != null && updateHandler.GetInvocationList().Length > 0)
         {
             throw new ValidationException(StringDecoder.Decode("Only one error handler may be registered."));
         }
         lock (eventSyncRoot)
         {
-            errorHandler += callback;
+            updateHandler += callback;
         }
     }
 
-    public void RemoveErrorHandler(ErrorCallback callback)
+    public void RemoveUpdateHandler(UpdateCallback callback)
     {
         lock (eventSyncRoot)
         {
-            errorHandler -= callback;
+            updateHandler -= callback;
         }
     }
     #endregion //Public Methods
@@ -651,13 +651,13 @@ public partial class SearchManager
         }
     }
 
-    private void raiseError()
+    private void raiseUpdatesAvailable()
     {
         lock (eventSyncRoot)
         {
-            if (errorHandler != null)
+            if (updateHandler != null)
             {
-                errorHandler(new ErrorEventArgs(new ItemCallback(this.performUpdate)));
+                updateHandler(new UpdateEventArgs(new ItemCallback(this.performUpdate)));
             }
         }
     }
@@ -1043,11 +1043,11 @@ public partial class SearchManager
         }
     }
 
-    public class ErrorEventArgs : System.EventArgs
+    public class UpdateEventArgs : System.EventArgs
     {
         private ItemCallback callback;
 
-        public ErrorEventArgs(ItemCallback callback)
+        public UpdateEventArgs(ItemCallback callback)
         {
             ValidationException.RequireNonNull(new object[] { callback });
             this.callback = callback;
@@ -1064,7 +1064,7 @@ public partial class SearchManager
 
     public delegate void CompletedCallback();
     public delegate void StatusCallback(StatusEventArgs args);
-    public delegate void ErrorCallback(ErrorEventArgs args);
+    public delegate void UpdateCallback(UpdateEventArgs args);
     public delegate void ItemCallback();
 
     #endregion //Nested Types
