@@ -330,16 +330,16 @@ namespace aware.Tests
 				SplitDetailPanel detail = new SplitDetailPanel(new Size(400, 400));
 				window.Form.Controls.Add(detail);
 				window.Select(search.UID);
-				detail.SetFlags(search.UID);
+				detail.SetNodeId(search.UID);
 				NodeInfoPanel info = (NodeInfoPanel)TreeWindow.Field(detail, "nodeInfoPanel");
 				((TextBox)TreeWindow.Field(info, "annotationBox")).Text = "wind farms only";
-				detail.SetFlags(0);
+				detail.SetNodeId(0);
 				BackendService backend = BackendService.GetInstance();
 				backend.CloseWorkspace(true);
 				backend.OpenWorkspace();
 				Assert.Equal("wind farms only", backend.GetAnnotation(search.UID));
 
-				detail.SetFlags(search.UID);
+				detail.SetNodeId(search.UID);
 				Assert.Equal("wind farms only", ((TextBox)TreeWindow.Field(info, "annotationBox")).Text);
 				CacheSettingsPanel settings = (CacheSettingsPanel)TreeWindow.Field(detail, "cacheSettingsPanel");
 				TextBox results = (TextBox)TreeWindow.Field(settings, "resultsTextBox");
@@ -355,7 +355,7 @@ namespace aware.Tests
 				results.Text = "25";
 				settings.ApplySettings();
 				Assert.Equal(25, loaded.SearchSettings.GetNumHits());
-				detail.SetFlags(0);
+				detail.SetNodeId(0);
 			}
 		}
 	}

@@ -25,10 +25,10 @@ public class CacheSettingsPanel : HelpAwarePanel
     /// <summary>
     /// Shows the settings of the node of the id; nothing for 0 or a node without settings.
     /// </summary>
-    public new void SetFlags(ulong nodeId)
+    public new void SetNodeId(ulong nodeId)
     {
         ISearchSettingsHolder holder = nodeId == 0 ? null : IdentifiedObject.GetByUid(nodeId) as ISearchSettingsHolder;
-        base.SetFlags(holder == null ? 0 : nodeId);
+        base.SetNodeId(holder == null ? 0 : nodeId);
         settingsGroup.Enabled = holder != null;
         if (holder != null)
         {
@@ -47,11 +47,11 @@ public class CacheSettingsPanel : HelpAwarePanel
     /// </summary>
     public void ApplySettings()
     {
-        if (!HasFlags())
+        if (!HasNode())
         {
             return;
         }
-        ISearchSettingsHolder holder = (ISearchSettingsHolder)IdentifiedObject.GetByUid(GetFlags());
+        ISearchSettingsHolder holder = (ISearchSettingsHolder)IdentifiedObject.GetByUid(GetNodeId());
         SearchSettings current = holder.SearchSettings;
         SearchSettings chosen = new SearchSettings(current);
         chosen.SetSources(CheckedSources());

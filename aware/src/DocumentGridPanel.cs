@@ -43,7 +43,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
     /// <param name="viewSettings">The grid settings of the view</param>
     public void SwitchDocument(ulong documentId, Hashtable viewSettings)
     {
-        if (documentId == base.GetFlags())
+        if (documentId == base.GetNodeId())
             return;
 
         if (documentId == 0)
@@ -53,18 +53,18 @@ public partial class DocumentGridPanel : HelpAwarePanel
             RemoveFacadeEventHandlers();
             DetachSelection();
             ServiceLocator.SetSelectedDocumentViewInstance(CreateDocumentViewState(null));
-            SetFlags(documentId);
+            SetNodeId(documentId);
             documentGrid.VScroll = false;
             documentGrid.HScroll = false;
             return;
         }
 
-        if (base.HasFlags())
+        if (base.HasNode())
         {
             RemoveFacadeEventHandlers();
             DetachSelection();
         }
-        SetFlags(documentId);
+        SetNodeId(documentId);
         this.viewSettings = viewSettings;
         IList docs = SyncDocumentFacadeEventHandlers();
         ReinitializeView(viewSettings, docs);
@@ -126,7 +126,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
     /// <param name="args">What changed</param>
     protected void OnCollectionChanged(ulong uid, DocumentService.DocumentChangedEventArgs args)
     {
-        if (!HasFlags())
+        if (!HasNode())
             return;
 
         switch (args.ChangeType)
@@ -157,7 +157,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
     private void RefreshDocuments()
     {
         updatePending = false;
-        if (HasFlags())
+        if (HasNode())
             ReinitializeView(viewSettings, SyncDocumentFacadeEventHandlers());
     }
 
@@ -181,7 +181,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
     protected virtual void RemoveFacadeEventHandlers()
     {
         DocumentService service = DocumentService.GetInstance();
-        service.SubscribeToDocument(base.GetFlags(), documentChangedHandler);
+        service.SubscribeToDocument(base.GetNodeId(), documentChangedHandler);
     }
 
     /// <summary>
@@ -191,7 +191,7 @@ public partial class DocumentGridPanel : HelpAwarePanel
     protected virtual IList SyncDocumentFacadeEventHandlers()
     {
         DocumentService service = DocumentService.GetInstance();
-        return service.GetDocuments(base.GetFlags(), documentChangedHandler);
+        return service.GetDocuments(base.GetNodeId(), documentChangedHandler);
     }
 
     protected void AttachSelection()

@@ -49,7 +49,7 @@ public partial class ExtendedTabbedView
         this.termEditor.UpdateView(0, base.currentState);
         this.documentGrid.SwitchDocument(0, base.currentState);
         this.searchResults.SwitchDocument(0, base.currentState);
-        this.detailPanel.SetFlags(0);
+        this.detailPanel.SetNodeId(0);
         this.statusPanel.ShowNodeInfo(0);
         this.progressPanel.SetProgress(null);
         this.ShowPanel(SearchBar);

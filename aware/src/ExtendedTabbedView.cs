@@ -55,7 +55,7 @@ public partial class ExtendedTabbedView : TabbedViewBase
         this.termEditor.UpdateView(0, base.currentState);
         this.documentGrid.SwitchDocument(0, base.currentState);
         this.searchResults.SwitchDocument(0, base.currentState);
-        this.detailPanel.SetFlags(0);
+        this.detailPanel.SetNodeId(0);
         return;
     }
 
@@ -162,7 +162,7 @@ public partial class ExtendedTabbedView : TabbedViewBase
         this.searchResults.SwitchDocument(0, base.currentState);
         this.termEditor.UpdateView(0, base.currentState);
         this.documentGrid.SwitchDocument(0, base.currentState);
-        this.detailPanel.SetFlags(0);
+        this.detailPanel.SetNodeId(0);
         this.SetTitle(ServiceLocator.GetTreeViewSelection().SelectedNodeName);
         if (this.tabControl.SelectedTab != this.resultsTab)
         {
@@ -172,7 +172,7 @@ public partial class ExtendedTabbedView : TabbedViewBase
                 {
                     if (this.tabControl.SelectedTab == this.detailTab)
                     {
-                        this.detailPanel.SetFlags(this.currentUid);
+                        this.detailPanel.SetNodeId(this.currentUid);
                     }
                 }
                 else

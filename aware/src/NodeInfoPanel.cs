@@ -45,19 +45,19 @@ public class NodeInfoPanel : HelpAwarePanel
     /// <param name="nodeId">
     /// The id of the node to display, or 0 for none
     /// </param> 
-    public new void SetFlags(ulong nodeId)
+    public new void SetNodeId(ulong nodeId)
     {
         CommitAnnotation();
         Image nodeImage = null;
         string nodeName = string.Empty;
         string annotation = string.Empty;
 
-        if (HasFlags())
+        if (HasNode())
             UnsubscribeFromChanges();
 
         if (nodeId == 0)
         {
-            base.SetFlags(nodeId);
+            base.SetNodeId(nodeId);
         }
         else
         {
@@ -67,10 +67,10 @@ public class NodeInfoPanel : HelpAwarePanel
             }
             catch (Exception)
             {
-                base.SetFlags(0);
+                base.SetNodeId(0);
                 throw;
             }
-            base.SetFlags(nodeId);
+            base.SetNodeId(nodeId);
             SubscribeToChanges();
             nodeImage = ServiceLocator.GetTreeViewSelection().SelectedNodeImage;
             nodeName = ServiceLocator.GetTreeViewSelection().SelectedNodeName;
@@ -198,8 +198,8 @@ public class NodeInfoPanel : HelpAwarePanel
     /// </summary>
     private void CommitAnnotation()
     {
-        if (HasFlags())
-            BackendService.GetInstance().SaveAnnotation(GetFlags(), annotationBox.Text);
+        if (HasNode())
+            BackendService.GetInstance().SaveAnnotation(GetNodeId(), annotationBox.Text);
     }
 
     /// <summary>
@@ -209,10 +209,10 @@ public class NodeInfoPanel : HelpAwarePanel
     /// <param name="args">The change details</param>
     private void OnNodeChanged(ulong nodeId, BackendService.DocumentChangedArgs args)
     {
-        if (HasFlags() && GetFlags() != nodeId)
+        if (HasNode() && GetNodeId() != nodeId)
             return;
 
-        if (!HasFlags() || !args.GetOldName().Equals(titleLabel.Text))
+        if (!HasNode() || !args.GetOldName().Equals(titleLabel.Text))
             throw new ValidationException("");
 
         titleLabel.Text = args.GetNewName();
@@ -221,7 +221,7 @@ public class NodeInfoPanel : HelpAwarePanel
 
     protected override void Dispose(bool disposing)
     {
-        if (disposing && HasFlags())
+        if (disposing && HasNode())
         {
             UnsubscribeFromChanges();
         }

@@ -35,7 +35,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 	}
 
 	public void SwitchDocument(ulong uid, System.Collections.Hashtable viewSettings) {
-		if(uid==GetFlags()) {
+		if(uid==GetNodeId()) {
 			return;
 		}
 
@@ -44,15 +44,15 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 			//Show an empty panel
 			{
 			SaveViewState(viewSettings);
-			SetFlags (0);
+			SetNodeId (0);
 			return;
 		}
 
-		if(HasFlags()) {
+		if(HasNode()) {
 			SaveViewState(viewSettings);
 		}
 
-		SetFlags(uid);
+		SetNodeId(uid);
 		RestoreViewState(viewSettings);
 	}
 
@@ -346,7 +346,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		if (disposing) {
 			//Remove local event handlers
 			CacheService.Instance.RemoveFlushedHandler(flushedHandler);
-			if (HasFlags()) {
+			if (HasNode()) {
 				RemoveEventHandlers();
 			}
 		}
@@ -408,18 +408,18 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     }
 
 	private void  SaveKeywords() {
-		if(!HasFlags())
+		if(!HasNode())
 			return;
         DataFacade facade = DataFacade.GetInstance();
-        string storedKeywords = facade.GetKeywords(GetFlags());
+        string storedKeywords = facade.GetKeywords(GetNodeId());
 		keywordsTextBox.Text = keywordsTextBox.Text.Trim();
         if(!keywordsTextBox.Text.Equals(storedKeywords)) {
-			facade.SetKeywords(GetFlags(), keywordsTextBox.Text);
+			facade.SetKeywords(GetNodeId(), keywordsTextBox.Text);
         }
     }
     
     private void SaveViewState(System.Collections.Hashtable viewSettings) {
-        viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] = GetFlags();
+        viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] = GetNodeId();
         viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] = searchNameTextBox.Text.Trim();
 		RemoveEventHandlers();
 		searchTerms.Release ();
@@ -428,12 +428,12 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     private void RestoreViewState(System.Collections.Hashtable viewSettings) {
         bool hasStoredName = viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")) 
             && viewSettings.Contains(StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")) 
-            && (ulong) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] == GetFlags();
-        searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.GetInstance().GetSearchName(GetFlags());
-        documentUid = DocumentService.GetInstance().FindDocumentUid(GetFlags());
-		searchTerms.Follow(GetFlags ());
+            && (ulong) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005+/391\t?;(92\u000F\u0013\u001E")] == GetNodeId();
+        searchNameTextBox.Text = hasStoredName ? (string) viewSettings[StringDecoder.Decode("\u000B/391\t?;(92\n;4?6\u0005)?;(92\u0014;7?")] : DataFacade.GetInstance().GetSearchName(GetNodeId());
+        documentUid = DocumentService.GetInstance().FindDocumentUid(GetNodeId());
+		searchTerms.Follow(GetNodeId ());
         AddBackendHandlers();
-        keywordsTextBox.Text = DataFacade.GetInstance().GetKeywords(GetFlags());
+        keywordsTextBox.Text = DataFacade.GetInstance().GetKeywords(GetNodeId());
 		System.Collections.IList documents = GetQuickSearchDocuments();
 		documentCountLabel.Text = documents.Count.ToString ();
 		AdjustCountLabel();
@@ -442,7 +442,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     }
 
     private void SelectCurrentSource() {
-		if (!HasFlags ())
+		if (!HasNode ())
 			return;
 		
         sourceComboBox.SelectedIndex = -1;
@@ -451,7 +451,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             sourceComboBox.Items.Remove(StringDecoder.Decode("wz\u001957834;.354zw"));
         } catch (System.ArgumentOutOfRangeException) {
         }
-        string sourceName = FindSourceName(DataFacade.GetInstance().GetSources(GetFlags()));
+        string sourceName = FindSourceName(DataFacade.GetInstance().GetSources(GetNodeId()));
         if(sourceName==StringDecoder.Decode("wz\u001957834;.354zw")) {
             sourceComboBox.Items.Add(StringDecoder.Decode("wz\u001957834;.354zw"));
         }
@@ -598,7 +598,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
             }
         }
         sources.Add(s);
-        DataFacade.GetInstance().SetSources(GetFlags(),sources);
+        DataFacade.GetInstance().SetSources(GetNodeId(),sources);
         try {
             sourceComboBox.Items.Remove(StringDecoder.Decode("wz\u001957834;.354zw"));
         } catch (System.ArgumentOutOfRangeException) {
@@ -606,7 +606,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
     }
 
 	private void OnQuickSearchChanged(ulong uid, BackendService.DocumentChangedArgs args) {
-        if(uid.Equals(GetFlags())) {
+        if(uid.Equals(GetNodeId())) {
 			searchNameTextBox.Text = args.GetNewName();
             CommandRegistry.ActiveFlags().UpdateAll();
         }
@@ -656,7 +656,7 @@ public partial class QuickSearchPanel : HelpAwarePanel {
 		public ulong QuickSearchUid {
 			get {
 				if(IsViewReady()) {
-					return view.GetFlags();
+					return view.GetNodeId();
 				}
 				return 0;
 			}

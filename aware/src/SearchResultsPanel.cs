@@ -75,7 +75,7 @@ public partial class SearchResultsPanel : DocumentGridPanel {
 		System.Collections.IList documents = base.SyncDocumentFacadeEventHandlers();
 		//Remember the result folder uid
 		DocumentService service = DocumentService.GetInstance();
-		resultsUid = service.FindSearchResultsUid(GetFlags());
+		resultsUid = service.FindSearchResultsUid(GetNodeId());
 		//Add own event handlers and mark result documents
 		System.Collections.IList results = service.GetDocuments(resultsUid, documentChangedHandler);
 		foreach(com.renbeNor.aware.domainFacade.FacadeDocument result in results) {

@@ -25,10 +25,10 @@ public class SplitDetailPanel : HelpAwarePanel
     /// Displays a new node in both sub panels.
     /// </summary>
     /// <param name="nodeId">The id of the node to display</param>
-    public new void SetFlags(ulong nodeId)
+    public new void SetNodeId(ulong nodeId)
     {
-        cacheSettingsPanel.SetFlags(nodeId);
-        nodeInfoPanel.SetFlags(nodeId);
+        cacheSettingsPanel.SetNodeId(nodeId);
+        nodeInfoPanel.SetNodeId(nodeId);
     }
 
     /// <summary>

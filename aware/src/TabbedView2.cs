@@ -33,7 +33,7 @@ public class TabbedView2 : TabbedViewBase
     public override void SaveViewSettings()
     {
         this.searchPanel.SwitchDocument(0, base.currentState);
-        this.detailPanel.SetFlags(0);
+        this.detailPanel.SetNodeId(0);
     }
 
     protected override void InitializeControls()
@@ -76,13 +76,13 @@ public class TabbedView2 : TabbedViewBase
     private void OnSelectedTabChanged(object sender, System.EventArgs e)
     {
         this.searchPanel.SwitchDocument(0, base.currentState);
-        this.detailPanel.SetFlags(0);
+        this.detailPanel.SetNodeId(0);
         this.SetTitle(ServiceLocator.GetTreeViewSelection().SelectedNodeName);
         if (this.tabControl.SelectedTab != this.searchTab)
         {
             if (this.tabControl.SelectedTab == this.detailTab)
             {
-                this.detailPanel.SetFlags(base.currentUid);
+                this.detailPanel.SetNodeId(base.currentUid);
             }
         }
         else

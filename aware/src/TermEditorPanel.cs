@@ -41,19 +41,19 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
     /// </summary>
     public void UpdateView(ulong uid, Hashtable state)
     {
-        if (uid == GetFlags())
+        if (uid == GetNodeId())
         {
             return;
         }
-        if (HasFlags())
+        if (HasNode())
         {
             termGrid.SaveState(state);
             termGrid.UnsubscribeEvents();
-            TermManager.GetInstance().DetachTermHandlers(GetFlags(), termChangeHandler);
+            TermManager.GetInstance().DetachTermHandlers(GetNodeId(), termChangeHandler);
         }
         gridState = state == null ? new Hashtable() : state;
         newTermTextBox.Text = string.Empty;
-        SetFlags(uid);
+        SetNodeId(uid);
         if (uid == 0)
         {
             termGrid.LoadItems(new ArrayList(), null);
@@ -73,47 +73,47 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
 
     public ulong GetViewUID()
     {
-        return GetFlags();
+        return GetNodeId();
     }
 
     public bool IsViewReady()
     {
-        return HasFlags();
+        return HasNode();
     }
 
     public bool IsTermEdited
     {
-        get { return HasFlags() && termGrid.IsEditingFirstColumn(); }
+        get { return HasNode() && termGrid.IsEditingFirstColumn(); }
     }
 
     public bool AreAnyTermsSelected
     {
-        get { return HasFlags() && termGrid.HasSelection(); }
+        get { return HasNode() && termGrid.HasSelection(); }
     }
 
     public ArrayList SelectedTerms
     {
-        get { return HasFlags() ? termGrid.GetSelectedItems() : new ArrayList(); }
+        get { return HasNode() ? termGrid.GetSelectedItems() : new ArrayList(); }
     }
 
     public TermManager.TermItem FocusedTerm
     {
-        get { return HasFlags() && termGrid.GetItemCount() > 0 ? termGrid.GetCurrentItem() : null; }
+        get { return HasNode() && termGrid.GetItemCount() > 0 ? termGrid.GetCurrentItem() : null; }
     }
 
     public int TermCount
     {
-        get { return HasFlags() ? termGrid.GetItemCount() : 0; }
+        get { return HasNode() ? termGrid.GetItemCount() : 0; }
     }
 
     public bool AreAnyTermsVisible
     {
-        get { return HasFlags() && termGrid.HasVisibleRows(); }
+        get { return HasNode() && termGrid.HasVisibleRows(); }
     }
 
     public bool AreAnyNonFocusTermsSelected
     {
-        get { return HasFlags() && termGrid.HasMultiSelection(); }
+        get { return HasNode() && termGrid.HasMultiSelection(); }
     }
 
     public bool IsNewTermEdited
@@ -129,11 +129,11 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
     public void AddNewTerm()
     {
         string text = GetNewTermText();
-        if (!HasFlags() || text.Length == 0)
+        if (!HasNode() || text.Length == 0)
         {
             return;
         }
-        TermManager.GetInstance().AddTerms(GetFlags(), new ArrayList(new object[] { new TermManager.TermItem(text) }));
+        TermManager.GetInstance().AddTerms(GetNodeId(), new ArrayList(new object[] { new TermManager.TermItem(text) }));
         newTermTextBox.Text = string.Empty;
     }
 
@@ -142,7 +142,7 @@ public class TermEditorPanel : HelpAwarePanel, ITermView
     /// </summary>
     private void OnTermsChanged(ulong sender, TermManager.TermChangeEventArgs args)
     {
-        if (sender != GetFlags())
+        if (sender != GetNodeId())
         {
             return;
         }

@@ -832,24 +832,24 @@ public class HelpAwarePanel : UserControl
         AddToolTips(panelToolTip);
     }
 
-    protected ulong GetFlags()
+    protected ulong GetNodeId()
     {
-        return blockerMask;
+        return nodeId;
     }
 
-    protected void SetFlags(ulong value)
+    protected void SetNodeId(ulong value)
     {
-        blockerMask = value;
+        nodeId = value;
     }
 
-    protected bool HasFlags()
+    protected bool HasNode()
     {
-        return blockerMask != 0;
+        return nodeId != 0;
     }
 
     protected System.ComponentModel.Container components = null;
     private System.Windows.Forms.ToolTip panelToolTip = null;
-    private ulong blockerMask = 0;
+    private ulong nodeId = 0;
 
     private static readonly Size DefaultPanelSize = new Size(300, 348);
 }
