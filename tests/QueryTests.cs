@@ -43,7 +43,7 @@ namespace aware.Tests
 
 			AnchoredQuery typed = (AnchoredQuery)search.GetPendingResults()[0];
 			Assert.Equal(new object[] { "a.txt" }, Found(typed).ToArray());
-			Assert.Equal(new object[] { "a.txt", "b.txt" }, Found(new AnchoredQuery(search.GetLogGroup(), "quick")).ToArray());
+			Assert.Equal(new object[] { "a.txt", "b.txt" }, Found(new AnchoredQuery(search.GetTermRegistry(), "quick")).ToArray());
 
 			TermIndex index = search.TermCollection;
 			Assert.Equal(index.MaxLevel, index.GetLevel("quick"));
@@ -64,7 +64,7 @@ namespace aware.Tests
 		public void AQueryNeedsATermToLookForAndTermsNameOneTermEach()
 		{
 			SearchQuery search = TermTests.NewSearch();
-			Assert.Throws<ValidationException>(() => new AnchoredQuery(search.GetLogGroup(), "-turtles"));
+			Assert.Throws<ValidationException>(() => new AnchoredQuery(search.GetTermRegistry(), "-turtles"));
 			Assert.Throws<ValidationException>(() =>
 				CommandHistory.Instance().Record(new SearchQuery.SearchCommand(search, true, null), "search"));
 
@@ -73,8 +73,8 @@ namespace aware.Tests
 			Assert.Throws<ValidationException>(() => search.TermCollection.BuildTermMap(new ArrayList(new object[] { "blue whale" })));
 
 			Item wind = new Item("wind");
-			search.GetLogGroup().SetEngine("wind", wind);
-			Assert.Same(wind, search.GetLogGroup().GetEngine("wind"));
+			search.GetTermRegistry().SetEngine("wind", wind);
+			Assert.Same(wind, search.GetTermRegistry().GetEngine("wind"));
 		}
 
 		[Fact]

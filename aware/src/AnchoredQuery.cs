@@ -16,14 +16,14 @@ public partial class AnchoredQuery : ISerializable
 	/// Reads a query text: its words and its quoted phrases are the left items, those
 	/// with a leading minus the right items.
 	/// </summary>
-	public AnchoredQuery(EngineRegistry logGroup, String query)
+	public AnchoredQuery(EngineRegistry termRegistry, String query)
 	{
-		ValidationException.RequireNonNull(new object[] { logGroup, query });
+		ValidationException.RequireNonNull(new object[] { termRegistry, query });
 
 		this.queryText = query.Trim();
 		ArrayList included = new ArrayList();
 		ArrayList excluded = new ArrayList();
-		ReadItems(logGroup, this.queryText, included, excluded);
+		ReadItems(termRegistry, this.queryText, included, excluded);
 
 		IList mustResult;
 		AssignGroups(included, included.Count, excluded, excluded.Count, new ArrayList(), new ArrayList(), out mustResult, false);
@@ -36,20 +36,20 @@ public partial class AnchoredQuery : ISerializable
 	/// item; no banned term is taken. The items of the query text, when there is one, come
 	/// first in their groups.
 	/// </summary>
-	public AnchoredQuery(EngineRegistry logGroup, String queryText, IList phraseStrings, int count, IList bannedTerms, int termsUsed, IList relevantTerms, IList highIfTerms)
+	public AnchoredQuery(EngineRegistry termRegistry, String queryText, IList phraseStrings, int count, IList bannedTerms, int termsUsed, IList relevantTerms, IList highIfTerms)
 	{
-		ValidationException.RequireNonNull(new object[] { logGroup, phraseStrings, bannedTerms, relevantTerms, highIfTerms });
+		ValidationException.RequireNonNull(new object[] { termRegistry, phraseStrings, bannedTerms, relevantTerms, highIfTerms });
 
 		this.queryText = (queryText == null) ? "" : queryText.Trim();
 		ArrayList included = new ArrayList();
 		ArrayList excluded = new ArrayList();
-		ReadItems(logGroup, this.queryText, included, excluded);
+		ReadItems(termRegistry, this.queryText, included, excluded);
 
-		IList banned = FindItems(logGroup, bannedTerms, new ArrayList());
+		IList banned = FindItems(termRegistry, bannedTerms, new ArrayList());
 		IList mustResult;
-		AssignGroups(FindItems(logGroup, phraseStrings, banned), count - termsUsed,
-			FindItems(logGroup, highIfTerms, banned), 1,
-			FindItems(logGroup, relevantTerms, banned), new ArrayList(), out mustResult, included.Count > 0);
+		AssignGroups(FindItems(termRegistry, phraseStrings, banned), count - termsUsed,
+			FindItems(termRegistry, highIfTerms, banned), 1,
+			FindItems(termRegistry, relevantTerms, banned), new ArrayList(), out mustResult, included.Count > 0);
 		PutFirst(this.rightItems, excluded);
 		PutFirst(this.leftItems, included);
 	}
@@ -275,7 +275,7 @@ public partial class AnchoredQuery : ISerializable
 	/// Adds the items of the words and quoted phrases of the text to included, or to
 	/// excluded for those with a leading minus.
 	/// </summary>
-	private static void ReadItems(EngineRegistry logGroup, String qs, IList included, IList excluded)
+	private static void ReadItems(EngineRegistry termRegistry, String qs, IList included, IList excluded)
 	{
 		int pos = 0;
 		while (pos < qs.Length)
@@ -300,7 +300,7 @@ public partial class AnchoredQuery : ISerializable
 
 			if (SearchTerm.SplitAndNormalize(token, false).Length > 0)
 			{
-				(exclude ? excluded : included).Add(logGroup.FindItem(token));
+				(exclude ? excluded : included).Add(termRegistry.FindItem(token));
 			}
 			pos = stop + 1;
 		}
@@ -309,12 +309,12 @@ public partial class AnchoredQuery : ISerializable
 	/// <summary>
 	/// The items of the terms, leaving out those in except.
 	/// </summary>
-	private static IList FindItems(EngineRegistry logGroup, IList terms, IList except)
+	private static IList FindItems(EngineRegistry termRegistry, IList terms, IList except)
 	{
 		ArrayList items = new ArrayList();
 		foreach (String term in terms)
 		{
-			Item item = logGroup.FindItem(term);
+			Item item = termRegistry.FindItem(term);
 			if (!except.Contains(item))
 			{
 				items.Add(item);

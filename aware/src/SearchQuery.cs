@@ -22,7 +22,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 
 	private TermIndex2 termStore;
 	private DocumentFolder resultSet;
-	private EngineRegistry logGroup;
+	private EngineRegistry termRegistry;
 	private ArrayList internalQueryHistory;
 	private DateTime lastSearchTime;
 	private SearchIndex lastIndex;
@@ -63,7 +63,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			this.InitProxies();
 			searchSettings = new SearchSettings(settings);
 			internalQueryHistory = new ArrayList();
-			logGroup = new EngineRegistry();
+			termRegistry = new EngineRegistry();
 			resultStore = null;
 		}
 		catch (CategorizedException e)
@@ -102,7 +102,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		internalQueryHistory = (ArrayList) info.GetValue(
 			StringDecoder.Decode("\t?;(92\u0005+/?(#\u00123).5(#"),
 			typeof(ArrayList));
-		logGroup = (EngineRegistry) info.GetValue(
+		termRegistry = (EngineRegistry) info.GetValue(
 			StringDecoder.Decode("\t?;(92\u0005.(;9.354\u00123).5(#"),
 			typeof(EngineRegistry));
 		searchAnnotation = info.GetString(
@@ -156,7 +156,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		info.AddValue(StringDecoder.Decode("\t?;(92\u0005+/?(#\u00123).5(#"),
 			internalQueryHistory);
 		info.AddValue(StringDecoder.Decode("\t?;(92\u0005.(;9.354\u00123).5(#"),
-			logGroup);
+			termRegistry);
 		info.AddValue(StringDecoder.Decode("\t?;(92\u0005;445.;.354"),
 			searchAnnotation);
 		info.AddValue(StringDecoder.Decode("\t?;(92\u0005)63>?\u000E(;9.354"),
@@ -233,7 +233,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		string queryText = prependQuery ? queryString : null;
 		for(int i=0;i<number;i++)
 		{
-			AnchoredQuery candidate = new AnchoredQuery(this.GetLogGroup(),
+			AnchoredQuery candidate = new AnchoredQuery(this.GetTermRegistry(),
 				queryText, phraseStrings, countSource.Count, bannedTerms,
 				termsUsed, relevantTerms, highIfTerms);
 			newTerms.Add(candidate);
@@ -353,9 +353,9 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 		return termStore;
 	}
 
-	public EngineRegistry GetLogGroup()
+	public EngineRegistry GetTermRegistry()
 	{
-		return logGroup;
+		return termRegistry;
 	}
 
 	public DocumentFolder GetResultSet()
@@ -1025,7 +1025,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 					throw new ValidationException(ExceptionStrings.QueryRequired);
 				}
 				AnchoredQuery specialTerm = new AnchoredQuery(
-					search.GetLogGroup(), query);
+					search.GetTermRegistry(), query);
 				ButtonTracker addedTerms = new ButtonTracker();
 				this.AppendTermCommands(addedTerms, specialTerm.LeftItems(),
 					new PrimaryTermStrategy());
@@ -1170,7 +1170,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			{
 				base.AppendCommand(cmds, search, termString);
 				cmds.Add(new Item.SetLevelCommand(
-					search.GetLogGroup().GetEngine(termString),
+					search.GetTermRegistry().GetEngine(termString),
 					this.ResolveLevel(search), search.TermCollection.MaxLevel,
 					cmds.Log()));
 			}
@@ -1302,7 +1302,7 @@ public partial class SearchQuery : DocumentItem, IAnnotatable, ISearchSettingsHo
 			ValidationException.RequireNonNull(new object[] { receiver });
 			search = receiver;
 			commands = new CompositeCommand(logInfo);
-			enumerator = receiver.GetLogGroup().GetEnumerator();
+			enumerator = receiver.GetTermRegistry().GetEnumerator();
 			while(enumerator.MoveNext())
 			{
 				item = (Item) enumerator.Value;

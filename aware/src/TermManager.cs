@@ -178,7 +178,7 @@ public partial class TermManager : SynchronizeInvokeBase
 		{	co.Add(new TermIndex.AddTermCommand(terms, term.Text, WordPair.PairKind.User, terms.MaxLevel, co.Log()));
 			if (query != null)
 			{	co.Add(new Item.SetLevelCommand(
-						query.GetLogGroup().FindItem(term.Text), terms.MaxLevel, terms.MaxLevel,
+						query.GetTermRegistry().FindItem(term.Text), terms.MaxLevel, terms.MaxLevel,
 						co.Log())); } }
 		CommandHistory.Instance().Record(co, StringDecoder.Decode(";>>z.?(7"));
 	}
@@ -431,7 +431,7 @@ public partial class TermManager : SynchronizeInvokeBase
 				SearchQuery search = (IdentifiedObject.GetByUid(UID) as SearchQuery);
 				if (search != null)
 				{	command.Add(new Item.SetLevelCommand(
-							search.GetLogGroup().FindItem(termText),
+							search.GetTermRegistry().FindItem(termText),
 							Rating,
 							terms.MaxLevel,
 							loggingInfo)); } }
